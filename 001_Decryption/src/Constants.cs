@@ -1,0 +1,7 @@
+namespace Decryption
+{
+    internal static class Constants
+    {
+        internal static string DecryptFileLogMsg="DecryptFile";
+    }
+}

@@ -1,0 +1,8 @@
+using System.Security.Cryptography;
+
+// <summary>
+// Contains classes related to Managing and reading Skype Files
+// </summary>
+namespace FileItems
+{
+}

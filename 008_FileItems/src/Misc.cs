@@ -1,0 +1,4 @@
+// Contains classes related to Managing and reading Skype Files
+namespace FileItems
+{
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace PstBlocks
+{
+    [Serializable]
+    class ExtendedRecord : PstIndex.RecordBase
+    {
+        internal long DataOffset;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal ExtendedRecord()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal ExtendedRecord(PstIndex.RecordBase record, long dataOffset)
+        {
+            DataOffset = dataOffset;
+            Offset2 = record.Offset2;
+            Kind = record.Kind;
+        }
+    }
+}
