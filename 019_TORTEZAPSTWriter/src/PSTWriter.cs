@@ -1,6 +1,3 @@
-using SysWriterCommon;
-using Redemption;
-
 namespace TORTEZA.PSTWriter
 {
     /// <summary>

@@ -1,0 +1,4 @@
+namespace ZalteNo
+{
+    enum LANTAVIAErrorCode { PathNull, ObjectNull, FileNotSaved }
+}
