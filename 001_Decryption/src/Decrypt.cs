@@ -24,6 +24,7 @@ namespace Decryption
                 switch (p_obj.m_enmu_encryptionAlgorithm)
                 {
                     case EncryptionMethods.OpenPGP:
+                    case EncryptionMethods.SMIME_1:
                         if (p_obj.m_inStringFormat)
                             l_returnObject = DecryptString_PGP(p_obj);
                         else

@@ -15,7 +15,7 @@ namespace TORTEZA.MboxWriter
 		/// built from its own creation settings.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public override IWriter CreateInstance(SysWriterCommon.CreateWriterParams p_objCreateParam)
+		public override IWriter CreateInstance(Writer.SysWriterCommon.CreateWriterParams p_objCreateParam)
 		{
 			IWriter objMboxWriter  = new MboxWriterExecution(p_objCreateParam);
 			return objMboxWriter;

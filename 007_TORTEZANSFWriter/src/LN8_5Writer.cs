@@ -14,6 +14,7 @@ using TORTEZA.MailExaminerCommon;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
+using Mode = TORTEZA.Writer.SysWriterCommon.Mode;
 
 namespace TORTEZA.NSFWriter
 {

@@ -30,6 +30,12 @@ namespace TORTEZA.GoogleCSV
         public event ExportDriveFull OnExportDriveFull;
         public event ExportFailure OnExportFailure;
         public event ExportSuccess OnExportSuccess;
+        public event ExportFileNameChanged onExportFileNameChanged;
+
+        /// <summary>
+        /// Kept for the interface; this writer does not stop on a full drive.
+        /// </summary>
+        public bool DiskFullContinue { get; set; }
         #endregion 
 
         #region Constructors
@@ -738,7 +744,26 @@ namespace TORTEZA.GoogleCSV
                 m_ObjLogger.Error("GoogleCSVWriter->AddItem :: " + ex.Message);
                 m_ObjLogger.Error("StackTrace :: " + ex.StackTrace);
             }
+            // Each contact's outcome is reported, as the other writers report their items.
+            if (p_objParams?.objGenericMsgItem is ContactItem)
+            {
+                ItemInfo objInfo = new ItemInfo { Subject = p_objParams.objGenericMsgItem.Subject, Type = ItemType.Contact, SavedFilePath = m_DestinationFilePath };
+                if (m_IsItemAdded)
+                    RaiseOnExportSuccess(objInfo);
+                else
+                    RaiseOnExportFailure(objInfo);
+            }
             return m_IsItemAdded;
+        }
+
+        public bool AddFolderItems(Folder p_objFolder, CreateParams[] p_objParams)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)
+        {
+            throw new NotImplementedException();
         }
 
         public Guid GetWriterID()
@@ -771,6 +796,14 @@ namespace TORTEZA.GoogleCSV
             if (OnExportSuccess != null)
             {
                 OnExportSuccess(p_Info);
+            }
+        }
+
+        public void RaiseOnFileNameChanged(ExportFileInfo p_objEptFileInfo)
+        {
+            if (onExportFileNameChanged != null)
+            {
+                onExportFileNameChanged(p_objEptFileInfo);
             }
         }
 

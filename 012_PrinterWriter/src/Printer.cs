@@ -378,11 +378,11 @@ namespace PrinterWriter
                             }
                         }
 
-                        // PrintFile deletes the PDF after the first copy, so later iterations find
-                        // no file and set blnSucceed back to false. The result therefore reflects
-                        // the last copy.
+                        // PrintFile deletes the printed PDF, so each further copy is converted
+                        // again. The result reflects the last copy.
                         for (int i = 0; i < totalCopies; i++)
                         {
+                            if (i > 0) ConvertItemToPdf(p_Item, Path.GetFileName(l_new_Guid), p_objParams);
                             if (PrintFile(l_new_Guid + ".pdf") == true) //First print the main mail
                             {
                                 // Reader instances are closed before and after the attachments,
@@ -648,7 +648,7 @@ namespace PrinterWriter
                     return;
                 }
 
-                InnerMell = attachment.EmbeddedMessage;
+                InnerMell = (GenericMessageItem)attachment.EmbeddedMessage;
 
                 MailManipulator objMailManipulator = new MailManipulator();
                 // The cast assumes every embedded message is a Mail; an embedded appointment

@@ -210,7 +210,7 @@ namespace TxtWriter
                             if (!Directory.Exists(_strAttachementFolderPath))
                                 Directory.CreateDirectory(_strAttachementFolderPath);
 
-                            foreach (var attachment in p_GenericMessageItem.Attachments)
+                            foreach (Attachment attachment in p_GenericMessageItem.Attachments)
                             {
                                 string _strAttachmentName = m_objHelper.RemoveInvalidCharsFromFileName(attachment.DisplayName);
                                 _strNewFilePath = _strAttachementFolderPath + Path.DirectorySeparatorChar + _strAttachmentName;

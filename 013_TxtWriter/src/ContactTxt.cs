@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.IO;
-using DomainServiceWriter.Helper;
 using System.Reflection;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;

@@ -70,6 +70,12 @@ namespace TORTEZA.WabWriter
         /// Event raised when Export Succeed
         /// </summary>
         public event ExportSuccess OnExportSuccess;
+        public event ExportFileNameChanged onExportFileNameChanged;
+
+        /// <summary>
+        /// Kept for the interface; this writer does not stop on a full drive.
+        /// </summary>
+        public bool DiskFullContinue { get; set; }
         #endregion//End of Events section
 
         #region Functions Supported By WabWriter
@@ -467,6 +473,15 @@ namespace TORTEZA.WabWriter
                 MessageClass.ObjLogger.Error("WabWriter->AddItem :: " + exp.StackTrace);
             }
 
+            // Each contact's outcome is reported, as the other writers report their items.
+            if (p_objParams?.objGenericMsgItem is ContactItem)
+            {
+                ItemInfo objInfo = new ItemInfo { Subject = p_objParams.objGenericMsgItem.Subject, Type = ItemType.Contact, SavedFilePath = m_DestinationFilePath };
+                if (isSuccess)
+                    RaiseOnExportSuccess(objInfo);
+                else
+                    RaiseOnExportFailure(objInfo);
+            }
             return isSuccess;
         }
 
@@ -521,6 +536,12 @@ namespace TORTEZA.WabWriter
             if (OnExportSuccess != null)
                 OnExportSuccess(p_Info);
         }//End Of RaiseOnExportSuccess()
+
+        public void RaiseOnFileNameChanged(ExportFileInfo p_objEptFileInfo)
+        {
+            if (onExportFileNameChanged != null)
+                onExportFileNameChanged(p_objEptFileInfo);
+        }
 
         #endregion//End Of RaiseOnExportSuccess
 

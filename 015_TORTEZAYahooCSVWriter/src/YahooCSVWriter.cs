@@ -89,6 +89,13 @@ namespace TORTEZA.YahooCSVWriter
         /// </summary>
         public event ExportSuccess OnExportSuccess;
 
+        public event ExportFileNameChanged onExportFileNameChanged;
+
+        /// <summary>
+        /// Kept for the interface; this writer does not stop on a full drive.
+        /// </summary>
+        public bool DiskFullContinue { get; set; }
+
         /// <summary>
         /// Add folder
         /// </summary>
@@ -571,12 +578,21 @@ namespace TORTEZA.YahooCSVWriter
             catch (Exception ex)
             {
                 // All errors, including a missing file path or a full disk, become false here and
-                // no event is raised.
+                // are reported as a failure below.
                 eRetVal = false;
                 m_ObjLogger.Error("YahooCSVWriter->AddItem :: " + ex.Message);
                 m_ObjLogger.Error("StackTrace :: " + ex.StackTrace);
             }
 
+            // Each contact's outcome is reported, as the other writers report their items.
+            if (p_objParams?.objGenericMsgItem is ContactItem)
+            {
+                ItemInfo objInfo = new ItemInfo { Subject = p_objParams.objGenericMsgItem.Subject, Type = ItemType.Contact, SavedFilePath = m_DestinationFilePath };
+                if (eRetVal)
+                    RaiseOnExportSuccess(objInfo);
+                else
+                    RaiseOnExportFailure(objInfo);
+            }
             return eRetVal;
         }
 
@@ -594,8 +610,7 @@ namespace TORTEZA.YahooCSVWriter
         /// </summary>
         public void RaiseOnExportDriveFull()
         {
-            // Events are raised only when something subscribes; this class never raises them
-            // itself.
+            // Events are raised only when something subscribes.
             if (OnExportDriveFull != null)
             {
                 OnExportDriveFull();
@@ -623,6 +638,14 @@ namespace TORTEZA.YahooCSVWriter
             if (OnExportSuccess != null)
             {
                 OnExportSuccess(p_Info);
+            }
+        }
+
+        public void RaiseOnFileNameChanged(ExportFileInfo p_objEptFileInfo)
+        {
+            if (onExportFileNameChanged != null)
+            {
+                onExportFileNameChanged(p_objEptFileInfo);
             }
         }
 

@@ -326,8 +326,7 @@ namespace Office365EWSWriter
                             if (String.Equals(l_strCurrFolder, p_objFolder.m_strMailboxName)) l_strFolderType = "Note"; else l_strFolderType = p_objFolder.m_FolderType + "";
                             // Keys are built as "\" plus "\" plus each segment, so the path
                             // "Inbox\Sub" yields the keys "\\Inbox" and "\\Inbox\Sub". GetFolderID
-                            // looks paths up verbatim in this same dictionary, so callers must
-                            // pass the same key form or they get null.
+                            // turns the paths it is given into this same form.
                             l_strPathCollection = l_strPathCollection + "\\" + l_strCurrFolder;
                             if (this.m_objFolderColl.ContainsKey(l_strPathCollection))
                             {
@@ -585,8 +584,9 @@ namespace Office365EWSWriter
 
             try
             {
-                // Exact-match lookup with no normalisation, and no folder is ever created here. An
-                // unknown path returns null.
+                // The path is put in the key form of AddFolder, so "\box\Inbox\" finds "\\box\Inbox".
+                // No folder is ever created here; an unknown path returns null.
+                p_folderPath = "\\\\" + String.Join("\\", p_folderPath.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries));
                 if (this.m_objFolderColl.ContainsKey(p_folderPath)) l_objReturn = this.m_objFolderColl[p_folderPath];
             }
             catch (Exception exBind) { m_objLogFile.LogError("Office365EWSWriter", l_strMethodName, exBind); }

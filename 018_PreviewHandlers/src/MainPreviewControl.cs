@@ -11,9 +11,6 @@ using Logger;
 using PreviewHandlers.Interfaces;
 using System.IO;
 using PreviewHandlers.Enums;
-using PreviewHandlers.CommandClasses._Explorer;
-using PreviewHandlers.CommandClasses._Outlook;
-using PreviewHandlers.CommandClasses._Thunderbird;
 using PreviewHandlers.AbstractClasses;
 
 namespace PreviewHandlers

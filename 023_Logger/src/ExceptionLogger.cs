@@ -25,6 +25,11 @@ namespace Logger
             m_objLog.Error(p_strClass + "." + p_strMethod + ": " + p_strMessage);
         }
 
+        public void LogError(string p_strClass, string p_strMethod, string p_strMessage, Exception p_objException)
+        {
+            m_objLog.Error(p_strClass + "." + p_strMethod + ": " + p_strMessage, p_objException);
+        }
+
         public void LogInformation(string p_strMessage)
         {
             m_objLog.Info(p_strMessage);

@@ -5,7 +5,6 @@ using PreviewHandlers.Enums;
 using System.IO;
 using PreviewHandlers.Interfaces;
 using PreviewHandlers.AbstractClasses;
-using PreviewHandlers.CommonControls;
 
 using PreviewHandlers.PreviewControls;
 
@@ -17,6 +16,7 @@ namespace PreviewHandlers.Actions
    /// <summary>
    /// Delete action: removes one file or a whole folder tree, chosen by the entry's group type.
    /// </summary>
+   [ActionAttributes(ActionName = "Delete", ActionsGroupTypes = new[] { GroupTypes.File, GroupTypes.Folder })]
    public class Delete : AbstractClasses.Action
    {
 
@@ -73,6 +73,7 @@ namespace PreviewHandlers.Actions
 	}
 
 
+    [ActionAttributes(ActionName = "Open", ActionsGroupTypes = new[] { GroupTypes.File, GroupTypes.Folder })]
     public class Open : AbstractClasses.Action
     {
         public override void DoAction(string path, FileType parFileType, System.Windows.Forms.Control Preview_Container)
@@ -106,6 +107,7 @@ namespace PreviewHandlers.Actions
    }
 
 
+    [ActionAttributes(ActionName = "Preview", IsDefaultAction = true, ActionsGroupTypes = new[] { GroupTypes.File })]
     public class Preview : AbstractClasses.Action
     {
         public override void DoAction(string path, FileType parFileType, System.Windows.Forms.Control Preview_Container)

@@ -1,7 +1,5 @@
 using AxAcroPDFLib;
 using AxWMPLib;
-using SelriVel.FileTypeIdentifer;
-using SelriVel.ItemBase;
 using SelriVel.UI.MailPreview;
 using PreviewHandlers.Interfaces;
 using System;

@@ -1,0 +1,56 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace GalneVan.Tools.SysPanel
+{
+    /// <summary>
+    /// The program's panel: an optional border colour, double buffering, and, when Movable, dragging it moves
+    /// the form it sits on (the title panels of the borderless dialogs).
+    /// </summary>
+    public class SysPanel : Panel
+    {
+        public enum MyEnum { Default, None, Tyrion }
+
+        private MyEnum m_BorderColor = MyEnum.Default;
+        private Point m_DragStart;
+
+        public bool IsCurledEdge { get; set; }
+        public bool Movable { get; set; }
+
+        public bool DoubleBuffer
+        {
+            get { return DoubleBuffered; }
+            set { DoubleBuffered = value; }
+        }
+
+        public MyEnum PanelBorderColor
+        {
+            get { return m_BorderColor; }
+            set { m_BorderColor = value; Invalidate(); }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (m_BorderColor == MyEnum.None)
+                return;
+            Color l_Color = m_BorderColor == MyEnum.Tyrion ? Color.FromArgb(101, 147, 207) : Color.FromArgb(190, 218, 255);
+            using (Pen l_Pen = new Pen(l_Color))
+                e.Graphics.DrawRectangle(l_Pen, 0, 0, Width - 1, Height - 1);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            m_DragStart = e.Location;
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            Form l_Form = FindForm();
+            if (Movable && e.Button == MouseButtons.Left && l_Form != null)
+                l_Form.Location = new Point(l_Form.Left + e.X - m_DragStart.X, l_Form.Top + e.Y - m_DragStart.Y);
+        }
+    }
+}
