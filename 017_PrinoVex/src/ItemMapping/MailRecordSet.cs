@@ -3,8 +3,8 @@ using System.Data;
 using PrinoVex.Recovery.Email;
 using PrinoVex;
 using PrinoVex.Recovery;
-using ItemModel.SysMessagingItems;
-using ItemModel.MailExaminerCommon;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.MailExaminerCommon;
  namespace ItemMapping {
 
      /// <summary>
@@ -17,11 +17,11 @@ using ItemModel.MailExaminerCommon;
         /// Only the field for the row's item type is expected to be filled by the mapping code.
         /// </summary>
         internal Mail                    MailItem;
-        internal ContactItem             Contact;
-        internal AppointmentItem         Appointment;
+        internal TORTEZA.SysMessagingItems.ContactItem             Contact;
+        internal TORTEZA.SysMessagingItems.AppointmentItem         Appointment;
         internal TaskItem                Task;
-        internal NoteItem                Note;
-        internal JournalItem             Journal;
+        internal TORTEZA.SysMessagingItems.NoteItem                Note;
+        internal TORTEZA.SysMessagingItems.JournalItem             Journal;
         internal DistListItem            DistList;
         internal DataRow                 SourceRow;
         internal DataTable               FirstTable;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Data;
-using ItemModel.SysMessagingItems;
+using TORTEZA.SysMessagingItems;
 using ItemMapping;
 using System.Runtime.CompilerServices;
 
@@ -18,17 +18,17 @@ namespace PrinoVex
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 internal /*for internal use only */ SysMessagingNoteMapper(MailRecordSet p_oSysParams)
                 {
-                    p_oSysParams.Note = new NoteItem();
+                    p_oSysParams.Note = new TORTEZA.SysMessagingItems.NoteItem();
 
-                    this.initNoteItem(p_oSysParams.Note as NoteItem);
+                    this.initNoteItem(p_oSysParams.Note as TORTEZA.SysMessagingItems.NoteItem);
 
-                    this.mapNoteItem(p_oSysParams.Note as NoteItem, p_oSysParams.SourceRow);
+                    this.mapNoteItem(p_oSysParams.Note as TORTEZA.SysMessagingItems.NoteItem, p_oSysParams.SourceRow);
 
                     this.readAttachments(p_oSysParams.Note, p_oSysParams.FirstTable);
                 }
 
                 [MethodImpl(MethodImplOptions.NoInlining)]
-                private void initNoteItem(NoteItem o)
+                private void initNoteItem(TORTEZA.SysMessagingItems.NoteItem o)
                 {
                     o._Reserved4 = 0;
                     o._Reserved5 = 0;
@@ -110,7 +110,7 @@ namespace PrinoVex
                 }
 
                 [MethodImpl(MethodImplOptions.NoInlining)]
-                private bool mapNoteItem(NoteItem o, DataRow s)
+                private bool mapNoteItem(TORTEZA.SysMessagingItems.NoteItem o, DataRow s)
                 {
                     string strTemp = string.Empty;
                     string temp = string.Empty;

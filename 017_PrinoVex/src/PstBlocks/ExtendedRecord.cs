@@ -6,7 +6,7 @@ namespace PstBlocks
     [Serializable]
     class ExtendedRecord : PstIndex.RecordBase
     {
-        internal long DataOffset;
+        internal long BlockId;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal ExtendedRecord()
@@ -16,7 +16,7 @@ namespace PstBlocks
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal ExtendedRecord(PstIndex.RecordBase record, long dataOffset)
         {
-            DataOffset = dataOffset;
+            BlockId = dataOffset;
             Offset2 = record.Offset2;
             Kind = record.Kind;
         }

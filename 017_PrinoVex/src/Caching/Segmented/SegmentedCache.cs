@@ -171,6 +171,24 @@ namespace Caching.Segmented
             }
         }
 
+        /// <summary>Replaces the value of a key already held in a bucket, or adds the pair.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Set(TKey key, TValue value)
+        {
+            lock (syncRoot)
+            {
+                for (var index = 0; index < MaxBuckets && buckets[index] != null; index++)
+                {
+                    if (buckets[index].ContainsKey(key))
+                    {
+                        buckets[index][key] = value;
+                        return;
+                    }
+                }
+            }
+            Add2(key, value);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public MultiDictionaryEnumerators.ChainedDictionaryEnumerator<TKey, TValue> ResetEnumerator()
         {

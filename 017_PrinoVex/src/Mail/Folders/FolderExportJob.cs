@@ -1,12 +1,12 @@
 using System.Runtime.CompilerServices;
 
-namespace Mail.Folders
+namespace MailFolders
 {
     class FolderExportJob
     {
         internal PrinoVex.Recovery.Email.Folder Folder;
         internal bool IncludeSubfolders;
-        internal ItemModel.MailExaminerCommon.GetParams Params;
+        internal TORTEZA.MailExaminerCommon.GetParams Params;
         internal int MaxItems;
 
         internal System.Threading.ManualResetEvent CompletionSignal;
@@ -17,7 +17,7 @@ namespace Mail.Folders
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal FolderExportJob(PrinoVex.Recovery.Email.Folder folder, bool includeSubfolders, ItemModel.MailExaminerCommon.GetParams parameters, int maxItems)
+        internal FolderExportJob(PrinoVex.Recovery.Email.Folder folder, bool includeSubfolders, TORTEZA.MailExaminerCommon.GetParams parameters, int maxItems)
         {
             Folder = folder;
             IncludeSubfolders = includeSubfolders;

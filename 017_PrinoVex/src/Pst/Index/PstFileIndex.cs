@@ -19,6 +19,9 @@ namespace Pst.Index
         internal int Depth;
         internal long TotalBytes;
         internal HuffmanTable Huffman;
+        internal ArrayList DataBlocks;
+        internal ArrayList BlockMaps;
+        internal ArrayList BlockEntries;
 
         internal ArrayList Attachments;
 
@@ -38,7 +41,7 @@ namespace Pst.Index
         internal DataTable MessageTable;
         internal DataTable AttachmentTable;
         internal Dictionary<long, OwnedBlob> OwnedBlobIndex;
-        internal ItemModel.MailExaminerCommon.AttachFilterOptions FilterOptions;
+        internal TORTEZA.MailExaminerCommon.AttachFilterOptions FilterOptions;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PstFileIndex()
@@ -63,18 +66,18 @@ namespace Pst.Index
         [Serializable]
         internal struct BlockDescriptor
         {
-            internal Int16 Left;
+            internal int Left;
             internal Int16 Right;
             internal byte[] Payload;
         }
 
         internal struct ColumnFlags
         {
-            internal byte IsReadOnly;
-            internal byte IsHidden;
-            internal byte IsSystem;
-            internal byte IsArchive;
-            internal int Attributes;
+            internal byte Type;
+            internal byte KeySize;
+            internal byte EntrySize;
+            internal byte IndexLevels;
+            internal int RootId;
         }
 
         [Serializable]
@@ -91,7 +94,7 @@ namespace Pst.Index
         }
 
         [Serializable]
-        internal struct OwnedBlob
+        internal class OwnedBlob
         {
             internal PstFileIndex Owner;
             internal byte[] Data;

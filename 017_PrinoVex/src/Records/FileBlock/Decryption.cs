@@ -281,7 +281,7 @@ namespace Records.Chunk
 
         internal int Count;
 
-        internal int Length;
+        internal int EntryCount;
 
         internal ArrayList Items;
 

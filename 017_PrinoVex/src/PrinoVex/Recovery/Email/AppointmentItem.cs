@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Text;
-using ItemModel.SysMessagingItems;
+using TORTEZA.SysMessagingItems;
 namespace PrinoVex.Recovery.Email
 {
 	[Serializable()]	

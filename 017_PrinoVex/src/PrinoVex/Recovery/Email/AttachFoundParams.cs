@@ -1,5 +1,5 @@
 using System;
-using ItemModel.SysMessagingItems;
+using TORTEZA.SysMessagingItems;
 
 namespace PrinoVex.Recovery.Email
  {
@@ -12,10 +12,10 @@ namespace PrinoVex.Recovery.Email
         internal GenericItemID ParentItemId;
         internal EmailItem ParentEmail;
         internal bool RaiseEvents;
-        internal ItemModel.SysMessagingItems.Mail ParentMail;
+        internal TORTEZA.SysMessagingItems.Mail ParentMail;
         internal int AttachIndex;
-        internal Attachment AttachObject;
-        internal ItemModel.SysMessagingItems.Attachment AttachmentRecord;
+        internal TORTEZA.SysMessagingItems.Attachment AttachObject;
+        internal TORTEZA.SysMessagingItems.Attachment AttachmentRecord;
 
          /// <summary>
          /// Events are raised by default. FilePath starts as an empty string, and all parent links
@@ -38,7 +38,7 @@ namespace PrinoVex.Recovery.Email
          /// The third argument may hold either an index or an ID; it is stored as given in
          /// AttachIndex. The parent links are set by the caller afterwards.
          /// </summary>
-         internal AttachFoundParams(bool p_bRaiseEvents, Attachment p_objAttach, int p_iAttchIndexOrID)
+         internal AttachFoundParams(bool p_bRaiseEvents, TORTEZA.SysMessagingItems.Attachment p_objAttach, int p_iAttchIndexOrID)
          {
              this.RaiseEvents    = p_bRaiseEvents;
              this.AttachObject   = p_objAttach;

@@ -3,6 +3,7 @@ using System.Data;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Cryptography.Loader;
+using TORTEZA.SysMessagingItems;
 
 namespace PrinoVex.Recovery.Email
 {

@@ -1494,7 +1494,7 @@ namespace PrinoVex.Recovery.Email
         internal ContactItem(long p_msgID, DataRow p_objDataRow, DataTable p_Attachments)
         {
             // This is debug logging only. The text does not affect what the constructor does.
-            Log.Debug("Inside Contact Item Constructor : Going to RetVal");
+            PSTReaderManager.Logger.Debug("Inside Contact Item Constructor : Going to RetVal");
 
             // Defaults have to be set before RetVal, because RetVal only overwrites fields whose
             // columns are present.
@@ -1785,7 +1785,7 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         private bool RetVal(DataRow p_objDataRow)
         {
-            Log.Debug("Inside Contact Item getAllProperties()");
+            PSTReaderManager.Logger.Debug("Inside Contact Item getAllProperties()");
 
             if (p_objDataRow == null)
             {
@@ -2520,7 +2520,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 catch (Exception ex)
                 {
-                    Log.Debug("ERR - " + ex.StackTrace);
+                    PSTReaderManager.Logger.Debug("ERR - " + ex.StackTrace);
                 }
 
             }

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Data;
 using Blocks.Extended;
-using ItemModel.SysMessagingItems;
-using ItemModel.MailExaminerCommon;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.MailExaminerCommon;
 using Blocks.Headers;
 using Cryptography.Loader;
 namespace PrinoVex.Recovery.Email
@@ -1032,7 +1032,7 @@ namespace PrinoVex.Recovery.Email
                         else
                         {
                             TaskItem objRetItem = null;
-                            objRetItem = new TaskItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingTaskMapper(objConvertor); objRetItem = objConvertor.Task;
                             p_GenericObj = objRetItem;
                         }
                         break;
@@ -1060,7 +1060,7 @@ namespace PrinoVex.Recovery.Email
                         else
                         {
                             DistListItem objRetItem = null;
-                            objRetItem = new DistListItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingDistListMapper(objConvertor); objRetItem = objConvertor.DistList;
                             p_GenericObj = objRetItem;
                         }
                         break;
@@ -1121,7 +1121,7 @@ namespace PrinoVex.Recovery.Email
         /// Returns true for a mail with no dates, recipients, sender or attachments, size 0, and
         /// either no body at all or an HTML or RTF body shorter than 20 characters.
         /// </summary>
-        private bool CheckParameters(ItemModel.SysMessagingItems.Mail objRetItem)
+        private bool CheckParameters(TORTEZA.SysMessagingItems.Mail objRetItem)
         {
             bool isBlankMail = false;
 
@@ -1134,7 +1134,7 @@ namespace PrinoVex.Recovery.Email
                    )
                 {
                     // Check for attachment for blank Mail
-                    if (((GenericMessageItem)objRetItem).Attachments == null || ((GenericMessageItem)objRetItem).Attachments.Count == 0)
+                    if (((TORTEZA.SysMessagingItems.GenericMessageItem)objRetItem).Attachments == null || ((TORTEZA.SysMessagingItems.GenericMessageItem)objRetItem).Attachments.Count == 0)
                     {
 
                         // Check for body for blank Mail
@@ -1267,7 +1267,7 @@ namespace PrinoVex.Recovery.Email
                                     )
                                 {
                                     // Check for attachment for blank Mail
-                                    if (((GenericMessageItem)objConvertor.MailItem).Attachments == null || ((GenericMessageItem)objConvertor.MailItem).Attachments.Count == 0)
+                                    if (((TORTEZA.SysMessagingItems.GenericMessageItem)objConvertor.MailItem).Attachments == null || ((TORTEZA.SysMessagingItems.GenericMessageItem)objConvertor.MailItem).Attachments.Count == 0)
                                     {
 
                                         // Check for body for blank Mail
@@ -1362,7 +1362,7 @@ namespace PrinoVex.Recovery.Email
                         else
                         {
                             TaskItem objRetItem = null;
-                            objRetItem = new TaskItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingTaskMapper(objConvertor); objRetItem = objConvertor.Task;
                             p_GenericObj = objRetItem;
                         }
                        
@@ -1392,7 +1392,7 @@ namespace PrinoVex.Recovery.Email
                         else
                         {
                             DistListItem objRetItem = null;
-                            objRetItem = new DistListItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingDistListMapper(objConvertor); objRetItem = objConvertor.DistList;
                             p_GenericObj = objRetItem;
                         }
                         break;

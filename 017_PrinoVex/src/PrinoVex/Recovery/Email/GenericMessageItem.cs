@@ -1,12 +1,10 @@
 using System;
 using System.IO;
 using System.Text;
-using Outlook.File.Pst.Formats.Node;
-using PrinoVex.recovery.OST;
 
 using System.Collections;
 using System.Data;
-using ItemModel.SysMessagingItems;
+using TORTEZA.SysMessagingItems;
 
 namespace PrinoVex.Recovery.Email
 {

@@ -39,7 +39,7 @@ namespace PrinoVex.Recovery.Email
         /// No. Of Dictionary in an array
         /// </summary>
         internal static int g_iNoOfDicts;
-        private PrinoVexDictEnum<TKey, TValue> m_SysIEnum;
+        private MultiDictionaryEnumerators.ChainedDictionaryEnumerator<TKey, TValue> m_SysIEnum;
 
         /// <summary>
         /// Creates only the first inner dictionary, and later ones are created as each earlier one
@@ -61,7 +61,7 @@ namespace PrinoVex.Recovery.Email
                 g_iNoOfDicts = 5;
             m_DictArrList = new Dictionary<TKey, TValue>[g_iNoOfDicts];
             m_DictArrList[0] = new Dictionary<TKey, TValue>();
-            m_SysIEnum = new PrinoVexDictEnum<TKey, TValue>(m_DictArrList);
+            m_SysIEnum = new MultiDictionaryEnumerators.ChainedDictionaryEnumerator<TKey, TValue>(m_DictArrList);
             if (null == lockObject)
                 lockObject = new object();
         }
@@ -165,7 +165,7 @@ namespace PrinoVex.Recovery.Email
         /// Returns the same shared enumerator each time after resetting it, so two enumerations
         /// running at once disturb each other.
         /// </summary>
-        public PrinoVexDictEnum<TKey, TValue> GetEnumerator()
+        public MultiDictionaryEnumerators.ChainedDictionaryEnumerator<TKey, TValue> GetEnumerator()
         {
             if (null != m_SysIEnum)
                 m_SysIEnum.Reset();
@@ -197,7 +197,7 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                m_SysIEnum.Clear();
+                m_SysIEnum.ClearAll();
                 // The total is reset here, but m_iCount is not, so later adds continue in the slot
                 // that was in use.
                 m_iTotalCount = 0;
@@ -214,7 +214,7 @@ namespace PrinoVex.Recovery.Email
             bool Ret = default(bool);
             try
             {
-                Ret = m_SysIEnum.Remove(key);
+                Ret = m_SysIEnum.Remove2(key);
                 // The guard stops the total from going below zero.
                 if (Ret && (m_iTotalCount > 0))
                     --this.m_iTotalCount;
@@ -249,7 +249,7 @@ namespace PrinoVex.Recovery.Email
                 // enumeration affects what gets written.
                 while (m_SysIEnum.MoveNext())
                 {
-                    objDict.Add(m_SysIEnum.m_CurrentElement.Key, m_SysIEnum.m_CurrentElement.Value);
+                    objDict.Add(m_SysIEnum.currentPair.Key, m_SysIEnum.currentPair.Value);
                     if (objDict.Count == m_iBufDictSize)
                     {
                         p_binForm.Serialize(p_fileStream, objDict);

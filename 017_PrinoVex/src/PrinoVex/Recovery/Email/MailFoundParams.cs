@@ -1,6 +1,6 @@
 using System;
-using ItemModel.SysMessagingItems;
-using ItemModel.MailExaminerCommon;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.MailExaminerCommon;
 
 namespace PrinoVex.Recovery.Email
 {
@@ -11,7 +11,7 @@ namespace PrinoVex.Recovery.Email
     public class MailFoundParams
     {
         internal bool         RaiseEvents;
-        internal ItemModel.SysMessagingItems.Mail Message;
+        internal TORTEZA.SysMessagingItems.Mail Message;
         internal long         FolderId;
 
         internal int          FolderType;
@@ -20,7 +20,7 @@ namespace PrinoVex.Recovery.Email
         internal int          MessageCount;
 
         internal string ParentEntryId;
-        internal ItemModel.SysMessagingItems.Attachment Attachment;
+        internal TORTEZA.SysMessagingItems.Attachment Attachment;
         internal GenericItemID ItemId;
         internal EmailItem Email;
         internal bool HasMatch;
@@ -29,11 +29,11 @@ namespace PrinoVex.Recovery.Email
         internal MailItemType ItemType;
 
         internal object Context;
-        internal AppointmentItem Appointment;
-        internal ContactItem Contact;
+        internal TORTEZA.SysMessagingItems.AppointmentItem Appointment;
+        internal TORTEZA.SysMessagingItems.ContactItem Contact;
         internal TaskItem Task;
-        internal NoteItem Note;
-        internal JournalItem Journal;
+        internal TORTEZA.SysMessagingItems.NoteItem Note;
+        internal TORTEZA.SysMessagingItems.JournalItem Journal;
         internal DistListItem DistList;
 
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using System.Data;
-using PrinoVex.Recovery.MessagingItems;
-using PrinoVex.OST2012Item;
 using PrinoVex.Recovery.Email;
 
 namespace PrinoVex.Recovery.Email

@@ -1,7 +1,7 @@
 using Cryptography.Loader;
-using ItemModel.MailExaminerCommon;
-using ItemModel.Reader;
-using ItemModel.Reader.Reader2;
+using TORTEZA.MailExaminerCommon;
+using TORTEZA.Reader;
+using TORTEZA.Reader.Reader2;
 using log4net;
 using System;
 using System.IO;
@@ -13,7 +13,7 @@ namespace PrinoVex.Recovery.Email
     /// previously saved reader state. Every entry point catches and logs exceptions and returns
     /// null instead of throwing.
     /// </summary>
-    public class OSTReaderFactory : ItemModel.Reader.Reader2.IReaderFactory2
+    public class OSTReaderFactory : TORTEZA.Reader.Reader2.IReaderFactory2
     {
         public static ILog m_objLogFile = LogManager.GetLogger(CryptoLoader.DecodeResourceString(12824));
         internal bool IsEnabled;
@@ -27,10 +27,10 @@ namespace PrinoVex.Recovery.Email
         /// <param name="p_strDestFolderPath">Destination path where the temperary stroage happens</param>
         /// <param name="p_strkey">Licencing key</param>
         /// <returns> IReader </returns>
-        public override ItemModel.Reader.IReader CreateInstance(string p_strPath, string p_strFileType
+        public override TORTEZA.Reader.IReader CreateInstance(string p_strPath, string p_strFileType
                                                          , string p_strDestFolderPath, string p_strkey )
         {
-            ItemModel.Reader.IReader objIReader = null;
+            TORTEZA.Reader.IReader objIReader = null;
             // Every entry point sets this flag, and GenerateInstance passes it on to CreateReader.
             IsEnabled = true;
             PSTReaderManager objReader = null;
@@ -69,9 +69,9 @@ namespace PrinoVex.Recovery.Email
         /// <param name="p_strDestFolderPath">Destination path where the temperary storage stores.</param>
         /// <param name="p_strkey">Licencing key.</param>
         /// <returns> IReader </returns>
-        public override ItemModel.Reader.IReader CreateInstance(string p_strPath, string p_strDestFolderPath, string p_strkey)
+        public override TORTEZA.Reader.IReader CreateInstance(string p_strPath, string p_strDestFolderPath, string p_strkey)
         {
-            ItemModel.Reader.IReader objIReader = null;
+            TORTEZA.Reader.IReader objIReader = null;
             IsEnabled = true;
             PSTReaderManager objReader = null;
             GenerateInstanceParams objParams= null;
@@ -107,9 +107,9 @@ namespace PrinoVex.Recovery.Email
         /// <param name="p_objDeSerialiseParams">The p_obj de serialise parameters.</param>
         /// <param name="p_strkey">Licencing key.</param>
         /// <returns> IReader </returns>
-        public override ItemModel.Reader.IReader CreateInstance(DeSerialiseParams p_objDeSerialiseParams, string p_strkey)
+        public override TORTEZA.Reader.IReader CreateInstance(DeSerialiseParams p_objDeSerialiseParams, string p_strkey)
         {
-            ItemModel.Reader.IReader objIReader = null;
+            TORTEZA.Reader.IReader objIReader = null;
             PSTReaderManager objReader = null;
             GenerateInstanceParams objParams = null;
 
@@ -142,7 +142,7 @@ namespace PrinoVex.Recovery.Email
             return objIReader;
         }
 
-        public override ItemModel.Reader.Reader2.IReader2 CreateInstance(CreateParam p_objCreateInstanceParams, string p_strkey)
+        public override TORTEZA.Reader.Reader2.IReader2 CreateInstance(CreateParam p_objCreateInstanceParams, string p_strkey)
         {
             IReader2 objIReader=null;
             IsEnabled = true;

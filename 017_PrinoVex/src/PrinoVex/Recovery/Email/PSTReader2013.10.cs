@@ -2,15 +2,13 @@ using System;
 using log4net;
 using Cryptography.Loader;
 using System.Runtime.CompilerServices;
-using ST_RecoveryLibrary;
 namespace PrinoVex.Recovery.Email
 {
     /// <summary>
     /// Marked serializable so instances can pass through .NET serialization together with whatever
     /// PSTReaderManager state they inherit.
     /// </summary>
-    [Serializable]
-    public class PSTReader2013 : PSTReaderManager
+    public partial class PSTReader2013 : PSTReaderManager
     {
         /// <summary>
         /// Inlining is turned off, so this method keeps its own frame in call stacks, including the

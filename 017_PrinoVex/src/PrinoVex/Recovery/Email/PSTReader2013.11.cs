@@ -29,9 +29,9 @@ System.IO.Stream stream = null;
          System.IO.BinaryReader reader = null;
   try
 {
-var outOfRange = index < 0 || index >= fileIndex.Blocks.Count;
+var outOfRange = index < 0 || index >= fileIndex.DataBlocks.Count;
 if( outOfRange )return false ;
-data = (byte[])fileIndex.Blocks[ index ] ;
+data = (byte[])fileIndex.DataBlocks[ index ] ;
 stream = new MemoryStream( data ) ;
 reader = new BinaryReader( stream ) ;
 bool tooShort = data != null && data.Length < 8;
@@ -107,7 +107,7 @@ fileIndex.PageSize = userRoot ;
 // entry whose offset holds the table header.
 SplitItemId( fileIndex.PageSize, ref blockIndex, ref itemIndex );
 var blockValid = blockIndex >= 0 ;
-var blockInRange = blockValid && blockIndex < fileIndex.Blocks.Count ;
+var blockInRange = blockValid && blockIndex < fileIndex.DataBlocks.Count ;
 if( blockInRange )
 {
 var itemValid = itemIndex >= 0 ;
@@ -115,7 +115,7 @@ var itemInRange = itemValid && itemIndex < range.Children.Count ;
 if( itemInRange )
 {
 stream.Position = (int)range.Children[ itemIndex ];
-fileIndex.PrimaryFlags.Signature = reader.ReadByte() ;
+fileIndex.PrimaryFlags.Type = reader.ReadByte() ;
 fileIndex.PrimaryFlags.KeySize = reader.ReadByte() ;
 fileIndex.PrimaryFlags.EntrySize = reader.ReadByte() ;
 fileIndex.PrimaryFlags.IndexLevels = reader.ReadByte() ;
@@ -124,7 +124,7 @@ fileIndex.PrimaryFlags.RootId =  reader.ReadInt32() ;
 }
 // Checked even when the user root points outside Blocks or the map, so a header left unset from an
 // earlier page decides the result in that case.
-var badSignature = fileIndex.PrimaryFlags.Signature != 0xB5 ;
+var badSignature = fileIndex.PrimaryFlags.Type != 0xB5 ;
 if( badSignature )return false ;
 SplitItemId( fileIndex.PrimaryFlags.RootId, ref blockIndex, ref itemIndex );
 fileIndex.Depth = blockIndex ;
@@ -140,7 +140,7 @@ extraBlock = 0 ;
 extraItem = 0 ;
 SplitItemId( userRoot , ref extraBlock, ref extraItem );
 }
-  fileIndex.Ranges.Add( range );
+  fileIndex.BlockMaps.Add( range );
 return true ;
 }
 catch( Exception x )
@@ -163,7 +163,7 @@ try
 {
 var failed = !ReadBlockData( blockType, record, ref data );
 if( failed )return false ;
-fileIndex.Blocks.Add( data ) ;
+fileIndex.DataBlocks.Add( data ) ;
 return true ;
 }
 catch( Exception x )

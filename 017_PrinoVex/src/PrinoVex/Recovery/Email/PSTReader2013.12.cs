@@ -98,7 +98,7 @@ namespace PrinoVex.Recovery.Email
         {
             // ItemCount only decides whether the node is read at all. All 169 slots (169 * 24 =
             // 4056 bytes) are always consumed so the reader ends after the entries.
-            if (null == p_binReader || p_INode.ItemCount < 0 || p_INode.ItemCount > 169)
+            if (null == p_binReader || p_INode.EntryCount < 0 || p_INode.EntryCount > 169)
             {
                 Logger.Fatal("Error :  + Invalid Node Details Passed to read Leaf Node!");
                 return false;
@@ -210,10 +210,10 @@ namespace PrinoVex.Recovery.Email
                 int count = 1;
 
                 long lngOffset = objMarker.Position;
-                PSTObjectInfo _objParam = null;
+                ChunkWorkItem _objParam = null;
                 List<System.Threading.ManualResetEvent> WaitPool = new List<System.Threading.ManualResetEvent>();
-                PSTObjectInfo pstParamObj;
-                List<PSTObjectInfo> objectPool = new List<PSTObjectInfo>();
+                ChunkWorkItem pstParamObj;
+                List<ChunkWorkItem> objectPool = new List<ChunkWorkItem>();
                 System.Threading.ManualResetEvent doneEvent = null;
 
                 int totalProc = 1;
@@ -269,7 +269,7 @@ namespace PrinoVex.Recovery.Email
                             }
                         }
                         doneEvent = new System.Threading.ManualResetEvent(false);
-                        _objParam = new PSTObjectInfo(objMarker, bytData, idx, count, lngOffset, doneEvent);
+                        _objParam = new ChunkWorkItem(objMarker, bytData, idx, count, lngOffset, doneEvent);
                         WaitPool.Add(doneEvent);
                         objectPool.Add(_objParam);
                         System.Threading.ThreadPool.QueueUserWorkItem(
@@ -278,7 +278,7 @@ namespace PrinoVex.Recovery.Email
                     else
                     {
                         // When the pool is full, wait for any worker to finish. Its event and
-                        // PSTObjectInfo are then refilled, so no new buffer is allocated.
+                        // ChunkWorkItem are then refilled, so no new buffer is allocated.
                         System.Threading.WaitHandle[] waits = WaitPool.ToArray();
                         //Waiting for any one thread to complete
                         int availThreadIndex = System.Threading.WaitHandle.WaitAny(waits);
@@ -413,7 +413,7 @@ namespace PrinoVex.Recovery.Email
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ProcessScanBuffer(Object o)
         {            
-            PSTObjectInfo p_objPSTObjectInfo = (PSTObjectInfo)o;
+            ChunkWorkItem p_objPSTObjectInfo = (ChunkWorkItem)o;
             FileState objMarker = p_objPSTObjectInfo.Source;
             byte[] buffer = p_objPSTObjectInfo.Buffer;
 
@@ -501,7 +501,7 @@ namespace PrinoVex.Recovery.Email
                                     if (getStreamOnBufBoundary(
                                         lngCurrentOffset, MAX_BLOCK_SIZE, out objectStream, out objectReader, out p_bytBuffer))
                                     {
-                                        readIndexNonLeaf(ref objectReader, lngCurrentOffset);
+                                        ScanDescLeafTrailer(ref objectReader, lngCurrentOffset);
 
                                         // The boundary stream is closed at once because a new one
                                         // is opened for each match.
@@ -513,7 +513,7 @@ namespace PrinoVex.Recovery.Email
                                     }
                                 }
                                 else
-                                    readIndexNonLeaf(ref br, lngCurrentOffset);
+                                    ScanDescLeafTrailer(ref br, lngCurrentOffset);
                                 break;
                         }
 
@@ -636,7 +636,7 @@ namespace PrinoVex.Recovery.Email
             finally
             {
                 // The done event is set before the readers are closed. The dispatcher can then
-                // reuse this PSTObjectInfo as soon as the scan ends.
+                // reuse this ChunkWorkItem as soon as the scan ends.
                 if (p_objPSTObjectInfo.DoneEvent != null)
                     p_objPSTObjectInfo.DoneEvent.Set();
                 if (br != null)
@@ -880,7 +880,7 @@ namespace PrinoVex.Recovery.Email
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ProcessScanBufferExtended(Object o)
         {
-            PSTObjectInfo p_objPSTObjectInfo = (PSTObjectInfo)o;
+            ChunkWorkItem p_objPSTObjectInfo = (ChunkWorkItem)o;
             byte[] buffer = p_objPSTObjectInfo.Buffer;
 
             int increment = p_objPSTObjectInfo.StartOffset;
@@ -955,7 +955,7 @@ namespace PrinoVex.Recovery.Email
                                     if (getStreamOnBufBoundary(
                                         lngCurrentOffset, MAX_BLOCK_SIZE, out objectStream, out objectReader, out p_bytBuffer))
                                     {
-                                        readIndexNonLeaf(ref objectReader, lngCurrentOffset);
+                                        ScanDescLeafTrailer(ref objectReader, lngCurrentOffset);
 
                                         objectStream.Close();
                                         objectReader.Close();
@@ -965,7 +965,7 @@ namespace PrinoVex.Recovery.Email
                                     }
                                 }
                                 else
-                                    readIndexNonLeaf(ref br, lngCurrentOffset);
+                                    ScanDescLeafTrailer(ref br, lngCurrentOffset);
                                 break;
                         }
 

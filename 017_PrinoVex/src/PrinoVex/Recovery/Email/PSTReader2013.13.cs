@@ -42,10 +42,10 @@ namespace PrinoVex.Recovery.Email
                 {
                     byte[] cBuffer;
 
-                    e0LX597e9tcSildWZG.ScanChunk tObj = null;
+                    e0LX597e9tcSildWZG.ChunkWorkItem tObj = null;
                     List<ManualResetEvent> tList = new List<ManualResetEvent>();
-                    e0LX597e9tcSildWZG.ScanChunk tObj2;
-                    List<e0LX597e9tcSildWZG.ScanChunk> tObjList = new List<e0LX597e9tcSildWZG.ScanChunk>();
+                    e0LX597e9tcSildWZG.ChunkWorkItem tObj2;
+                    List<e0LX597e9tcSildWZG.ChunkWorkItem> tObjList = new List<e0LX597e9tcSildWZG.ChunkWorkItem>();
                     ManualResetEvent tRE = null;
 
                     // No more than two chunks are in flight at once. The third read waits until a
@@ -99,7 +99,7 @@ namespace PrinoVex.Recovery.Email
                             }
 
                             tRE = new ManualResetEvent(false);
-                            tObj = new e0LX597e9tcSildWZG.ScanChunk(cBuffer, isEncrypt, decryptSize, k, tRE);
+                            tObj = new e0LX597e9tcSildWZG.ChunkWorkItem(cBuffer, isEncrypt, decryptSize, k, tRE);
                             tList.Add(tRE);
                             tObjList.Add(tObj);
                             ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessScanBufferExtended), tObj);
@@ -443,8 +443,8 @@ namespace PrinoVex.Recovery.Email
 
                     m_bth.DataBlocks.Add(cBuffer);
 
-                    m_bth.HeapEntries = new ArrayList();
-                    if (!ParseHeapHeader(0, ref m_bth))
+                    m_bth.BlockMaps = new ArrayList();
+                    if (!ReadHeapPage(0, ref m_bth))
                         return false;
 
                     // Records are read only when bytes 2 and 3 of the decrypted block are 236 and
@@ -486,11 +486,11 @@ namespace PrinoVex.Recovery.Email
                 {
                     // ReadDataBlocks is called with mode 1 for a single data block. ReadBlockType2
                     // uses mode 2 for several blocks.
-                    if (!ReadDataBlocks(1, pBBT, ref m_bth))
+                    if (!AddBlockData(1, pBBT, ref m_bth))
                         return false;
 
-                    m_bth.HeapEntries = new ArrayList();
-                    if (!ParseHeapHeader(0, ref m_bth))
+                    m_bth.BlockMaps = new ArrayList();
+                    if (!ReadHeapPage(0, ref m_bth))
                         return false;
 
                     if (!ReadRecordList(ref isEncrypt, ref m_bth))
@@ -533,8 +533,8 @@ namespace PrinoVex.Recovery.Email
 
                     m_bth.DataBlocks.Add(cBuffer);
 
-                    m_bth.HeapEntries = new ArrayList();
-                    if (!ParseHeapHeader(0, ref m_bth))
+                    m_bth.BlockMaps = new ArrayList();
+                    if (!ReadHeapPage(0, ref m_bth))
                         return false;
 
                     if (236 == cBuffer[2] && 188 == cBuffer[3])
@@ -570,11 +570,11 @@ namespace PrinoVex.Recovery.Email
 
                 m_bth.DataBlocks = new ArrayList();
                 {
-                    if (!ReadDataBlocks(2, pBBT, ref m_bth))
+                    if (!AddBlockData(2, pBBT, ref m_bth))
                         return false;
 
-                    m_bth.HeapEntries = new ArrayList();
-                    if (!ParseHeapHeader(0, ref m_bth))
+                    m_bth.BlockMaps = new ArrayList();
+                    if (!ReadHeapPage(0, ref m_bth))
                         return false;
 
                     if (!ReadRecordList(ref isEncrypt, ref m_bth))
@@ -872,7 +872,7 @@ namespace PrinoVex.Recovery.Email
                         string fullPath = null;
                         // Paths that already start with the root name are kept. All others are
                         // replaced by the full path built from the folder array.
-                        if (m_FolderObj[ij].AbsolutePath != null && !m_FolderObj[ij].AbsolutePath.StartsWith(CryptoLoader.DecodeResourceString(20130)) && TryGetFullPath(m_FolderObj[ij], out fullPath, m_FolderObj))
+                        if (m_FolderObj[ij].AbsolutePath != null && !m_FolderObj[ij].AbsolutePath.StartsWith(CryptoLoader.DecodeResourceString(20130)) && checkIfSubFolder(m_FolderObj[ij], out fullPath, m_FolderObj))
                             m_FolderObj[ij].SetAbsolutePath(fullPath);
                     }
                 }

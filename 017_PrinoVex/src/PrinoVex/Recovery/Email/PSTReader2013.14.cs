@@ -153,7 +153,7 @@ namespace PrinoVex.Recovery.Email
                 // Every per-file cache is replaced with a new empty one so nothing found in a
                 // previously opened file is visible to the next.
                 DescriptorNodeOffsets = new List<long>();
-                m_BrokenBTPageOffsetList = new List<long>();
+                IndexNodeOffsets = new List<long>();
                 extraIds = new List<long>();
                 m_dTblFolders = new DataTable();
                 hasMessages = false;

@@ -363,7 +363,7 @@ namespace PrinoVex.Recovery.Email
                         // Points just past the 16 trailer bytes starting at 4056, that is page
                         // offset + 4072.
                         long start = p_root.ThirdValue + pos + 16;
-                        blnRetVal = ReadLeafEntries(bin, start, l_rtT0.Length, m_cLevel, l_rtT0.Flags);
+                        blnRetVal = ReadDescLeafPage(bin, start, l_rtT0.Length, m_cLevel, l_rtT0.Flags);
                     }
                     else
                     {

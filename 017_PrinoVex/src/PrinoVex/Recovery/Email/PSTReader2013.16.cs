@@ -2,7 +2,7 @@ namespace PrinoVex.Recovery.Email
 {
     using Blocks.Extended;
     using Cryptography.Loader;
-    using ItemModel.SysMessagingItems;
+    using TORTEZA.SysMessagingItems;
     using Pst.Index;
     using PstBlocks;
     using PstIndex;
@@ -126,7 +126,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     success = false;
                 }
-                ScanSourceStream(SourceStream);
+                ProcessSourceStream(SourceStream);
                 if (PSTReaderManager.IsCancelled)
                 {
                     return false;
@@ -250,7 +250,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal override bool GetAttachment(int p_iAttachmentIndex, ExtendedBlockHeader p_DescLeafNode, out Attachment p_objAttach)
+        internal override bool GetAttachment(int p_iAttachmentIndex, ExtendedBlockHeader p_DescLeafNode, out TORTEZA.SysMessagingItems.Attachment p_objAttach)
         {
             p_objAttach = null;
             byte[] data = null;

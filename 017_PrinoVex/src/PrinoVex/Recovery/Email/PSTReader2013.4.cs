@@ -17,11 +17,9 @@ using Blocks.Extended;
 using PstIndex;
 using PstBlocks;
 using Records.ItemRecord;
-using PrinoVex.Reader2Helper;
 
 namespace PrinoVex.Recovery.Email
 {
-    [Serializable]
     public partial class PSTReader2013 : PSTReaderManager
     {
         #region DataTable By ItemID
@@ -803,10 +801,10 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                index.TableHeaders = new ArrayList();
-                if (!ReadTableHeader(10, record, ref index)) return false;
-                index.TableRows = new ArrayList();
-                if (!ReadTableRows(0, ref index)) return false;
+                index.DataBlocks = new ArrayList();
+                if (!AddBlockData(10, record, ref index)) return false;
+                index.BlockMaps = new ArrayList();
+                if (!ReadHeapPage(0, ref index)) return false;
                 return true;
             }
             catch (Exception ex)
@@ -822,10 +820,10 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                index.TableHeaders = new ArrayList();
-                if (!ReadTableHeader(9, record, ref index)) return false;
-                index.TableRows = new ArrayList();
-                if (!ReadTableRows(0, ref index)) return false;
+                index.DataBlocks = new ArrayList();
+                if (!AddBlockData(9, record, ref index)) return false;
+                index.BlockMaps = new ArrayList();
+                if (!ReadHeapPage(0, ref index)) return false;
                 return true;
             }
             catch (Exception ex)
@@ -841,10 +839,10 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                index.TableHeaders = new ArrayList();
-                if (!ReadTableHeader(8, record, ref index)) return false;
-                index.TableRows = new ArrayList();
-                if (!ReadTableRows(0, ref index)) return false;
+                index.DataBlocks = new ArrayList();
+                if (!AddBlockData(8, record, ref index)) return false;
+                index.BlockMaps = new ArrayList();
+                if (!ReadHeapPage(0, ref index)) return false;
                 return true;
             }
             catch (Exception ex)
@@ -860,12 +858,12 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                index.TableHeaders = new ArrayList();
+                index.DataBlocks = new ArrayList();
                 // Every table loader reads a header with its own type code and then the rows. The
                 // root table reads a record list as well, and any failing step aborts the load.
-                if (!ReadTableHeader(0, record, ref index)) return false;
-                index.TableRows = new ArrayList();
-                if (!ReadTableRows(0, ref index)) return false;
+                if (!AddBlockData(0, record, ref index)) return false;
+                index.BlockMaps = new ArrayList();
+                if (!ReadHeapPage(0, ref index)) return false;
                 if (!ReadRecordList(ref blockType, ref index)) return false;
                 return true;
             }

@@ -1,22 +1,22 @@
 using System;
 using System.IO;
 using System.Collections;
-using PrinoVex.Recovery.Email.Blocks.Extended;
+using Blocks.Extended;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using System.Data;
 using System.Collections.Generic;
-using PrinoVex.Recovery.Email.Pst.Index;
-using PrinoVex.Recovery.Email.PstIndex;
-using PrinoVex.Recovery.Email.PstProperties;
-using PrinoVex.Recovery.Email.PstBlocks;
+using Pst.Index;
+using PstIndex;
+using PstProperties;
+using PstBlocks;
 
 namespace PrinoVex.Recovery.Email
 {
     public partial class PSTReader2013 : PSTReaderManager
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool TryParseContainer(ref byte[] data, ref int format, ref BlockLocation location, ref ItemSet items)
+        private bool TryParseContainer(ref byte[] data, ref int format, ref ExtendedRecord location, ref PstFileIndex items)
         {
             if (data == null || data.Length == 0)
                 return false;
@@ -27,9 +27,9 @@ namespace PrinoVex.Recovery.Email
                 // because the heap parser reads block 0 from this list.
                 items.DataBlocks = new ArrayList();
                 items.DataBlocks.Add(data);
-                items.HeapEntries = new ArrayList();
+                items.BlockMaps = new ArrayList();
 
-                if (!ParseHeapBlock(0, ref items))
+                if (!ReadHeapPage(0, ref items))
                     return false;
 
                 // Bytes 2 and 3, 0xEC then 0xBC, are the same marker that DetectFormat reads as
@@ -51,7 +51,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal bool DetectFormat(ref byte[] data, ref int format, ref BlockLocation location, out byte[] decompressed)
+        internal bool DetectFormat(ref byte[] data, ref int format, ref ExtendedRecord location, out byte[] decompressed)
         {
             bool found = false;
             decompressed = null;
@@ -179,7 +179,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool LoadItemTable(ref int objectType, ref BlockLocation location, ref ItemSet items)
+        private bool LoadItemTable(ref int objectType, ref ExtendedRecord location, ref PstFileIndex items)
         {
             byte[] data = null;
             MemoryStream mStream = null;
@@ -194,7 +194,7 @@ namespace PrinoVex.Recovery.Email
 
                 mStream = new MemoryStream(data);
                 bReader = new BinaryReader(mStream);
-                items.OwnedBlobIndex = new Dictionary<long, ItemSet.OwnedBlob>();
+                items.OwnedBlobIndex = new Dictionary<long, PstFileIndex.OwnedBlob>();
 
                 // When the block's header does not validate, each child is tried in turn. The
                 // first child that validates supplies the bytes read below.
@@ -214,7 +214,7 @@ namespace PrinoVex.Recovery.Email
                                 mStream.Close();
                                 mStream = null;
                             }
-                            BlockLocation tmpRcd = (BlockLocation)location.Children[j];
+                            ExtendedRecord tmpRcd = (ExtendedRecord)location.Children[j];
                             ReadData(tmpRcd.Offset2, tmpRcd.Kind, out data);
                             mStream = new MemoryStream(data);
                             bReader = new BinaryReader(mStream);
@@ -267,7 +267,7 @@ namespace PrinoVex.Recovery.Email
                 if (null != items.Notes)
                 {
 
-                    foreach (NodeDescriptor it in items.Notes)
+                    foreach (LongQuad it in items.Notes)
                     {
                         nodeType = 0;
                         // The node type is the low five bits of the node's End value. For example,
@@ -283,13 +283,13 @@ namespace PrinoVex.Recovery.Email
                             BuildDataTable(objectType, it, out items.MessageTable);
                         else if (4 == nodeType)
                         {
-                            FolderInfo recipients = new FolderInfo();
+                            ExtendedBlockHeader recipients = new ExtendedBlockHeader();
                             recipients.Checksum = it.End;
                             recipients.FirstId = it.Step;
                             recipients.LastId = it.Limit;
 
                             if (null == items.BlockIndex)
-                                items.BlockIndex = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                                items.BlockIndex = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
 
                             // The entry is keyed by TotalBytes, which is the same for every type-4
                             // node in this set. A second type-4 node therefore makes Add throw,
@@ -306,8 +306,8 @@ namespace PrinoVex.Recovery.Email
                                 11 == items.Checksum || 12 == items.Checksum)
                                 msgobjtype = items.Checksum;
 
-                            ItemSet tmpztnew = null;
-                            tmpztnew = new ItemSet();
+                            PstFileIndex tmpztnew = null;
+                            tmpztnew = new PstFileIndex();
 
                             ProcessFolderItem(msgobjtype, ref items, it, ref tmpztnew);
 
@@ -315,13 +315,13 @@ namespace PrinoVex.Recovery.Email
                             {
 
                                 if (null == items.BlockIndex)
-                                    items.BlockIndex = new Dictionary<long, FolderInfo>();
+                                    items.BlockIndex = new Dictionary<long, ExtendedBlockHeader>();
 
                                 // Entries collected by the child are merged in without overwriting
                                 // keys that already exist here, so the first entry for a key wins.
-                                foreach (KeyValuePair<long, FolderInfo> kvPRcp in tmpztnew.BlockIndex)
+                                foreach (KeyValuePair<long, ExtendedBlockHeader> kvPRcp in tmpztnew.BlockIndex)
                                 {
-                                    FolderInfo tmpValue = null;
+                                    ExtendedBlockHeader tmpValue = null;
                                     if (!items.BlockIndex.TryGetValue(kvPRcp.Key, out tmpValue))
                                         items.BlockIndex.Add(kvPRcp.Key, kvPRcp.Value);
                                 }
@@ -336,9 +336,9 @@ namespace PrinoVex.Recovery.Email
 
                 if (null != items.OwnedBlobIndex)
                 {
-                    foreach (KeyValuePair<long, ItemSet.OwnedBlob> tmpValue in items.OwnedBlobIndex)
+                    foreach (KeyValuePair<long, PstFileIndex.OwnedBlob> tmpValue in items.OwnedBlobIndex)
                     {
-                        ItemSet.OwnedBlob blob = tmpValue.Value;
+                        PstFileIndex.OwnedBlob blob = tmpValue.Value;
                         // Only owned blobs whose key has a low-five-bit type of 5 or 9 become
                         // attachment rows. Every row also needs an owner set.
                         if ((5 == (tmpValue.Key & 0x1F) ||
@@ -346,13 +346,13 @@ namespace PrinoVex.Recovery.Email
                             null != blob.Owner)
                         {
 
-                            ItemSet owner = blob.Owner;
+                            PstFileIndex owner = blob.Owner;
                             string rawValue = System.String.Empty;
                             string stringValue = System.String.Empty;
                             object itemValue = new object();
                             DataRow row = items.AttachmentTable.NewRow();
                             DataColumn column = new DataColumn();
-                            ItemSet.ItemProperty property = new ItemSet.ItemProperty();
+                            PstFileIndex.RecordLayout property = new PstFileIndex.RecordLayout();
 
                             column = new DataColumn();
                             row = items.AttachmentTable.NewRow();
@@ -369,7 +369,7 @@ namespace PrinoVex.Recovery.Email
                                     {
                                         stringValue = System.String.Empty;
                                         rawValue = System.String.Empty;
-                                        property = (ItemSet.ItemProperty)entry;
+                                        property = (PstFileIndex.RecordLayout)entry;
                                         // The column name is built from the property's Height and
                                         // Depth, each formatted the same way and joined by a fixed
                                         // separator. Two properties with the same pair therefore
@@ -407,7 +407,7 @@ namespace PrinoVex.Recovery.Email
                                                 // misses.
                                                 if (1 == scanMode) SearchRecord(subnodeid, attachmentTree);
 
-                                                ItemSet.OwnedBlob ownedBlob;
+                                                PstFileIndex.OwnedBlob ownedBlob;
 
                                                 if (null != owner.OwnedBlobIndex && owner.OwnedBlobIndex.TryGetValue(subnodeid, out ownedBlob))
                                                 {
@@ -477,14 +477,14 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ProcessFolderItem(int msgobjtype, ref ItemSet parentItems, NodeDescriptor node,
-            ref ItemSet childItems)
+        private bool ProcessFolderItem(int msgobjtype, ref PstFileIndex parentItems, LongQuad node,
+            ref PstFileIndex childItems)
         {
-            BlockDescriptor recordBlock, messageBlock;
+            RecordBase recordBlock, messageBlock;
             bool returnresult = false;
 
             if (null == childItems)
-                childItems = new ItemSet();
+                childItems = new PstFileIndex();
 
             try
             {
@@ -494,7 +494,7 @@ namespace PrinoVex.Recovery.Email
 
                 if (node.Step > 0 && TryGetPageBlock(node.Step, out recordBlock))
                 {
-                    BlockLocation tmpRcd = new BlockLocation(recordBlock, node.Step);
+                    ExtendedRecord tmpRcd = new ExtendedRecord(recordBlock, node.Step);
                     tmpRcd.BlockId = node.Step;
                     // TotalBytes is set to the node's End before decoding, so anything the decode
                     // keys by TotalBytes is filed under this node.
@@ -593,13 +593,13 @@ namespace PrinoVex.Recovery.Email
                 // Limit block. A skipped item is still registered below, but with no table data.
                 if (returnresult && node.Limit > 0 && TryGetPageBlock(node.Limit, out messageBlock))
                 {
-                    BlockLocation tmpRcd = new BlockLocation(messageBlock, node.Limit);
+                    ExtendedRecord tmpRcd = new ExtendedRecord(messageBlock, node.Limit);
                     childItems.TotalBytes = node.End;
                     if (!LoadItemTable(ref msgobjtype, ref tmpRcd, ref childItems))
                         return false;
                 }
 
-                ItemSet.OwnedBlob ownedBlob = new ItemSet.OwnedBlob();
+                PstFileIndex.OwnedBlob ownedBlob = new PstFileIndex.OwnedBlob();
                 ownedBlob.Owner = childItems;
 
                 // Entries are keyed by the node's End value. A duplicate End makes Add throw, the
@@ -638,7 +638,7 @@ namespace PrinoVex.Recovery.Email
                 count = (bReader.ReadInt16() & 0xffff);
                 nextId = bReader.ReadUInt32();
 
-                BlockDescriptor tmpRcd = null;
+                RecordBase tmpRcd = null;
                 // The loop stops at the stated count or when fewer than 8 bytes remain, whichever
                 // comes first. A truncated block therefore yields fewer entries without throwing.
                 for (j = 0; j < count && (mStream.Position + 8 <= mStream.Length); j++)
@@ -646,7 +646,7 @@ namespace PrinoVex.Recovery.Email
                     try
                     {
                         blockId = 0;
-                        tmpRcd = new BlockDescriptor();
+                        tmpRcd = new RecordBase();
                         blockId = bReader.ReadInt64();
                         // The lowest bit of each 64-bit id is cleared before lookup, so ids that
                         // differ only in that bit resolve to the same block.
@@ -654,7 +654,7 @@ namespace PrinoVex.Recovery.Email
                         if (1 == scanMode) SearchRecord(blockId, attachmentTree);
                         if (blockId > 0 && TryGetPageBlock(blockId, out tmpRcd))
                         {
-                            BlockLocation tmpRec = new BlockLocation(tmpRcd, blockId);
+                            ExtendedRecord tmpRec = new ExtendedRecord(tmpRcd, blockId);
 
                             int temp = 0;
                             // Blocks whose first word on disk matches the marker are sized from
@@ -773,21 +773,21 @@ namespace PrinoVex.Recovery.Email
                 // The caller's list is always replaced with a new one, so entries from earlier
                 // calls are not kept.
                 list = new ArrayList();
-                BlockDescriptor tmpRcd = null;
+                RecordBase tmpRcd = null;
 
                 // Unlike the descriptor list, the first id that fails to resolve stops the loop.
                 // Result is then false because the list is shorter than the count.
                 for (j = 0; j < count && (mStream.Position + 8 <= mStream.Length); j++)
                 {
                     blockId = 0;
-                    tmpRcd = new BlockLocation();
+                    tmpRcd = new ExtendedRecord();
                     blockId = bReader.ReadInt64();
                     blockId = blockId & (0x7FFFFFFFFFFFFFFE);
                     if (1 == scanMode) SearchRecord(blockId, attachmentTree);
                     if (blockId > 0 && TryGetPageBlock(blockId, out tmpRcd))
                     {
 
-                        BlockLocation tmpRec = new BlockLocation(tmpRcd, blockId);
+                        ExtendedRecord tmpRec = new ExtendedRecord(tmpRcd, blockId);
 
                         list.Add(tmpRec);
                     }

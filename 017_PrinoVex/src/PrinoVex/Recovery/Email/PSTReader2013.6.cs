@@ -164,7 +164,7 @@ namespace PrinoVex.Recovery.Email
                                 // rest of the buffer stays zero and the partial data is still
                                 // stored.
                                 oRetBuf = new byte[(int)oSubPage.Kind];
-                                if (DecodeBlock(iDecodeType, oSubPage, ref oRetBuf) == false)
+                                if (ReadBlockData(iDecodeType, oSubPage, ref oRetBuf) == false)
                                 {
                                     break;
                                 }
@@ -350,7 +350,7 @@ namespace PrinoVex.Recovery.Email
                     ms = null;
                     br = null;
                     ExtendedRecord oB = new ExtendedRecord(oBTImg, s.Step);
-                    if (DecodeBlock(o, oB, ref buf) == false)
+                    if (ReadBlockData(o, oB, ref buf) == false)
                         return false;
 
                     ms = new MemoryStream(buf);
@@ -374,7 +374,7 @@ namespace PrinoVex.Recovery.Email
                             br = null;
 
                             oB = new ExtendedRecord(oBTImg, s.Step);
-                            if (DecodeBlock(o, oB, ref buf) == false)
+                            if (ReadBlockData(o, oB, ref buf) == false)
                                 return false;
 
                             ms = new MemoryStream(buf);

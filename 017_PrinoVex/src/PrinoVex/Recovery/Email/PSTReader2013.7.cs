@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace PrinoVex.Recovery.Email
 {
-    using SysReader2Helper;
+    using TORTEZA.SysReader2Helper;
     using PstBlocks;
     using PstIndex;
     using Records.Counters;
@@ -147,8 +147,8 @@ namespace PrinoVex.Recovery.Email
                     int num3 = binaryReader.ReadInt32();
                     int num4 = 0;
                     RecordBase record = null;
-                    if (s.BlockPointers == null)
-                        s.BlockPointers = new ArrayList();
+                    if (s.BlockEntries == null)
+                        s.BlockEntries = new ArrayList();
                     bool flag = false;
                     try
                     {
@@ -161,14 +161,14 @@ namespace PrinoVex.Recovery.Email
                             LongTriad record2;
                             record2 = default(LongTriad);
                             record2.Second = binaryReader.ReadInt64();
-                            record2.BlockId = binaryReader.ReadInt64();
-                            record2.BlockId = (record2.BlockId & 9223372036854775806L);
+                            record2.Third = binaryReader.ReadInt64();
+                            record2.Third = (record2.Third & 9223372036854775806L);
                             if (1 == scanMode)
-                                TrySearchRecordPair(record2.BlockId, 0L);
-                            flag = (record2.BlockId > 0L ? this.TryGetPageBlock(record2.BlockId, out record) : false);
+                                TrySearchRecordPair(record2.Third, 0L);
+                            flag = (record2.Third > 0L ? this.TryGetPageBlock(record2.Third, out record) : false);
                             if (flag)
                             {
-                                s.BlockPointers.Add(record2);
+                                s.BlockEntries.Add(record2);
                                 // The block's data is read only after its pointer has been
                                 // recorded, so BlockPointers also lists blocks whose node list
                                 // fails to parse.
@@ -278,8 +278,8 @@ namespace PrinoVex.Recovery.Email
                         // read.
                         if (num7 == 1 || num7 == 2 || num7 == 0 || num7 == 9 || num7 == 10 || num7 == 8)
                         {
-                            if (aa.DecodedBlocks == null)
-                                aa.DecodedBlocks = new ArrayList();
+                            if (aa.DataBlocks == null)
+                                aa.DataBlocks = new ArrayList();
                             if (num2 == aa.Journals.Count)
                             {
                                 array = null;
@@ -296,21 +296,21 @@ namespace PrinoVex.Recovery.Email
                                             break;
                                         case 2:
                                         case 10:
-                                            this.DecryptStrongBlk(current.BlockKey, current.Kind, ref array);
+                                            this.DecryptStrongBlk(current.BlockId, current.Kind, ref array);
                                             break;
                                     }
-                                    aa.DecodedBlocks.Add(array);
+                                    aa.DataBlocks.Add(array);
                                     array = null;
                                 }
                             }
                             // Blocks are parsed only when every expected block has been decoded,
                             // so the indices given to TryParseBlock match the order of Journals.
-                            if (aa.DecodedBlocks.Count == num2)
+                            if (aa.DataBlocks.Count == num2)
                             {
-                                aa.ParsedBlocks = new ArrayList();
-                                for (int i = 0; i < aa.DecodedBlocks.Count; i++)
+                                aa.BlockMaps = new ArrayList();
+                                for (int i = 0; i < aa.DataBlocks.Count; i++)
                                 {
-                                    if (!this.TryParseBlock(i, ref aa))
+                                    if (!this.ReadHeapPage(i, ref aa))
                                     {
                                         result = false;
                                     }
@@ -417,7 +417,7 @@ namespace PrinoVex.Recovery.Email
                     ExtendedRecord block = (ExtendedRecord)record;
                     // A child whose format cannot be read adds nothing to the leaf list. Its
                     // declared count still adds to num3, so the count check after this loop fails.
-                    if (!this.TryGetBlockFormat(ref num8, ref block))
+                    if (!this.DetectBlockType(ref num8, ref block))
                     {
                         continue;
                     }
@@ -457,7 +457,7 @@ namespace PrinoVex.Recovery.Email
                     record = (ExtendedRecord)arrayList[0];
                     ExtendedRecord record4 = (ExtendedRecord)record;
                     // The leaf format comes from the first leaf and is used to decode every leaf.
-                    this.TryGetBlockFormat(ref num8, ref record4);
+                    this.DetectBlockType(ref num8, ref record4);
                 }
                 else
                 {
@@ -469,26 +469,26 @@ namespace PrinoVex.Recovery.Email
                     bool result = false;
                     return result;
                 }
-                if (z.DecodedBlocks == null)
-                    z.DecodedBlocks = new ArrayList();
+                if (z.DataBlocks == null)
+                    z.DataBlocks = new ArrayList();
                 if (num3 == arrayList.Count)
                 {
                     foreach (ExtendedRecord current in arrayList)
                     {
                         // A failed decode stops the loop. The decoded count then falls short of
                         // num3, and the method returns false.
-                        if (!TryDecodeBlock(num8, current, ref z))
+                        if (!AddBlockData(num8, current, ref z))
                         {
                             break;
                         }
                     }
                 }
-                if (z.DecodedBlocks.Count == num3)
+                if (z.DataBlocks.Count == num3)
                 {
-                    z.ParsedBlocks = new ArrayList();
-                    for (int i = 0; i < z.DecodedBlocks.Count; i++)
+                    z.BlockMaps = new ArrayList();
+                    for (int i = 0; i < z.DataBlocks.Count; i++)
                     {
-                        if (!this.TryParseBlock(i, ref z))
+                        if (!this.ReadHeapPage(i, ref z))
                         {
                             bool result = false;
                             return result;
@@ -550,8 +550,8 @@ namespace PrinoVex.Recovery.Email
 
                         if (num4 == 1 || num4 == 2 || num4 == 0 || num4 == 9 || num4 == 10 || num4 == 8)
                         {
-                            if (aa.DecodedBlocks == null)
-                                aa.DecodedBlocks = new ArrayList();
+                            if (aa.DataBlocks == null)
+                                aa.DataBlocks = new ArrayList();
                             if (num == aa.Journals.Count)
                             {
                                 array = null;
@@ -566,12 +566,12 @@ namespace PrinoVex.Recovery.Email
                                             break;
                                         case 2:
                                         case 10:
-                                            this.DecryptStrongBlk(current.BlockKey, current.Kind, ref array);
+                                            this.DecryptStrongBlk(current.BlockId, current.Kind, ref array);
                                             break;
                                         default:
                                             break;
                                     }
-                                    aa.DecodedBlocks.Add(array);
+                                    aa.DataBlocks.Add(array);
                                     array = null;
                                 }
                             }
@@ -579,11 +579,11 @@ namespace PrinoVex.Recovery.Email
                             // decoded before this call.
                             if (aa.Journals.Count == num)
                             {
-                                if (aa.ParsedBlocks == null)
-                                    aa.ParsedBlocks = new ArrayList();
-                                for (int i = 0; i < aa.DecodedBlocks.Count; i++)
+                                if (aa.BlockMaps == null)
+                                    aa.BlockMaps = new ArrayList();
+                                for (int i = 0; i < aa.DataBlocks.Count; i++)
                                 {
-                                    if (!this.TryParseBlock(i, ref aa))
+                                    if (!this.ReadHeapPage(i, ref aa))
                                     {
                                         result = false;
                                     }
@@ -671,7 +671,7 @@ namespace PrinoVex.Recovery.Email
                 if (arrayList != null && arrayList.Count >= 1)
                 {
                     record2 = (ExtendedRecord)arrayList[0];
-                    this.TryGetBlockFormat(ref num6, ref record2);
+                    this.DetectBlockType(ref num6, ref record2);
                     // The format detected from the first block is stored in Checksum for use after
                     // this method returns.
                     z.Checksum = num6;
@@ -686,15 +686,15 @@ namespace PrinoVex.Recovery.Email
                     bool result = false;
                     return result;
                 }
-                if (z.DecodedBlocks == null)
-                    z.DecodedBlocks = new ArrayList();
+                if (z.DataBlocks == null)
+                    z.DataBlocks = new ArrayList();
                 if (num2 == arrayList.Count)
                 {
                     foreach (ExtendedRecord current in arrayList)
                     {
                         // Unlike the extended reader, one failed decode returns false at once
                         // instead of leaving the decoded list short.
-                        if (!TryDecodeBlock(num6, current, ref z))
+                        if (!AddBlockData(num6, current, ref z))
                         {
                             bool result = false;
                             return result;
@@ -703,11 +703,11 @@ namespace PrinoVex.Recovery.Email
                 }
                 if (arrayList.Count == num2)
                 {
-                    if (z.ParsedBlocks == null)
-                        z.ParsedBlocks = new ArrayList();
-                    for (int i = 0; i < z.DecodedBlocks.Count; i++)
+                    if (z.BlockMaps == null)
+                        z.BlockMaps = new ArrayList();
+                    for (int i = 0; i < z.DataBlocks.Count; i++)
                     {
-                        if (!this.TryParseBlock(i, ref z))
+                        if (!this.ReadHeapPage(i, ref z))
                         {
                             bool result = false;
                             return result;

@@ -46,20 +46,20 @@ namespace PrinoVex.Recovery.Email
                     start = 0;
                     end = 0;
                     length = 0;
-                    if (tableBlock >= 0 && tableBlock < index.Blocks.Count && tableBlock < index.BlockOffsets.Count)
+                    if (tableBlock >= 0 && tableBlock < index.DataBlocks.Count && tableBlock < index.BlockMaps.Count)
                     {
-                        if (tableEntry >= 0 && tableEntry < ((PstFileIndex.NodeRange)index.BlockOffsets[tableBlock]).Children.Count)
+                        if (tableEntry >= 0 && tableEntry < ((PstFileIndex.NodeRange)index.BlockMaps[tableBlock]).Children.Count)
                         {
-                            data = index.Blocks[tableBlock] as byte[];
+                            data = index.DataBlocks[tableBlock] as byte[];
                             stream = new System.IO.MemoryStream(data);
                             reader = new System.IO.BinaryReader(stream);
 
                             //table header
-                            index.TableHeader = new PstFileIndex.HuffmanTable();
-                            PstFileIndex.HuffmanTable header = index.TableHeader;
+                            index.Huffman = new PstFileIndex.HuffmanTable();
+                            PstFileIndex.HuffmanTable header = index.Huffman;
                             // The entry offset is where this table's header begins inside the
                             // shared block, not at the start of the block.
-                            stream.Position = (int)((PstFileIndex.NodeRange)index.BlockOffsets[tableBlock]).Children[tableEntry];
+                            stream.Position = (int)((PstFileIndex.NodeRange)index.BlockMaps[tableBlock]).Children[tableEntry];
                             header.Kind = reader.ReadByte();
                             header.Mode = reader.ReadByte();
                             header.Codes = new short[4];
@@ -97,26 +97,26 @@ namespace PrinoVex.Recovery.Email
                             // Bits holds the id of the block entry that contains the heap header
                             // with the signature checked below.
                             SplitItemId(header.Bits, ref headerBlock, ref headerEntry);
-                            if (headerBlock >= 0 && headerBlock < index.Blocks.Count)
+                            if (headerBlock >= 0 && headerBlock < index.DataBlocks.Count)
                             {
-                                if (headerEntry >= 0 && headerEntry < ((PstFileIndex.NodeRange)index.BlockOffsets[headerBlock]).Children.Count)
+                                if (headerEntry >= 0 && headerEntry < ((PstFileIndex.NodeRange)index.BlockMaps[headerBlock]).Children.Count)
                                 {
-                                    data = index.Blocks[headerBlock] as byte[];
+                                    data = index.DataBlocks[headerBlock] as byte[];
                                     stream = new System.IO.MemoryStream(data);
                                     reader = new System.IO.BinaryReader(stream);
 
-                                    stream.Position = (int)((PstFileIndex.NodeRange)index.BlockOffsets[headerBlock]).Children[headerEntry];
-                                    index.PrimaryFlags.Signature = reader.ReadByte();
-                                    index.PrimaryFlags.ClientSignature = reader.ReadByte();
-                                    index.PrimaryFlags.Flag1 = reader.ReadByte();
-                                    index.PrimaryFlags.Flag2 = reader.ReadByte();
+                                    stream.Position = (int)((PstFileIndex.NodeRange)index.BlockMaps[headerBlock]).Children[headerEntry];
+                                    index.PrimaryFlags.Type = reader.ReadByte();
+                                    index.PrimaryFlags.KeySize = reader.ReadByte();
+                                    index.PrimaryFlags.EntrySize = reader.ReadByte();
+                                    index.PrimaryFlags.IndexLevels = reader.ReadByte();
                                     index.PrimaryFlags.RootId = reader.ReadInt32();
                                 }
                             }
                             // The header found through Bits must carry signature 181; this also
                             // rejects the case where the Bits lookup was out of range and the
                             // signature was never read.
-                            if (index.PrimaryFlags.Signature != 181)
+                            if (index.PrimaryFlags.Type != 181)
                                 return false;
 
                             length = 0;
@@ -129,19 +129,19 @@ namespace PrinoVex.Recovery.Email
 
                             // A table with no row data still counts as loaded; the headers are set
                             // but Folders is left as it was.
-                            if (index.TableHeader.MaxCode == 0)
+                            if (index.Huffman.MaxCode == 0)
                                 return true;
 
 
-                            SplitItemId(index.TableHeader.MaxCode, ref index.Depth, ref index.Level);
+                            SplitItemId(index.Huffman.MaxCode, ref index.Depth, ref index.Level);
 
                             // An id whose low five bits are all set names a blob held in
                             // OwnedBlobIndex and not a block entry, and the table fails to load if
                             // that blob is missing.
-                            if ((index.TableHeader.MaxCode & 0x1F) == 0x1F)
+                            if ((index.Huffman.MaxCode & 0x1F) == 0x1F)
                             {
                                 PstFileIndex.OwnedBlob blob;
-                                if (index.OwnedBlobIndex.TryGetValue(index.TableHeader.MaxCode, out blob))
+                                if (index.OwnedBlobIndex.TryGetValue(index.Huffman.MaxCode, out blob))
                                 {
                                     data = blob.Data;
                                 }
@@ -149,29 +149,29 @@ namespace PrinoVex.Recovery.Email
                                     return false;
                             }
 
-                            else if ((index.TableHeader.MaxCode & 0x1F) != 0x1F && index.Depth >= 0 && index.Depth < index.Blocks.Count && index.Depth < index.BlockOffsets.Count)
+                            else if ((index.Huffman.MaxCode & 0x1F) != 0x1F && index.Depth >= 0 && index.Depth < index.DataBlocks.Count && index.Depth < index.BlockMaps.Count)
                             {
-                                if (index.Level >= 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
+                                if (index.Level >= 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
                                 {
                                     //get id length
 
                                     length = 0;
                                     start = 0;
                                     end = 0;
-                                    start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level];
+                                    start = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level];
                                     // When the entry is the last in its block, end stays 0 and
                                     // length turns negative, so the check below rejects it instead
                                     // of reading to the end of the block.
-                                    if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
-                                        end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level + 1];
+                                    if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
+                                        end = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level + 1];
                                     length = end - start;
                                     // This refuses an empty or negative span and any span that
                                     // would run past the block's bytes before anything is copied.
-                                    if (length <= 0 || start + length > (index.Blocks[index.Depth] as byte[]).Length)
+                                    if (length <= 0 || start + length > (index.DataBlocks[index.Depth] as byte[]).Length)
                                         return false;
 
                                     data = new byte[length];
-                                    Array.Copy(index.Blocks[index.Depth] as byte[], start, data, 0, length);
+                                    Array.Copy(index.DataBlocks[index.Depth] as byte[], start, data, 0, length);
 
                                 }
                             }
@@ -193,7 +193,7 @@ namespace PrinoVex.Recovery.Email
                 // Each row is Codes[3] bytes wide, so a 100-byte row block with a width of 20
                 // gives 5 rows; trailing bytes short of a full row are dropped, and a width of
                 // zero throws and is caught below as a failed load.
-                rowCount = data.Length / index.TableHeader.Codes[3];
+                rowCount = data.Length / index.Huffman.Codes[3];
                 index.Folders = new ArrayList();
                 rows = index.Folders;
                 for (int rowIndex = 0; rowIndex < rowCount; rowIndex++)
@@ -203,7 +203,7 @@ namespace PrinoVex.Recovery.Email
                     {
                         // A cell sits at its column's Scale offset inside the row, so column
                         // offset 8 in row 3 of a 20-byte-wide table is read from byte 68.
-                        stream.Seek(definition.Scale + rowIndex * index.TableHeader.Codes[3], System.IO.SeekOrigin.Begin);
+                        stream.Seek(definition.Scale + rowIndex * index.Huffman.Codes[3], System.IO.SeekOrigin.Begin);
 
                         PstFileIndex.BlockDescriptor cell;
                         cell = new PstFileIndex.BlockDescriptor();
@@ -228,17 +228,17 @@ namespace PrinoVex.Recovery.Email
                             valueId = BitConverter.ToInt32(cell.Payload, 0);
                             SplitItemId(valueId, ref blockIndex, ref entryIndex);
 
-                            if (blockIndex >= 0 && blockIndex < index.Blocks.Count && blockIndex < index.BlockOffsets.Count)
+                            if (blockIndex >= 0 && blockIndex < index.DataBlocks.Count && blockIndex < index.BlockMaps.Count)
                             {
-                                valueStream = new System.IO.MemoryStream(index.Blocks[blockIndex] as byte[]);
+                                valueStream = new System.IO.MemoryStream(index.DataBlocks[blockIndex] as byte[]);
                                 valueReader = new System.IO.BinaryReader(valueStream);
-                                if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children.Count)
+                                if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children.Count)
                                 {
-                                    start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children[entryIndex];
+                                    start = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex];
                                     // This reads Children[entryIndex + 1] without checking that it
                                     // exists, so the last entry of a block throws and the whole
                                     // table load fails through the catch.
-                                    end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children[entryIndex + 1];
+                                    end = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex + 1];
                                     length = end - start;
                                     valueStream.Seek(start, System.IO.SeekOrigin.Begin);
                                     cell.Payload = valueReader.ReadBytes(length);
@@ -259,14 +259,14 @@ namespace PrinoVex.Recovery.Email
                                 valueId = BitConverter.ToInt32(cell.Payload, 0);
                                 SplitItemId(valueId, ref blockIndex, ref entryIndex);
 
-                                if (blockIndex >= 0 && blockIndex < index.Blocks.Count && blockIndex < index.BlockOffsets.Count)
+                                if (blockIndex >= 0 && blockIndex < index.DataBlocks.Count && blockIndex < index.BlockMaps.Count)
                                 {
-                                    valueStream = new System.IO.MemoryStream(index.Blocks[blockIndex] as byte[]);
+                                    valueStream = new System.IO.MemoryStream(index.DataBlocks[blockIndex] as byte[]);
                                     valueReader = new System.IO.BinaryReader(valueStream);
-                                    if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children.Count)
+                                    if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children.Count)
                                     {
-                                        start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children[entryIndex];
-                                        end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children[entryIndex + 1];
+                                        start = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex];
+                                        end = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex + 1];
                                         length = end - start;
                                         valueStream.Seek(start, System.IO.SeekOrigin.Begin);
                                         cell.Payload = valueReader.ReadBytes(length);
@@ -303,12 +303,12 @@ namespace PrinoVex.Recovery.Email
             System.IO.BinaryReader reader = null;
             try
             {
-                if (index.Depth >= 0 && index.Depth < index.Blocks.Count && index.Depth < index.BlockOffsets.Count)
+                if (index.Depth >= 0 && index.Depth < index.DataBlocks.Count && index.Depth < index.BlockMaps.Count)
                 {
                     // Level must be above zero here, while LoadPropertyTable also accepts zero.
-                    if (index.Level > 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
+                    if (index.Level > 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
                     {
-                        data = index.Blocks[index.Depth] as byte[];
+                        data = index.DataBlocks[index.Depth] as byte[];
                         stream = new System.IO.MemoryStream(data);
                         reader = new System.IO.BinaryReader(stream);
 
@@ -316,10 +316,10 @@ namespace PrinoVex.Recovery.Email
                         start = 0;
                         end = 0;
 
-                        stream.Position = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level];
-                        start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level];
-                        if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
-                            end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level + 1];
+                        stream.Position = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level];
+                        start = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level];
+                        if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
+                            end = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level + 1];
 
                         // Each record is 2+2+4 bytes, so a 40-byte entry gives 5 records; when
                         // this is the last entry, end stays 0 and the count is negative, so no
@@ -496,16 +496,16 @@ namespace PrinoVex.Recovery.Email
                     int end = 0;
                     SplitItemId(record.Offset, ref blockIndex, ref entryIndex);
 
-                    if (blockIndex >= 0 && blockIndex < index.BlockOffsets.Count)
+                    if (blockIndex >= 0 && blockIndex < index.BlockMaps.Count)
                     {
-                        if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children.Count)
+                        if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children.Count)
                         {
-                            start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children[entryIndex];
+                            start = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex];
                             // The last entry of a block has no following offset, so its length
                             // comes out as 0.
                             end = start;
-                            if (entryIndex + 1 < ((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children.Count)
-                                end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[blockIndex]).Children[entryIndex + 1];
+                            if (entryIndex + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children.Count)
+                                end = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex + 1];
 
                         }
 
@@ -549,8 +549,8 @@ namespace PrinoVex.Recovery.Email
                 // Tag must be null, so a value found as an owned blob is not read here and the
                 // result is "0"; the strict < also rejects a 4-byte value that ends exactly at the
                 // end of the block.
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.Blocks.Count && record.Length >= 0 && record.Length + 4 < (index.Blocks[record.Format] as byte[]).Length)
-                    value = BitConverter.ToSingle(index.Blocks[record.Format] as byte[], (int)record.Length);
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count && record.Length >= 0 && record.Length + 4 < (index.DataBlocks[record.Format] as byte[]).Length)
+                    value = BitConverter.ToSingle(index.DataBlocks[record.Format] as byte[], (int)record.Length);
                 result = value.ToString();
             }
             catch (Exception ex)
@@ -572,8 +572,8 @@ namespace PrinoVex.Recovery.Email
 
                 // An 8-byte value that ends exactly on the end of the block fails this strict test
                 // and reads as 0.
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.Blocks.Count && record.Length >= 0 && record.Length + 8 < (index.Blocks[record.Format] as byte[]).Length)
-                    value = BitConverter.ToDouble(index.Blocks[record.Format] as byte[], (int)record.Length);
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count && record.Length >= 0 && record.Length + 8 < (index.DataBlocks[record.Format] as byte[]).Length)
+                    value = BitConverter.ToDouble(index.DataBlocks[record.Format] as byte[], (int)record.Length);
                 result = value.ToString();
             }
             catch (Exception ex)
@@ -593,8 +593,8 @@ namespace PrinoVex.Recovery.Email
                 ResolveValueLocation(ref index, ref record);
                 // result is not cleared first, so an exception leaves whatever text the caller
                 // passed in.
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.Blocks.Count && record.Length >= 0 && record.Length + 8 < (index.Blocks[record.Format] as byte[]).Length)
-                    value = BitConverter.ToInt64(index.Blocks[record.Format] as byte[], (int)record.Length);
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count && record.Length >= 0 && record.Length + 8 < (index.DataBlocks[record.Format] as byte[]).Length)
+                    value = BitConverter.ToInt64(index.DataBlocks[record.Format] as byte[], (int)record.Length);
                 result = value.ToString();
             }
             catch (Exception ex)
@@ -612,9 +612,9 @@ namespace PrinoVex.Recovery.Email
             {
                 long value = 0;
                 ResolveValueLocation(ref index, ref record);
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.Blocks.Count && record.Length >= 0 && record.Length + 8 < (index.Blocks[record.Format] as byte[]).Length)
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count && record.Length >= 0 && record.Length + 8 < (index.DataBlocks[record.Format] as byte[]).Length)
                 {
-                    value = BitConverter.ToInt64(index.Blocks[record.Format] as byte[], (int)record.Length);
+                    value = BitConverter.ToInt64(index.DataBlocks[record.Format] as byte[], (int)record.Length);
                 }
                 // A value that was not resolved stays 0, which FromFileTime turns into the
                 // FILETIME epoch shown in local time and not an empty string; negative values
@@ -638,8 +638,8 @@ namespace PrinoVex.Recovery.Email
             {
                 ulong value = 0;
                 ResolveValueLocation(ref index, ref record);
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.Blocks.Count && record.Length >= 0 && record.Length + 8 < (index.Blocks[record.Format] as byte[]).Length)
-                    value = BitConverter.ToUInt64(index.Blocks[record.Format] as byte[], (int)record.Length);
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count && record.Length >= 0 && record.Length + 8 < (index.DataBlocks[record.Format] as byte[]).Length)
+                    value = BitConverter.ToUInt64(index.DataBlocks[record.Format] as byte[], (int)record.Length);
                 result = value.ToString();
             }
             catch (Exception ex)

@@ -78,7 +78,7 @@ namespace PrinoVex.Recovery.Email
             out System.Data.DataTable p_allAttachments,
             out System.Data.DataTable p_allRecipient,
             ref int p_iMailItemType,
-            ItemModel.MailExaminerCommon.AttachFilterOptions p_oAttachmentFilter)
+            TORTEZA.MailExaminerCommon.AttachFilterOptions p_oAttachmentFilter)
         {
             bool blnStatus = false;
             Pst.Index.PstFileIndex _generalDetails = null;
@@ -127,8 +127,8 @@ namespace PrinoVex.Recovery.Email
             out System.Data.DataTable p_allAttachments,
             out System.Data.DataTable p_allRecipient,
             ref int p_iMailItemType,
-            ItemModel.MailExaminerCommon.AttachFilterOptions p_oAttachmentFilter,
-            ItemModel.MailExaminerCommon.GetParams p_objParams)
+            TORTEZA.MailExaminerCommon.AttachFilterOptions p_oAttachmentFilter,
+            TORTEZA.MailExaminerCommon.GetParams p_objParams)
         {
             bool blnStatus = false;
             Pst.Index.PstFileIndex _generalDetails = null;
@@ -423,7 +423,7 @@ namespace PrinoVex.Recovery.Email
                     _generalDetails.MessageTable = null;
                     _generalDetails.FolderTable = null;
                     _generalDetails.Notes = null;
-                    _generalDetails.ExtraTable = null;
+                    _generalDetails.AttachmentTable = null;
 
                     if (!LoadItemTable(ref pst_UniqueKey, ref emailItemObj, ref _generalDetails))
                     {
@@ -439,7 +439,7 @@ namespace PrinoVex.Recovery.Email
                             _generalDetails.MessageTable = null;
                             _generalDetails.FolderTable = null;
                             _generalDetails.Notes = null;
-                            _generalDetails.ExtraTable = null;
+                            _generalDetails.AttachmentTable = null;
 
                             if (emailItemObj != null)
                                 if (LoadItemTable(ref pst_UniqueKey, ref emailItemObj, ref _generalDetails))
@@ -475,7 +475,7 @@ namespace PrinoVex.Recovery.Email
 
                 if (_generalDetails.MessageTable != null)
                     p_allRecipient = _generalDetails.MessageTable;
-                _generalDetails.PendingData = null;
+                _generalDetails.DataBlocks = null;
 
                 return true;
             }
@@ -494,7 +494,7 @@ namespace PrinoVex.Recovery.Email
             out System.Data.DataTable p_allAttachments,
             out System.Data.DataTable p_allRecipient,
             ref int p_iMailItemType,
-            ref Pst.Index.PstFileIndex _generalDetails, ItemModel.MailExaminerCommon.GetParams p_objParams)
+            ref Pst.Index.PstFileIndex _generalDetails, TORTEZA.MailExaminerCommon.GetParams p_objParams)
         {
             PstIndex.RecordBase local_1 = null;
             PstIndex.RecordBase local_2 = null;
@@ -641,7 +641,7 @@ namespace PrinoVex.Recovery.Email
                     _generalDetails.MessageTable = null;
                     _generalDetails.FolderTable = null;
                     _generalDetails.Notes = null;
-                    _generalDetails.ExtraTable = null;
+                    _generalDetails.AttachmentTable = null;
 
                     _generalDetails.TotalBytes = p_contactObj.Checksum;
 
@@ -658,7 +658,7 @@ namespace PrinoVex.Recovery.Email
                             _generalDetails.MessageTable = null;
                             _generalDetails.FolderTable = null;
                             _generalDetails.Notes = null;
-                            _generalDetails.ExtraTable = null;
+                            _generalDetails.AttachmentTable = null;
 
                             if (!LoadItemTable(ref pst_UniqueKey, ref emailItemObj, ref _generalDetails))
                             {
@@ -674,7 +674,7 @@ namespace PrinoVex.Recovery.Email
                                     _generalDetails.MessageTable = null;
                                     _generalDetails.FolderTable = null;
                                     _generalDetails.Notes = null;
-                                    _generalDetails.ExtraTable = null;
+                                    _generalDetails.AttachmentTable = null;
 
                                     if (emailItemObj != null)
                                         if (LoadItemTable(ref pst_UniqueKey, ref emailItemObj, ref _generalDetails))
@@ -716,7 +716,7 @@ namespace PrinoVex.Recovery.Email
 
                 if (_generalDetails.MessageTable != null)
                     p_allRecipient = _generalDetails.MessageTable;
-                _generalDetails.PendingData = null;
+                _generalDetails.DataBlocks = null;
 
                 return true;
             }

@@ -10,8 +10,7 @@ namespace PrinoVex.Recovery.Email
     /// Serializable, so any fields added later must be serializable as well, or be excluded from
     /// serialization.
     /// </summary>
-    [Serializable]
-    public class PSTReader32Bit : PSTReaderManager
+    public partial class PSTReader32Bit : PSTReaderManager
     {
         /// <summary>
         /// NoInlining keeps this method as its own frame. The stack trace logged from the catch

@@ -3,8 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Reader;
-using PrinoVex.Recovery.Email.Stellar.Repair;
+using TORTEZA.Reader;
 using Pst.Index;
 using PstBlocks;
 using Records.FileBlock;
@@ -31,8 +30,8 @@ namespace PrinoVex.Recovery.Email
             {
                 // The offset selects an entry in DataRecordSet, not a byte position. Out-of-range
                 // values fail without an exception.
-                if (offset < 0 || offset >= b_Tree.DataRecordSet.Count) return false;
-                _byte = (byte[])b_Tree.DataRecordSet[offset];
+                if (offset < 0 || offset >= b_Tree.DataBlocks.Count) return false;
+                _byte = (byte[])b_Tree.DataBlocks[offset];
                 stream = new System.IO.MemoryStream(_byte);
                 binReader = new System.IO.BinaryReader(stream);
 
@@ -119,7 +118,7 @@ namespace PrinoVex.Recovery.Email
                     SplitHighLowBits(b_Tree.PageSize, ref blkStartIndex, ref blkEndIndex);
 
 
-                    if ((blkStartIndex >= 0) && (blkStartIndex < b_Tree.DataRecordSet.Count))
+                    if ((blkStartIndex >= 0) && (blkStartIndex < b_Tree.DataBlocks.Count))
                     {
                         if ((blkEndIndex >= 0) && (blkEndIndex < m_BTreeEntry32.Children.Count))
                         {
@@ -127,24 +126,24 @@ namespace PrinoVex.Recovery.Email
                             // The 8 bytes read there fill PrimaryFlags.
                             stream.Position = (int)(m_BTreeEntry32.Children)[blkEndIndex];
 
-                            b_Tree.PrimaryFlags.BTreeSetID_Internal1 = binReader.ReadByte();
-                            b_Tree.PrimaryFlags.BTreeSetID_Internal2 = binReader.ReadByte();
-                            b_Tree.PrimaryFlags.BTreeSetID_Internal3 = binReader.ReadByte();
-                            b_Tree.PrimaryFlags.BTreeSetID_Internal4 = binReader.ReadByte();
-                            b_Tree.PrimaryFlags.rwRefParent = binReader.ReadInt32();
+                            b_Tree.PrimaryFlags.Type = binReader.ReadByte();
+                            b_Tree.PrimaryFlags.KeySize = binReader.ReadByte();
+                            b_Tree.PrimaryFlags.EntrySize = binReader.ReadByte();
+                            b_Tree.PrimaryFlags.IndexLevels = binReader.ReadByte();
+                            b_Tree.PrimaryFlags.RootId = binReader.ReadInt32();
                         }
                     }
 
                     // The marker check runs even when the lookup above was skipped. In that case
                     // it tests whatever PrimaryFlags already held.
-                    if (b_Tree.PrimaryFlags.BTreeSetID_Internal1 != 0xb5)
+                    if (b_Tree.PrimaryFlags.Type != 0xb5)
                     {
                         return false;
                     }
 
                     // Depth and Level come from the same high/low split, applied to the parent
                     // reference read from the row.
-                    SplitHighLowBits(b_Tree.PrimaryFlags.rwRefParent, ref blkStartIndex, ref blkEndIndex);
+                    SplitHighLowBits(b_Tree.PrimaryFlags.RootId, ref blkStartIndex, ref blkEndIndex);
                     b_Tree.Depth = blkStartIndex;
                     b_Tree.Level = blkEndIndex;
                 }
@@ -162,7 +161,7 @@ namespace PrinoVex.Recovery.Email
 
                 // A page reaches this point only after passing every layout check. Rejected pages
                 // are never added to RowParentSet.
-                b_Tree.RowParentSet.Add(m_BTreeEntry32);
+                b_Tree.BlockMaps.Add(m_BTreeEntry32);
                 return true;
             }
             catch (Exception ex)
@@ -193,7 +192,7 @@ namespace PrinoVex.Recovery.Email
                 // match successfully decoded blocks.
                 if (!DecodeBlock(p_Ref, rp021, ref blockData))
                     return false;
-                b_Tree.DataRecordSet.Add(blockData);
+                b_Tree.DataBlocks.Add(blockData);
                 return true;
             }
             catch (Exception ex)
@@ -254,7 +253,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 else if ((p_Ref == 2) || (p_Ref == 10))
                 {
-                    if (!DecryptStrongBlk(p021.crypt, p021.Kind, ref p_Byte))
+                    if (!DecryptStrongBlk(p021.BlockId, p021.Kind, ref p_Byte))
                         return false;
 
                     if (p_Byte == null || !(p_Byte.Length == p021.Kind))
@@ -288,7 +287,7 @@ namespace PrinoVex.Recovery.Email
             int p_IBlocks = p_BlockBTree.Kind;
             try
             {
-                uint p1 = (uint)p_BlockBTree.crypt;
+                uint p1 = (uint)p_BlockBTree.BlockId;
                 // Fold the high 16 bits of the key into the low 16. Each byte then uses the next
                 // key value, so the same data at another key decodes differently.
                 p1 = p1 ^ (p1 >> 16);
@@ -408,7 +407,7 @@ namespace PrinoVex.Recovery.Email
                 if (!bIdentify)
                 {
                     bb1 = new ExtendedRecord();
-                    bb1.crypt = p_tmpbBTreeEnt.crypt;
+                    bb1.BlockId = p_tmpbBTreeEnt.BlockId;
                     bb1.Offset2 = p_tmpbBTreeEnt.Offset2;
                     // Only the first 4 bytes at most are decoded, which is enough to test the
                     // signature bytes at positions 2 and 3.
@@ -887,8 +886,8 @@ namespace PrinoVex.Recovery.Email
                         lock (this)
                         {
                             progressPercent += (short)(curr_progr - donePercent);
-                            if (progressHandler != null)
-                                progressHandler(progressPercent, 0);
+                            if (ItemFound != null)
+                                ItemFound(progressPercent, 0);
                         }
 
                         donePercent = curr_progr;
@@ -962,7 +961,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     // The final 2 points complete this worker's share of the progress.
                     progressPercent += 2;
-                    progressHandler(progressPercent, 0);
+                    ItemFound(progressPercent, 0);
                     updateReaderPercentage(progressPercent);
                     m_iPrevPercentage = progressPercent;
                 }

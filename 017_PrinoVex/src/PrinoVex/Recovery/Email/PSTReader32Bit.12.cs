@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using log4net;
 using PrinoVex.Recovery.Email;
-using PrinoVex.Recovery.FileSystem;
 using System.Diagnostics;
 using Records.FileHandle;
 using Records.FileBlock;
@@ -145,8 +144,8 @@ namespace PrinoVex.Recovery.Email
                         {
                             progressPercent = (short)(progressPercent + (percentageToIncrement - prevPercentage));
 
-                            if (progressHandler != null)
-                                progressHandler(progressPercent, 0);
+                            if (ItemFound != null)
+                                ItemFound(progressPercent, 0);
                         }
                         prevPercentage = percentageToIncrement;
                     }
@@ -210,8 +209,8 @@ namespace PrinoVex.Recovery.Email
                     // The fixed 2 points, added with the up to 8 from the scan above, give this
                     // phase about 10 points of overall progress.
                     progressPercent = (short)(progressPercent + 2);
-                    if (progressHandler != null)
-                        progressHandler(progressPercent, 0);
+                    if (ItemFound != null)
+                        ItemFound(progressPercent, 0);
                 }
                 btSet.Clear();
                 ltpSet.Clear();
@@ -735,7 +734,7 @@ namespace PrinoVex.Recovery.Email
 
 
         /// <summary>
-        /// This works like ScanLeafPagesAsync on NodePageOffsets, but the page tail must read an
+        /// This works like ScanLeafPagesAsync on IndexNodeOffsets, but the page tail must read an
         /// entry count of 1 to 20, then 20, then 24, and entries go through ReadPageEntries into
         /// nodeCacheByOffset.
         /// </summary>
@@ -757,9 +756,9 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                intialSize = NodePageOffsets.Count;
+                intialSize = IndexNodeOffsets.Count;
 
-                        for (int pageIndex = NodePageOffsets.Count - 1; pageIndex >= 0; pageIndex--)
+                        for (int pageIndex = IndexNodeOffsets.Count - 1; pageIndex >= 0; pageIndex--)
                     {
                         if (IsCancelled)
                         {
@@ -769,10 +768,10 @@ namespace PrinoVex.Recovery.Email
 
                         try
                         {
-                            long lPageOffset = NodePageOffsets[pageIndex];
+                            long lPageOffset = IndexNodeOffsets[pageIndex];
                             if (lPageOffset - 496 < 0 || lPageOffset + 16 > objfstream.Length)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag = 0;
@@ -786,31 +785,31 @@ namespace PrinoVex.Recovery.Email
                             // with no entries is dropped.
                             if (percentFlag <= 0 || percentFlag > 20)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag1 = objBinRdr.ReadByte();
                             if (percentFlag1 != 20)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             curPercentage = objBinRdr.ReadByte();
                             if (curPercentage != 24)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag2 = objBinRdr.ReadByte();
                             if (percentFlag2 != 0)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag3 = objBinRdr.ReadInt32();
                             if (percentFlag3 != 0)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             objfstream.Position = lPageOffset + 4;
@@ -829,14 +828,14 @@ namespace PrinoVex.Recovery.Email
 
                         catch (System.Exception e)
                         {
-                            NodePageOffsets.RemoveAt(pageIndex);
+                            IndexNodeOffsets.RemoveAt(pageIndex);
                             continue;
                         }
 
                         // This phase adds up to 10 points of progress, with the same scaling as
                         // the leaf scan. For example, with 50 offsets and pageIndex at 25, (50 -
                         // 25) * 10 / 50 = 5.
-                        percentageToIncrement = (Int16)((NodePageOffsets.Count - pageIndex) * 10 / NodePageOffsets.Count);
+                        percentageToIncrement = (Int16)((IndexNodeOffsets.Count - pageIndex) * 10 / IndexNodeOffsets.Count);
 
                         if (percentageToIncrement > prevPercentage)
                         {
@@ -844,8 +843,8 @@ namespace PrinoVex.Recovery.Email
                             {
                                 progressPercent = (short)(progressPercent + (percentageToIncrement - prevPercentage));
 
-                                if (progressHandler != null)
-                                    progressHandler(progressPercent, 0);
+                                if (ItemFound != null)
+                                    ItemFound(progressPercent, 0);
                                 // Only this scan also passes the total to updateReaderPercentage,
                                 // and it does so while still holding the same lock.
                                 updateReaderPercentage(progressPercent);
@@ -853,7 +852,7 @@ namespace PrinoVex.Recovery.Email
                             prevPercentage = percentageToIncrement;
                         }
                     }
-                finalSize = NodePageOffsets.Count;
+                finalSize = IndexNodeOffsets.Count;
                 Logger.Info("Intial Size:" + intialSize.ToString() + "-- Final Size:" + finalSize.ToString() + " -- Corrupted Blocks:" + (intialSize - finalSize).ToString());
             }
             catch (Exception ex)
@@ -883,19 +882,19 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                intialSize = NodePageOffsets.Count;
+                intialSize = IndexNodeOffsets.Count;
 
 
-                    for (int pageIndex = NodePageOffsets.Count - 1; pageIndex >= 0; pageIndex--)
+                    for (int pageIndex = IndexNodeOffsets.Count - 1; pageIndex >= 0; pageIndex--)
                     {
                         if (IsCancelled) return false;
 
                         try
                         {
-                            long lPageOffset = NodePageOffsets[pageIndex];
+                            long lPageOffset = IndexNodeOffsets[pageIndex];
                             if (lPageOffset - 496 < 0 || lPageOffset + 16 > fileSize)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             int curPercentage = 0;
@@ -908,31 +907,31 @@ namespace PrinoVex.Recovery.Email
                             curPercentage = sourceReader.ReadByte();
                             if (curPercentage <= 0 || curPercentage > 20)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag = sourceReader.ReadByte();
                             if (percentFlag != 20)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag1 = sourceReader.ReadByte();
                             if (percentFlag1 != 24)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag2 = sourceReader.ReadByte();
                             if (percentFlag2 != 0)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             percentFlag3 = sourceReader.ReadInt32();
                             if (percentFlag3 != 0)
                             {
-                                NodePageOffsets.RemoveAt(pageIndex);
+                                IndexNodeOffsets.RemoveAt(pageIndex);
                                 continue;
                             }
                             SourceStream.Position = lPageOffset + 4;
@@ -951,11 +950,11 @@ namespace PrinoVex.Recovery.Email
 
                         catch (System.Exception e)
                         {
-                            NodePageOffsets.RemoveAt(pageIndex);
+                            IndexNodeOffsets.RemoveAt(pageIndex);
                         }
                     }
 
-                finalSize = NodePageOffsets.Count;
+                finalSize = IndexNodeOffsets.Count;
                 Logger.Info("Intial Size:" + intialSize.ToString() + "-- Final Size:" + finalSize.ToString() + " -- Corrupted Blocks:" + (intialSize - finalSize).ToString());
             }
             catch (Exception ex)

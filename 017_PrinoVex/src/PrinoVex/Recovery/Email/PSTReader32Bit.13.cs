@@ -275,10 +275,10 @@ namespace PrinoVex.Recovery.Email
             try
             {
                 byte[] buffer = null;
-                BufferInfo objBufInfo = null;
+                ChunkWorkItem objBufInfo = null;
                 List<ManualResetEvent> liMREBytes = new List<ManualResetEvent>();
-                BufferInfo objBufferInfo;
-                List<BufferInfo> liBufInfo = new List<BufferInfo>();
+                ChunkWorkItem objBufferInfo;
+                List<ChunkWorkItem> liBufInfo = new List<ChunkWorkItem>();
                 ManualResetEvent mreBytes = null;
                 // At most two chunk buffers are in flight. After both exist, the loop waits for
                 // one to finish and reuses its buffer instead of allocating a new one.
@@ -323,7 +323,7 @@ namespace PrinoVex.Recovery.Email
 
                         mreBytes = new ManualResetEvent(false);
 
-                        objBufInfo = new BufferInfo(buffer, keyPadLength, paddingVal, visitedOff, mreBytes);
+                        objBufInfo = new ChunkWorkItem(buffer, keyPadLength, paddingVal, visitedOff, mreBytes);
                         liMREBytes.Add(mreBytes);
                         liBufInfo.Add(objBufInfo);
 
@@ -339,7 +339,7 @@ namespace PrinoVex.Recovery.Email
                         mreBytes.Reset();
 
                         objBufferInfo = liBufInfo[index];
-                        objBufferInfo.ManualEvent = mreBytes;
+                        objBufferInfo.DoneEvent = mreBytes;
 
                         // Clearing matters because the last chunk may be shorter than the buffer;
                         // without it, stale bytes from the previous chunk would be scanned again.
@@ -368,9 +368,9 @@ namespace PrinoVex.Recovery.Email
                     percentage = (short)((visitedOff * (10 / threadCount)) / fileSize);
                     if (percentage > m_iPrevPercentage)
                     {
-                        if (null != progressHandler)
+                        if (null != ItemFound)
                         {
-                            progressHandler(percentage, currentOffset);
+                            ItemFound(percentage, currentOffset);
                         }
                         updateReaderPercentage(percentage);
                     }
@@ -408,10 +408,10 @@ namespace PrinoVex.Recovery.Email
                 int keyPadLength = 0;
                 int padding = 1;
                 long ullCurrentOffset = 0L;
-                BufferInfo objBufInfo = null;
+                ChunkWorkItem objBufInfo = null;
                 List<ManualResetEvent> liMREBytes = new List<ManualResetEvent>();
-                BufferInfo objBufferInfo;
-                List<BufferInfo> liBufInfo = new List<BufferInfo>();
+                ChunkWorkItem objBufferInfo;
+                List<ChunkWorkItem> liBufInfo = new List<ChunkWorkItem>();
                 ManualResetEvent mreBytes = null;
                 int icurIndex = 1;
                 while (!(ullCurrentOffset > state.Capacity))
@@ -463,7 +463,7 @@ namespace PrinoVex.Recovery.Email
 
                         mreBytes = new ManualResetEvent(false);
 
-                        objBufInfo = new BufferInfo(state, buffer, keyPadLength, padding, ullCurrentOffset, mreBytes);
+                        objBufInfo = new ChunkWorkItem(state, buffer, keyPadLength, padding, ullCurrentOffset, mreBytes);
                         liMREBytes.Add(mreBytes);
                         liBufInfo.Add(objBufInfo);
 
@@ -477,7 +477,7 @@ namespace PrinoVex.Recovery.Email
                         mreBytes.Reset();
 
                         objBufferInfo = liBufInfo[index];
-                        objBufferInfo.ManualEvent = mreBytes;
+                        objBufferInfo.DoneEvent = mreBytes;
 
                         Array.Clear(objBufferInfo.Buffer, 0, objBufferInfo.Buffer.Length);
 
@@ -497,9 +497,9 @@ namespace PrinoVex.Recovery.Email
                         // Forces a collection on each new percent step to release chunk memory
                         // held between reads.
                         GC.Collect();
-                        if (null != progressHandler)
+                        if (null != ItemFound)
                         {
-                            progressHandler(percentage, currentOffset);
+                            ItemFound(percentage, currentOffset);
                         }
                         updateReaderPercentage(percentage);
                     }
@@ -535,7 +535,7 @@ namespace PrinoVex.Recovery.Email
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ScanChunkForRecords(object o)
         {
-            BufferInfo bufferInfo = (BufferInfo)o;
+            ChunkWorkItem bufferInfo = (ChunkWorkItem)o;
             FileState state = bufferInfo.Source;
             byte[] array = bufferInfo.Buffer;
             int startPos = bufferInfo.StartOffset;
@@ -656,12 +656,12 @@ namespace PrinoVex.Recovery.Email
                                         // IDs already present in nodeCacheByOffset are skipped.
                                         if (!this.nodeCacheByOffset.ContainsKey((long)ulBackPrevFID))
                                         {
-                                            if (!this.RecordIndex.ContainsKey(ulBackPrevFID))
+                                            if (!this.RecordIndex.Contains(ulBackPrevFID))
                                                 this.RecordIndex.Set(ulBackPrevFID, csub);
                                             else
                                             {
                                                 RecordBase existing = null;
-                                                if (this.RecordIndex.TryGetValue(ulBackPrevFID, out existing))
+                                                if (this.RecordIndex.TryGet(ulBackPrevFID, out existing))
                                                 {
                                                     if (existing == null)
                                                         this.RecordIndex.Set(ulBackPrevFID, csub);
@@ -698,9 +698,9 @@ namespace PrinoVex.Recovery.Email
             {
                 // The event is set first and always, so the producer's WaitAny or WaitAll is
                 // released even after an exception.
-                if (null != bufferInfo.ManualEvent)
+                if (null != bufferInfo.DoneEvent)
                 {
-                    bufferInfo.ManualEvent.Set();
+                    bufferInfo.DoneEvent.Set();
                 }
                 if (binaryReader != null)
                 {
@@ -719,7 +719,7 @@ namespace PrinoVex.Recovery.Email
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ScanChunkForNodes(object o)
         {
-            BufferInfo bufferInfo = (BufferInfo)o;
+            ChunkWorkItem bufferInfo = (ChunkWorkItem)o;
             byte[] buffer = bufferInfo.Buffer;
             int startPos = bufferInfo.StartOffset;
             int step = bufferInfo.EndOffset;
@@ -811,12 +811,12 @@ namespace PrinoVex.Recovery.Email
                                 csub.Kind = size;
                                 lock (RecordIndex)
                                 {
-                                    if (!this.RecordIndex.ContainsKey(ulBackPrevFID))
+                                    if (!this.RecordIndex.Contains(ulBackPrevFID))
                                         this.RecordIndex.Set(ulBackPrevFID, csub);
                                     else
                                     {
                                         RecordBase existing = null;
-                                        if (this.RecordIndex.TryGetValue(ulBackPrevFID, out existing))
+                                        if (this.RecordIndex.TryGet(ulBackPrevFID, out existing))
                                         {
                                             if (existing == null)
                                                 this.RecordIndex.Set(ulBackPrevFID, csub);
@@ -848,9 +848,9 @@ namespace PrinoVex.Recovery.Email
             }
             finally
             {
-                if (null != bufferInfo.ManualEvent)
+                if (null != bufferInfo.DoneEvent)
                 {
-                    bufferInfo.ManualEvent.Set();
+                    bufferInfo.DoneEvent.Set();
                 }
                 if (binaryReader != null)
                 {
@@ -911,7 +911,7 @@ namespace PrinoVex.Recovery.Email
                                     lock (this)
                                     {
                                         markerOffset = fileStream.Position - (long)buffer.Length + (long)index;
-                                        this.BlockNodeOffsets.Add(markerOffset);
+                                        this.IndexNodeOffsets.Add(markerOffset);
                                     }
                                     break;
                                 case 33153:
@@ -931,9 +931,9 @@ namespace PrinoVex.Recovery.Email
                             lock (this)
                             {
                                 progressPercent += (short)(progress - lastProgress);
-                                if (null != this.progressHandler)
+                                if (null != this.ItemFound)
                                 {
-                                    this.progressHandler(this.progressPercent, 0L);
+                                    this.ItemFound(this.progressPercent, 0L);
                                 }
                                 this.updateReaderPercentage(this.progressPercent);
                             }

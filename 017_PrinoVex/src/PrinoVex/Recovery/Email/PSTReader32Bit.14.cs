@@ -400,7 +400,7 @@ namespace PrinoVex.Recovery.Email
                     if (!DecryptCompressibleBlk(ref data, location.Kind))
                         return false;
                     itemSet.DataBlocks.Add(data);
-                    itemSet.PageEntries = new ArrayList();
+                    itemSet.BlockMaps = new ArrayList();
                     if (!ParseIndexPage(0, ref itemSet))
                         return false;
                     // After decryption, bytes 2 and 3 of the block must read 0xEC, 0xBC before any
@@ -431,7 +431,7 @@ namespace PrinoVex.Recovery.Email
                 // here, 2 in ReadLevel2Block.
                 if (!LoadBlockData(1, location, ref itemSet))
                     return false;
-                itemSet.PageEntries = new ArrayList();
+                itemSet.BlockMaps = new ArrayList();
                 if (!ParseIndexPage(0, ref itemSet))
                     return false;
                 if (!LoadItemEntries(ref index, ref itemSet))
@@ -457,10 +457,10 @@ namespace PrinoVex.Recovery.Email
                     itemSet.DataBlocks = new ArrayList();
                     // The block is decrypted in place with the record's own key before it is
                     // parsed.
-                    if (!DecryptStrongBlk(location.BlockKey, location.Kind, ref data))
+                    if (!DecryptStrongBlk(location.BlockId, location.Kind, ref data))
                         return false;
                     itemSet.DataBlocks.Add(data);
-                    itemSet.PageEntries = new ArrayList();
+                    itemSet.BlockMaps = new ArrayList();
                     if (!ParseIndexPage(0, ref itemSet))
                         return false;
                     if (0xec == data[2] && 0xbc == data[3])
@@ -486,7 +486,7 @@ namespace PrinoVex.Recovery.Email
                 itemSet.DataBlocks = new ArrayList();
                 if (!LoadBlockData(2, location, ref itemSet))
                     return false;
-                itemSet.PageEntries = new ArrayList();
+                itemSet.BlockMaps = new ArrayList();
                 if (!ParseIndexPage(0, ref itemSet))
                     return false;
                 if (!LoadItemEntries(ref index, ref itemSet))

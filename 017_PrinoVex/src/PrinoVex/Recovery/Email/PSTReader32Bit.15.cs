@@ -186,7 +186,7 @@ namespace PrinoVex.Recovery.Email
                 }
             }//End of foreach
 
-            if (progressHandler != null) progressHandler(75, 0);
+            if (ItemFound != null) ItemFound(75, 0);
 
             // Paths are built from the complete folder table. This has to run after every
             // descriptor has been loaded and before the Folder objects are created from the rows.
@@ -199,7 +199,7 @@ namespace PrinoVex.Recovery.Email
                 currentPageIndex = m_dTblFolders.Rows.Count;
             }
 
-            if (progressHandler != null) progressHandler(80, 0);
+            if (ItemFound != null) ItemFound(80, 0);
 
             if (m_dTblFolders != null)
             {
@@ -217,7 +217,7 @@ namespace PrinoVex.Recovery.Email
                         currentPageIndex += m_FolderObj[i].TotalRecoverableEmails;
                 }
 
-                if (progressHandler != null) progressHandler(85, 0);
+                if (ItemFound != null) ItemFound(85, 0);
 
                 // Subfolders are linked in a second pass, because a folder can only be linked once
                 // every Folder object in the array exists.
@@ -229,12 +229,12 @@ namespace PrinoVex.Recovery.Email
                     // already start with the root prefix. Other folders keep their current path.
                     if ((m_FolderObj[i].AbsolutePath != null) &&
                         (!m_FolderObj[i].AbsolutePath.StartsWith(CryptoLoader.DecodeResourceString(20130))) &&
-                        FindAbsolutePath(m_FolderObj[i], out sFolderAbsPath, m_FolderObj))
+                        checkIfSubFolder(m_FolderObj[i], out sFolderAbsPath, m_FolderObj))
                         m_FolderObj[i].SetAbsolutePath(sFolderAbsPath);
                 }
             }
 
-            if (progressHandler != null) progressHandler(90, 0);
+            if (ItemFound != null) ItemFound(90, 0);
 
             if (IsCancelled) return false;
 
@@ -268,7 +268,7 @@ namespace PrinoVex.Recovery.Email
                 }
             }
 
-            if (progressHandler != null) progressHandler(95, 0);
+            if (ItemFound != null) ItemFound(95, 0);
             // The attachment lookup is no longer used after folders are built, so it is released
             // here. A second call of ScanFolders on this instance would fail at Clear unless the
             // list is recreated.
@@ -580,9 +580,9 @@ namespace PrinoVex.Recovery.Email
 
                 ClearVars();
 
-                if (bReturnValue && progressHandler != null)
+                if (bReturnValue && ItemFound != null)
                 {
-                    progressHandler(100, 0);
+                    ItemFound(100, 0);
                 }
 
                 if (bReturnValue)
@@ -759,7 +759,7 @@ namespace PrinoVex.Recovery.Email
                         //go two positions back to get the total number of records in level 0 block
                         ms.Position -= 2;
 
-                        bRetVal = getIntermediateNodeData(br, tLoc, blockHeader.Length, iNoOfEntries, blockHeader.Flags);
+                        bRetVal = RegisterBackReference(br, tLoc, blockHeader.Length, iNoOfEntries, blockHeader.Flags);
                     }
                     else
                     {
@@ -779,8 +779,8 @@ namespace PrinoVex.Recovery.Email
                         updateReaderPercentage(iProgress);
                     }
 
-                    if (progressHandler != null && iProgress > 0)
-                        progressHandler(iProgress, 0);
+                    if (ItemFound != null && iProgress > 0)
+                        ItemFound(iProgress, 0);
                 }
                 else if (blockHeader.Flags > 0)
                 {
@@ -967,7 +967,7 @@ namespace PrinoVex.Recovery.Email
 
                 // The file size is calculated after the tree walk. The range checks in
                 // ReadBlockHeader and ReadBlockTree use whatever fileSize holds at that time.
-                calculateFileSize(SourceStream);
+                ProcessSourceStream(SourceStream);
 
                 if (IsCancelled)
                     return false;
@@ -986,9 +986,9 @@ namespace PrinoVex.Recovery.Email
                         bReturnValue = ScanFolders();
                 }
 
-                if (bReturnValue && progressHandler != null)
+                if (bReturnValue && ItemFound != null)
                 {
-                    progressHandler(100, 0);
+                    ItemFound(100, 0);
                 }
 
                 ClearVars();

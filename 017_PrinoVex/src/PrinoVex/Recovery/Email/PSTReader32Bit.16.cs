@@ -13,7 +13,7 @@ namespace PrinoVex.Recovery.Email
         /// <summary>
         /// Validates the block header magic values and rewinds the stream
         /// </summary>
-        bool CheckHeaderAndRewind(ref BinaryReader binReader, ref MemoryStream memStream, ref PstBlocks.BlockLocation tSectorPages)
+        bool CheckHeaderAndRewind(ref BinaryReader binReader, ref MemoryStream memStream, ref PstBlocks.ExtendedRecord tSectorPages)
         {
             bool isValid = false;
             try
@@ -241,18 +241,18 @@ namespace PrinoVex.Recovery.Email
         /// <summary>
         /// Method to get the attachment data in the sysdatatable format
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal override bool GetAttachment(int p_iAttachmentIndex, Blocks.Extended.FolderInfo p_DescLeafNode,
-            out Attachment p_objAttach)
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal override bool GetAttachment(int p_iAttachmentIndex, Blocks.Extended.ExtendedBlockHeader p_DescLeafNode,
+            out TORTEZA.SysMessagingItems.Attachment p_objAttach)
         {
             p_objAttach = null;
             byte[] dataBuffer = null;
-            Pst.Index.ItemSet tSectorPages = new Pst.Index.ItemSet();
+            Pst.Index.PstFileIndex tSectorPages = new Pst.Index.PstFileIndex();
             MemoryStream memStream = null;
             BinaryReader binReader = null;
             bool retValue = false;
 
-            PstIndex.BlockDescriptor blSection = null;
-            PstBlocks.BlockLocation sectionLocation = null;
+            PstIndex.RecordBase blSection = null;
+            PstBlocks.ExtendedRecord sectionLocation = null;
             long lSectionIndex = 0;
             int iIndex = 0;
             int wMagic32 = 0;
@@ -277,14 +277,14 @@ namespace PrinoVex.Recovery.Email
                     if (blSection.Offset2 + blSection.Kind > this.fileSize)
                         return false;
 
-                    sectionLocation = new PstBlocks.BlockLocation(blSection, lSectionIndex);
+                    sectionLocation = new PstBlocks.ExtendedRecord(blSection, lSectionIndex);
 
                     ReadData(sectionLocation.Offset2, sectionLocation.Kind, out dataBuffer);
 
                     memStream = new MemoryStream(dataBuffer);
                     binReader = new BinaryReader(memStream);
 
-                    tSectorPages.OwnedBlobIndex = new Dictionary<long, Pst.Index.ItemSet.OwnedBlob>();
+                    tSectorPages.OwnedBlobIndex = new Dictionary<long, Pst.Index.PstFileIndex.OwnedBlob>();
 
                     iIndex = 0;
 
@@ -310,7 +310,7 @@ namespace PrinoVex.Recovery.Email
                                     memStream = null;
                                 }
 
-                                PstBlocks.BlockLocation tSectorPagesTmp = new PstBlocks.BlockLocation((PstIndex.BlockDescriptor)sectionLocation.Children[iIndex], lSectionIndex);
+                                PstBlocks.ExtendedRecord tSectorPagesTmp = new PstBlocks.ExtendedRecord((PstIndex.RecordBase)sectionLocation.Children[iIndex], lSectionIndex);
 
                                 ReadData(tSectorPagesTmp.Offset2, tSectorPagesTmp.Kind, out dataBuffer);
 
@@ -343,7 +343,7 @@ namespace PrinoVex.Recovery.Email
                     // false. The magic values come only from the first ReadHeaderValues call, not
                     // from any child block that was probed.
                     if (wMagic32 == 0x0102 && (wMagicClient32 > 0 && wMagicClient32 < 511))
-                        ReadBlockEntries(binReader, ref sectionLocation, ref tSectorPages);
+                        ReadEntriesFromReader(binReader, ref sectionLocation, ref tSectorPages);
                     else if (wMagic32 == 0x0002 && (wMagicClient32 > 0 && wMagicClient32 < 340))
                         ReadEntriesFromReader(binReader, ref tSectorPages);
                     else return false;
@@ -366,11 +366,11 @@ namespace PrinoVex.Recovery.Email
         #endregion Read Attachment Data bytes and Populate tSectorPages
 
                     iTypeCode = 0;
-                    Pst.Index.ItemSet tSSPAttachment = null;
+                    Pst.Index.PstFileIndex tSSPAttachment = null;
 
                     if (tSectorPages.Notes != null)
                     {
-                        foreach (PstProperties.NodeDescriptor enumAttachments in tSectorPages.Notes)
+                        foreach (PstProperties.LongQuad enumAttachments in tSectorPages.Notes)
                         {
                             iTypeCode = 0;
                             // The low five bits of the id select the kind of node entry. Only 4
@@ -380,12 +380,12 @@ namespace PrinoVex.Recovery.Email
                             {
                                 if (p_iAttachmentIndex == enumAttachments.End)
                                 {
-                                    Blocks.Extended.FolderInfo tmpRNode = new Blocks.Extended.FolderInfo();
+                                    Blocks.Extended.ExtendedBlockHeader tmpRNode = new Blocks.Extended.ExtendedBlockHeader();
                                     tmpRNode.Checksum = enumAttachments.End;
                                     tmpRNode.FirstId = enumAttachments.Step;
                                     tmpRNode.LastId = enumAttachments.Limit;
                                     if (tSectorPages.BlockIndex == null)
-                                        tSectorPages.BlockIndex = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                                        tSectorPages.BlockIndex = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
                                     // Dictionary.Add throws on a duplicate key. The loop breaks
                                     // straight after the first match, so each call adds at most
                                     // one entry.
@@ -409,7 +409,7 @@ namespace PrinoVex.Recovery.Email
                                         )
                                         iNodeLevel = tSectorPages.Checksum;
 
-                                    tSSPAttachment = new Pst.Index.ItemSet();
+                                    tSSPAttachment = new Pst.Index.PstFileIndex();
                                     tSSPAttachment.FilterOptions = tSectorPages.FilterOptions;
                                     ReadNodeEntry(iNodeLevel, 
                                         ref tSectorPages, enumAttachments, 
@@ -417,12 +417,12 @@ namespace PrinoVex.Recovery.Email
                                     if (tSSPAttachment != null && tSSPAttachment.BlockIndex != null && tSSPAttachment.BlockIndex.Count > 0)
                                     {
                                         if (tSectorPages.BlockIndex == null)
-                                            tSectorPages.BlockIndex = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                                            tSectorPages.BlockIndex = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
 
-                                        foreach (KeyValuePair<long, Blocks.Extended.FolderInfo> enumReferenced
+                                        foreach (KeyValuePair<long, Blocks.Extended.ExtendedBlockHeader> enumReferenced
                                             in tSSPAttachment.BlockIndex)
                                         {
-                                            Blocks.Extended.FolderInfo rMNode = null;
+                                            Blocks.Extended.ExtendedBlockHeader rMNode = null;
                                             // Keys already present keep their existing entry, and
                                             // the merged entry is skipped, so a duplicate never
                                             // throws.
@@ -440,16 +440,16 @@ namespace PrinoVex.Recovery.Email
 
                     if (tSectorPages.OwnedBlobIndex != null)
                     {
-                        foreach (KeyValuePair<long, Pst.Index.ItemSet.OwnedBlob> pair
+                        foreach (KeyValuePair<long, Pst.Index.PstFileIndex.OwnedBlob> pair
                             in tSectorPages.OwnedBlobIndex)
                         {
-                            Pst.Index.ItemSet.OwnedBlob tmpDatum = pair.Value;
+                            Pst.Index.PstFileIndex.OwnedBlob tmpDatum = pair.Value;
                             
                             // Only owned entries whose id has low five bits equal to 5 or 9 become
                             // table rows.
                             if (((pair.Key & 0x1F) == 5 || (pair.Key & 0x1F) == 0x9))
                             {
-                                Pst.Index.ItemSet tmpSPN = tmpDatum.Owner;
+                                Pst.Index.PstFileIndex tmpSPN = tmpDatum.Owner;
 
                                 string strColumnName = string.Empty;
                                 string strCellValue = string.Empty;
@@ -459,9 +459,9 @@ namespace PrinoVex.Recovery.Email
                                 // overwritten below without being used.
                                 DataColumn msgCoulumn = new DataColumn();
 
-                                Pst.Index.ItemSet.ItemProperty recordList;
+                                Pst.Index.PstFileIndex.RecordLayout recordList;
 
-                                recordList = new Pst.Index.ItemSet.ItemProperty();
+                                recordList = new Pst.Index.PstFileIndex.RecordLayout();
                                 msgCoulumn = new DataColumn();
 
                                 row = tSectorPages.AttachmentTable.NewRow();
@@ -477,7 +477,7 @@ namespace PrinoVex.Recovery.Email
                                         strColumnName = string.Empty;
                                         strCellValue = string.Empty;
 
-                                        recordList = (Pst.Index.ItemSet.ItemProperty)colRecord;
+                                        recordList = (Pst.Index.PstFileIndex.RecordLayout)colRecord;
 
                                         strTmp = recordList.Height.ToString(Cryptography.Loader.StringLookup.DecodeResourceString(13122)) + Cryptography.Loader.StringLookup.DecodeResourceString(13130) + recordList.Depth.ToString(Cryptography.Loader.StringLookup.DecodeResourceString(13122));
 
@@ -512,7 +512,7 @@ namespace PrinoVex.Recovery.Email
                                                 if (1 == scanMode)
                                                     SearchRecord(iRefId, attachmentTree);
 
-                                                Pst.Index.ItemSet.OwnedBlob tmpDatumLocal;
+                                                Pst.Index.PstFileIndex.OwnedBlob tmpDatumLocal;
                                                 if (tmpSPN.OwnedBlobIndex != null
                                                     && tmpSPN.OwnedBlobIndex.TryGetValue(iRefId, out tmpDatumLocal))
                                                 {

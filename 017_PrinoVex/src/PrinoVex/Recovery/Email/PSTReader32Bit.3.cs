@@ -1,13 +1,12 @@
 using System;
 using System.Data;
-using Reader2;
-using DecryptionAndDecompression;
+using TORTEZA.Reader.Reader2;
 using PrinoVex;
 using System.Runtime.CompilerServices;
 using PrinoVex.Recovery.Email;
 using FileSystemItems;
-using SysMessagingItems;
-using MessagingHelper;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.MessagingHelper;
 using System.Security.Cryptography;
 using log4net;
 using Cryptography.Loader;

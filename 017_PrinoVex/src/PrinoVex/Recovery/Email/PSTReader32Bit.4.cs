@@ -622,7 +622,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 else if (nodeKind == 2)
                 {
-                    if (!ParseRecordTypeTwo(ref blockIndex, ref objLocation, ref objIndex))
+                    if (!ReadLevel2Block(ref blockIndex, ref objLocation, ref objIndex))
                         result = false;
                 }
                 else if (nodeKind == 8)
@@ -665,11 +665,11 @@ namespace PrinoVex.Recovery.Email
             {
                 // BlockBuffers and IndexPages are replaced with new lists before loading, so data
                 // from an earlier parse of this index is dropped and not merged.
-                objIndex.BlockBuffers = new ArrayList();
+                objIndex.DataBlocks = new ArrayList();
                 if (!LoadBlockData(10, objLocation, ref objIndex))
                     return false;
 
-                objIndex.IndexPages = new ArrayList();
+                objIndex.BlockMaps = new ArrayList();
                 if (!ParseIndexPage(0, ref objIndex))
                     return false;
 
@@ -692,11 +692,11 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                objIndex.BlockBuffers = new ArrayList();
+                objIndex.DataBlocks = new ArrayList();
                 if (!LoadBlockData(9, objLocation, ref objIndex))
                     return false;
 
-                objIndex.IndexPages = new ArrayList();
+                objIndex.BlockMaps = new ArrayList();
                 if (!ParseIndexPage(0, ref objIndex))
                     return false;
 
@@ -718,11 +718,11 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                objIndex.BlockBuffers = new ArrayList();
+                objIndex.DataBlocks = new ArrayList();
                 if (!LoadBlockData(8, objLocation, ref objIndex))
                     return false;
 
-                objIndex.IndexPages = new ArrayList();
+                objIndex.BlockMaps = new ArrayList();
                 if (!ParseIndexPage(0, ref objIndex))
                     return false;
 
@@ -748,10 +748,10 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                objIndex.BlockBuffers = new ArrayList();
-                objIndex.BlockBuffers.Add(pData);
+                objIndex.DataBlocks = new ArrayList();
+                objIndex.DataBlocks.Add(pData);
 
-                objIndex.IndexPages = new ArrayList();
+                objIndex.BlockMaps = new ArrayList();
                 // Index page 0 must parse before the item check, because LoadItemEntries works on
                 // the pages filled here.
                 if (!ParseIndexPage(0, ref objIndex))
@@ -784,11 +784,11 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                objIndex.BlockBuffers = new ArrayList();
+                objIndex.DataBlocks = new ArrayList();
                 if (!LoadBlockData(0, objLocation, ref objIndex))
                     return false;
 
-                objIndex.IndexPages = new ArrayList();
+                objIndex.BlockMaps = new ArrayList();
                 if (!ParseIndexPage(0, ref objIndex))
                     return false;
 

@@ -17,7 +17,7 @@ namespace PrinoVex.Recovery.Email
         /// on item.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadMessageBlock(ref int fileType, ref PstBlocks.BlockLocation block, ref Pst.Index.ItemSet item)
+        private bool ReadMessageBlock(ref int fileType, ref PstBlocks.ExtendedRecord block, ref Pst.Index.PstFileIndex item)
 		{
             byte[] array = null;
             MemoryStream memoryStream = null;
@@ -28,7 +28,7 @@ namespace PrinoVex.Recovery.Email
                 ReadData(block.Offset2, block.Kind, out array);
                 memoryStream = new MemoryStream(array);
                 binaryReader = new BinaryReader(memoryStream);
-                item.OwnedBlobIndex = new Dictionary<long, Pst.Index.ItemSet.OwnedBlob>();
+                item.OwnedBlobIndex = new Dictionary<long, Pst.Index.PstFileIndex.OwnedBlob>();
                 int blockSignature;
                 int entryCount;
                 // If the block's own header check fails, each child block is tried in order until
@@ -52,7 +52,7 @@ namespace PrinoVex.Recovery.Email
                         // The previous child's reader and stream are closed before the next child
                         // is read, so only one pair is open at a time. The finally block closes
                         // whichever pair is left.
-                        PstBlocks.BlockLocation entry = (PstBlocks.BlockLocation)block.Children[i];
+                        PstBlocks.ExtendedRecord entry = (PstBlocks.ExtendedRecord)block.Children[i];
                         ReadData(entry.Offset2, entry.Kind, out array);
                         memoryStream = new MemoryStream(array);
                         binaryReader = new BinaryReader(memoryStream);
@@ -80,7 +80,7 @@ namespace PrinoVex.Recovery.Email
                 int nodeType = 0;
                 if (item.Notes != null)
                 {
-                    foreach (PstProperties.NodeDescriptor node in item.Notes)
+                    foreach (PstProperties.LongQuad node in item.Notes)
                     {
                         nodeType = 0;
                         // The low five bits of End select the node type. For example, an End of
@@ -98,13 +98,13 @@ namespace PrinoVex.Recovery.Email
                         }
                         else if (4 == nodeType)
                         {
-                            Blocks.Extended.FolderInfo folderInfo = new Blocks.Extended.FolderInfo();
+                            Blocks.Extended.ExtendedBlockHeader folderInfo = new Blocks.Extended.ExtendedBlockHeader();
                             folderInfo.Checksum = node.End;
                             folderInfo.FirstId = node.Step;
                             folderInfo.LastId = node.Limit;
                             if (item.BlockIndex == null)
                             {
-                                item.BlockIndex = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                                item.BlockIndex = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
                             }
                             // Dictionary.Add throws on a repeated key. That throw reaches the
                             // outer catch and the whole read returns false.
@@ -119,8 +119,8 @@ namespace PrinoVex.Recovery.Email
                             {
                                 iFile = item.Checksum;
                             }
-                            Pst.Index.ItemSet childItem = null;
-                            childItem = new Pst.Index.ItemSet();
+                            Pst.Index.PstFileIndex childItem = null;
+                            childItem = new Pst.Index.PstFileIndex();
                             childItem.FilterOptions = item.FilterOptions;
                             // ReadNodeEntry may call back into ReadMessageBlock for the child, so
                             // nested items are read depth first before their keys are merged here.
@@ -129,11 +129,11 @@ namespace PrinoVex.Recovery.Email
                             {
                                 if (item.BlockIndex == null)
                                 {
-                                    item.BlockIndex = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                                    item.BlockIndex = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
                                 }
-                                foreach (KeyValuePair<long, Blocks.Extended.FolderInfo> pair in childItem.BlockIndex)
+                                foreach (KeyValuePair<long, Blocks.Extended.ExtendedBlockHeader> pair in childItem.BlockIndex)
                                 {
-                                    Blocks.Extended.FolderInfo existing = null;
+                                    Blocks.Extended.ExtendedBlockHeader existing = null;
                                     // Keys the parent already holds win. A child entry with the
                                     // same key is dropped rather than overwriting or throwing.
                                     if (!item.BlockIndex.TryGetValue(pair.Key, out existing))
@@ -155,20 +155,20 @@ namespace PrinoVex.Recovery.Email
                 }
                 if (item.OwnedBlobIndex != null)
                 {
-                    foreach (KeyValuePair<long, Pst.Index.ItemSet.OwnedBlob> blobEntry in item.OwnedBlobIndex)
+                    foreach (KeyValuePair<long, Pst.Index.PstFileIndex.OwnedBlob> blobEntry in item.OwnedBlobIndex)
                     {
-                        Pst.Index.ItemSet.OwnedBlob blob = blobEntry.Value;
+                        Pst.Index.PstFileIndex.OwnedBlob blob = blobEntry.Value;
                         // Only blobs whose key ends in type 5 or 9 and that have an owner become
                         // attachment rows. Other owned blobs stay in the index without a row.
                         if (((blobEntry.Key & 0x1F) == 5 || (blobEntry.Key & 0x1F) == 9) && blob.Owner != null)
                         {
-                            Pst.Index.ItemSet owner = blob.Owner;
+                            Pst.Index.PstFileIndex owner = blob.Owner;
                             string text = string.Empty;
                             string textValue = string.Empty;
                             object itemValue = new object();
                             DataRow dataRow = item.AttachmentTable.NewRow();
                             DataColumn dataColumn = new DataColumn();
-                            Pst.Index.ItemSet.ItemProperty property = default(Pst.Index.ItemSet.ItemProperty);
+                            Pst.Index.PstFileIndex.RecordLayout property = default(Pst.Index.PstFileIndex.RecordLayout);
                             dataColumn = new DataColumn();
                             dataRow = item.AttachmentTable.NewRow();
                             string columnName = string.Empty;
@@ -183,7 +183,7 @@ namespace PrinoVex.Recovery.Email
                                     {
                                         text = string.Empty;
                                         textValue = string.Empty;
-                                        property = (Pst.Index.ItemSet.ItemProperty)propertyObject;
+                                        property = (Pst.Index.PstFileIndex.RecordLayout)propertyObject;
                                         columnName = property.Height.ToString(Cryptography.Loader.StringLookup.DecodeResourceString(13122)) + Cryptography.Loader.StringLookup.DecodeResourceString(13130) + property.Depth.ToString(Cryptography.Loader.StringLookup.DecodeResourceString(13122));
                                         // A column's type is fixed by the first property that
                                         // creates it. Depth 13 and Depth 258 give byte[], and
@@ -215,7 +215,7 @@ namespace PrinoVex.Recovery.Email
                                                 // is used first. If the blob exists but its Data is
                                                 // null, the cell stays DBNull and getItemValue is
                                                 // not called.
-                                                if (owner.OwnedBlobIndex != null && owner.OwnedBlobIndex.TryGetValue(blobId, out Pst.Index.ItemSet.OwnedBlob ownedBlob))
+                                                if (owner.OwnedBlobIndex != null && owner.OwnedBlobIndex.TryGetValue(blobId, out Pst.Index.PstFileIndex.OwnedBlob ownedBlob))
                                                 {
                                                     if (ownedBlob.Data != null)
                                                     {
@@ -285,11 +285,11 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadMessageFromStream(ref int fileType, ref PstBlocks.BlockLocation block, ref Pst.Index.ItemSet item)
+        private bool ReadMessageFromStream(ref int fileType, ref PstBlocks.ExtendedRecord block, ref Pst.Index.PstFileIndex item)
         {
             try
             {
-                item.OwnedBlobIndex = new Dictionary<long, Pst.Index.ItemSet.OwnedBlob>();
+                item.OwnedBlobIndex = new Dictionary<long, Pst.Index.PstFileIndex.OwnedBlob>();
                 SourceStream.Seek(block.Offset2, SeekOrigin.Begin);
                 byte firstByte = (byte)(sourceReader.ReadByte() & 0xFF);
                 byte secondByte = (byte)(sourceReader.ReadByte() & 0xFF);
@@ -309,7 +309,7 @@ namespace PrinoVex.Recovery.Email
                 int nodeType = 0;
                 if (item.Notes != null)
                 {
-                    foreach (PstProperties.NodeDescriptor node in item.Notes)
+                    foreach (PstProperties.LongQuad node in item.Notes)
                     {
                         nodeType = 0;
                         nodeType = (int)(node.End & 0x1F);
@@ -323,13 +323,13 @@ namespace PrinoVex.Recovery.Email
                         }
                         else if (4 == nodeType)
                         {
-                            Blocks.Extended.FolderInfo folderInfo = new Blocks.Extended.FolderInfo();
+                            Blocks.Extended.ExtendedBlockHeader folderInfo = new Blocks.Extended.ExtendedBlockHeader();
                             folderInfo.Checksum = node.End;
                             folderInfo.FirstId = node.Step;
                             folderInfo.LastId = node.Limit;
                             if (item.BlockIndex == null)
                             {
-                                item.BlockIndex = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                                item.BlockIndex = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
                             }
                             // Unlike ReadMessageBlock, the key here is the node's End value rather
                             // than item.TotalBytes. A repeated End throws and makes this read
@@ -343,19 +343,19 @@ namespace PrinoVex.Recovery.Email
                             {
                                 iFile = item.Checksum;
                             }
-                            Pst.Index.ItemSet childItem = null;
-                            childItem = new Pst.Index.ItemSet();
+                            Pst.Index.PstFileIndex childItem = null;
+                            childItem = new Pst.Index.PstFileIndex();
                             childItem.FilterOptions = item.FilterOptions;
                             ReadNodeEntry(iFile, ref item, node, ref childItem);
                             if (childItem != null && childItem.BlockIndex != null && childItem.BlockIndex.Count > 0)
                             {
                                 if (item.BlockIndex == null)
                                 {
-                                    item.BlockIndex = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                                    item.BlockIndex = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
                                 }
-                                foreach (KeyValuePair<long, Blocks.Extended.FolderInfo> pair in childItem.BlockIndex)
+                                foreach (KeyValuePair<long, Blocks.Extended.ExtendedBlockHeader> pair in childItem.BlockIndex)
                                 {
-                                    Blocks.Extended.FolderInfo existing = null;
+                                    Blocks.Extended.ExtendedBlockHeader existing = null;
                                     if (!item.BlockIndex.TryGetValue(pair.Key, out existing))
                                     {
                                         item.BlockIndex.Add(pair.Key, pair.Value);
@@ -376,18 +376,18 @@ namespace PrinoVex.Recovery.Email
                 DataTable attachmentTable = item.AttachmentTable;
                 if (item.OwnedBlobIndex != null)
                 {
-                    foreach (KeyValuePair<long, Pst.Index.ItemSet.OwnedBlob> blobEntry in item.OwnedBlobIndex)
+                    foreach (KeyValuePair<long, Pst.Index.PstFileIndex.OwnedBlob> blobEntry in item.OwnedBlobIndex)
                     {
-                        Pst.Index.ItemSet.OwnedBlob blob = blobEntry.Value;
+                        Pst.Index.PstFileIndex.OwnedBlob blob = blobEntry.Value;
                         if ((blobEntry.Key & 0x1F) == 5 || (blobEntry.Key & 0x1F) == 9)
                         {
-                            Pst.Index.ItemSet owner = blob.Owner;
+                            Pst.Index.PstFileIndex owner = blob.Owner;
                             string text = string.Empty;
                             string textValue = string.Empty;
                             object itemValue = new object();
                             DataRow dataRow = attachmentTable.NewRow();
                             DataColumn dataColumn = new DataColumn();
-                            Pst.Index.ItemSet.ItemProperty property = default(Pst.Index.ItemSet.ItemProperty);
+                            Pst.Index.PstFileIndex.RecordLayout property = default(Pst.Index.PstFileIndex.RecordLayout);
                             dataColumn = new DataColumn();
                             dataRow = attachmentTable.NewRow();
                             string columnName = string.Empty;
@@ -399,7 +399,7 @@ namespace PrinoVex.Recovery.Email
                                 {
                                     text = string.Empty;
                                     textValue = string.Empty;
-                                    property = (Pst.Index.ItemSet.ItemProperty)propertyObject;
+                                    property = (Pst.Index.PstFileIndex.RecordLayout)propertyObject;
                                     columnName = property.Height.ToString(Cryptography.Loader.StringLookup.DecodeResourceString(13122)) + Cryptography.Loader.StringLookup.DecodeResourceString(13130) + property.Depth.ToString(Cryptography.Loader.StringLookup.DecodeResourceString(13122));
                                     if (item.AttachmentTable.Columns.IndexOf(columnName) == -1 && property.Depth == 13)
                                     {
@@ -418,7 +418,7 @@ namespace PrinoVex.Recovery.Email
                                         if (property.Depth == 258)
                                         {
                                             int blobId = property.Offset;
-                                            if (owner.OwnedBlobIndex != null && owner.OwnedBlobIndex.TryGetValue(blobId, out Pst.Index.ItemSet.OwnedBlob ownedBlob))
+                                            if (owner.OwnedBlobIndex != null && owner.OwnedBlobIndex.TryGetValue(blobId, out Pst.Index.PstFileIndex.OwnedBlob ownedBlob))
                                             {
                                                 if (ownedBlob.Data != null)
                                                 {
@@ -462,13 +462,13 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadNodeEntry(int fileType, ref Pst.Index.ItemSet parent, PstProperties.NodeDescriptor node, ref Pst.Index.ItemSet item) 
+        private bool ReadNodeEntry(int fileType, ref Pst.Index.PstFileIndex parent, PstProperties.LongQuad node, ref Pst.Index.PstFileIndex item) 
         {
             // A null item is replaced with a fresh one, so the ref argument always comes back
             // non-null.
             if (item == null)
             {
-                item = new Pst.Index.ItemSet();
+                item = new Pst.Index.PstFileIndex();
             }
             int blockType = 0;
             string text;
@@ -477,9 +477,9 @@ namespace PrinoVex.Recovery.Email
             bool flag;
             // The descriptor block is parsed before filtering so that the attachment properties
             // the filter inspects are already on item.
-            if (node.Step > 0 && TryGetPageBlock(node.Step, out PstIndex.BlockDescriptor descriptor))
+            if (node.Step > 0 && TryGetPageBlock(node.Step, out PstIndex.RecordBase descriptor))
             {
-                PstBlocks.BlockLocation location = new PstBlocks.BlockLocation(descriptor, node.Step);
+                PstBlocks.ExtendedRecord location = new PstBlocks.ExtendedRecord(descriptor, node.Step);
                 item.TotalBytes = node.End;
                 if (!ParseBlockByType(ref blockType, ref fileType, ref location, ref item))
                 {
@@ -492,7 +492,7 @@ namespace PrinoVex.Recovery.Email
             text = null;
             dataTable = new DataTable();
             dataRow = dataTable.NewRow();
-            SetDu0pefb(ref item, ref dataRow);
+            SetDataInNewRow(ref item, ref dataRow);
             flag = false;
             // Without filter options, everything is read. With options but neither exclude flag
             // set, everything is read too. Otherwise the checks below can only switch the item
@@ -570,16 +570,16 @@ namespace PrinoVex.Recovery.Email
             // The data block is read only for included items with a non-zero Limit that resolves
             // to a page block. A skipped item still gets its OwnedBlobIndex entry below, but
             // without data.
-            if (flag && node.Limit > 0 && TryGetPageBlock(node.Limit, out PstIndex.BlockDescriptor dataDescriptor))
+            if (flag && node.Limit > 0 && TryGetPageBlock(node.Limit, out PstIndex.RecordBase dataDescriptor))
             {
-                PstBlocks.BlockLocation dataLocation = new PstBlocks.BlockLocation(dataDescriptor, node.Limit);
+                PstBlocks.ExtendedRecord dataLocation = new PstBlocks.ExtendedRecord(dataDescriptor, node.Limit);
                 item.TotalBytes = node.End;
                 if (!ReadMessageBlock(ref fileType, ref dataLocation, ref item))
                 {
                     return false;
                 }
             }
-            Pst.Index.ItemSet.OwnedBlob value = default(Pst.Index.ItemSet.OwnedBlob);
+            Pst.Index.PstFileIndex.OwnedBlob value = default(Pst.Index.PstFileIndex.OwnedBlob);
             value.Owner = item;
             // parent.OwnedBlobIndex must already exist, which ReadMessageBlock and
             // ReadMessageFromStream ensure. A repeated End throws here and fails the caller's
@@ -610,14 +610,14 @@ namespace PrinoVex.Recovery.Email
 				signature = (int)(binaryReader.ReadInt16() & 0xFFFF);
 				entryCount = (int)(binaryReader.ReadInt16() & 0xFFFF);
 				blockId = binaryReader.ReadUInt32();
-				PstIndex.BlockDescriptor descriptor = null;
+				PstIndex.RecordBase descriptor = null;
 				index = 0;
 				// At most entryCount 4-byte offsets are read, and reading stops early at the end
 				// of the buffer. An unresolved offset is skipped and the loop continues.
 				while (index < entryCount && memoryStream.Position + 4 <= memoryStream.Length)
 				{
 					blockOffset = 0L;
-					descriptor = new PstBlocks.BlockLocation();
+					descriptor = new PstBlocks.ExtendedRecord();
 					blockOffset = (long)((int)binaryReader.ReadInt32());
 					// The mask clears the lowest bit and the sign bit. For example, 0x1235 becomes
 					// 0x1234. A negative 32-bit value has already been sign-extended, so the
@@ -629,7 +629,7 @@ namespace PrinoVex.Recovery.Email
 					}
 					if (blockOffset > 0 && TryGetPageBlock(blockOffset, out descriptor))
 					{
-						PstBlocks.BlockLocation value = new PstBlocks.BlockLocation(descriptor, blockOffset);
+						PstBlocks.ExtendedRecord value = new PstBlocks.ExtendedRecord(descriptor, blockOffset);
 						totalSize += descriptor.Kind;
 						blocks.Add(value);
 					}
@@ -679,12 +679,12 @@ namespace PrinoVex.Recovery.Email
                 // The caller's list is replaced rather than appended to, so blocks holds only this
                 // page's entries even when the method returns false.
                 blocks = new ArrayList();
-                PstIndex.BlockDescriptor descriptor = null;
+                PstIndex.RecordBase descriptor = null;
                 index = 0;
                 while (index < entryCount && memoryStream.Position + 4 <= memoryStream.Length)
                 {
                     blockOffset = 0L;
-                    descriptor = new PstBlocks.BlockLocation();
+                    descriptor = new PstBlocks.ExtendedRecord();
                     blockOffset = (long)((int)binaryReader.ReadInt32());
                     blockOffset &= 0x7FFFFFFFFFFFFFFEL;
                     if (1 == scanMode)
@@ -693,7 +693,7 @@ namespace PrinoVex.Recovery.Email
                     }
                     if (blockOffset > 0 && TryGetPageBlock(blockOffset, out descriptor))
                     {
-                        PstBlocks.BlockLocation value = new PstBlocks.BlockLocation(descriptor, blockOffset);
+                        PstBlocks.ExtendedRecord value = new PstBlocks.ExtendedRecord(descriptor, blockOffset);
                         blocks.Add(value);
                         index++;
                         continue;

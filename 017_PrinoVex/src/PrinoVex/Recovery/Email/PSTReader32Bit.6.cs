@@ -15,7 +15,6 @@ namespace PrinoVex.Recovery.Email
     /// <summary>
     /// Contains methods for low level access of PST file
     /// </summary>
-    [Serializable]
     public partial class PSTReader32Bit : PSTReaderManager
     {
         #region Instance Methods
@@ -50,7 +49,7 @@ namespace PrinoVex.Recovery.Email
 
                         if (bbtIndex == 4)
                         {
-                            if (!ReadExtendedBlockList(byRet, ref bbtArrayAssoc, ref ret5))
+                            if (!ReadBlockList(byRet, ref bbtArrayAssoc, ref ret5))
                                 ret = false;
                             else
                                 o.Flags = (int)ret5;
@@ -220,11 +219,11 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //use pstrecord extract tables into dataset
-                if (!BuildTables(ref pstNode))
+                if (!LoadTableRows(ref pstNode))
                     return false;
 
                 PopulateTable(ref pstNode, ref s);
-                pstNode.TableData = null;
+                pstNode.Folders = null;
                 return true;
 
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
-using MailExaminerCommon;
+using TORTEZA.MailExaminerCommon;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Pst.Index;
@@ -28,8 +28,8 @@ namespace PrinoVex.Recovery.Email
 
                 int i = 0;
                 RecordBase block = null;
-                if (index.IndexEntries == null)
-                    index.IndexEntries = new ArrayList();
+                if (index.BlockEntries == null)
+                    index.BlockEntries = new ArrayList();
                 bool found = false;
                 byte[] blockData = null;
                 for (i = 0; i < count; i++)
@@ -49,7 +49,7 @@ namespace PrinoVex.Recovery.Email
                     found = entry.Third > 0 ? TryGetPageBlock(entry.Third, out block) : false;
                     if (found)
                     {
-                        index.IndexEntries.Add(entry);
+                        index.BlockEntries.Add(entry);
                         ReadData(block.Offset2, block.Kind, out blockData);
                         ReadEntriesFromBytes(ref blockData, ref index);
                         blockData = null;
@@ -86,8 +86,8 @@ namespace PrinoVex.Recovery.Email
 
                 int i = 0;
                 RecordBase block = null;
-                if (index.IndexEntries == null)
-                    index.IndexEntries = new ArrayList();
+                if (index.BlockEntries == null)
+                    index.BlockEntries = new ArrayList();
                 bool found = false;
                 byte[] blockData = null;
                 for (i = 0; i < count; i++)
@@ -107,7 +107,7 @@ namespace PrinoVex.Recovery.Email
                     found = entry.Third > 0 ? TryGetPageBlock(entry.Third, out block) : false;
                     if (found)
                     {
-                        index.IndexEntries.Add(entry);
+                        index.BlockEntries.Add(entry);
                         ReadData(block.Offset2, block.Kind, out blockData);
                         ReadEntriesFromBytes(ref blockData, ref index);
                         blockData = null;
@@ -135,9 +135,9 @@ namespace PrinoVex.Recovery.Email
 
             int i = 0;
             RecordBase block = null;
-            if (index.IndexEntries == null)
-                index.IndexEntries = new ArrayList();
-            ArrayList entries = index.IndexEntries;
+            if (index.BlockEntries == null)
+                index.BlockEntries = new ArrayList();
+            ArrayList entries = index.BlockEntries;
 
             bool found = false;
             long position = location.Offset2 + 4;
@@ -261,7 +261,7 @@ namespace PrinoVex.Recovery.Email
 
                     if (index.DataBlocks.Count == totalCount)
                     {
-                        index.PageEntries = new ArrayList();
+                        index.BlockMaps = new ArrayList();
                         for (int page = 0; page < index.DataBlocks.Count; page++)
                         {
                             if (!ParseIndexPage(page, ref index))
@@ -412,7 +412,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 if (index.DataBlocks.Count == totalCount)
                 {
-                    index.PageEntries = new ArrayList();
+                    index.BlockMaps = new ArrayList();
                     for (int page = 0; page < index.DataBlocks.Count; page++)
                     {
                         if (!ParseIndexPage(page, ref index))
@@ -503,8 +503,8 @@ namespace PrinoVex.Recovery.Email
 
                     if (index.Journals.Count == blockCount)
                     {
-                        if (index.PageEntries == null)
-                            index.PageEntries = new ArrayList();
+                        if (index.BlockMaps == null)
+                            index.BlockMaps = new ArrayList();
                         for (int page = 0; page < index.DataBlocks.Count; page++)
                         {
                             if (!ParseIndexPage(page, ref index))
@@ -606,8 +606,8 @@ namespace PrinoVex.Recovery.Email
                 }
                 if (records.Count == count)
                 {
-                    if (index.PageEntries == null)
-                        index.PageEntries = new ArrayList();
+                    if (index.BlockMaps == null)
+                        index.BlockMaps = new ArrayList();
                     for (int page = 0; page < index.DataBlocks.Count; page++)
                     {
                         if (!ParseIndexPage(page, ref index))

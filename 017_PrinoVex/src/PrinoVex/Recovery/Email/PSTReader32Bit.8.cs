@@ -48,16 +48,16 @@ namespace PrinoVex.Recovery.Email
 					start = 0;
 					end = 0;
 					size = 0;
-					if (block >= 0 && block < index.DataBlocks.Count && block < index.BlockOffsets.Count)
+					if (block >= 0 && block < index.DataBlocks.Count && block < index.BlockMaps.Count)
 					{
-						if (slot >= 0 && slot < ((PstFileIndex.NodeRange)index.BlockOffsets[block]).Children.Count)
+						if (slot >= 0 && slot < ((PstFileIndex.NodeRange)index.BlockMaps[block]).Children.Count)
 						{
 							data = (byte[])index.DataBlocks[block];
 							stream = new MemoryStream(data);
 							reader = new BinaryReader(stream);
-							index.TableHeader = new PstFileIndex.HuffmanTable();
-							PstFileIndex.HuffmanTable header = index.TableHeader;
-							stream.Position = (long)((int)((PstFileIndex.NodeRange)index.BlockOffsets[block]).Children[slot]);
+							index.Huffman = new PstFileIndex.HuffmanTable();
+							PstFileIndex.HuffmanTable header = index.Huffman;
+							stream.Position = (long)((int)((PstFileIndex.NodeRange)index.BlockMaps[block]).Children[slot]);
 							header.Kind = reader.ReadByte();
 							header.Mode = reader.ReadByte();
 							header.Codes = new short[]
@@ -97,17 +97,17 @@ namespace PrinoVex.Recovery.Email
 							this.SplitHighLowBits(header.Bits, ref headerBlock, ref headerSlot);
 							if (headerBlock >= 0 && headerBlock < index.DataBlocks.Count)
 							{
-								if (headerSlot >= 0 && headerSlot < ((PstFileIndex.NodeRange)index.BlockOffsets[headerBlock]).Children.Count)
+								if (headerSlot >= 0 && headerSlot < ((PstFileIndex.NodeRange)index.BlockMaps[headerBlock]).Children.Count)
 								{
 									data = (byte[])index.DataBlocks[headerBlock];
 									stream = new MemoryStream(data);
 									reader = new BinaryReader(stream);
-									stream.Position = (long)((int)((PstFileIndex.NodeRange)index.BlockOffsets[headerBlock]).Children[headerSlot]);
+									stream.Position = (long)((int)((PstFileIndex.NodeRange)index.BlockMaps[headerBlock]).Children[headerSlot]);
 									index.PrimaryFlags.Type = reader.ReadByte();
 									index.PrimaryFlags.KeySize = reader.ReadByte();
 									index.PrimaryFlags.EntrySize = reader.ReadByte();
 									index.PrimaryFlags.IndexLevels = reader.ReadByte();
-									index.PrimaryFlags.Root = reader.ReadInt32();
+									index.PrimaryFlags.RootId = reader.ReadInt32();
 								}
 							}
 							// The second header, found through Bits, must carry this type byte. If
@@ -124,18 +124,18 @@ namespace PrinoVex.Recovery.Email
 							reader = null;
 							// A MaxCode of zero means the table has no row data. This is a
 							// successful load with an empty column list and no rows.
-							if (index.TableHeader.MaxCode == 0)
+							if (index.Huffman.MaxCode == 0)
 							{
 								return true;
 							}
-							this.SplitHighLowBits(index.TableHeader.MaxCode, ref index.Depth, ref index.Level);
+							this.SplitHighLowBits(index.Huffman.MaxCode, ref index.Depth, ref index.Level);
 							// A code whose low five bits are all set names a blob kept in
 							// OwnedBlobIndex rather than a slot in a loaded block, so it is looked
 							// up by key instead of being split into block and slot.
-							if ((index.TableHeader.MaxCode & 31) == 31)
+							if ((index.Huffman.MaxCode & 31) == 31)
 							{
 								PstFileIndex.OwnedBlob blob;
-								if (index.OwnedBlobIndex.TryGetValue((long)index.TableHeader.MaxCode, out blob))
+								if (index.OwnedBlobIndex.TryGetValue((long)index.Huffman.MaxCode, out blob))
 								{
 									data = blob.Data;
 								}
@@ -144,20 +144,20 @@ namespace PrinoVex.Recovery.Email
 									return false;
 								}
 							}
-							else if (index.Depth >= 0 && index.Depth < index.DataBlocks.Count && index.Depth < index.BlockOffsets.Count)
+							else if (index.Depth >= 0 && index.Depth < index.DataBlocks.Count && index.Depth < index.BlockMaps.Count)
 							{
-								if (index.Level >= 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
+								if (index.Level >= 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
 								{
 									size = 0;
 									start = 0;
 									end = 0;
-									start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level];
+									start = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level];
 									// The slot's size is the distance to the next slot's offset.
 									// When this is the last slot, end stays 0, size is zero or
 									// negative, and the check below rejects it.
-									if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
+									if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
 									{
-										end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level + 1];
+										end = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level + 1];
 									}
 									size = end - start;
 									// Rejects empty or reversed ranges and any range that runs
@@ -186,7 +186,7 @@ namespace PrinoVex.Recovery.Email
 				// Each row is Codes[3] bytes wide, so the row count is the data length divided by
 				// that width; a trailing partial row is dropped. A zero width would throw here,
 				// and the catch below logs it and returns false.
-				rowCount = data.Length / (int)index.TableHeader.Codes[3];
+				rowCount = data.Length / (int)index.Huffman.Codes[3];
 				index.Folders = new ArrayList();
 				rows = index.Folders;
 				for (int row = 0; row < rowCount; row++)
@@ -197,7 +197,7 @@ namespace PrinoVex.Recovery.Email
 						// Columns hold their byte offset within a row in Scale, so a cell sits at
 						// row * rowWidth + Scale. For example, a row width of 24, a column offset
 						// of 8 and row 2 give position 56.
-						stream.Seek((long)((int)column.Scale + row * (int)index.TableHeader.Codes[3]), SeekOrigin.Begin);
+						stream.Seek((long)((int)column.Scale + row * (int)index.Huffman.Codes[3]), SeekOrigin.Begin);
 						PstFileIndex.BlockDescriptor cell;
 						cell = default(PstFileIndex.BlockDescriptor);
 						cell.Left = (int)column.OriginX;
@@ -219,17 +219,17 @@ namespace PrinoVex.Recovery.Email
 								cell.Payload = reader.ReadBytes((int)column.Opacity);
 								reference = BitConverter.ToInt32(cell.Payload, 0);
 								this.SplitHighLowBits(reference, ref refBlock, ref refSlot);
-								if (refBlock >= 0 && refBlock < index.DataBlocks.Count && refBlock < index.BlockOffsets.Count)
+								if (refBlock >= 0 && refBlock < index.DataBlocks.Count && refBlock < index.BlockMaps.Count)
 								{
 									refStream = new MemoryStream((byte[])index.DataBlocks[refBlock]);
 									refReader = new BinaryReader(refStream);
-									if (refSlot >= 0 && refSlot < ((PstFileIndex.NodeRange)index.BlockOffsets[refBlock]).Children.Count)
+									if (refSlot >= 0 && refSlot < ((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children.Count)
 									{
-										start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[refBlock]).Children[refSlot];
+										start = (int)((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children[refSlot];
 										// Reads the next offset with no bounds check, so the last
 										// slot in a block throws; the whole table load then fails
 										// through the catch below.
-										end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[refBlock]).Children[refSlot + 1];
+										end = (int)((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children[refSlot + 1];
 										size = end - start;
 										refStream.Seek((long)start, SeekOrigin.Begin);
 										cell.Payload = refReader.ReadBytes(size);
@@ -250,14 +250,14 @@ namespace PrinoVex.Recovery.Email
 										refSlot = 0;
 										reference = BitConverter.ToInt32(cell.Payload, 0);
 										this.SplitHighLowBits(reference, ref refBlock, ref refSlot);
-										if (refBlock >= 0 && refBlock < index.DataBlocks.Count && refBlock < index.BlockOffsets.Count)
+										if (refBlock >= 0 && refBlock < index.DataBlocks.Count && refBlock < index.BlockMaps.Count)
 										{
 											refStream = new MemoryStream((byte[])index.DataBlocks[refBlock]);
 											refReader = new BinaryReader(refStream);
-											if (refSlot >= 0 && refSlot < ((PstFileIndex.NodeRange)index.BlockOffsets[refBlock]).Children.Count)
+											if (refSlot >= 0 && refSlot < ((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children.Count)
 											{
-												start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[refBlock]).Children[refSlot];
-												end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[refBlock]).Children[refSlot + 1];
+												start = (int)((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children[refSlot];
+												end = (int)((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children[refSlot + 1];
 												size = end - start;
 												refStream.Seek((long)start, SeekOrigin.Begin);
 												cell.Payload = refReader.ReadBytes(size);
@@ -293,7 +293,7 @@ namespace PrinoVex.Recovery.Email
 			bool result;
 			try
 			{
-				if (index.Depth < 0 || index.Depth >= index.DataBlocks.Count || index.Depth >= index.BlockOffsets.Count)
+				if (index.Depth < 0 || index.Depth >= index.DataBlocks.Count || index.Depth >= index.BlockMaps.Count)
 				{
 					result = false;
 				}
@@ -301,7 +301,7 @@ namespace PrinoVex.Recovery.Email
 				{
 					// Level must be strictly positive here, so slot 0 is never read as an entry
 					// list.
-					if (index.Level > 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
+					if (index.Level > 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
 					{
 						array = (byte[])index.DataBlocks[index.Depth];
 						stream = new MemoryStream(array);
@@ -309,11 +309,11 @@ namespace PrinoVex.Recovery.Email
 						entryCount = 0;
 						start = 0;
 						end = 0;
-						stream.Position = (long)((int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level]);
-						start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level];
-						if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children.Count)
+						stream.Position = (long)((int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level]);
+						start = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level];
+						if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
 						{
-							end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[index.Depth]).Children[index.Level + 1];
+							end = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level + 1];
 						}
 						// Each entry takes 8 bytes: a 16-bit id, a 16-bit type and a 32-bit value
 						// or reference. A trailing remainder shorter than 8 bytes is ignored.
@@ -452,7 +452,7 @@ namespace PrinoVex.Recovery.Email
 														{
 															if ((int)p_data.Depth == 64)
 															{
-																this.ReadSystemTimeValue(ref p_contItemObj, ref p_data, ref valueText);
+																this.GetDateTimeValue(ref p_contItemObj, ref p_data, ref valueText);
 																p_Value = valueText;
 															}
 															else
@@ -477,7 +477,7 @@ namespace PrinoVex.Recovery.Email
 																		// exact code has failed to match.
 																		if ((int)(p_data.Depth & 4096) == 4096)
 																		{
-																			this.ReadMultiValue(ref p_contItemObj, ref p_data, ref valueText);
+																			this.GetMV(ref p_contItemObj, ref p_data, ref valueText);
 																			valueText = valueText.TrimEnd(new char[1]);
 																			p_Value = valueText;
 																		}
@@ -541,15 +541,15 @@ namespace PrinoVex.Recovery.Email
 					this.SplitHighLowBits(property.Offset, ref block, ref slot);
 					// When the block is valid but the slot is not, start and end stay 0. Format
 					// still takes the block, and Length becomes 0 with Alignment 0.
-					if (block >= 0 && block < index.BlockOffsets.Count)
+					if (block >= 0 && block < index.BlockMaps.Count)
 					{
-						if (slot >= 0 && slot < ((PstFileIndex.NodeRange)index.BlockOffsets[block]).Children.Count)
+						if (slot >= 0 && slot < ((PstFileIndex.NodeRange)index.BlockMaps[block]).Children.Count)
 						{
-							start = (int)((PstFileIndex.NodeRange)index.BlockOffsets[block]).Children[slot];
+							start = (int)((PstFileIndex.NodeRange)index.BlockMaps[block]).Children[slot];
 							end = start;
-							if (slot + 1 < ((PstFileIndex.NodeRange)index.BlockOffsets[block]).Children.Count)
+							if (slot + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[block]).Children.Count)
 							{
-								end = (int)((PstFileIndex.NodeRange)index.BlockOffsets[block]).Children[slot + 1];
+								end = (int)((PstFileIndex.NodeRange)index.BlockMaps[block]).Children[slot + 1];
 							}
 						}
 						// Format becomes the block index and Length the byte offset within it. The

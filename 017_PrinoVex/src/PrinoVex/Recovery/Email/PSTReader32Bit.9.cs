@@ -35,10 +35,10 @@ namespace PrinoVex.Recovery.Email
             // Inline data is copied from the block only when the block index is valid and the
             // range fits. Otherwise, raw bytes already attached in Tag are used, and if there are
             // none the result is an empty string.
-            if (s.Tag == null && s.Format >= 0 && s.Format < o.m_Blocks.Count && s.Length >= 0 && s.Alignment > 0 && s.Length + s.Alignment < ((byte[])o.m_Blocks[(int)s.Format]).Length)
+            if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && s.Length + s.Alignment < ((byte[])o.DataBlocks[(int)s.Format]).Length)
             {
                 f = new byte[s.Alignment];
-                Array.Copy((byte[])o.m_Blocks[(int)s.Format], (int)s.Length, f, 0, s.Alignment);
+                Array.Copy((byte[])o.DataBlocks[(int)s.Format], (int)s.Length, f, 0, s.Alignment);
             }
             else if (s.Tag != null)
             {
@@ -58,8 +58,8 @@ namespace PrinoVex.Recovery.Email
             z = string.Empty;
             ResolveItemLocation(ref o, ref s);
 
-            if (s.Tag == null && s.Format >= 0 && s.Format < o.m_Blocks.Count && s.Length >= 0 && s.Alignment > 0 && s.Length + s.Alignment < ((byte[])o.m_Blocks[(int)s.Format]).Length)
-                z = Encoding.Unicode.GetString((byte[])o.m_Blocks[(int)s.Format], (int)s.Length, s.Alignment);
+            if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && s.Length + s.Alignment < ((byte[])o.DataBlocks[(int)s.Format]).Length)
+                z = Encoding.Unicode.GetString((byte[])o.DataBlocks[(int)s.Format], (int)s.Length, s.Alignment);
             else if (s.Tag != null)
             {
                 // Alignment is used as the byte count of the Tag buffer, so it must not exceed
@@ -81,9 +81,9 @@ namespace PrinoVex.Recovery.Email
 
             // When the eight bytes cannot be read, l stays 0 and the text shows the FILETIME epoch
             // converted to local time.
-            if (s.Tag == null && s.Format >= 0 && s.Format < o.m_Blocks.Count && s.Length >= 0 && s.Length + 8 < ((byte[])o.m_Blocks[(int)s.Format]).Length)
+            if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Length + 8 < ((byte[])o.DataBlocks[(int)s.Format]).Length)
             {
-                l = BitConverter.ToInt64((byte[])o.m_Blocks[(int)s.Format], (int)s.Length);
+                l = BitConverter.ToInt64((byte[])o.DataBlocks[(int)s.Format], (int)s.Length);
             }
 
             var d = DateTime.FromFileTime(l);
@@ -103,9 +103,9 @@ namespace PrinoVex.Recovery.Email
             ResolveItemLocation(ref o, ref s);
 
             // The result stays empty unless all 16 bytes lie inside the block.
-            if (s.Tag == null && s.Format >= 0 && s.Format < o.m_Blocks.Count && s.Length >= 0 && s.Length + 16 < ((byte[])o.m_Blocks[(int)s.Format]).Length)
+            if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Length + 16 < ((byte[])o.DataBlocks[(int)s.Format]).Length)
             {
-                Array.Copy((byte[])o.m_Blocks[(int)s.Format], (int)s.Length, b, 0, 16);
+                Array.Copy((byte[])o.DataBlocks[(int)s.Format], (int)s.Length, b, 0, 16);
                 x = new Guid(b);
                 z = x.ToString();
             }
@@ -119,10 +119,10 @@ namespace PrinoVex.Recovery.Email
 
             ResolveItemLocation(ref o, ref s);
 
-            if (s.Tag == null && s.Format >= 0 && s.Format < o.m_Blocks.Count && s.Length >= 0 && s.Alignment > 0 && s.Length + s.Alignment < ((byte[])o.m_Blocks[(int)s.Format]).Length)
+            if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && s.Length + s.Alignment < ((byte[])o.DataBlocks[(int)s.Format]).Length)
             {
                 z = new byte[s.Alignment];
-                Array.Copy((byte[])o.m_Blocks[(int)s.Format], (int)s.Length, z, 0, s.Alignment);
+                Array.Copy((byte[])o.DataBlocks[(int)s.Format], (int)s.Length, z, 0, s.Alignment);
             }
             else if (s.Tag != null)
             {

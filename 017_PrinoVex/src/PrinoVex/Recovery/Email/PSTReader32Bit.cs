@@ -1,22 +1,11 @@
 using TORTEZA.MailExaminerCommon;
 using Cryptography.Loader;
-using Folders2;
 using log4net;
 using PstIndex;
-using Reader;
+using Blocks.Extended;
+using TORTEZA.Reader;
 using Records.ItemRecord;
-using PrinoVex.ChilkatDotNet2;
-using PrinoVex.DBTable;
-using PrinoVex.Locale_IDs;
-using PrinoVex.MemStreams;
-using PrinoVex.MsgFormats;
 using PrinoVex.Recovery;
-using PrinoVex.Recovery.ExchangeReader;
-using PrinoVex.Recovery.ExchangeReader.Msg;
-using PrinoVex.Recovery.ExchangeReader.Msg.OldMSG;
-using PrinoVex.Recovery.FileItem;
-using PrinoVex.Recovery.FileItem.Common;
-using PrinoVex.Recovery.PatternSearch;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -329,7 +318,7 @@ namespace PrinoVex.Recovery.Email
 
                                 if (ParseBlockByType(ref type, ref dummy, ref nodeMapObj, ref map))
                                 {
-                                    SetDu0pefb(ref map, ref dr);
+                                    SetDataInNewRow(ref map, ref dr);
                                 }
                             }
                         }
@@ -506,7 +495,7 @@ namespace PrinoVex.Recovery.Email
 
                 // The row is filled before the deleted flag is set, so the flag column is added to
                 // whatever table the row belongs to.
-                SetDu0pefb(ref p_objMapTable, ref p_dataRowObj);
+                SetDataInNewRow(ref p_objMapTable, ref p_dataRowObj);
                 IDNode_Id = CryptoLoader.DecodeResourceString(12956);
                 if (!p_dataRowObj.Table.Columns.Contains(IDNode_Id))
                     p_dataRowObj.Table.Columns.Add(IDNode_Id, typeof(bool));
@@ -526,7 +515,7 @@ namespace PrinoVex.Recovery.Email
                     p_allRecipient = p_objMapTable.MessageTable;
 
                 // Raw property data is dropped once the row and tables have been taken from it.
-                p_objMapTable.PropertyData = null;
+                p_objMapTable.DataBlocks = null;
                 return true;
             }
             catch (Exception ex)
@@ -658,7 +647,7 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
-                SetDu0pefb(ref p_objMapTable, ref p_dataRowObj);
+                SetDataInNewRow(ref p_objMapTable, ref p_dataRowObj);
                 // The filter is applied to the filled row, so it can test any column that
                 // SetDu0pefb wrote. A row that does not match produces false even though it was
                 // recovered.
@@ -683,7 +672,7 @@ namespace PrinoVex.Recovery.Email
                 if (p_objMapTable.MessageTable != null)
                     p_allRecipient = p_objMapTable.MessageTable;
 
-                p_objMapTable.PropertyData = null;
+                p_objMapTable.DataBlocks = null;
                 return true;
             }
             catch (Exception ex)

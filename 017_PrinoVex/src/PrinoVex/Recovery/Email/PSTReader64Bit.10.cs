@@ -12,8 +12,7 @@ namespace PrinoVex.Recovery.Email
     using Cryptography.Loader;
 
 
-    [System.Serializable()]
-    public class PSTReader64Bit : PSTReaderManager
+    public partial class PSTReader64Bit : PSTReaderManager
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ReadUInt64AsString(ref PstFileIndex index, ref PstFileIndex.RecordLayout record, ref string value)
@@ -24,9 +23,9 @@ namespace PrinoVex.Recovery.Email
                 ResolveValueLocation(ref index, ref record);
                 // The value is read only when it lies inside one loaded block and is not held in
                 // Tag; otherwise the result is the text of zero.
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.pstFile.Count &&
-                    record.Length >= 0 && (record.Length + 8) < ((byte[])index.pstFile[(int)record.Format]).Length)
-                    temp = BitConverter.ToUInt64((byte[])index.pstFile[(int)record.Format], (int)record.Length);
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count &&
+                    record.Length >= 0 && (record.Length + 8) < ((byte[])index.DataBlocks[(int)record.Format]).Length)
+                    temp = BitConverter.ToUInt64((byte[])index.DataBlocks[(int)record.Format], (int)record.Length);
                 value = temp.ToString();
             }
             catch (Exception exc)
@@ -46,11 +45,11 @@ namespace PrinoVex.Recovery.Email
                 ResolveValueLocation(ref index, ref record);
                 // Alignment is used as the byte length of the value inside the block selected by
                 // Format, starting at offset Length.
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.pstFile.Count &&
-                    record.Length >= 0 && record.Alignment > 0 && (record.Length + record.Alignment) < ((byte[])index.pstFile[(int)record.Format]).Length)
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count &&
+                    record.Length >= 0 && record.Alignment > 0 && (record.Length + record.Alignment) < ((byte[])index.DataBlocks[(int)record.Format]).Length)
                 {
                     arrayValue = new byte[record.Alignment];
-                    Array.Copy((byte[])index.pstFile[(int)record.Format], (int)record.Length, arrayValue, 0, record.Alignment);
+                    Array.Copy((byte[])index.DataBlocks[(int)record.Format], (int)record.Length, arrayValue, 0, record.Alignment);
                 }
                 else if (record.Tag != null)
                 {
@@ -75,9 +74,9 @@ namespace PrinoVex.Recovery.Email
             {
                 value = string.Empty;
                 ResolveValueLocation(ref index, ref record);
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.pstFile.Count &&
-                    record.Length >= 0 && record.Alignment > 0 && (record.Length + record.Alignment) < ((byte[])index.pstFile[(int)record.Format]).Length)
-                    value = Encoding.Unicode.GetString((byte[])index.pstFile[(int)record.Format], (int)record.Length, record.Alignment);
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count &&
+                    record.Length >= 0 && record.Alignment > 0 && (record.Length + record.Alignment) < ((byte[])index.DataBlocks[(int)record.Format]).Length)
+                    value = Encoding.Unicode.GetString((byte[])index.DataBlocks[(int)record.Format], (int)record.Length, record.Alignment);
                 else if (record.Tag != null)
                 {
                     // Alignment is taken as the byte count to decode from Tag, so it must not
@@ -99,10 +98,10 @@ namespace PrinoVex.Recovery.Email
             {
                 Int64 temp = 0;
                 ResolveValueLocation(ref index, ref record);
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.pstFile.Count &&
-                    record.Length >= 0 && (record.Length + 8) < ((byte[])index.pstFile[(int)record.Format]).Length)
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count &&
+                    record.Length >= 0 && (record.Length + 8) < ((byte[])index.DataBlocks[(int)record.Format]).Length)
                 {
-                    temp = BitConverter.ToInt64((byte[])index.pstFile[(int)record.Format], (int)record.Length);
+                    temp = BitConverter.ToInt64((byte[])index.DataBlocks[(int)record.Format], (int)record.Length);
                 }
                 // When the value cannot be read, zero becomes the file-time epoch rather than an
                 // empty string.
@@ -124,13 +123,13 @@ namespace PrinoVex.Recovery.Email
                 byte[] b = new byte[16];
                 value = string.Empty;
                 ResolveValueLocation(ref index, ref record);
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.pstFile.Count && record.Length >= 0)
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count && record.Length >= 0)
                 {
                     // A GUID needs 16 bytes after the offset; if they are not all there the result
                     // stays empty.
-                    if ((record.Length + 16) < ((byte[])index.pstFile[(int)record.Format]).Length)
+                    if ((record.Length + 16) < ((byte[])index.DataBlocks[(int)record.Format]).Length)
                     {
-                        Array.Copy((byte[])index.pstFile[(int)record.Format], (int)record.Length, b, 0, 16);
+                        Array.Copy((byte[])index.DataBlocks[(int)record.Format], (int)record.Length, b, 0, 16);
                         id = new Guid(b);
                         value = id.ToString();
                     }
@@ -153,11 +152,11 @@ namespace PrinoVex.Recovery.Email
                 // be located.
                 b = new byte[0];
                 ResolveValueLocation(ref index, ref record);
-                if (record.Tag == null && record.Format >= 0 && record.Format < index.pstFile.Count &&
-                    record.Length >= 0 && record.Alignment > 0 && (record.Length + record.Alignment) < ((byte[])index.pstFile[(int)record.Format]).Length)
+                if (record.Tag == null && record.Format >= 0 && record.Format < index.DataBlocks.Count &&
+                    record.Length >= 0 && record.Alignment > 0 && (record.Length + record.Alignment) < ((byte[])index.DataBlocks[(int)record.Format]).Length)
                 {
                     b = new byte[record.Alignment];
-                    Array.Copy((byte[])index.pstFile[(int)record.Format], (int)record.Length, b, 0, record.Alignment);
+                    Array.Copy((byte[])index.DataBlocks[(int)record.Format], (int)record.Length, b, 0, record.Alignment);
                 }
                 else if (record.Tag != null)
                 {

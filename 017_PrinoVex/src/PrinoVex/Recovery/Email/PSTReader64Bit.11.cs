@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Resources;
-using PrinoVex.Recovery.Email.SQLite;
 namespace PrinoVex.Recovery.Email
 {
     public partial class PSTReader64Bit : PSTReaderManager

@@ -40,8 +40,8 @@ namespace PrinoVex.Recovery.Email
             BinaryReader pageReader = null;
             try
             {
-                if (pageNumber < 0 || pageNumber >= fileIndex.Pages.Count) return false;
-                pageData = (Byte[])fileIndex.Pages[pageNumber];
+                if (pageNumber < 0 || pageNumber >= fileIndex.DataBlocks.Count) return false;
+                pageData = (Byte[])fileIndex.DataBlocks[pageNumber];
                 pageStream = new MemoryStream(pageData);
                 pageReader = new BinaryReader(pageStream);
                 // Eight bytes cover the map offset, signature and root id read next.
@@ -105,7 +105,7 @@ namespace PrinoVex.Recovery.Email
                     fileIndex.RecordCount = signature;
                     fileIndex.PageSize = userRoot;
                     SplitItemIndex((Int32)fileIndex.PageSize, ref pageIndex, ref itemIndex);
-                    if (pageIndex >= 0 && pageIndex < fileIndex.Pages.Count)
+                    if (pageIndex >= 0 && pageIndex < fileIndex.DataBlocks.Count)
                     {
                         if (itemIndex >= 0 && itemIndex < range.Children.Count)
                         {
@@ -138,7 +138,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 // The range is added only after every check above has passed, so rejected pages
                 // leave the range list untouched.
-                fileIndex.Ranges.Add(range);
+                fileIndex.BlockMaps.Add(range);
                 return true;
             }
             catch (Exception e)
@@ -165,7 +165,7 @@ namespace PrinoVex.Recovery.Email
                     return false;
                 // Pages are appended in decode order, so page numbers used elsewhere depend on the
                 // order blocks are loaded.
-                fileIndex.Pages.Add(blockData);
+                fileIndex.DataBlocks.Add(blockData);
                 return true;
             }
             catch (Exception ex)

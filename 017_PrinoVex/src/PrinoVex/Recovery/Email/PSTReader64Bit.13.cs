@@ -311,10 +311,10 @@ namespace PrinoVex.Recovery.Email
                 long lngBytePos = 0;
                 long dblCompletedCount = 0;
 
-                WorkerThreadData objWorkerData = null;
+                ChunkWorkItem objWorkerData = null;
                 List<ManualResetEvent> lstManualReset = new List<ManualResetEvent>();
                 ManualResetEvent[] lsitThreadArray;
-                List<WorkerThreadData> lstWorkerThreadData = new List<WorkerThreadData> { };
+                List<ChunkWorkItem> lstWorkerThreadData = new List<ChunkWorkItem> { };
                 ManualResetEvent objManualReset = null;
 
                 int ithread_count = 1;
@@ -377,7 +377,7 @@ namespace PrinoVex.Recovery.Email
                             }
                         }
                         objManualReset = new ManualResetEvent(false);
-                        objWorkerData = new WorkerThreadData(oFileState, oBufferByteArray, emdEncIndex, minLenmdBlockSize, lngBytePos, objManualReset);
+                        objWorkerData = new ChunkWorkItem(oFileState, oBufferByteArray, emdEncIndex, minLenmdBlockSize, lngBytePos, objManualReset);
                         lstManualReset.Add(objManualReset);
                         lstWorkerThreadData.Add(objWorkerData);
                         ThreadPool.QueueUserWorkItem(ScanBufferWorker, objWorkerData);
@@ -398,7 +398,7 @@ namespace PrinoVex.Recovery.Email
                         // get the thread data
                         objWorkerData = lstWorkerThreadData[thread_index];
                         // set this reset event again
-                        objWorkerData.oManualResetEvent = objManualReset;
+                        objWorkerData.DoneEvent = objManualReset;
 
                         // Clear reused buffer
                         Array.Clear(objWorkerData.Buffer, 0, objWorkerData.Buffer.Length);
@@ -435,8 +435,8 @@ namespace PrinoVex.Recovery.Email
                         //give previous buffers a chance to collect
                         GC.Collect();
 
-                        if (null != itemFoundHandler)
-                            itemFoundHandler.Invoke(newPercentage, StoredSize);
+                        if (null != ItemFound)
+                            ItemFound.Invoke(newPercentage, StoredSize);
 
                         updateReaderPercentage(newPercentage);
                     }
@@ -469,7 +469,7 @@ namespace PrinoVex.Recovery.Email
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void ScanBufferWorker(object threadData)
         {
-            WorkerThreadData oWorkerThreadData = (WorkerThreadData)threadData;
+            ChunkWorkItem oWorkerThreadData = (ChunkWorkItem)threadData;
             FileState oPSTDetails = oWorkerThreadData.Source;
             byte[] bytes = oWorkerThreadData.Buffer;
 
@@ -636,18 +636,18 @@ namespace PrinoVex.Recovery.Email
                                         // larger block.
                                         lock (RecordIndex)
                                         {
-                                            if (!RecordIndex.ContainsKey(bid_temp))
+                                            if (!RecordIndex.Contains(bid_temp))
                                             {
-                                                RecordIndex.SetValue(bid_temp, oNode);
+                                                RecordIndex.Set(bid_temp, oNode);
                                             }
                                             else
                                             {
                                                 Logger.Error(CryptoLoader.DecodeResourceString(19814) + bid_temp);
                                                 RecordBase tempNode = null;
 
-                                                if ((RecordIndex.TryGetValue(bid_temp, out tempNode) && null == tempNode) || (null != tempNode && tempNode.Kind < oNode.Kind))
+                                                if ((RecordIndex.TryGet(bid_temp, out tempNode) && null == tempNode) || (null != tempNode && tempNode.Kind < oNode.Kind))
                                                 {
-                                                    RecordIndex.SetValue(bid_temp, oNode);
+                                                    RecordIndex.Set(bid_temp, oNode);
                                                 }
                                             }
                                         }
@@ -683,8 +683,8 @@ namespace PrinoVex.Recovery.Email
             }
             finally
             {
-                if (oWorkerThreadData.oManualResetEvent != null)
-                    oWorkerThreadData.oManualResetEvent.Set();
+                if (oWorkerThreadData.DoneEvent != null)
+                    oWorkerThreadData.DoneEvent.Set();
 
                 if (oBinReaderASC != null)
                 {
@@ -764,7 +764,7 @@ namespace PrinoVex.Recovery.Email
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void ScanStreamWorker(object threadData)
         {
-            WorkerThreadData oWorkerThreadData = (WorkerThreadData)threadData;
+            ChunkWorkItem oWorkerThreadData = (ChunkWorkItem)threadData;
             byte[] bytes = oWorkerThreadData.Buffer;
 
             int iByteLengthRead = oWorkerThreadData.StartOffset;
@@ -903,9 +903,9 @@ namespace PrinoVex.Recovery.Email
 
                                     lock (RecordIndex)
                                     {
-                                        if (!RecordIndex.ContainsKey(bid_temp))
+                                        if (!RecordIndex.Contains(bid_temp))
                                         {
-                                            RecordIndex.SetValue(bid_temp, oNode);
+                                            RecordIndex.Set(bid_temp, oNode);
                                         }
                                     }
                                 }
@@ -937,8 +937,8 @@ namespace PrinoVex.Recovery.Email
             }
             finally
             {
-                if (oWorkerThreadData.oManualResetEvent != null)
-                    oWorkerThreadData.oManualResetEvent.Set();
+                if (oWorkerThreadData.DoneEvent != null)
+                    oWorkerThreadData.DoneEvent.Set();
 
                 if (oBinReaderASC != null)
                 {
@@ -972,10 +972,10 @@ namespace PrinoVex.Recovery.Email
                 long dblCompletedCount = 0;
 
                 // var setup for Multiprocessing
-                WorkerThreadData objWorkerData = null;
+                ChunkWorkItem objWorkerData = null;
                 List<ManualResetEvent> lstManualReset = new List<ManualResetEvent>();
                 ManualResetEvent[] lsitThreadArray;
-                List<WorkerThreadData> lstWorkerThreadData = new List<WorkerThreadData> { };
+                List<ChunkWorkItem> lstWorkerThreadData = new List<ChunkWorkItem> { };
                 ManualResetEvent objManualReset = null;
 
                 int ithread_count = 2;
@@ -1022,7 +1022,7 @@ namespace PrinoVex.Recovery.Email
                         }
 
                         objManualReset = new ManualResetEvent(false);
-                        objWorkerData = new WorkerThreadData(oBufferByteArray, emdEncIndex, minLenmdBlockSize, lngBytePos, objManualReset);
+                        objWorkerData = new ChunkWorkItem(oBufferByteArray, emdEncIndex, minLenmdBlockSize, lngBytePos, objManualReset);
                         lstManualReset.Add(objManualReset);
                         lstWorkerThreadData.Add(objWorkerData);
                         ThreadPool.QueueUserWorkItem(ScanStreamWorker, objWorkerData);
@@ -1040,7 +1040,7 @@ namespace PrinoVex.Recovery.Email
                         // get the thread data
                         objWorkerData = lstWorkerThreadData[thread_index];
                         // set this reset event again
-                        objWorkerData.oManualResetEvent = objManualReset;
+                        objWorkerData.DoneEvent = objManualReset;
 
                         // Clear reused buffer
                         Array.Clear(objWorkerData.Buffer, 0, objWorkerData.Buffer.Length);
@@ -1068,8 +1068,8 @@ namespace PrinoVex.Recovery.Email
                     newPercentage = (short)(dblCompletedCount * (10 / threadCount) / fileSize);
                     if (newPercentage > m_iPrevPercentage)
                     {
-                        if (null != itemFoundHandler)
-                            itemFoundHandler.Invoke(newPercentage, StoredSize);
+                        if (null != ItemFound)
+                            ItemFound.Invoke(newPercentage, StoredSize);
 
                         updateReaderPercentage(newPercentage);
                     }

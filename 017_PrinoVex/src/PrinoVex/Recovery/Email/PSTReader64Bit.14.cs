@@ -92,7 +92,7 @@ namespace PrinoVex.Recovery.Email
 				memoryStream = new MemoryStream(testData.Buffer);
 				binaryReader = new BinaryReader(memoryStream);
 				binaryReader.BaseStream.Seek(488, SeekOrigin.Begin);
-				testData.cEnt = binaryReader.ReadByte();
+				testData.EntryCount = binaryReader.ReadByte();
 				chLevelType = binaryReader.ReadByte();
 				chReserved = binaryReader.ReadByte();
 				testData.Flags = binaryReader.ReadByte();
@@ -123,7 +123,7 @@ namespace PrinoVex.Recovery.Email
 							var ch = (short)binaryReader.ReadByte();
 
 							var i = new ChunkHeader();
-							i.cEnt = ch;
+							i.EntryCount = ch;
 							i.Flags = 0;
 							memoryStream.Position = 0;
 							bRetval = readIndexLeafNode(i, binaryReader);
@@ -142,7 +142,7 @@ namespace PrinoVex.Recovery.Email
 					LongTriple objBref_priv = new LongTriple();
 					// Each internal entry is 24 bytes of three Int64 values: key, then the two
 					// values that SearchRecord needs to be non-zero before it will descend.
-					for (ir = 0; ir < testData.cEnt; ir++)
+					for (ir = 0; ir < testData.EntryCount; ir++)
 					{
 						objBref = new LongTriple();
 						objBref.FirstValue = binaryReader.ReadInt64();
@@ -359,15 +359,15 @@ namespace PrinoVex.Recovery.Email
 				return false;
 			try
 			{
-				objDataBlocks.m_lstRawData = new ArrayList();
+				objDataBlocks.DataBlocks = new ArrayList();
 				// Decryption changes lData in place, and the decrypted bytes are what gets stored
 				// and checked below.
 				if (!DecryptCompressibleBlk(ref lData, objBBTreeDataBlock.Kind))
 				{
 					return false;
 				}
-				objDataBlocks.m_lstRawData.Add(lData);
-				objDataBlocks.m_lstHeapOffset = new ArrayList();
+				objDataBlocks.DataBlocks.Add(lData);
+				objDataBlocks.BlockMaps = new ArrayList();
 				if (!ReadBlockTable(0, ref objDataBlocks))
 				{
 					return false;
@@ -393,11 +393,11 @@ namespace PrinoVex.Recovery.Email
 		{
 			try
 			{
-				objDataBlocks.m_lstRawData = new ArrayList();
+				objDataBlocks.DataBlocks = new ArrayList();
 				// The mode argument 1 selects the standard decoding here. LoadAlternateBlock
 				// passes 2.
 				if (!LoadDecodedBlock(1, objBBTreeDataBlock, ref objDataBlocks)) return false;
-				objDataBlocks.m_lstHeapOffset = new ArrayList();
+				objDataBlocks.BlockMaps = new ArrayList();
 				if (!ReadBlockTable(0, ref objDataBlocks)) return false;
 				if (!ReadPropertyRecords(ref iHeapOffsetIndex, ref objDataBlocks)) return false;
 				return true;
@@ -417,13 +417,13 @@ namespace PrinoVex.Recovery.Email
 				return false;
 			try
 			{
-				objDataBlocks.m_lstRawData = new ArrayList();
+				objDataBlocks.DataBlocks = new ArrayList();
 				// The block id and kind are both passed to decryption, which rewrites the buffer
 				// in place.
 				if (!DecryptStrongBlk(objBBTreeDataBlock.BlockId, objBBTreeDataBlock.Kind, ref lrefXBlock))
 					return false;
-				objDataBlocks.m_lstRawData.Add(lrefXBlock);
-				objDataBlocks.m_lstHeapOffset = new ArrayList();
+				objDataBlocks.DataBlocks.Add(lrefXBlock);
+				objDataBlocks.BlockMaps = new ArrayList();
 				if (!ReadBlockTable(0, ref objDataBlocks))
 					return false;
 				if (236 == lrefXBlock[2] && 188 == lrefXBlock[3])
@@ -445,9 +445,9 @@ namespace PrinoVex.Recovery.Email
 		{
 			try
 			{
-				objDataBlocks.m_lstRawData = new ArrayList();
+				objDataBlocks.DataBlocks = new ArrayList();
 				if (!LoadDecodedBlock(2, objBBTreeDataBlock, ref objDataBlocks)) return false;
-				objDataBlocks.m_lstHeapOffset = new ArrayList();
+				objDataBlocks.BlockMaps = new ArrayList();
 				if (!ReadBlockTable(0, ref objDataBlocks)) return false;
 				if (!ReadPropertyRecords(ref iHeapOffsetIndex, ref objDataBlocks)) return false;
 				return true;

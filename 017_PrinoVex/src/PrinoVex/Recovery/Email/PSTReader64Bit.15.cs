@@ -14,7 +14,7 @@ namespace PrinoVex.Recovery.Email
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool AppendFolderRows(long folderId, long recordId, ref DataTable folders)
         {
-            Blocks.Extended.FolderInfo record;
+            Blocks.Extended.ExtendedBlockHeader record;
             DataTable items = new DataTable();
             try
             {
@@ -97,7 +97,7 @@ namespace PrinoVex.Recovery.Email
                 if (extraIds != null) FlushDuplicates();
                 short percentRange = 10;
                 short startPercentage = m_iPrevPercentage;
-                Blocks.Extended.FolderInfo nameMapRecord;
+                Blocks.Extended.ExtendedBlockHeader nameMapRecord;
                 foreach (long offset in descriptorOffsets)
                 {
                     if (IsCancelled)
@@ -119,10 +119,10 @@ namespace PrinoVex.Recovery.Email
                         updateReaderPercentage(percentage);
                     }
                 }
-                if (itemFoundHandler != null) itemFoundHandler(75, 0);
+                if (ItemFound != null) ItemFound(75, 0);
                 BuildFolderPaths();
                 if (m_dTblFolders != null) currentPageIndex = m_dTblFolders.Rows.Count;
-                if (itemFoundHandler != null) itemFoundHandler(80, 0);
+                if (ItemFound != null) ItemFound(80, 0);
                 if (m_dTblFolders != null)
                 {
                     // Folder objects are indexed in the same order as the table rows.
@@ -140,17 +140,17 @@ namespace PrinoVex.Recovery.Email
                         if (scanMode == 0)
                             currentPageIndex += m_FolderObj[folderIndex].TotalRecoverableEmails;
                     }
-                    if (itemFoundHandler != null) itemFoundHandler(85, 0);
+                    if (ItemFound != null) ItemFound(85, 0);
                     // Sub-folders are linked only after every Folder exists, because
                     // LinkSubFolders receives the whole array.
                     for (int folderIndex = 0; folderIndex < m_dTblFolders.Rows.Count; folderIndex++)
                     {
                         m_FolderObj[folderIndex].LinkSubFolders(ref m_FolderObj);
                         string folderPath = null;
-                        if (m_FolderObj[folderIndex].AbsolutePath != null && !m_FolderObj[folderIndex].AbsolutePath.StartsWith(Cryptography.Loader.StringLookup.DecodeResourceString(20130)) && TryResolveFolderPath(m_FolderObj[folderIndex], out folderPath, m_FolderObj)) m_FolderObj[folderIndex].SetAbsolutePath(folderPath);
+                        if (m_FolderObj[folderIndex].AbsolutePath != null && !m_FolderObj[folderIndex].AbsolutePath.StartsWith(Cryptography.Loader.StringLookup.DecodeResourceString(20130)) && checkIfSubFolder(m_FolderObj[folderIndex], out folderPath, m_FolderObj)) m_FolderObj[folderIndex].SetAbsolutePath(folderPath);
                     }
                 }
-                if (itemFoundHandler != null) itemFoundHandler(90, 0);
+                if (ItemFound != null) ItemFound(90, 0);
                 if (IsCancelled)
                     return false;
                 hasFolders = false;
@@ -165,18 +165,18 @@ namespace PrinoVex.Recovery.Email
                         int remaining = nameMapRecord.Items != null ? nameMapRecord.Items.Count : 0;
                         while (!hasFolders && remaining > 0)
                         {
-                            Blocks.Extended.FolderInfo candidate = new Blocks.Extended.FolderInfo();
-                            candidate.Checksum = ((Blocks.Extended.FolderInfo)nameMapRecord.Items[remaining - 1]).Checksum;
-                            candidate.FirstId = ((Blocks.Extended.FolderInfo)nameMapRecord.Items[remaining - 1]).FirstId;
-                            candidate.LastId = ((Blocks.Extended.FolderInfo)nameMapRecord.Items[remaining - 1]).LastId;
-                            candidate.Version = ((Blocks.Extended.FolderInfo)nameMapRecord.Items[remaining - 1]).Version;
+                            Blocks.Extended.ExtendedBlockHeader candidate = new Blocks.Extended.ExtendedBlockHeader();
+                            candidate.Checksum = ((Blocks.Extended.ExtendedBlockHeader)nameMapRecord.Items[remaining - 1]).Checksum;
+                            candidate.FirstId = ((Blocks.Extended.ExtendedBlockHeader)nameMapRecord.Items[remaining - 1]).FirstId;
+                            candidate.LastId = ((Blocks.Extended.ExtendedBlockHeader)nameMapRecord.Items[remaining - 1]).LastId;
+                            candidate.Version = ((Blocks.Extended.ExtendedBlockHeader)nameMapRecord.Items[remaining - 1]).Version;
                             remaining--;
                             if (LoadNameMapping(ref candidate))
                                 hasFolders = true;
                         }
                     }
                 }
-                if (itemFoundHandler != null) itemFoundHandler(95, 0);
+                if (ItemFound != null) ItemFound(95, 0);
                 // The attachment list is released here, so later steps must not use it.
                 attachmentListByOffset.Clear();
                 attachmentListByOffset = null;
@@ -295,14 +295,14 @@ namespace PrinoVex.Recovery.Email
                 m_FolderObj = null;
                 IsCancelled = false;
                 DescriptorNodeOffsets = new List<long>();
-                leafOffsets = new List<long>();
+                IndexNodeOffsets = new List<long>();
                 descriptorOffsets = new List<long>();
                 extraIds = new List<long>();
                 m_dTblFolders = new DataTable();
                 hasMessages = false;
                 hasAttachments = false;
-                nodeCacheByOffset = new Dictionary<long, PstIndex.BlockDescriptor>();
-                leafByRecordId = new Dictionary<long, Blocks.Extended.FolderInfo>();
+                nodeCacheByOffset = new Dictionary<long, PstIndex.RecordBase>();
+                leafByRecordId = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
                 itemByTypeId = new Dictionary<int, Records.ItemRecord.ItemInfo>();
                 Logger.Info(Cryptography.Loader.StringLookup.DecodeResourceString(20228) + FilePath + Cryptography.Loader.StringLookup.DecodeResourceString(20256));
                 FilePath = string.Empty;
@@ -392,9 +392,9 @@ namespace PrinoVex.Recovery.Email
                 // Temporary state is cleared on both success and failure. Completion is reported
                 // only on success.
                 ClearVars();
-                if (success && itemFoundHandler != null)
+                if (success && ItemFound != null)
                 {
-                    itemFoundHandler(100, 0);
+                    ItemFound(100, 0);
                 }
                 if (success) updateReaderPercentage(100);
                 Logger.Info(Cryptography.Loader.StringLookup.DecodeResourceString(20300) + strFileName + Cryptography.Loader.StringLookup.DecodeResourceString(20328));
@@ -491,7 +491,7 @@ namespace PrinoVex.Recovery.Email
         /// leaf.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ParseIndexNode(Records.Timing.BTreeEntry node)
+        private bool ParseIndexNode(Records.Timing.LongTriple node)
         {
             bool result = false;
             if (IsCancelled)
@@ -549,7 +549,7 @@ namespace PrinoVex.Recovery.Email
                         {
                             updateReaderPercentage(percentage);
                         }
-                        if (itemFoundHandler != null && percentage > 0) itemFoundHandler(percentage, 0);
+                        if (ItemFound != null && percentage > 0) ItemFound(percentage, 0);
                     }
                     else if (header.Flags > 0)
                     {
@@ -562,8 +562,8 @@ namespace PrinoVex.Recovery.Email
                             {
                                 break;
                             }
-                            Records.Timing.BTreeEntry child;
-                            child = default(Records.Timing.BTreeEntry);
+                            Records.Timing.LongTriple child;
+                            child = default(Records.Timing.LongTriple);
                             child.FirstValue = reader.ReadInt64();
                             child.SecondValue = reader.ReadInt64();
                             child.ThirdValue = reader.ReadInt64();
@@ -618,12 +618,12 @@ namespace PrinoVex.Recovery.Email
         /// or on an exception.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadBlockPointer(ref byte[] buffer, long position, out Records.Timing.BTreeEntry entry)
+        private bool ReadBlockPointer(ref byte[] buffer, long position, out Records.Timing.LongTriple entry)
         {
             System.IO.MemoryStream stream = null;
             System.IO.BinaryReader reader = null;
             bool result = false;
-            entry = default(Records.Timing.BTreeEntry);
+            entry = default(Records.Timing.LongTriple);
             try
             {
                 if (IsCancelled)
@@ -726,9 +726,9 @@ namespace PrinoVex.Recovery.Email
                     if (success && !LoadFoldersAndItems())
                         success = false;
                 }
-                if (success && itemFoundHandler != null)
+                if (success && ItemFound != null)
                 {
-                    itemFoundHandler(100, 0);
+                    ItemFound(100, 0);
                 }
                 ClearVars();
                 if (success)

@@ -14,7 +14,7 @@ namespace PrinoVex.Recovery.Email
         #region Member Functions
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AppendRecordRow(ref Pst.Index.ItemSet My_Nodes, int dwCountNBT, DataTable dtTempNBT)
+        private void AppendRecordRow(ref Pst.Index.PstFileIndex My_Nodes, int dwCountNBT, DataTable dtTempNBT)
         {
             string _strTemp = String.Empty;
             string _strItemValue = String.Empty;
@@ -38,7 +38,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void PopulateTableFromRecord(ref Pst.Index.ItemSet My_Nodes, ref DataTable dtTempNBT)
+        internal void PopulateTableFromRecord(ref Pst.Index.PstFileIndex My_Nodes, ref DataTable dtTempNBT)
         {
             string _strItemName;
             string _strTemp;
@@ -49,7 +49,7 @@ namespace PrinoVex.Recovery.Email
                     return;
                 //get the node structure
 
-                foreach (Pst.Index.ItemSet.GeometryRecord my_BIA in My_Nodes.Attachments)
+                foreach (Pst.Index.PstFileIndex.GeometryRecord my_BIA in My_Nodes.Attachments)
                 {
                     // Column names are the hex form of each attachment's OriginY. Cells below are
                     // looked up by the hex form of Right, so the two must match or the cell is
@@ -62,7 +62,7 @@ namespace PrinoVex.Recovery.Email
                 foreach (ArrayList my_Al in My_Nodes.Folders)
                 {
                     DataRow _dr = dtTempNBT.NewRow();
-                    foreach (Pst.Index.ItemSet.BlockDescriptor my_BIV in my_Al)
+                    foreach (Pst.Index.PstFileIndex.BlockDescriptor my_BIV in my_Al)
                     {
                         // A bad value or unknown column drops only that cell. The rest of the row
                         // is still filled.
@@ -236,14 +236,14 @@ namespace PrinoVex.Recovery.Email
             return false;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void FillRowFromProperties(ref Pst.Index.ItemSet My_Nodes, ref DataRow dtTempNBT)
+        internal void FillRowFromProperties(ref Pst.Index.PstFileIndex My_Nodes, ref DataRow dtTempNBT)
         {
             string _strTemp = string.Empty;
             string _strItemValue = string.Empty;
             byte[] _bItemValue = null;
             object _objvalue = new object();
 
-            Pst.Index.ItemSet.ItemProperty _BIA = new Pst.Index.ItemSet.ItemProperty();
+            Pst.Index.PstFileIndex.RecordLayout _BIA = new Pst.Index.PstFileIndex.RecordLayout();
 
             string _strIntermediateVariable = string.Empty;
             try
@@ -255,7 +255,7 @@ namespace PrinoVex.Recovery.Email
                         _strTemp = string.Empty;
                         _strItemValue = string.Empty;
 
-                        _BIA = (Pst.Index.ItemSet.ItemProperty)obj;
+                        _BIA = (Pst.Index.PstFileIndex.RecordLayout)obj;
                         _strIntermediateVariable = _BIA.Height.ToString("X");
 
                         try
@@ -315,10 +315,10 @@ namespace PrinoVex.Recovery.Email
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool LoadNameMapping(ref Blocks.Extended.FolderInfo node_objNode)
+        private bool LoadNameMapping(ref Blocks.Extended.ExtendedBlockHeader node_objNode)
         {
-            Pst.Index.ItemSet _objItemSet;
-            Pst.Index.ItemSet.ItemProperty _BIA = new Pst.Index.ItemSet.ItemProperty();
+            Pst.Index.PstFileIndex _objItemSet;
+            Pst.Index.PstFileIndex.RecordLayout _BIA = new Pst.Index.PstFileIndex.RecordLayout();
 
             byte[] _IntermVar_1 = null;
             byte[] _IntermVar_2 = null;
@@ -338,7 +338,7 @@ namespace PrinoVex.Recovery.Email
             _longIntermVar_1 = node_objNode.FirstId;
             _longIntermVar_2 = node_objNode.LastId;
 
-            _objItemSet = new Pst.Index.ItemSet();
+            _objItemSet = new Pst.Index.PstFileIndex();
             _IntermVar_1 = new byte[0];
             _IntermVar_2 = new byte[0];
 
@@ -347,7 +347,7 @@ namespace PrinoVex.Recovery.Email
                 SearchRecordPair(node_objNode.FirstId, node_objNode.LastId);
             try
             {
-                PstIndex.BlockDescriptor _ObjBlockBTEntry;
+                PstIndex.RecordBase _ObjBlockBTEntry;
                 // The first id must resolve to a block, and that block must end within the file.
                 // Offset plus length beyond fileSize means a truncated or corrupt location.
                 if ((_longIntermVar_1 > 0) && (TryGetPageBlock(_longIntermVar_1, out _ObjBlockBTEntry)))
@@ -357,8 +357,8 @@ namespace PrinoVex.Recovery.Email
                     {
                         return false;
                     }
-                    PstBlocks.BlockLocation lobj_block_Btr = new PstBlocks.BlockLocation(_ObjBlockBTEntry, _longIntermVar_1);
-                    lobj_block_Btr.BlockReference = _longIntermVar_1;
+                    PstBlocks.ExtendedRecord lobj_block_Btr = new PstBlocks.ExtendedRecord(_ObjBlockBTEntry, _longIntermVar_1);
+                    lobj_block_Btr.BlockId = _longIntermVar_1;
 
                     if (!ReadBlockByType(ref _intIntermVar_Iterate_1, ref _intIntermVar_Iterate_2, ref lobj_block_Btr, ref _objItemSet))
                     {
@@ -375,7 +375,7 @@ namespace PrinoVex.Recovery.Email
                 // bounds check, or the whole load fails.
                 if (_longIntermVar_2 > 0)
                 {
-                    PstIndex.BlockDescriptor _objIntermVar;
+                    PstIndex.RecordBase _objIntermVar;
 
                     if ((TryGetPageBlock(_longIntermVar_2, out _objIntermVar)))
                     {
@@ -384,11 +384,11 @@ namespace PrinoVex.Recovery.Email
                         {
                             return false;
                         }
-                        PstBlocks.BlockLocation _ObjIntermVar = new PstBlocks.BlockLocation(_objIntermVar, _longIntermVar_2);
+                        PstBlocks.ExtendedRecord _ObjIntermVar = new PstBlocks.ExtendedRecord(_objIntermVar, _longIntermVar_2);
 
                         // A fresh owned-blob index is created before BuildAttachmentTable fills
                         // it.
-                        _objItemSet.OwnedBlobIndex = new Dictionary<long, Pst.Index.ItemSet.OwnedBlob>();
+                        _objItemSet.OwnedBlobIndex = new Dictionary<long, Pst.Index.PstFileIndex.OwnedBlob>();
 
                         if (!BuildAttachmentTable(ref _intIntermVar_Iterate_2, ref _ObjIntermVar, ref _objItemSet))
                         {
@@ -403,7 +403,7 @@ namespace PrinoVex.Recovery.Email
 
                 // Property 0x03 supplies the 8-byte entry table and property 0x04 the string
                 // buffer. Their counts are tallied so that duplicates can be rejected above.
-                foreach (Pst.Index.ItemSet.ItemProperty _BIA_NBT in _objItemSet.Tasks)
+                foreach (Pst.Index.PstFileIndex.RecordLayout _BIA_NBT in _objItemSet.Tasks)
                 {
                     _BIA = _BIA_NBT;
                     if (_BIA.Height == 0x03)
@@ -548,7 +548,7 @@ namespace PrinoVex.Recovery.Email
             return false;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadSingleBlock(ref byte[] byteData, ref int BlockType, ref PstBlocks.BlockLocation BBT, ref Pst.Index.ItemSet nbt)
+        private bool ReadSingleBlock(ref byte[] byteData, ref int BlockType, ref PstBlocks.ExtendedRecord BBT, ref Pst.Index.PstFileIndex nbt)
         {
             if (byteData == null || byteData.Length == 0)
                 return false;
@@ -560,7 +560,7 @@ namespace PrinoVex.Recovery.Email
 
                 nbt.DataBlocks.Add(byteData);
 
-                nbt.BlockItems = new ArrayList();
+                nbt.BlockMaps = new ArrayList();
 
                 if (!ReadBlockTable(0, ref nbt))
                     return false;
@@ -582,7 +582,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadBlockByType(ref int n_bt_Node, ref int dw_count_NBT, ref PstBlocks.BlockLocation my_btr_Entry, ref Pst.Index.ItemSet nbt)
+        private bool ReadBlockByType(ref int n_bt_Node, ref int dw_count_NBT, ref PstBlocks.ExtendedRecord my_btr_Entry, ref Pst.Index.PstFileIndex nbt)
         {
             bool _state = true;
             byte[] byteData = null;
@@ -650,7 +650,7 @@ namespace PrinoVex.Recovery.Email
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadNodeByType(ref int n_bt_Node, ref int blockType, ref PstBlocks.BlockLocation my_btr_Entry, ref Pst.Index.ItemSet nbt)
+        private bool ReadNodeByType(ref int n_bt_Node, ref int blockType, ref PstBlocks.ExtendedRecord my_btr_Entry, ref Pst.Index.PstFileIndex nbt)
         {
             bool _state = true;
 
@@ -716,7 +716,7 @@ namespace PrinoVex.Recovery.Email
             return _state;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadBlockTypeTen(ref int n_bt_Node, ref PstBlocks.BlockLocation my_btr_Entry, ref Pst.Index.ItemSet nbt)
+        private bool ReadBlockTypeTen(ref int n_bt_Node, ref PstBlocks.ExtendedRecord my_btr_Entry, ref Pst.Index.PstFileIndex nbt)
         {
             try
             {
@@ -727,7 +727,7 @@ namespace PrinoVex.Recovery.Email
                 if (!LoadDecodedBlock(10, my_btr_Entry, ref nbt))
                     return false;
 
-                nbt.BlockItems = new ArrayList();
+                nbt.BlockMaps = new ArrayList();
 
                 if (!ReadBlockTable(0, ref nbt))
                     return false;
@@ -742,7 +742,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadBlockTypeNine(ref int n_bt_Node, ref PstBlocks.BlockLocation my_btr_Entry, ref Pst.Index.ItemSet nbt)
+        private bool ReadBlockTypeNine(ref int n_bt_Node, ref PstBlocks.ExtendedRecord my_btr_Entry, ref Pst.Index.PstFileIndex nbt)
         {
 
 
@@ -753,7 +753,7 @@ namespace PrinoVex.Recovery.Email
                 if (!LoadDecodedBlock(9, my_btr_Entry, ref nbt))
                     return false;
 
-                nbt.BlockItems = new ArrayList();
+                nbt.BlockMaps = new ArrayList();
 
                 if (!ReadBlockTable(0, ref nbt))
                     return false;
@@ -768,7 +768,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadBlockTypeEight(ref int n_bt_Node, ref PstBlocks.BlockLocation my_btr_Entry, ref Pst.Index.ItemSet nbt)
+        private bool ReadBlockTypeEight(ref int n_bt_Node, ref PstBlocks.ExtendedRecord my_btr_Entry, ref Pst.Index.PstFileIndex nbt)
         {
 
 
@@ -779,7 +779,7 @@ namespace PrinoVex.Recovery.Email
                 if (!LoadDecodedBlock(8, my_btr_Entry, ref nbt))
                     return false;
 
-                nbt.BlockItems = new ArrayList();
+                nbt.BlockMaps = new ArrayList();
 
                 if (!ReadBlockTable(0, ref nbt))
                     return false;
@@ -794,7 +794,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadBlockTypeZero(ref int n_bt_Node, ref PstBlocks.BlockLocation my_btr_Entry, ref Pst.Index.ItemSet nbt)
+        private bool ReadBlockTypeZero(ref int n_bt_Node, ref PstBlocks.ExtendedRecord my_btr_Entry, ref Pst.Index.PstFileIndex nbt)
         {
 
 
@@ -807,7 +807,7 @@ namespace PrinoVex.Recovery.Email
                 if (!LoadDecodedBlock(0, my_btr_Entry, ref nbt))
                     return false;
 
-                nbt.BlockItems = new ArrayList();
+                nbt.BlockMaps = new ArrayList();
 
                 if (!ReadBlockTable(0, ref nbt))
                     return false;

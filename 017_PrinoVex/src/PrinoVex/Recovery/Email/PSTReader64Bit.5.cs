@@ -7,9 +7,8 @@ namespace PrinoVex.Recovery.Email
 	using System.Collections.Generic;
 	using System.Data;
 	using System.IO;
-	using ItemModel.SysMessagingItems;
-	using SysReader2Helper;
-	using PrinoVex.MessagingHelper;
+	using TORTEZA.SysMessagingItems;
+	using TORTEZA.SysReader2Helper;
 	using Blocks.Extended;
 	using Pst.Index;
 	using PstProperties;
@@ -20,14 +19,13 @@ namespace PrinoVex.Recovery.Email
 	/// <summary>
 	///  Class provides attachment readers for outlook .pst file
 	/// </summary>
-	[Serializable]
-	public class PSTReader64Bit : PSTReaderManager
+	public partial class PSTReader64Bit : PSTReaderManager
 	{
 		#region DATA EXTRACTION HELPERS
 
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal override bool GetAttachment(int p_iAttachmentIndex, ExtendedBlockHeader p_DescLeafNode, out Attachment p_objAttach)
+		internal override bool GetAttachment(int p_iAttachmentIndex, ExtendedBlockHeader p_DescLeafNode, out TORTEZA.SysMessagingItems.Attachment p_objAttach)
 		{
 			p_objAttach = null;
 			byte[] aBufContent = null;
@@ -325,7 +323,7 @@ namespace PrinoVex.Recovery.Email
 						{
 							// Values are filled in only when some entry added a block to the
 							// index, because that is the data the fill step draws on.
-							FillProperAttachmentValues(ref objEmailItem.AttachmentTable, objEmailItem, null);
+							generateDetailedInfoOfAttachments(ref objEmailItem.AttachmentTable, objEmailItem, null);
 						}
 
 						if (objEmailItem.AttachmentTable != null && objEmailItem.AttachmentTable.Rows.Count > 0)

@@ -516,7 +516,7 @@ namespace PrinoVex.Recovery.Email
 
                 PopulateTableFromRecord(ref item, ref table);
                 // The raw table is released once its rows have been copied into the output table.
-                item.RawTable = null;
+                item.Folders = null;
                 return true;
             }
             catch (Exception ex)

@@ -7,11 +7,11 @@ namespace PrinoVex.Recovery.Email
     using System.IO;
     using System.Runtime.CompilerServices;
     using System.Text;
-    using PrinoVex.Recovery.Email.PstBlocks;
-    using PrinoVex.Recovery.Email.Pst.Index;
-    using PrinoVex.Recovery.Email.PstProperties;
-    using PrinoVex.Recovery.Email.Records.Counters;
-    using PrinoVex.Recovery.Email.PstIndex;
+    using PstBlocks;
+    using Pst.Index;
+    using PstProperties;
+    using Records.Counters;
+    using PstIndex;
 
     #endregion
 
@@ -20,7 +20,7 @@ namespace PrinoVex.Recovery.Email
     public partial class PSTReader64Bit : PSTReaderManager
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool TryReadTable(int PstVersion, NodeDescriptor btBand, out System.Data.DataTable pDataTable)
+        private bool TryReadTable(int PstVersion, LongQuad btBand, out System.Data.DataTable pDataTable)
         {
             int lRowStart, lTempData, lTempData1;
 
@@ -38,7 +38,7 @@ namespace PrinoVex.Recovery.Email
                 // lookup, so the pair is recorded even when the page does not resolve.
                 if (1 == scanMode)
                     SearchRecordPair(btBand.Step, btBand.Limit);
-                BlockDescriptor oRangeTable;
+                RecordBase oRangeTable;
                 // A Step of zero or below, or one with no page block, skips everything and falls
                 // through to the final return true with an empty table.
                 if (btBand.Step > 0 && TryGetPageBlock(btBand.Step, out oRangeTable))
@@ -47,7 +47,7 @@ namespace PrinoVex.Recovery.Email
                     oMStream = null;
                     oBinReader = null;
 
-                    BlockLocation oDtaBlk = new BlockLocation(oRangeTable, btBand.Step);
+                    ExtendedRecord oDtaBlk = new ExtendedRecord(oRangeTable, btBand.Step);
                     if (DecodeBlockData(PstVersion, oDtaBlk, ref btCacheBuffer) == false) return false;
 
 
@@ -72,7 +72,7 @@ namespace PrinoVex.Recovery.Email
                             oMStream = null;
                             oBinReader = null;
 
-                            oDtaBlk = new BlockLocation(oRangeTable, btBand.Step);
+                            oDtaBlk = new ExtendedRecord(oRangeTable, btBand.Step);
                             if (DecodeBlockData(PstVersion, oDtaBlk, ref btCacheBuffer) == false) return false;
 
 
@@ -128,7 +128,7 @@ namespace PrinoVex.Recovery.Email
                         // Header layout: two bytes (Kind, then Mode, which is the column count),
                         // four 16-bit Codes, then three 32-bit values. Codes[2] is used as the
                         // highest allowed column offset and Codes[3] as the record width.
-                        ItemSet.HuffmanTable oTableHeader = new ItemSet.HuffmanTable();
+                        PstFileIndex.HuffmanTable oTableHeader = new PstFileIndex.HuffmanTable();
                         oMStream.Seek(TableRecordsStart, SeekOrigin.Begin);
                         oTableHeader.Kind = oBinReader.ReadByte();
                         oTableHeader.Mode = oBinReader.ReadByte();
@@ -148,8 +148,8 @@ namespace PrinoVex.Recovery.Email
                         // inside a record) is past Codes[2] is dropped.
                         for (int i = 0; i < oTableHeader.Mode; i++)
                         {
-                            ItemSet.GeometryRecord colDesc;
-                            colDesc = new ItemSet.GeometryRecord();
+                            PstFileIndex.GeometryRecord colDesc;
+                            colDesc = new PstFileIndex.GeometryRecord();
                             colDesc.OriginX = oBinReader.ReadInt16();
                             colDesc.OriginY = oBinReader.ReadInt16();
                             colDesc.Scale = oBinReader.ReadInt16();
@@ -200,14 +200,14 @@ namespace PrinoVex.Recovery.Email
                         {
                             ArrayList arrayRecord;
                             arrayRecord = new ArrayList();
-                            foreach (ItemSet.GeometryRecord colDesc in arColDescription)
+                            foreach (PstFileIndex.GeometryRecord colDesc in arColDescription)
                             {
                                 // Each cell starts at the column's Scale within row i. For
                                 // example, Scale 8 in row 2 with a width of 24 sits at byte 56 of
                                 // the slice.
                                 oOffsetMStream.Seek(colDesc.Scale + (i * oTableHeader.Codes[3]), SeekOrigin.Begin);
-                                ItemSet.BlockDescriptor oRecordEntry;
-                                oRecordEntry = new ItemSet.BlockDescriptor();
+                                PstFileIndex.BlockDescriptor oRecordEntry;
+                                oRecordEntry = new PstFileIndex.BlockDescriptor();
 
                                 oRecordEntry.Left = colDesc.OriginX;
                                 oRecordEntry.Right = colDesc.OriginY;
@@ -307,8 +307,8 @@ namespace PrinoVex.Recovery.Email
                             pDataTable = new DataTable();
                             for (int i = 0; i < arColDescription.Count; i++)
                             {
-                                ItemSet.GeometryRecord colDesc;
-                                colDesc = (ItemSet.GeometryRecord)arColDescription[i];
+                                PstFileIndex.GeometryRecord colDesc;
+                                colDesc = (PstFileIndex.GeometryRecord)arColDescription[i];
                                 // Columns are named by OriginY as four uppercase hex digits, and
                                 // cells are matched to them by the same formatting. Two
                                 // descriptors with the same OriginY would make Columns.Add throw,
@@ -328,7 +328,7 @@ namespace PrinoVex.Recovery.Email
                             {
                                 DataRow oDataRow;
                                 oDataRow = pDataTable.NewRow();
-                                foreach (ItemSet.BlockDescriptor record in newRec)
+                                foreach (PstFileIndex.BlockDescriptor record in newRec)
                                 {
                                     // Each cell is converted on its own, so a payload too short
                                     // for its BitConverter call loses only that cell and is
@@ -481,7 +481,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadDescriptorsFromBuffer(ref byte[] ReadBuffer, ref ItemSet otSubKitRef)
+        private void LoadDescriptorsFromBuffer(ref byte[] ReadBuffer, ref PstFileIndex otSubKitRef)
         {
             //Walk BTree
             if (ReadBuffer == null || ReadBuffer.Length == 0) return;
@@ -503,8 +503,8 @@ namespace PrinoVex.Recovery.Email
                 int i = 0;
                 int ItemData = 0;
 
-                BlockDescriptor oNextSubRangeTable = null;
-                BlockDescriptor oNextSubRangeTable1 = null;
+                RecordBase oNextSubRangeTable = null;
+                RecordBase oNextSubRangeTable1 = null;
 
                 if (otSubKitRef.Notes == null) otSubKitRef.Notes = new System.Collections.ArrayList();
 
@@ -517,8 +517,8 @@ namespace PrinoVex.Recovery.Email
                     // a truncated page yields only its complete entries.
                     while (i < wEntryCount && (oMStream.Position + (2 * 12)) <= oMStream.Length)
                     {
-                        NodeDescriptor oItemSub;
-                        oItemSub = new NodeDescriptor();
+                        LongQuad oItemSub;
+                        oItemSub = new LongQuad();
                         // Masking with 0xFFFFFFFF promotes the Int32 to a long, so End holds the
                         // 32 bits unsigned. For example, a stored -1 becomes 4294967295.
                         oItemSub.End = oBinReader.ReadInt32() & 0xFFFFFFFF;
@@ -564,7 +564,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadDescriptorsFromReader(ref BinaryReader pbinReader, ref ItemSet otSubKitRef)
+        private void LoadDescriptorsFromReader(ref BinaryReader pbinReader, ref PstFileIndex otSubKitRef)
         {
             //Walk BTree
             if (pbinReader == null) return;
@@ -578,8 +578,8 @@ namespace PrinoVex.Recovery.Email
                 int i = 0;
                 int ItemData = 0;
 
-                BlockDescriptor oNextSubRangeTable = null;
-                BlockDescriptor oNextSubRangeTable1 = null;
+                RecordBase oNextSubRangeTable = null;
+                RecordBase oNextSubRangeTable1 = null;
 
                 if (otSubKitRef.Notes == null) otSubKitRef.Notes = new System.Collections.ArrayList();
 
@@ -592,8 +592,8 @@ namespace PrinoVex.Recovery.Email
                     // caller must place the stream at the node header before the call.
                     while (i < wEntryCount && (pbinReader.BaseStream.Position + (2 * 12)) <= pbinReader.BaseStream.Length)
                     {
-                        NodeDescriptor oItemSub;
-                        oItemSub = new NodeDescriptor();
+                        LongQuad oItemSub;
+                        oItemSub = new LongQuad();
 
                         oItemSub.End = pbinReader.ReadInt32() & 0xFFFFFFFF;
                         ItemData = pbinReader.ReadInt32();
@@ -630,7 +630,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadDescriptorsAt(ref BlockLocation poInRangeTable, ref ItemSet otSubKitRef)
+        private void LoadDescriptorsAt(ref ExtendedRecord poInRangeTable, ref PstFileIndex otSubKitRef)
         {
             //In Case of NDB Version 64Bit offsets
             int wEntryType = 0;
@@ -660,8 +660,8 @@ namespace PrinoVex.Recovery.Email
             int i = 0;
             int ItemData = 0;
 
-            BlockDescriptor oNextSubRangeTable = null;
-            BlockDescriptor oNextSubRangeTable1 = null;
+            RecordBase oNextSubRangeTable = null;
+            RecordBase oNextSubRangeTable1 = null;
 
             if (otSubKitRef.Notes == null) otSubKitRef.Notes = new System.Collections.ArrayList();
             System.Collections.ArrayList arSubRef = otSubKitRef.Notes;
@@ -680,8 +680,8 @@ namespace PrinoVex.Recovery.Email
                 // with the entries found so far.
                 while (i < wEntryCount && (iTableStartOffset + 24) < fileSize)
                 {
-                    NodeDescriptor oItemSub;
-                    oItemSub = new NodeDescriptor();
+                    LongQuad oItemSub;
+                    oItemSub = new LongQuad();
 
                     if (SourceStream != null)
                     {
@@ -732,7 +732,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadBlockIndexFromBuffer(ref byte[] getArr, ref ItemSet otSubKitRef)
+        private void LoadBlockIndexFromBuffer(ref byte[] getArr, ref PstFileIndex otSubKitRef)
         {
             MemoryStream oMStream = null;
             BinaryReader oBinReader = null;
@@ -750,7 +750,7 @@ namespace PrinoVex.Recovery.Email
 
                 int i = 0;
 
-                BlockDescriptor oNextSubRangeTable = null;
+                RecordBase oNextSubRangeTable = null;
 
                 if (otSubKitRef.BlockEntries == null) otSubKitRef.BlockEntries = new System.Collections.ArrayList();
 
@@ -786,8 +786,8 @@ namespace PrinoVex.Recovery.Email
                             // Child pages are not read as further block-index levels.
                             ReadData(oNextSubRangeTable.Offset2, oNextSubRangeTable.Kind, out arrSubBuffer);
 
-                            BlockLocation oDtaBlk;
-                            oDtaBlk = (BlockLocation)oNextSubRangeTable;
+                            ExtendedRecord oDtaBlk;
+                            oDtaBlk = (ExtendedRecord)oNextSubRangeTable;
 
                             LoadDescriptorsFromBuffer(ref arrSubBuffer, ref otSubKitRef);
 
@@ -820,7 +820,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadBlockIndexFromReader(ref BinaryReader pbinReader, ref ItemSet otSubKitRef)
+        private void LoadBlockIndexFromReader(ref BinaryReader pbinReader, ref PstFileIndex otSubKitRef)
         {
             try
             {
@@ -831,7 +831,7 @@ namespace PrinoVex.Recovery.Email
 
                 int i = 0;
 
-                BlockDescriptor oNextSubRangeTable = null;
+                RecordBase oNextSubRangeTable = null;
 
                 if (otSubKitRef.BlockEntries == null) otSubKitRef.BlockEntries = new System.Collections.ArrayList();
 
@@ -860,8 +860,8 @@ namespace PrinoVex.Recovery.Email
 
                             ReadData(oNextSubRangeTable.Offset2, oNextSubRangeTable.Kind, out arrSubBuffer);
 
-                            BlockLocation oDtaBlk;
-                            oDtaBlk = (BlockLocation)oNextSubRangeTable;
+                            ExtendedRecord oDtaBlk;
+                            oDtaBlk = (ExtendedRecord)oNextSubRangeTable;
 
                             LoadDescriptorsFromBuffer(ref arrSubBuffer, ref otSubKitRef);
 
@@ -890,7 +890,7 @@ namespace PrinoVex.Recovery.Email
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadBlockIndexAt(ref BlockLocation poInRangeTable, ref ItemSet otSubKitRef)
+        private void LoadBlockIndexAt(ref ExtendedRecord poInRangeTable, ref PstFileIndex otSubKitRef)
         {
             SourceStream.Seek(poInRangeTable.Offset2, SeekOrigin.Begin);
             int wEntryType = (sourceReader.ReadInt16()) & 0xFFFF;
@@ -900,7 +900,7 @@ namespace PrinoVex.Recovery.Email
 
             int i = 0;
 
-            BlockDescriptor oNextSubRangeTable = null;
+            RecordBase oNextSubRangeTable = null;
 
             if (otSubKitRef.BlockEntries == null) otSubKitRef.BlockEntries = new System.Collections.ArrayList();
             System.Collections.ArrayList arSubRef = otSubKitRef.BlockEntries;
@@ -937,10 +937,10 @@ namespace PrinoVex.Recovery.Email
                     {
                         arSubRef.Add(oItemSub_64);
 
-                        // The BlockLocation pairs the resolved page with the masked identifier.
+                        // The ExtendedRecord pairs the resolved page with the masked identifier.
                         // LoadDescriptorsAt then seeks SourceStream itself, so the position left
                         // by this loop is not relied upon; each iteration seeks again.
-                        BlockLocation oNextLocation = new BlockLocation(oNextSubRangeTable, oItemSub_64.Third);
+                        ExtendedRecord oNextLocation = new ExtendedRecord(oNextSubRangeTable, oItemSub_64.Third);
                         LoadDescriptorsAt(ref oNextLocation, ref otSubKitRef);
                     }
 

@@ -38,7 +38,7 @@ namespace PrinoVex.Recovery.Email
                     foreach (PstBlocks.ExtendedRecord descriptor in descriptors)
                     {
                         ReadData(descriptor.Offset2, descriptor.Kind, out data);
-                        if (ReadBlockEntries(data, ref index.Journals, ref blockCount, ref size, ref level))
+                        if (AppendBlockList(data, ref index.Journals, ref blockCount, ref size, ref level))
                         {
                             totalBlocks += blockCount;
                             totalSize += size;
@@ -72,8 +72,8 @@ namespace PrinoVex.Recovery.Email
                                 case 9:
                                 case 10:
                                 case 8:
-                                    if (index.BlockData == null)
-                                        index.BlockData = new System.Collections.ArrayList();
+                                    if (index.DataBlocks == null)
+                                        index.DataBlocks = new System.Collections.ArrayList();
 
                                     if (totalBlocks == index.Journals.Count)
                                     {
@@ -92,22 +92,22 @@ namespace PrinoVex.Recovery.Email
                                                     break;
                                                 case 2:
                                                 case 10:
-                                                    DecryptStrongBlk(block.BlockKey, block.Kind, ref data);
+                                                    DecryptStrongBlk(block.BlockId, block.Kind, ref data);
                                                     break;
                                             }
                                             // BlockData keeps the same order as Journals, so
                                             // ReadBlockTable can reach each block by its position.
-                                            index.BlockData.Add(data);
+                                            index.DataBlocks.Add(data);
                                             data = null;
                                         }
                                     }
                                     // BlockData may already hold entries from an earlier call, in
                                     // which case the count no longer matches and no tables are
                                     // built.
-                                    if (index.BlockData.Count == totalBlocks)
+                                    if (index.DataBlocks.Count == totalBlocks)
                                     {
-                                        index.BlockTables = new ArrayList();
-                                        for (int blockIndex = 0; blockIndex < index.BlockData.Count; blockIndex++)
+                                        index.BlockMaps = new ArrayList();
+                                        for (int blockIndex = 0; blockIndex < index.DataBlocks.Count; blockIndex++)
                                         {
                                             // A failed table does not stop the loop; the result
                                             // only reflects whether the property records could be
@@ -333,8 +333,8 @@ namespace PrinoVex.Recovery.Email
                     case 10:
                     case 8:
                         {
-                            if (index.BlockData == null)
-                                index.BlockData = new System.Collections.ArrayList();
+                            if (index.DataBlocks == null)
+                                index.DataBlocks = new System.Collections.ArrayList();
 
                             if (totalBlocks == blocks.Count)
                             {
@@ -347,10 +347,10 @@ namespace PrinoVex.Recovery.Email
                                 }
                             }
 
-                            if (index.BlockData.Count == totalBlocks)
+                            if (index.DataBlocks.Count == totalBlocks)
                             {
-                                index.BlockTables = new ArrayList();
-                                for (int blockIndex = 0; blockIndex < index.BlockData.Count; blockIndex++)
+                                index.BlockMaps = new ArrayList();
+                                for (int blockIndex = 0; blockIndex < index.DataBlocks.Count; blockIndex++)
                                 {
                                     // Unlike the buffered readers, a single failed table rejects
                                     // the whole item.
@@ -397,7 +397,7 @@ namespace PrinoVex.Recovery.Email
                     index.Journals = new System.Collections.ArrayList();
 
                 int level = 0;
-                if (ReadBlockEntries(buffer, ref index.Journals, ref blockCount, ref size, ref level))
+                if (AppendBlockList(buffer, ref index.Journals, ref blockCount, ref size, ref level))
                 {
                     if (index.Journals != null)
                     {
@@ -415,8 +415,8 @@ namespace PrinoVex.Recovery.Email
                                 case 9:
                                 case 10:
                                 case 8:
-                                    if (index.BlockData == null)
-                                        index.BlockData = new System.Collections.ArrayList();
+                                    if (index.DataBlocks == null)
+                                        index.DataBlocks = new System.Collections.ArrayList();
 
                                     // blockCount only covers this list, so Journals holding
                                     // earlier entries makes this fail and no blocks are read.
@@ -437,18 +437,18 @@ namespace PrinoVex.Recovery.Email
                                                     break;
                                                 case 2:
                                                 case 10:
-                                                    DecryptStrongBlk(block.BlockKey, block.Kind, ref data);
+                                                    DecryptStrongBlk(block.BlockId, block.Kind, ref data);
                                                     break;
                                             }
-                                            index.BlockData.Add(data);
+                                            index.DataBlocks.Add(data);
                                             data = null;
                                         }
                                     }
                                     if (index.Journals.Count == blockCount)
                                     {
-                                        if (index.BlockTables == null)
-                                            index.BlockTables = new ArrayList();
-                                        for (int blockIndex = 0; blockIndex < index.BlockData.Count; blockIndex++)
+                                        if (index.BlockMaps == null)
+                                            index.BlockMaps = new ArrayList();
+                                        for (int blockIndex = 0; blockIndex < index.DataBlocks.Count; blockIndex++)
                                         {
                                             // A failed table is skipped; only ReadPropertyRecords
                                             // decides the result.
@@ -604,8 +604,8 @@ namespace PrinoVex.Recovery.Email
                     case 10:
                     case 8:
                         {
-                            if (index.BlockData == null)
-                                index.BlockData = new System.Collections.ArrayList();
+                            if (index.DataBlocks == null)
+                                index.DataBlocks = new System.Collections.ArrayList();
 
                             if (entryCount == blocks.Count)
                             {
@@ -619,10 +619,10 @@ namespace PrinoVex.Recovery.Email
                             }
                             if (blocks.Count == entryCount)
                             {
-                                if (index.BlockTables == null)
-                                    index.BlockTables = new ArrayList();
+                                if (index.BlockMaps == null)
+                                    index.BlockMaps = new ArrayList();
 
-                                for (int blockIndex = 0; blockIndex < index.BlockData.Count; blockIndex++)
+                                for (int blockIndex = 0; blockIndex < index.DataBlocks.Count; blockIndex++)
                                 {
                                     // A single failed table rejects the whole item.
                                     if (!ReadBlockTable(blockIndex, ref index))

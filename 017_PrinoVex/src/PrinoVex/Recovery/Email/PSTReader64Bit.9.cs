@@ -48,30 +48,30 @@ namespace PrinoVex.Recovery.Email
                             buffer = (Byte[])index.DataBlocks[blockIndex];
                             stream = new MemoryStream(buffer);
                             reader = new BinaryReader(stream);
-                            index.TableHeader = new PstFileIndex.HuffmanTable();
+                            index.Huffman = new PstFileIndex.HuffmanTable();
                             // Each entry in Children is the start offset of one item inside the
                             // block's bytes.
                             stream.Position = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[itemIndex];
-                            index.TableHeader.Kind = reader.ReadByte();
-                            index.TableHeader.Mode = reader.ReadByte();
-                            index.TableHeader.Codes = new Int16[4];
-                            index.TableHeader.Codes[0] = reader.ReadInt16();
-                            index.TableHeader.Codes[1] = reader.ReadInt16();
-                            index.TableHeader.Codes[2] = reader.ReadInt16();
-                            index.TableHeader.Codes[3] = reader.ReadInt16();
-                            index.TableHeader.Bits = reader.ReadInt32();
-                            index.TableHeader.MaxCode = reader.ReadInt32();
-                            index.TableHeader.MinCode = reader.ReadInt32();
+                            index.Huffman.Kind = reader.ReadByte();
+                            index.Huffman.Mode = reader.ReadByte();
+                            index.Huffman.Codes = new Int16[4];
+                            index.Huffman.Codes[0] = reader.ReadInt16();
+                            index.Huffman.Codes[1] = reader.ReadInt16();
+                            index.Huffman.Codes[2] = reader.ReadInt16();
+                            index.Huffman.Codes[3] = reader.ReadInt16();
+                            index.Huffman.Bits = reader.ReadInt32();
+                            index.Huffman.MaxCode = reader.ReadInt32();
+                            index.Huffman.MinCode = reader.ReadInt32();
                             // The header kind must be 124. Any other kind means this is not the
                             // expected table, so parsing stops.
-                            if (index.TableHeader.Kind != 124) return false;
+                            if (index.Huffman.Kind != 124) return false;
                             //Start getting tag details
                             index.Attachments = new ArrayList();
                             ArrayList columns = index.Attachments;
                             PstFileIndex.GeometryRecord column;
                             // Mode holds the column count. Each column descriptor is 8 bytes: 2 +
                             // 2 + 2 + 1 + 1.
-                            for (int col = 0; col < index.TableHeader.Mode; col++)
+                            for (int col = 0; col < index.Huffman.Mode; col++)
                             {
                                 column = new PstFileIndex.GeometryRecord();
                                 column.OriginX = reader.ReadInt16(); 		//pair 2bytes
@@ -82,12 +82,12 @@ namespace PrinoVex.Recovery.Email
                                 // A column whose offset (Scale) is past the limit in Codes[2] is
                                 // dropped. Because it never enters the column list, no cell is
                                 // read for it.
-                                if (column.Scale > index.TableHeader.Codes[2]) continue;
+                                if (column.Scale > index.Huffman.Codes[2]) continue;
                                 columns.Add(column);
                             }
                             // Bits holds the id of a second header. It is split the same way to
                             // find that header's block and item.
-                            SplitItemIndex(index.TableHeader.Bits, ref headerBlock, ref headerItem);
+                            SplitItemIndex(index.Huffman.Bits, ref headerBlock, ref headerItem);
                             if (headerBlock >= 0 && headerBlock < index.DataBlocks.Count)
                             {
                                 if (headerItem >= 0 && headerItem < ((PstFileIndex.NodeRange)index.BlockMaps[headerBlock]).Children.Count)
@@ -96,7 +96,7 @@ namespace PrinoVex.Recovery.Email
                                     stream = new MemoryStream(buffer);
                                     reader = new BinaryReader(stream);
                                     stream.Position = (int)((PstFileIndex.NodeRange)index.BlockMaps[headerBlock]).Children[headerItem];
-                                    index.PrimaryFlags.Signature = reader.ReadByte();
+                                    index.PrimaryFlags.Type = reader.ReadByte();
                                     index.PrimaryFlags.KeySize = reader.ReadByte();
                                     index.PrimaryFlags.EntrySize = reader.ReadByte();
                                     index.PrimaryFlags.IndexLevels = reader.ReadByte();
@@ -106,24 +106,24 @@ namespace PrinoVex.Recovery.Email
                             // The second header must carry signature 181. If its block or item was
                             // out of range, nothing was read into it, and this check decides
                             // alone.
-                            if (index.PrimaryFlags.Signature != 181) return false;
+                            if (index.PrimaryFlags.Type != 181) return false;
                             startOffset = 0; endOffset = 0; buffer = null;
                             stream = null; reader = null;
                             //Start reading property details
-                            if (index.TableHeader.MaxCode == 0) return true;
+                            if (index.Huffman.MaxCode == 0) return true;
                             // Depth and Level keep the row data's block and item on the index,
                             // where ReadPropertyRecords reads them again.
-                            SplitItemIndex(index.TableHeader.MaxCode, ref index.Depth, ref index.Level);
+                            SplitItemIndex(index.Huffman.MaxCode, ref index.Depth, ref index.Level);
                             // When the low five bits are all set, the row data lives in
                             // OwnedBlobIndex rather than inside a block. The whole id is the
                             // lookup key.
-                            if ((index.TableHeader.MaxCode & 0x1F) == 0x1F)
+                            if ((index.Huffman.MaxCode & 0x1F) == 0x1F)
                             {
                                 PstFileIndex.OwnedBlob blob = new PstFileIndex.OwnedBlob();
-                                if (index.OwnedBlobIndex.TryGetValue(index.TableHeader.MaxCode, out blob)) buffer = blob.Data;
+                                if (index.OwnedBlobIndex.TryGetValue(index.Huffman.MaxCode, out blob)) buffer = blob.Data;
                                 else return false;
                             }
-                            else if ((index.TableHeader.MaxCode & 0x1F) != 0x1F && index.Depth >= 0 && index.Depth < index.DataBlocks.Count && index.Depth < index.BlockMaps.Count)
+                            else if ((index.Huffman.MaxCode & 0x1F) != 0x1F && index.Depth >= 0 && index.Depth < index.DataBlocks.Count && index.Depth < index.BlockMaps.Count)
                             {
                                 if (index.Level >= 0 && index.Level < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
                                 {
@@ -154,7 +154,7 @@ namespace PrinoVex.Recovery.Email
                 reader = new BinaryReader(stream);
                 // Codes[3] is the fixed row size. For example, 120 bytes with a row size of 24
                 // gives 5 rows. Trailing bytes short of a full row are ignored.
-                rowCount = (int)(buffer.Length / index.TableHeader.Codes[3]);
+                rowCount = (int)(buffer.Length / index.Huffman.Codes[3]);
                 index.Folders = new ArrayList();
                 ArrayList rows = index.Folders;
                 for (int row = 0; row < rowCount; row++)
@@ -164,7 +164,7 @@ namespace PrinoVex.Recovery.Email
                     {
                         // Each cell is found at its column offset plus the row's start. With
                         // column offset 8, row 2 and row size 24, the read starts at byte 56.
-                        stream.Seek(columnInfo.Scale + (row * index.TableHeader.Codes[3]), SeekOrigin.Begin);
+                        stream.Seek(columnInfo.Scale + (row * index.Huffman.Codes[3]), SeekOrigin.Begin);
                         PstFileIndex.BlockDescriptor cell = new PstFileIndex.BlockDescriptor();
                         cell.Left = columnInfo.OriginX;
                         cell.Right = columnInfo.OriginY;

@@ -304,7 +304,7 @@ namespace PrinoVex.Recovery.Email
                             if (l_DescId > 0 && TryGetPageBlock(l_DescId, out descIndexObj) && !(descIndexObj.Offset2 + descIndexObj.Kind > fileSize))
                             {
                                 ExtendedRecord attchMTemp = new ExtendedRecord(descIndexObj, l_DescId);
-                                attchMTemp.NodeId = l_DescId;
+                                attchMTemp.BlockId = l_DescId;
 
                                 if (ReadBlockByType(ref iMailItemType, ref matchcount, ref attchMTemp, ref tblInfo))
                                 {
@@ -390,7 +390,7 @@ namespace PrinoVex.Recovery.Email
                         while (!bFound && iChildCount > 0)
                         {
                             childNode = new ExtendedRecord((RecordBase)descIndexObj.Children[--iChildCount], l_DescId);
-                            childNode.NodeId = l_DescId;
+                            childNode.BlockId = l_DescId;
                             // -1 marks the type and match count as not yet known before each
                             // retry.
                             p_iMailItemType = -1;
@@ -465,7 +465,7 @@ namespace PrinoVex.Recovery.Email
                     tblInfo.MessageTable = null;
                     tblInfo.FolderTable = null;
                     tblInfo.Notes = null;
-                    tblInfo.ExtraTable = null;
+                    tblInfo.AttachmentTable = null;
                     // The leaf's Checksum value is passed through as the item's total byte count.
                     tblInfo.TotalBytes = p_descLeafNode.Checksum;
                     if (!BuildAttachmentTable(ref matchcount, ref storageNodeObj, ref tblInfo))
@@ -479,7 +479,7 @@ namespace PrinoVex.Recovery.Email
                             tblInfo.MessageTable = null;
                             tblInfo.FolderTable = null;
                             tblInfo.Notes = null;
-                            tblInfo.ExtraTable = null;
+                            tblInfo.AttachmentTable = null;
                             if (childNode != null && BuildAttachmentTable(ref matchcount, ref childNode, ref tblInfo))
                             {
                                 resultNode.LastId = ltParentId;
@@ -513,7 +513,7 @@ namespace PrinoVex.Recovery.Email
                     p_allRecipient = tblInfo.MessageTable;
                 // Raw bytes are dropped once the row is filled so they are not kept alive through
                 // tblInfo.
-                tblInfo.RawData = null;
+                tblInfo.DataBlocks = null;
                 return true;
             }
             catch (Exception ex)
@@ -560,7 +560,7 @@ namespace PrinoVex.Recovery.Email
                         while (!bFound && iChildCount > 0)
                         {
                             childNode = new ExtendedRecord((RecordBase)descIndexObj.Children[--iChildCount], l_DescId);
-                            childNode.NodeId = l_DescId;
+                            childNode.BlockId = l_DescId;
                             p_iMailItemType = -1;
                             matchcount = -1;
                             tblInfo = new PstFileIndex();
@@ -627,7 +627,7 @@ namespace PrinoVex.Recovery.Email
                     tblInfo.MessageTable = null;
                     tblInfo.FolderTable = null;
                     tblInfo.Notes = null;
-                    tblInfo.ExtraTable = null;
+                    tblInfo.AttachmentTable = null;
                     // On failure the storage record is looked up again through TryGetRecord before
                     // falling back to its children; the item is dropped only if all of these fail
                     // and the descriptor block also failed.
@@ -642,7 +642,7 @@ namespace PrinoVex.Recovery.Email
                             tblInfo.MessageTable = null;
                             tblInfo.FolderTable = null;
                             tblInfo.Notes = null;
-                            tblInfo.ExtraTable = null;
+                            tblInfo.AttachmentTable = null;
                             if (!BuildAttachmentTable(ref matchcount, ref storageNodeObj, ref tblInfo))
                             {
                                 bFound = false;
@@ -654,7 +654,7 @@ namespace PrinoVex.Recovery.Email
                                     tblInfo.MessageTable = null;
                                     tblInfo.FolderTable = null;
                                     tblInfo.Notes = null;
-                                    tblInfo.ExtraTable = null;
+                                    tblInfo.AttachmentTable = null;
                                     if (childNode != null && BuildAttachmentTable(ref matchcount, ref childNode, ref tblInfo))
                                     {
                                         bFound = true;
@@ -687,7 +687,7 @@ namespace PrinoVex.Recovery.Email
                     p_allAttachments = tblInfo.AttachmentTable;
                 if (tblInfo.MessageTable != null)
                     p_allRecipient = tblInfo.MessageTable;
-                tblInfo.RawData = null;
+                tblInfo.DataBlocks = null;
                 return true;
             }
             catch (Exception ex)

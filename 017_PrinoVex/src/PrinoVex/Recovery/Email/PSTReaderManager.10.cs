@@ -5,11 +5,9 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using Blocks.Extended;
 using TORTEZA.DDStreamReader;
-using TORTEZA.Decryption;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.MessagingHelper;
 using TORTEZA.Reader;
-using TORTEZA.Reader2.Helpers;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.SysReader2Helper;
 using ItemMapping;
@@ -173,7 +171,7 @@ namespace PrinoVex.Recovery.Email
                     else
                     {
                         TaskItem taskObj = null;
-                        taskObj = new TaskItem(MessageID.Checksum, dRow, dtTable);
+                        new SysMessagingTaskMapper(folderCtxDataExtract); taskObj = folderCtxDataExtract.Task;
                         objitem = taskObj;
                     }
                     break;
@@ -205,7 +203,7 @@ namespace PrinoVex.Recovery.Email
                     else
                     {
                         DistListItem distListObj = null;
-                        distListObj = new DistListItem(MessageID.Checksum, dRow, dtTable);
+                        new SysMessagingDistListMapper(folderCtxDataExtract); distListObj = folderCtxDataExtract.DistList;
                         objitem = distListObj;
                     }
                     break;
@@ -446,12 +444,12 @@ namespace PrinoVex.Recovery.Email
                 Logger.Debug("Parsing Started : " + dtStartTime.ToString());
                 switch (scanOptions.m_objScanType)
                 {
-                    case ScanType.Optimized: //Medium
+                    case TORTEZA.MailExaminerCommon.ScanType.Optimized: //Medium
                         Logger.Debug("=====================Optimized==================================");
                         bResult = this.Open(m_strSrcFilePath, false, true);
                         System.GC.Collect();
                         break;
-                    case ScanType.Quick:
+                    case TORTEZA.MailExaminerCommon.ScanType.Quick:
                         Logger.Debug("=====================Quick================================");
                         bResult = this.QuickOpen(m_strSrcFilePath, false, true);
                         break;

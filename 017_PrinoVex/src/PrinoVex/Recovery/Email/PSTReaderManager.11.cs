@@ -114,7 +114,7 @@ namespace PrinoVex.Recovery.Email
         /// <returns>no of Contact IDs returns</returns>
         public uint GetContactList(GetParams p_objGetParams, ContactID[] p_objContactIDs)
         {
-            ContactItem objContact = null;
+            TORTEZA.SysMessagingItems.ContactItem objContact = null;
             uint iCount = 0;
             try
             {
@@ -182,7 +182,7 @@ namespace PrinoVex.Recovery.Email
         /// <returns>no of calendars returns</returns>
         public uint GetCalendarList(GetParams p_objGetParams, AppointmentID[] p_objCalendarIDs)
         {
-            AppointmentItem objCalendar = null;
+            TORTEZA.SysMessagingItems.AppointmentItem objCalendar = null;
             uint iCount = 0;
             try
             {
@@ -213,7 +213,7 @@ namespace PrinoVex.Recovery.Email
         /// <returns>no of Notes</returns>
         public uint GetNoteList(GetParams p_objGetParams, NoteID[] p_objNotesIDs)
         {
-            NoteItem objNote = null;
+            TORTEZA.SysMessagingItems.NoteItem objNote = null;
             uint iCount = 0;
             try
             {
@@ -277,7 +277,7 @@ namespace PrinoVex.Recovery.Email
         /// <returns>no of Journal</returns>
         public uint GetJournalList(GetParams p_objGetParams, JournalID[] p_objJournalIDs)
         {
-            JournalItem objJournal = null;
+            TORTEZA.SysMessagingItems.JournalItem objJournal = null;
             uint iCount = 0;
             try
             {
@@ -373,7 +373,7 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         /// <param name="p_objGetParams">GetParams object</param>
         /// <returns>Journal and pass through eventJournalFound</returns>
-        public JournalItem GetJournal(GetParams p_objGetParams, JournalID p_objJournalID)
+        public TORTEZA.SysMessagingItems.JournalItem GetJournal(GetParams p_objGetParams, JournalID p_objJournalID)
         {
             //--------------------------
             //To break exporting immediately
@@ -407,7 +407,7 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         /// <param name="p_objGetParams">GetParams object</param>
         /// <returns>Note item and pass through eventNoteFound</returns>
-        public NoteItem GetNote(GetParams p_objGetParams, NoteID p_objNoteID)
+        public TORTEZA.SysMessagingItems.NoteItem GetNote(GetParams p_objGetParams, NoteID p_objNoteID)
         {
             //--------------------------
             //To break exporting immediately
@@ -477,7 +477,7 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         /// <param name="p_objGetParams">GetParams object</param>
         /// <returns>Contact item and pass through eventContactFound</returns>
-        public ContactItem GetContact(GetParams p_objGetParams, ContactID p_objContactID)
+        public TORTEZA.SysMessagingItems.ContactItem GetContact(GetParams p_objGetParams, ContactID p_objContactID)
         {
             //--------------------------
             //To break exporting immediately
@@ -540,7 +540,7 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         /// <param name="p_objGetParams">GetParams object</param>
         /// <returns>Calendar item and pass through eventCalendarFound</returns>
-        public AppointmentItem GetCalendar(GetParams p_objGetParams, AppointmentID p_objCalendarID)
+        public TORTEZA.SysMessagingItems.AppointmentItem GetCalendar(GetParams p_objGetParams, AppointmentID p_objCalendarID)
         {
             //--------------------------
             //To break exporting immediately

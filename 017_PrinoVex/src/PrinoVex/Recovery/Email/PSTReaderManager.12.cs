@@ -242,10 +242,10 @@ namespace PrinoVex.Recovery.Email
 
                 if (!bStatus && !diskCacheDisabled)
                 {
-                    // Setting recordPageIndex also changes the path that GetRecordCachePath
+                    // Setting nodeOffset also changes the path that GetRecordCachePath
                     // returns. This assignment must come before the path is built.
                     long iRecsProcd = GetPageId(dwTableIndex: lngId);
-                    recordPageIndex = iRecsProcd;
+                    nodeOffset = iRecsProcd;
                     String strFilePath = GetRecordCachePath();
 
                     if (File.Exists(strFilePath))
@@ -288,7 +288,7 @@ namespace PrinoVex.Recovery.Email
 
                     // The page index changes only after the current page has been saved, so the
                     // save goes to the old page's file and the load comes from the new one.
-                    recordPageIndex = GetPageId(dwTableIndex: p_lngId);
+                    nodeOffset = GetPageId(dwTableIndex: p_lngId);
 
                     strFilePath = GetRecordCachePath();
 
@@ -726,7 +726,7 @@ namespace PrinoVex.Recovery.Email
         private String GetRecordCachePath()
         {
             string strTmpPath = Path.Combine(m_strTempFolderPath,
-                m_strReaderID + CryptoLoader.DecodeResourceString(34084) + recordPageIndex.ToString());
+                m_strReaderID + CryptoLoader.DecodeResourceString(34084) + nodeOffset.ToString());
             return strTmpPath;
         }
         #endregion
@@ -753,7 +753,7 @@ namespace PrinoVex.Recovery.Email
             TotalLength = 0;
             pageCount = 0;
             recordOffset = 0;
-            recordPageIndex = 0;
+            nodeOffset = 0;
             dataOffset = 0;
             loadedValue = new object();
             itemValue = new object();

@@ -5,26 +5,26 @@ using System.Text;
 using System.Threading;
 using System.Data;
 using System.Windows.Forms;
-using MessagingHelper;
+using TORTEZA.MessagingHelper;
 using FileSystemItems;
-using SysMessagingItems;
-using SysReader2Helper;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.SysReader2Helper;
 using System.Globalization;
 using System.Security;
 using System.Security.Cryptography;
-using LibEWFcs;
-using DDStreamReader;
+using NPS.Libewfcs;
+using TORTEZA.DDStreamReader;
 using log4net;
-using MailExaminerCommon;
-using ItemModel.Reader;
-using ItemModel.Reader.Reader2;
-using ItemModel.SysMessagingItems;
+using TORTEZA.MailExaminerCommon;
+using TORTEZA.Reader;
+using TORTEZA.Reader.Reader2;
+using TORTEZA.SysMessagingItems;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using ItemModel.SysReader2Helper;
-using ItemModel.MailExaminerCommon;
+using TORTEZA.SysReader2Helper;
+using TORTEZA.MailExaminerCommon;
 using PrinoVex.Recovery.Email;
-using Mail.Folders;
+using MailFolders;
 using PstIndex;
 
 namespace PrinoVex.Recovery.Email
@@ -34,7 +34,7 @@ namespace PrinoVex.Recovery.Email
         #region Abstract Functions
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SetFolderType(Folder folderLocal, ItemModel.SysMessagingItems.Folder readerFolder)
+        private void SetFolderType(Folder folderLocal, TORTEZA.SysMessagingItems.Folder readerFolder)
         {
             // Without a default folder type the reader folder keeps its type and folder ID
             // unchanged.
@@ -427,7 +427,7 @@ namespace PrinoVex.Recovery.Email
                         break;
 
                     case (int)ReaderType.Type_Contact:
-                        p_MailFoundParams.objReaderMailContactItem = (ContactItem)outArgFolder;
+                        p_MailFoundParams.Contact = (TORTEZA.SysMessagingItems.ContactItem)outArgFolder;
                         p_MailFoundParams.GenericItem = null;
                         processed = raiseContactFoundEvent(ref p_MailFoundParams);
                         break;
@@ -439,18 +439,18 @@ namespace PrinoVex.Recovery.Email
                         break;
 
                     case (int)ReaderType.Type_Calender:
-                        p_MailFoundParams.Appointment = (AppointmentItem)outArgFolder;
+                        p_MailFoundParams.Appointment = (TORTEZA.SysMessagingItems.AppointmentItem)outArgFolder;
                         p_MailFoundParams.GenericItem = null;
                         processed = processCalendar(p_objGetParams, p_MailFoundParams);
                         break;
                     case (int)ReaderType.Type_Note:
-                        p_MailFoundParams.Note = (NoteItem)outArgFolder;
+                        p_MailFoundParams.Note = (TORTEZA.SysMessagingItems.NoteItem)outArgFolder;
                         p_MailFoundParams.GenericItem = null;
                         processed = raiseNoteFoundEvent(ref p_MailFoundParams);
                         break;
 
                     case (int)ReaderType.Type_Journal:
-                        p_MailFoundParams.Journal = (JournalItem)outArgFolder;
+                        p_MailFoundParams.Journal = (TORTEZA.SysMessagingItems.JournalItem)outArgFolder;
                         p_MailFoundParams.GenericItem = null;
                         processed = raiseJournalFoundEvent(ref p_MailFoundParams);
                         break;
@@ -529,7 +529,7 @@ namespace PrinoVex.Recovery.Email
                 if ((p_objGetParams != null && p_objGetParams.ObjectFilter != null) && p_objGetParams.ObjectFilter.bIsEmailFilter)
                 {
                     readerMethods = new SysReader2CommanMethods();
-                    readerMethods.applyFilter(ref raiseMailFoundEvent, p_objGetParams, p_MailFoundParams.GenericItem, MailItemType.FilterParam);
+                    readerMethods.applyFilter(ref raiseMailFoundEvent, p_objGetParams, p_MailFoundParams.GenericItem, TORTEZA.SysReader2Helper.MailItemType.FilterParam);
                 }
                 else
                     raiseMailFoundEvent = true;
@@ -572,7 +572,7 @@ namespace PrinoVex.Recovery.Email
                 if ((p_objGetParams != null && p_objGetParams.ObjectFilter != null) && p_objGetParams.ObjectFilter.bIsTaskFilter)
                 {
                     readerMethods = new SysReader2CommanMethods();
-                    readerMethods.applyFilter(ref raiseMailFoundEvent, p_objGetParams, p_MailFoundParams.Task, MailItemType.TaskParam);
+                    readerMethods.applyFilter(ref raiseMailFoundEvent, p_objGetParams, p_MailFoundParams.Task, TORTEZA.SysReader2Helper.MailItemType.TaskParam);
                 }
                 else
                     raiseMailFoundEvent = true;
@@ -611,7 +611,7 @@ namespace PrinoVex.Recovery.Email
                 if ((p_objGetParams != null && p_objGetParams.ObjectFilter != null) && p_objGetParams.ObjectFilter.bIsCalFilter)
                 {
                     readerMethods = new SysReader2CommanMethods();
-                    readerMethods.applyFilter(ref raiseMailFoundEvent, p_objGetParams, p_MailFoundParams.Appointment, MailItemType.CalParam);
+                    readerMethods.applyFilter(ref raiseMailFoundEvent, p_objGetParams, p_MailFoundParams.Appointment, TORTEZA.SysReader2Helper.MailItemType.CalParam);
                 }
                 else
                     raiseMailFoundEvent = true;
@@ -697,7 +697,7 @@ namespace PrinoVex.Recovery.Email
                 if (p_objParams.SearchOptions != null && p_objParams.SearchOptions.ObjectFilter != null && p_objParams.SearchOptions.ObjectFilter.bIsJournalFilter)
                 {
                     readerMethods = new SysReader2CommanMethods();
-                    readerMethods.applyFilter(ref processJournalFoundEvent, p_objParams.SearchOptions, p_objParams.Journal, MailItemType.JournalParam);
+                    readerMethods.applyFilter(ref processJournalFoundEvent, p_objParams.SearchOptions, p_objParams.Journal, TORTEZA.SysReader2Helper.MailItemType.JournalParam);
                 }
                 else
                     processJournalFoundEvent = true;

@@ -9,7 +9,7 @@ using System.Collections;
 
 namespace PrinoVex.Recovery.Email
 {
-    public abstract partial class PSTReaderManager : ItemModel.Reader.Reader2.IReader2, ItemModel.Reader.IReader
+    public abstract partial class PSTReaderManager : TORTEZA.Reader.Reader2.IReader2, TORTEZA.Reader.IReader
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool raiseCalendarFoundEvent(ref MailFoundParams p_objParams)
@@ -20,23 +20,23 @@ namespace PrinoVex.Recovery.Email
                 // The item ID is built from the reader, the mailbox, the folder and the running
                 // message count, and it must be set before ProcessAttachments. Each attachment
                 // copies this ID object as its parent.
-                p_objParams.Appointment.Appointment_ID = new ItemModel.SysMessagingItems.AppointmentID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
+                p_objParams.Appointment.Appointment_ID = new TORTEZA.SysMessagingItems.AppointmentID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
                 p_objParams.Appointment.Appointment_ID.m_objFolderID.m_FolderType = p_objParams.FolderType;
                 p_objParams.Appointment.FolderPath = BuildFolderPath(p_objParams.FolderPath);
-                p_objParams.Appointment.m_objIPMClassType = ItemModel.SysMessagingItems.IPMClassType.Appointment;
+                p_objParams.Appointment.m_objIPMClassType = TORTEZA.SysMessagingItems.IPMClassType.Appointment;
 
-                ItemModel.MailExaminerCommon.Mode mode = ItemModel.MailExaminerCommon.Mode.SIMPLE;
+                TORTEZA.MailExaminerCommon.Mode mode = TORTEZA.MailExaminerCommon.Mode.SIMPLE;
                 // The mode comes from the per-call search options on a normal scan and from the
                 // stored scan options on a rescan. Any other scan type keeps SIMPLE.
                 switch (scanOptions.m_objScanType)
                 {
-                    case ItemModel.MailExaminerCommon.ScanType.NORMAL:
+                    case TORTEZA.MailExaminerCommon.ScanType.NORMAL:
                         if (null != p_objParams.SearchOptions)
                         {
                             mode = p_objParams.SearchOptions.EnumMode;
                         }
                         break;
-                    case ItemModel.MailExaminerCommon.ScanType.RESCAN:
+                    case TORTEZA.MailExaminerCommon.ScanType.RESCAN:
                         mode = scanOptions.m_objMode;
                         break;
                     default:
@@ -47,7 +47,7 @@ namespace PrinoVex.Recovery.Email
                 // thrown into the catch by this point.
                 if (p_objParams.Appointment != null && p_objParams.Appointment.Attachments != null && p_objParams.Appointment.Attachments.Count > 0)
                 {
-                    ProcessAttachments(p_objParams.Appointment.Appointment_ID.strCalendarID, p_objParams.Appointment.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, ItemModel.SysMessagingItems.IPMClassType.Appointment, p_objParams.Appointment.Appointment_ID);
+                    ProcessAttachments(p_objParams.Appointment.Appointment_ID.strCalendarID, p_objParams.Appointment.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, TORTEZA.SysMessagingItems.IPMClassType.Appointment, p_objParams.Appointment.Appointment_ID);
                 }
 
                 // With RaiseEvents off, the IDs and folder path are still set and true is
@@ -75,13 +75,13 @@ namespace PrinoVex.Recovery.Email
             bool result = false;
             try
             {
-                p_objParams.Contact.Contact_ID = new ItemModel.SysMessagingItems.ContactID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
+                p_objParams.Contact.Contact_ID = new TORTEZA.SysMessagingItems.ContactID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
                 p_objParams.Contact.Contact_ID.m_objFolderID.m_FolderType = p_objParams.FolderType;
                 p_objParams.Contact.FoldePath = BuildFolderPath(p_objParams.FolderPath);
 
                 if (p_objParams.Contact != null && p_objParams.Contact.Attachments != null && p_objParams.Contact.Attachments.Count > 0)
                 {
-                    ProcessAttachments(p_objParams.Contact.Contact_ID.strContactID, p_objParams.Contact.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, ItemModel.SysMessagingItems.IPMClassType.Contact, p_objParams.Contact.Contact_ID);
+                    ProcessAttachments(p_objParams.Contact.Contact_ID.strContactID, p_objParams.Contact.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, TORTEZA.SysMessagingItems.IPMClassType.Contact, p_objParams.Contact.Contact_ID);
                 }
 
                 if (p_objParams.RaiseEvents && contactFound != null)
@@ -138,7 +138,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string BuildDuplicateKey(ItemModel.SysMessagingItems.ContactItem contact, ItemModel.MailExaminerCommon.FilterOption filter)
+        private string BuildDuplicateKey(TORTEZA.SysMessagingItems.ContactItem contact, TORTEZA.MailExaminerCommon.FilterOption filter)
         {
             string content = string.Empty;
             string hashPrint = string.Empty;
@@ -232,13 +232,13 @@ namespace PrinoVex.Recovery.Email
             bool result = false;
             try
             {
-                p_objParams.DistList.DistList_ID = new ItemModel.SysMessagingItems.DistributionListID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
+                p_objParams.DistList.DistList_ID = new TORTEZA.SysMessagingItems.DistributionListID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
                 p_objParams.DistList.DistList_ID.m_objFolderID.m_FolderType = p_objParams.FolderType;
                 p_objParams.DistList.FolderPath = BuildFolderPath(p_objParams.FolderPath);
 
                 if (p_objParams.DistList != null && p_objParams.DistList.Attachments != null && p_objParams.DistList.Attachments.Count > 0)
                 {
-                    ProcessAttachments(p_objParams.DistList.DistList_ID.strDistributionListID, p_objParams.DistList.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, ItemModel.SysMessagingItems.IPMClassType.DistributionList, p_objParams.DistList.DistList_ID);
+                    ProcessAttachments(p_objParams.DistList.DistList_ID.strDistributionListID, p_objParams.DistList.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, TORTEZA.SysMessagingItems.IPMClassType.DistributionList, p_objParams.DistList.DistList_ID);
                 }
 
                 if (p_objParams.RaiseEvents && distListFound != null)
@@ -267,9 +267,9 @@ namespace PrinoVex.Recovery.Email
         /// raised.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void ProcessAttachments(string itemId, ArrayList attachments, string folderId, bool raiseEvents, ItemModel.SysMessagingItems.IPMClassType itemType, ItemModel.SysMessagingItems.GenericItemID genericItemId)
+        internal void ProcessAttachments(string itemId, ArrayList attachments, string folderId, bool raiseEvents, TORTEZA.SysMessagingItems.IPMClassType itemType, TORTEZA.SysMessagingItems.GenericItemID genericItemId)
         {
-            ItemModel.SysMessagingItems.Attachment attachment = null;
+            TORTEZA.SysMessagingItems.Attachment attachment = null;
             String szAttachmentID = String.Empty;
             try
             {
@@ -277,12 +277,12 @@ namespace PrinoVex.Recovery.Email
                 {
                     // Each entry must be an Attachment. Any other type throws here and ends the
                     // loop.
-                    attachment = (ItemModel.SysMessagingItems.Attachment)attachments[i];
+                    attachment = (TORTEZA.SysMessagingItems.Attachment)attachments[i];
                     attachment.Attachment_ID.m_objItemID = genericItemId;
                     attachment.Attachment_ID.m_objItemType = itemType;
 
                     if (raiseEvents && attachmentFound != null)
-                        attachmentFound((ItemModel.SysMessagingItems.Attachment)attachment);
+                        attachmentFound((TORTEZA.SysMessagingItems.Attachment)attachment);
 
                     attachment = null;
                 }
@@ -304,9 +304,9 @@ namespace PrinoVex.Recovery.Email
            bool rtnValue = false;
             try
             {
-                p_objParams.Message = (ItemModel.SysMessagingItems.Mail)p_objParams.GenericItem;
+                p_objParams.Message = (TORTEZA.SysMessagingItems.Mail)p_objParams.GenericItem;
 
-                p_objParams.Message.m_objMail_ID = new ItemModel.SysMessagingItems.MailID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
+                p_objParams.Message.m_objMail_ID = new TORTEZA.SysMessagingItems.MailID(m_strReaderID, m_strMailBoxID, p_objParams.FolderId.ToString(), p_objParams.MessageCount.ToString());
                 p_objParams.Message.m_objMail_ID.m_objFolderID.m_FolderType = p_objParams.FolderType;
                 p_objParams.Message.m_strFolderPath = BuildFolderPath(p_objParams.FolderPath);
 
@@ -317,7 +317,7 @@ namespace PrinoVex.Recovery.Email
 
                 if (p_objParams.Message != null && p_objParams.Message.Attachments != null && p_objParams.Message.Attachments.Count > 0)
                 {
-                    ItemModel.SysMessagingItems.Attachment objImmidiateAttachment = (ItemModel.SysMessagingItems.Attachment)p_objParams.Message.Attachments[0];
+                    TORTEZA.SysMessagingItems.Attachment objImmidiateAttachment = (TORTEZA.SysMessagingItems.Attachment)p_objParams.Message.Attachments[0];
                     // An item whose first attachment is named "UNTITLED" or has an ".EML"
                     // extension is run through ExtractEml. Only the first attachment is checked,
                     // and the comparison ignores case.
@@ -327,7 +327,7 @@ namespace PrinoVex.Recovery.Email
                         && objImmidiateAttachment.Extension.ToUpper() == ".EML"))
                         this.ExtractEml(ref p_objParams);
 
-                    ProcessAttachments(p_objParams.Message.m_objMail_ID.m_strMailID, p_objParams.Message.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, ItemModel.SysMessagingItems.IPMClassType.Mail, p_objParams.Message.m_objMail_ID);
+                    ProcessAttachments(p_objParams.Message.m_objMail_ID.m_strMailID, p_objParams.Message.Attachments, System.Convert.ToString(p_objParams.FolderId), p_objParams.RaiseEvents, TORTEZA.SysMessagingItems.IPMClassType.Mail, p_objParams.Message.m_objMail_ID);
                 }
 
                 if (p_objParams.RaiseEvents && mailFound != null)
@@ -359,17 +359,17 @@ namespace PrinoVex.Recovery.Email
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool TryDecryptWithKeyFiles(ItemModel.MailExaminerCommon.GetParams p_objGetParams, ref ItemModel.SysMessagingItems.Mail p_objMail, string p_strContent, string p_strContext)
+        private bool TryDecryptWithKeyFiles(TORTEZA.MailExaminerCommon.GetParams p_objGetParams, ref TORTEZA.SysMessagingItems.Mail p_objMail, string p_strContent, string p_strContext)
         {
             try
             {
                 // The key entries are tried in list order, and the first SMIME entry that decrypts
                 // ends the search with true. Entries for other methods are skipped.
-                foreach (ItemModel.MailExaminerCommon.decryptionParams param in p_objGetParams.m_List_decryptoinParams)
+                foreach (TORTEZA.MailExaminerCommon.decryptionParams param in p_objGetParams.m_List_decryptoinParams)
                 {
-                    if (param._enum_encryptoinmethod == ItemModel.MailExaminerCommon.EncryptionMethods.SMIME)
+                    if (param._enum_encryptoinmethod == TORTEZA.MailExaminerCommon.EncryptionMethods.SMIME)
                     {
-                        Decryption.DecryptParam param1 = new Decryption.DecryptParam(p_strContent, param._string_KeyFilePath, param._string_Password, null, true, ItemModel.MailExaminerCommon.EncryptionMethods.SMIME);
+                        Decryption.DecryptParam param1 = new Decryption.DecryptParam(p_strContent, param._string_KeyFilePath, param._string_Password, null, true, TORTEZA.MailExaminerCommon.EncryptionMethods.SMIME);
                         Decryption.Decrypt decrypt = new Decryption.Decrypt();
                         Decryption.DecryptReturnParam param2 = decrypt.DecryptContent(param1);
                         if (param2.m_isDecrypted)
@@ -388,19 +388,19 @@ namespace PrinoVex.Recovery.Email
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool DecryptMailBody( ItemModel.MailExaminerCommon.GetParams p_objGetParams, ref ItemModel.SysMessagingItems.Mail p_objMail)
+        private bool DecryptMailBody( TORTEZA.MailExaminerCommon.GetParams p_objGetParams, ref TORTEZA.SysMessagingItems.Mail p_objMail)
         {
             bool isEncryptedsmime_1 = false;
             try
             {
-                foreach (ItemModel.MailExaminerCommon.decryptionParams param in p_objGetParams.m_List_decryptoinParams)
+                foreach (TORTEZA.MailExaminerCommon.decryptionParams param in p_objGetParams.m_List_decryptoinParams)
                 {
-                    if (param._enum_encryptoinmethod == ItemModel.MailExaminerCommon.EncryptionMethods.SMIME_1)
+                    if (param._enum_encryptoinmethod == TORTEZA.MailExaminerCommon.EncryptionMethods.SMIME_1)
                     {
                         // Decrypting Body
                         if (!string.IsNullOrEmpty(p_objMail.Body))
                         {
-                            Decryption.DecryptParam param1 = new Decryption.DecryptParam(p_objMail.Body, param._string_KeyFilePath, param._string_Password, null, true, ItemModel.MailExaminerCommon.EncryptionMethods.SMIME_1);
+                            Decryption.DecryptParam param1 = new Decryption.DecryptParam(p_objMail.Body, param._string_KeyFilePath, param._string_Password, null, true, TORTEZA.MailExaminerCommon.EncryptionMethods.SMIME_1);
                             Decryption.Decrypt decrypt = new Decryption.Decrypt();
                             Decryption.DecryptReturnParam param2 = decrypt.DecryptContent(param1);
                             if (param2.m_isDecrypted)
@@ -426,14 +426,14 @@ namespace PrinoVex.Recovery.Email
                             string tempFilePath = m_strTempFolderPath;
                             for (int index = 0; index < p_objMail.Attachments.Count; index++)
                             {
-                                ItemModel.SysMessagingItems.Attachment attachment = (ItemModel.SysMessagingItems.Attachment)p_objMail.Attachments[index];
+                                TORTEZA.SysMessagingItems.Attachment attachment = (TORTEZA.SysMessagingItems.Attachment)p_objMail.Attachments[index];
                                 byte[] bValue = attachment.AsArray;
                                 string sourcePath = WriteTempAttachmentFile(bValue, tempFilePath);
                                 string destinationPath = BuildTempFilePath(tempFilePath);
                                 // The attachment is decrypted file to file: the bytes are written
                                 // to a temp file, decrypted into a second GUID-named file, and
                                 // that file is read back.
-                                Decryption.DecryptParam param1 = new Decryption.DecryptParam(sourcePath, param._string_KeyFilePath, param._string_Password, destinationPath, false, ItemModel.MailExaminerCommon.EncryptionMethods.SMIME_1);
+                                Decryption.DecryptParam param1 = new Decryption.DecryptParam(sourcePath, param._string_KeyFilePath, param._string_Password, destinationPath, false, TORTEZA.MailExaminerCommon.EncryptionMethods.SMIME_1);
                                 Decryption.Decrypt decrypt = new Decryption.Decrypt();
                                 Decryption.DecryptReturnParam param2 = decrypt.DecryptContent(param1);
                                 if (param2.m_isDecrypted)
@@ -579,10 +579,10 @@ namespace PrinoVex.Recovery.Email
             string strAtMethodName = "MailItem::ConvertRTFToPlain";
             string strReturnPlain = null;
             string strHtml = null;
-            ItemModel.MessagingHelper.MailManipulator objMailManipulator = null;
+            TORTEZA.MessagingHelper.MailManipulator objMailManipulator = null;
             try
             {
-                objMailManipulator = new ItemModel.MessagingHelper.MailManipulator();
+                objMailManipulator = new TORTEZA.MessagingHelper.MailManipulator();
                 // RTF is turned into HTML first, and the HTML is then stripped to plain text. If
                 // either step throws, the result is null.
                 strHtml = objMailManipulator.convertRTF_To_HTML(p_RTfBody);
@@ -629,7 +629,7 @@ namespace PrinoVex.Recovery.Email
             // The output starts as the input, so if stripping throws, the original HTML is
             // returned.
             string strOutPut = p_HtmlBody;
-            ItemModel.MessagingHelper.MailManipulator objMailManipulator = new ItemModel.MessagingHelper.MailManipulator();
+            TORTEZA.MessagingHelper.MailManipulator objMailManipulator = new TORTEZA.MessagingHelper.MailManipulator();
             try
             {
                 strOutPut = objMailManipulator.StripHTML(p_HtmlBody);

@@ -4,12 +4,12 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-using ItemModel.Reader;
-using ItemModel.Reader.Reader2;
-using ItemModel.MailExaminerCommon;
-using ItemModel.MessagingHelper;
-using ItemModel.SysMessagingItems;
-using ItemModel.SysReader2Helper;
+using TORTEZA.Reader;
+using TORTEZA.Reader.Reader2;
+using TORTEZA.MailExaminerCommon;
+using TORTEZA.MessagingHelper;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.SysReader2Helper;
 using Decryption;
 
 /// @file
@@ -116,7 +116,7 @@ namespace PrinoVex.Recovery.Email
                             {
                                 // An empty or null Attachments list throws here. The empty catch
                                 // swallows it, so conversion still goes ahead.
-                                Attachment objAttach = (Attachment)objMail1.Attachments[0];
+                                TORTEZA.SysMessagingItems.Attachment objAttach = (TORTEZA.SysMessagingItems.Attachment)objMail1.Attachments[0];
                                 if (objAttach != null)
                                     if (objAttach.AsArray != null)
                                         if (objAttach.AsArray.Length >= 25000000)
@@ -192,7 +192,7 @@ namespace PrinoVex.Recovery.Email
                             try
                             {
                                 objMailManOrdinary.m_objMail.m_objMailID = p_objMailFoundParams.Message.m_objMailID;
-                                Attachment objAttachment = (Attachment)p_objMailFoundParams.Message.Attachments[0];
+                                TORTEZA.SysMessagingItems.Attachment objAttachment = (TORTEZA.SysMessagingItems.Attachment)p_objMailFoundParams.Message.Attachments[0];
                                 if (objAttachment.Extension == null)
                                 {
                                     // Extension is filled from the display name only when it is
@@ -201,13 +201,13 @@ namespace PrinoVex.Recovery.Email
                                     objAttachment.Extension = Path.GetExtension(objAttachment.DisplayName);
                                     p_objMailFoundParams.Message.Attachments[0] = objAttachment;
                                 }
-                                Attachment objAttachment1 = (Attachment)p_objMailFoundParams.Message.Attachments[0];
+                                TORTEZA.SysMessagingItems.Attachment objAttachment1 = (TORTEZA.SysMessagingItems.Attachment)p_objMailFoundParams.Message.Attachments[0];
                                 // Attachment 0 was re-read after any Extension update above. An
                                 // empty or null attachment list throws before this point, and the
                                 // SMIME_BLOB case then only logs.
                                 if (isSMIMEEncoded(objAttachment1.AsArray))
                                 {
-                                    Attachment objAttach1 = (Attachment)p_objMailFoundParams.Message.Attachments[0];
+                                    TORTEZA.SysMessagingItems.Attachment objAttach1 = (TORTEZA.SysMessagingItems.Attachment)p_objMailFoundParams.Message.Attachments[0];
                                     using (FileStream file = File.Create(strTemp))
                                     {
                                         // A blob that starts with the marker has a 54-byte prefix.
@@ -334,7 +334,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     for (int i = 0; i < p_objMailManOrdinary.m_objMail.Attachments.Count; i++)
                     {
-                        Attachment objAtt = (Attachment)ObjAttachment[i];
+                        TORTEZA.SysMessagingItems.Attachment objAtt = (TORTEZA.SysMessagingItems.Attachment)ObjAttachment[i];
                         // Each call makes a fresh GUID, so attachment ids are not stable across
                         // calls for the same mail. The other parts are copied from the mail id.
                         objAtt.Attachment_ID = new AttachmentID(p_objMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID, p_objMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strMailboxID, p_objMail.m_objMailID.m_objFolderID.m_strFolderID, p_objMail.m_objMailID.m_strMailID, Guid.NewGuid().ToString());
@@ -462,7 +462,7 @@ namespace PrinoVex.Recovery.Email
                                 if (p_objMailFoundParams.SearchOptions != null && p_objMailFoundParams.SearchOptions.ObjectFilter != null && p_objMailFoundParams.SearchOptions.ObjectFilter.bIsEmailFilter)
                                 {
                                     clsAES = new SysReader2CommanMethods();
-                                    clsAES.applyFilter(ref blnMessageFound, p_objMailFoundParams.SearchOptions, objOutItem, MailItemType.Email );
+                                    clsAES.applyFilter(ref blnMessageFound, p_objMailFoundParams.SearchOptions, objOutItem, TORTEZA.SysReader2Helper.MailItemType.Email );
                                     if (!blnMessageFound)
                                     {
                                         // A filter miss returns before any event is raised.
@@ -487,15 +487,15 @@ namespace PrinoVex.Recovery.Email
                                             RaiseMailFoundEvent(ref p_objMailFoundParams, p_objMailFoundParams.HasMatch);
                                             break;
                                         case (int)ItemType.Contact:
-                                            p_objMailFoundParams.Contact = (ContactItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Contact = (TORTEZA.SysMessagingItems.ContactItem)p_objMailFoundParams.GenericItem;
                                             raiseContactFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Calendar:
-                                            p_objMailFoundParams.Appointment = (AppointmentItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Appointment = (TORTEZA.SysMessagingItems.AppointmentItem)p_objMailFoundParams.GenericItem;
                                             raiseCalendarFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Journal:
-                                            p_objMailFoundParams.Journal = (JournalItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Journal = (TORTEZA.SysMessagingItems.JournalItem)p_objMailFoundParams.GenericItem;
                                             raiseJournalFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Task:
@@ -503,7 +503,7 @@ namespace PrinoVex.Recovery.Email
                                             raiseTaskFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Note:
-                                            p_objMailFoundParams.Note = (NoteItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Note = (TORTEZA.SysMessagingItems.NoteItem)p_objMailFoundParams.GenericItem;
                                             raiseNoteFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         // Distribution lists raise no event here but still return
@@ -623,7 +623,7 @@ namespace PrinoVex.Recovery.Email
                                 if (p_objMailFoundParams.SearchOptions != null && p_objMailFoundParams.SearchOptions.ObjectFilter != null && p_objMailFoundParams.SearchOptions.ObjectFilter.bIsEmailFilter)
                                 {
                                     clsAES = new SysReader2CommanMethods();
-                                    clsAES.applyFilter(ref blnMessageFound, p_objMailFoundParams.SearchOptions, objOutItem, MailItemType.Email);
+                                    clsAES.applyFilter(ref blnMessageFound, p_objMailFoundParams.SearchOptions, objOutItem, TORTEZA.SysReader2Helper.MailItemType.Email);
                                     if (!blnMessageFound)
                                     {
                                         return false;
@@ -644,15 +644,15 @@ namespace PrinoVex.Recovery.Email
                                             RaiseMailFoundEvent(ref p_objMailFoundParams, p_objMailFoundParams.HasMatch);
                                             break;
                                         case (int)ItemType.Contact:
-                                            p_objMailFoundParams.Contact = (ContactItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Contact = (TORTEZA.SysMessagingItems.ContactItem)p_objMailFoundParams.GenericItem;
                                             raiseContactFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Calendar:
-                                            p_objMailFoundParams.Appointment = (AppointmentItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Appointment = (TORTEZA.SysMessagingItems.AppointmentItem)p_objMailFoundParams.GenericItem;
                                             raiseCalendarFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Journal:
-                                            p_objMailFoundParams.Journal = (JournalItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Journal = (TORTEZA.SysMessagingItems.JournalItem)p_objMailFoundParams.GenericItem;
                                             raiseJournalFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Task:
@@ -660,7 +660,7 @@ namespace PrinoVex.Recovery.Email
                                             raiseTaskFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.Note:
-                                            p_objMailFoundParams.Note = (NoteItem)p_objMailFoundParams.GenericItem;
+                                            p_objMailFoundParams.Note = (TORTEZA.SysMessagingItems.NoteItem)p_objMailFoundParams.GenericItem;
                                             raiseNoteFoundEvent(ref p_objMailFoundParams);
                                             break;
                                         case (int)ItemType.DistributionList:

@@ -163,7 +163,7 @@ namespace PrinoVex.Recovery.Email
                                         {
                                             p_objMailAttachPrms = new MailFoundParams();
                                             p_objMailAttachPrms.RaiseEvents = p_objParams.RaiseEvents;
-                                            p_objMailAttachPrms.Appointment = (AppointmentItem)objItem;
+                                            p_objMailAttachPrms.Appointment = (TORTEZA.SysMessagingItems.AppointmentItem)objItem;
                                             p_objMailAttachPrms.FolderId = objFolder.FolderID;
                                             p_objMailAttachPrms.FolderPath = objFolder.AbsolutePath;
                                             p_objMailAttachPrms.MessageCount = iAssociatedMessageID;
@@ -184,7 +184,7 @@ namespace PrinoVex.Recovery.Email
                                     case 1:
                                         p_objMailAttachPrms = new MailFoundParams();
                                         p_objMailAttachPrms.RaiseEvents = p_objParams.RaiseEvents;
-                                        p_objMailAttachPrms.Contact = (ContactItem)objItem;
+                                        p_objMailAttachPrms.Contact = (TORTEZA.SysMessagingItems.ContactItem)objItem;
                                         p_objMailAttachPrms.FolderId = objFolder.FolderID;
                                         p_objMailAttachPrms.FolderPath = objFolder.AbsolutePath;
                                         p_objMailAttachPrms.MessageCount = iAssociatedMessageID;
@@ -235,7 +235,7 @@ namespace PrinoVex.Recovery.Email
                                     case 5:
                                         p_objMailAttachPrms = new MailFoundParams();
                                         p_objMailAttachPrms.RaiseEvents = p_objParams.RaiseEvents;
-                                        p_objMailAttachPrms.Note = (NoteItem)objItem;
+                                        p_objMailAttachPrms.Note = (TORTEZA.SysMessagingItems.NoteItem)objItem;
                                         p_objMailAttachPrms.FolderId = objFolder.FolderID;
                                         p_objMailAttachPrms.FolderPath = objFolder.AbsolutePath;
                                         p_objMailAttachPrms.MessageCount = iAssociatedMessageID;
@@ -247,7 +247,7 @@ namespace PrinoVex.Recovery.Email
                                     case 13:
                                         p_objMailAttachPrms = new MailFoundParams();
                                         p_objMailAttachPrms.RaiseEvents = p_objParams.RaiseEvents;
-                                        p_objMailAttachPrms.Journal = (JournalItem)objItem;
+                                        p_objMailAttachPrms.Journal = (TORTEZA.SysMessagingItems.JournalItem)objItem;
                                         p_objMailAttachPrms.FolderId = objFolder.FolderID;
                                         p_objMailAttachPrms.FolderPath = objFolder.AbsolutePath;
                                         p_objMailAttachPrms.MessageCount = iAssociatedMessageID;

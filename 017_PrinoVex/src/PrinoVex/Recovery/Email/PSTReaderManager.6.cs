@@ -8,14 +8,13 @@ namespace PrinoVex.Recovery.Email
     using System.Linq;
     using System.Reflection;
     using System.Runtime.CompilerServices;
-    using ItemModel.Reader;
-    using ItemModel.Reader.Reader2;
+    using TORTEZA.Reader;
+    using TORTEZA.Reader.Reader2;
     using log4net;
     using Microsoft.VisualBasic.Devices;
     using Microsoft.VisualBasic.FileIO;
     using NPS.Libewfcs;
     using NPS.Libewfcs.StreamService;
-    using PrinoVex.Recovery.Email.PrinoVexOutlookPSTReader;
 
 
     /// <summary>

@@ -1,5 +1,5 @@
 using TORTEZA.DDStreamReader;
-using TORTEZA.FileSystemItems;
+using FileSystemItems;
 using TORTEZA.MailExaminerCommon;
 using NPS.Libewfcs;
 using NPS.Libewfcs.StreamService;
@@ -70,12 +70,12 @@ namespace PrinoVex.Recovery.Email
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool findObjectsMarker()
         {
-            Index32BitNodes = new Dictionary<long, PstIndex.BlockDescriptor>();
-            Descriptor32BitNodes = new Dictionary<long, Blocks.Extended.FolderInfo>();
-            Index64BitNodes = new Dictionary<long, PstBlocks.BlockLocation>();
-            Descriptor64BitNodes = new Dictionary<long, Blocks.Extended.FolderInfo>();
-            Index2013Nodes = new Dictionary<long, PstBlocks.BlockLocation>();
-            Descriptor2013Nodes = new Dictionary<long, Blocks.Extended.FolderInfo>();
+            Index32BitNodes = new Dictionary<long, PstIndex.RecordBase>();
+            Descriptor32BitNodes = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
+            Index64BitNodes = new Dictionary<long, PstBlocks.ExtendedRecord>();
+            Descriptor64BitNodes = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
+            Index2013Nodes = new Dictionary<long, PstBlocks.ExtendedRecord>();
+            Descriptor2013Nodes = new Dictionary<long, Blocks.Extended.ExtendedBlockHeader>();
 
             FileStream mstreamReader = null;
             BinaryReader mBinaryReader = null;
@@ -88,7 +88,7 @@ namespace PrinoVex.Recovery.Email
             Stream streamData = null;
             BinaryReader brByteArray = null;
             DescriptorNodeOffsets = new List<long>();
-            M6nQebAPI3 = new List<long>();
+            IndexNodeOffsets = new List<long>();
             try
             {
                 mstreamReader = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -123,7 +123,7 @@ namespace PrinoVex.Recovery.Email
                                         iInxCounter++;
                                         dicCheckIndexNodes.Add(lCheckOffset, lCheckOffset);
                                         // Add marker location to collection
-                                        M6nQebAPI3.Add(lCheckOffset);
+                                        IndexNodeOffsets.Add(lCheckOffset);
                                         // Validate index and descriptor nodes, when total count reached to 50.
                                         if (iInxCounter == 50)
                                         {
@@ -597,7 +597,7 @@ namespace PrinoVex.Recovery.Email
 
         # region DetectFileType - Success
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal bool DetectFileType(ref byte[] m_Buffer, ref int o_IFileType, ref PstBlocks.BlockLocation indexNodeInfo)
+        internal bool DetectFileType(ref byte[] m_Buffer, ref int o_IFileType, ref PstBlocks.ExtendedRecord indexNodeInfo)
         {
             bool bResult = false;
             // At least 8 bytes are needed for the two 16-bit fields and the 32-bit field read
@@ -659,7 +659,7 @@ namespace PrinoVex.Recovery.Email
 
                     // If the block id is zero or below, decryption returns false and the method
                     // returns false without setting o_IFileType.
-                    if (DecryptStrongBlk(indexNodeInfo.estrsCv1o4, pAdjustArr.Length, ref pAdjustArr))
+                    if (DecryptStrongBlk(indexNodeInfo.BlockId, pAdjustArr.Length, ref pAdjustArr))
                     {
                         if (236 == pAdjustArr[2])
                         {
@@ -735,15 +735,15 @@ namespace PrinoVex.Recovery.Email
                 mBinaryReader = new BinaryReader(mstreamReader);
                 // Markers are tried from the last one found back to the first, and the loop stops
                 // at the first page that adds at least one entry.
-                iCnt = M6nQebAPI3.Count - 1;
+                iCnt = IndexNodeOffsets.Count - 1;
                 while (iCnt >= 0)
                 {
                     try
                     {
                         // The page starts 496 bytes before the marker and the entry id sits 4
                         // bytes after it, so markers too near either end of the file are skipped.
-                        if (((M6nQebAPI3[iCnt] - 496) < 0) ||
-                                    ((M6nQebAPI3[iCnt] + 16) > fileSize))
+                        if (((IndexNodeOffsets[iCnt] - 496) < 0) ||
+                                    ((IndexNodeOffsets[iCnt] + 16) > fileSize))
                         {
                             iCnt--;
                             continue;
@@ -761,7 +761,7 @@ namespace PrinoVex.Recovery.Email
                         // The eight bytes just before the marker must read as a level between 1
                         // and 20, a count of 20, a size of 0x18, a zero byte and a zero Int32, or
                         // the marker is treated as a false hit.
-                        mstreamReader.Position = M6nQebAPI3[iCnt] - 8;
+                        mstreamReader.Position = IndexNodeOffsets[iCnt] - 8;
                         iLevelIndex = mBinaryReader.ReadByte();
                         if (iLevelIndex > 20 || iLevelIndex <= 0)
                         {
@@ -793,21 +793,21 @@ namespace PrinoVex.Recovery.Email
                             continue;
                         }
 
-                        mstreamReader.Position = M6nQebAPI3[iCnt] + 4;
+                        mstreamReader.Position = IndexNodeOffsets[iCnt] + 4;
                         iBlockId = mBinaryReader.ReadInt32();
 
-                        Records.Chunk.BTreePage parentdata = new Records.Chunk.BTreePage();
-                        mstreamReader.Position = M6nQebAPI3[iCnt] - (long)496;
+                        Records.Chunk.ChunkHeader parentdata = new Records.Chunk.ChunkHeader();
+                        mstreamReader.Position = IndexNodeOffsets[iCnt] - (long)496;
                         parentdata.Timestamp = mstreamReader.Position;
                         parentdata.Flags = iExtra;
-                        parentdata.onurMAbqi6 = iLevelIndex;
+                        parentdata.EntryCount = iLevelIndex;
                         parentdata.Count = iBlockId;
                         parentdata.Items = new ArrayList();
 
                         parentdata.Buffer = mBinaryReader.ReadBytes(512);
 
                         // Retry the same position
-                        mstreamReader.Position = M6nQebAPI3[iCnt] - (long)496;
+                        mstreamReader.Position = IndexNodeOffsets[iCnt] - (long)496;
 
                         ReadIndexEntries(Index64BitNodes, parentdata, mBinaryReader, mstreamReader);
                         #endregion
@@ -843,13 +843,13 @@ namespace PrinoVex.Recovery.Email
         #endregion
         #region ReadIndexEntries - Success 64 bit
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal bool ReadIndexEntries(Dictionary<long, PstBlocks.BlockLocation> mydictionary,
-           Records.Chunk.BTreePage parentData, BinaryReader mBinaryReader, FileStream mstreamReader)
+        internal bool ReadIndexEntries(Dictionary<long, PstBlocks.ExtendedRecord> mydictionary,
+           Records.Chunk.ChunkHeader parentData, BinaryReader mBinaryReader, FileStream mstreamReader)
         {
             // onurMAbqi6 above 20 or below zero is rejected, which keeps the read within one
             // 512-byte page (20 entries of 24 bytes is 480 bytes).
             if ((mydictionary == null || mBinaryReader == null || mstreamReader == null) ||
-                (parentData.onurMAbqi6 < 0) || (parentData.onurMAbqi6 > 20))
+                (parentData.EntryCount < 0) || (parentData.EntryCount > 20))
             {
                 Logger.Fatal((object)"findChildNodes() : Invalid Input.(levels<0 || levels >20). RETURN");
                 return false;
@@ -857,17 +857,17 @@ namespace PrinoVex.Recovery.Email
             try
             {
                 int iLevelCount = 0;
-                PstBlocks.BlockLocation nodeData;
+                PstBlocks.ExtendedRecord nodeData;
 
                 // Reads one 24-byte entry per step (8-byte id, 8-byte offset, 2-byte kind, 6
                 // skipped bytes), as many as onurMAbqi6 says, never more than 20, starting
                 // wherever the caller left the stream.
-                while ((iLevelCount < 20) && iLevelCount < parentData.onurMAbqi6)
+                while ((iLevelCount < 20) && iLevelCount < parentData.EntryCount)
                 {
-                    nodeData = new PstBlocks.BlockLocation();
+                    nodeData = new PstBlocks.ExtendedRecord();
 
                     // Read the id of the block.
-                    nodeData.estrsCv1o4 = mBinaryReader.ReadInt64();
+                    nodeData.BlockId = mBinaryReader.ReadInt64();
 
                     // Read the offset of the block
                     nodeData.Offset2 = mBinaryReader.ReadInt64();
@@ -886,11 +886,11 @@ namespace PrinoVex.Recovery.Email
                     {
                         // If the dictionary already has an entry with the same
                         // block id and different offset, add node to childList of its parent
-                        PstBlocks.BlockLocation tempNode;
+                        PstBlocks.ExtendedRecord tempNode;
                         // The dictionary keeps the first entry seen for each id; a later entry
                         // with the same id, offset and kind is ignored, and one that differs is
                         // added once to the first entry's Children list.
-                        if (mydictionary.TryGetValue(nodeData.estrsCv1o4, out tempNode))
+                        if (mydictionary.TryGetValue(nodeData.BlockId, out tempNode))
                         {
                             bool bExistsFlag = false;
                             if ((tempNode.Offset2 == nodeData.Offset2) &&
@@ -900,7 +900,7 @@ namespace PrinoVex.Recovery.Email
                             }
                             if (!bExistsFlag && tempNode.Children != null)
                             {
-                                foreach (PstBlocks.BlockLocation nodes in tempNode.Children)
+                                foreach (PstBlocks.ExtendedRecord nodes in tempNode.Children)
                                 {
                                     if ((nodes.Offset2 == nodeData.Offset2) &&
                                         (nodes.Kind == nodeData.Kind))
@@ -923,7 +923,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            mydictionary.Add(nodeData.estrsCv1o4, nodeData);
+                            mydictionary.Add(nodeData.BlockId, nodeData);
                         }
                     }
                     iLevelCount++;

@@ -2,10 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using ItemModel.Reader;
+using TORTEZA.Reader;
 using log4net;
 using System.Runtime.CompilerServices;
-using ItemModel.Reader.Reader2;
+using TORTEZA.Reader.Reader2;
 using Blocks.Extended;
 using PstIndex;
 using PstBlocks;
@@ -301,11 +301,11 @@ namespace PrinoVex.Recovery.Email
                 brIndexTraverser = new BinaryReader(fsPstFile as Stream);
 
 
-                for (int i = IndexRecords.Count - 1; i >= 0; i--)
+                for (int i = IndexNodeOffsets.Count - 1; i >= 0; i--)
                 {
                     try
                     {
-                        if (IndexRecords[i] - 0xFE8 < 0 || IndexRecords[i] + 24 > fileSize)
+                        if (IndexNodeOffsets[i] - 0xFE8 < 0 || IndexNodeOffsets[i] + 24 > fileSize)
                         {
                             continue;
                         }
@@ -316,7 +316,7 @@ namespace PrinoVex.Recovery.Email
                         intIndexPadding = -1;
                         intIndexDwPadding = 0;
 
-                        fsPstFile.Position = IndexRecords[i] - 16;
+                        fsPstFile.Position = IndexNodeOffsets[i] - 16;
                         //0x00 - 0x01
                         intIndexType = brIndexTraverser.ReadInt16();
                         // A count of zero is rejected here, unlike the descriptor checks, so an
@@ -355,7 +355,7 @@ namespace PrinoVex.Recovery.Email
                         }
 
 
-                        fsPstFile.Position = IndexRecords[i] + 4;
+                        fsPstFile.Position = IndexNodeOffsets[i] + 4;
                         intIndexDwPadding = brIndexTraverser.ReadInt32();
 
                         ChunkHeader index2013Record;
@@ -363,7 +363,7 @@ namespace PrinoVex.Recovery.Email
 
                         // The page start is stored in Timestamp. This is the same value the
                         // descriptor variants keep in Offset.
-                        fsPstFile.Position = IndexRecords[i] - 0xFE8;
+                        fsPstFile.Position = IndexNodeOffsets[i] - 0xFE8;
                         index2013Record.Timestamp = fsPstFile.Position;
                         index2013Record.Flags = intIndexPadding;
                         index2013Record.EntryCount = intIndexType;
@@ -374,7 +374,7 @@ namespace PrinoVex.Recovery.Email
 
                         // The position must go back to the page start because ReadBytes(0x1000)
                         // moved it to the page end.
-                        fsPstFile.Position = IndexRecords[i] - 0xFE8;
+                        fsPstFile.Position = IndexNodeOffsets[i] - 0xFE8;
                         {
                             ParseIndex64Entries(Index2013Nodes, index2013Record, brIndexTraverser, fsPstFile);
                         }
@@ -430,7 +430,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     //Add all Node only with DescIdentif as key
                     ExtendedRecord recordStr = new ExtendedRecord();
-                    recordStr.Identifier = br.ReadInt64();
+                    recordStr.BlockId = br.ReadInt64();
                     recordStr.Offset2 = br.ReadInt64();
                     recordStr.Kind = br.ReadUInt16();
                     br.BaseStream.Position += 6;
@@ -445,7 +445,7 @@ namespace PrinoVex.Recovery.Email
                     }
 
                     ExtendedRecord tmpNodeStr;
-                    if (indexrecords2013.TryGetValue(recordStr.Identifier, out tmpNodeStr))
+                    if (indexrecords2013.TryGetValue(recordStr.BlockId, out tmpNodeStr))
                     {
                         bool duplicateEntry = false;
 
@@ -482,7 +482,7 @@ namespace PrinoVex.Recovery.Email
                     }
                     else
                     {
-                        indexrecords2013.Add(recordStr.Identifier, recordStr);
+                        indexrecords2013.Add(recordStr.BlockId, recordStr);
                     }
                 }
                 return true;
@@ -744,12 +744,12 @@ namespace PrinoVex.Recovery.Email
                 fsPstFile = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 brIndexTraverser = new BinaryReader(fsPstFile as Stream);
 
-                for (int i = IndexRecords.Count - 1; i >= 0; i--)
+                for (int i = IndexNodeOffsets.Count - 1; i >= 0; i--)
                 {
                     try
                     {
                         //check the range
-                        if (IndexRecords[i] - 0x1F4 < 0 || IndexRecords[i] + 16 > fileSize)
+                        if (IndexNodeOffsets[i] - 0x1F4 < 0 || IndexNodeOffsets[i] + 16 > fileSize)
                         {
                             continue;
                         }
@@ -758,7 +758,7 @@ namespace PrinoVex.Recovery.Email
                         intEntryCount = 0;
                         intIndexPadding = -1;
 
-                        fsPstFile.Position = IndexRecords[i] - 8;
+                        fsPstFile.Position = IndexNodeOffsets[i] - 8;
                         intIndexPadding = brIndexTraverser.ReadInt32();
                         if (intIndexPadding != 0)
                         {
@@ -801,14 +801,14 @@ namespace PrinoVex.Recovery.Email
                         plIndexNode = new ChunkHeader();
 
 
-                        fsPstFile.Position = IndexRecords[i] - 0x1F4;
+                        fsPstFile.Position = IndexNodeOffsets[i] - 0x1F4;
                         plIndexNode.Timestamp = fsPstFile.Position;
                         plIndexNode.Flags = intIndexPadding;
                         plIndexNode.EntryCount = intIndexLevel;
                         plIndexNode.Items = new ArrayList();
                         plIndexNode.Buffer = brIndexTraverser.ReadBytes(512);
 
-                        fsPstFile.Position = IndexRecords[i] - 0x1F4;
+                        fsPstFile.Position = IndexNodeOffsets[i] - 0x1F4;
                         {
 
                             ParseIndex32Entries(Index32BitNodes, plIndexNode, brIndexTraverser, fsPstFile);

@@ -2,19 +2,15 @@ using System;
 using System.Data;
 using System.Runtime.CompilerServices;
 using System.Text;
-using PrinoVex.Recovery.Email.CommonMessagingComponents;
-using ItemModel.SysMessagingItems;
-using ItemModel.SysReader2Helper;
+using TORTEZA.SysMessagingItems;
+using TORTEZA.SysReader2Helper;
 using ItemMapping;
-using PrinoVex.Recovery.Email.CommonMessagingComponents.PSTStructure;
-using PrinoVex.Recovery.Email.LogManager;
-using PrinoVex.Recovery.Email.LogManager.DebugMsg;
 
 namespace PrinoVex.Recovery.Email
 {
     /// <summary>
     /// Builds one AppointmentItem from the rows of a MailRecordSet and stores it back into
-    /// p_oSysParams.newAppointment. All the work happens in the constructor.
+    /// p_oSysParams.Appointment. All the work happens in the constructor.
     /// </summary>
     [Serializable]
     public class SysAppointmentMapper : SysMessagingMapper
@@ -30,24 +26,24 @@ namespace PrinoVex.Recovery.Email
             // PR_DISPLAY_TO case looks up the organizer in oMessage.Recipients. Recurrence and
             // time zone come after readProperty because they read the values it fills in.
             SysReader2CommanMethods _readMthds = new SysReader2CommanMethods();
-            p_oSysParams.newAppointment = new AppointmentItem();
+            p_oSysParams.Appointment = new TORTEZA.SysMessagingItems.AppointmentItem();
 
-            this.initMessage(p_oSysParams.newAppointment);
-            this.readRecipients(p_oSysParams.newAppointment, p_oSysParams.SecondTable); 
-            this.readProperty(p_oSysParams.newAppointment, p_oSysParams.SourceRow);
+            this.initMessage(p_oSysParams.Appointment);
+            this.readRecipients(p_oSysParams.Appointment, p_oSysParams.SecondTable); 
+            this.readProperty(p_oSysParams.Appointment, p_oSysParams.SourceRow);
 
             // setRecuurence takes the base GenericMessageItem, but setTimeZone takes the
             // appointment by ref, so it may replace the instance held in newAppointment.
-            _readMthds.setRecuurence((GenericMessageItem)p_oSysParams.newAppointment);
-            _readMthds.setTimeZone(ref p_oSysParams.newAppointment);
+            _readMthds.setRecuurence((TORTEZA.SysMessagingItems.GenericMessageItem)p_oSysParams.Appointment);
+            _readMthds.setTimeZone(ref p_oSysParams.Appointment);
             // Attachments come from FirstTable, while recipients came from SecondTable.
-            readAttachments(p_oSysParams.newAppointment, p_oSysParams.FirstTable);
+            readAttachments(p_oSysParams.Appointment, p_oSysParams.FirstTable);
 
              _readMthds = null;
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void initMessage(AppointmentItem p_oMessage)
+        private void initMessage(TORTEZA.SysMessagingItems.AppointmentItem p_oMessage)
         {
            // Sets every field to a known default so that a column that is missing, null or fails
            // to parse leaves a defined value. The non-zero defaults are Flags = 1, Importance = 1
@@ -89,8 +85,8 @@ namespace PrinoVex.Recovery.Email
             p_oMessage.HidePaperClip = false;
             p_oMessage.HTMLBody = null;
             p_oMessage.Importance = (int)1;
-            ((GenericMessageItem)p_oMessage).IPMClass = StringConstants.AppointmentIPMClass;
-            ((GenericMessageItem)p_oMessage).m_objIPMClassType = IPMClassType.APPOINTMENT;
+            ((TORTEZA.SysMessagingItems.GenericMessageItem)p_oMessage).IPMClass = StringConstants.AppointmentIPMClass;
+            ((TORTEZA.SysMessagingItems.GenericMessageItem)p_oMessage).m_objIPMClassType = IPMClassType.APPOINTMENT;
             p_oMessage.InternetCodepage = (int)0;
             p_oMessage.IsOnlineMeeting = false;
             p_oMessage.IsRecurring = false;
@@ -178,7 +174,7 @@ namespace PrinoVex.Recovery.Email
         /// false only when propRow is null; otherwise it returns true, even if some columns failed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool readProperty(AppointmentItem oMessage, DataRow propRow)
+        private bool readProperty(TORTEZA.SysMessagingItems.AppointmentItem oMessage, DataRow propRow)
         {
             // Receives the decoded RTF text from TryDecodeBody.
             string strFile = string.Empty;
@@ -188,7 +184,7 @@ namespace PrinoVex.Recovery.Email
 
             if (propRow != null)
             {
-                ((GenericMessageItem)oMessage).m_objIPMClassType = IPMClassType.APPOINTMENT;
+                ((TORTEZA.SysMessagingItems.GenericMessageItem)oMessage).m_objIPMClassType = IPMClassType.APPOINTMENT;
                 foreach (DataColumn dc in propRow.Table.Columns)
                 {
                     // Each column has its own try block. A bad value, such as an unparsable date
@@ -217,7 +213,7 @@ namespace PrinoVex.Recovery.Email
                                 oMessage.IsPrivate = (propRow[dc].ToString() == "2") ? true : false;
                                 break;
                             case StringConstants.PR_DELETED_OPTION:
-                                ((GenericMessageItem)oMessage).IsDeleted = (bool)propRow[dc];
+                                ((TORTEZA.SysMessagingItems.GenericMessageItem)oMessage).IsDeleted = (bool)propRow[dc];
                                 break;
                             case StringConstants.PR_AUTO_RESPONSE_SUPPRESS:
                                 oMessage.AllDayEvent = (propRow[dc].ToString() == "2") ? true : false;
@@ -345,7 +341,7 @@ namespace PrinoVex.Recovery.Email
                                 oMessage.MeetingStatus = ConvertToInt(propRow, dc);
                                 break;
                             case StringConstants.PR_Message_Class:
-                                ((GenericMessageItem)oMessage).IPMClass = propRow[dc].ToString();
+                                ((TORTEZA.SysMessagingItems.GenericMessageItem)oMessage).IPMClass = propRow[dc].ToString();
                                 break;
                             case StringConstants.PR_MILEAGE:
                                 oMessage.Mileage = propRow[dc].ToString();

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using ItemModel.SysMessagingItems;
+using TORTEZA.SysMessagingItems;
 
 #region XML Documentation
 /// <summary>
@@ -50,9 +50,9 @@ namespace PrinoVex.Recovery.Email
         /// Replaces whatever the caller's variable held with a new attachment, so the caller must
         /// pass a variable and read the result from it afterwards.
         /// </summary>
-        internal SysMessagingAttachmentMapper(ref ItemModel.SysMessagingItems.Attachment p_objAttach, DataRow p_attach)
+        internal SysMessagingAttachmentMapper(ref TORTEZA.SysMessagingItems.Attachment p_objAttach, DataRow p_attach)
         {
-            p_objAttach = new ItemModel.SysMessagingItems.Attachment();
+            p_objAttach = new TORTEZA.SysMessagingItems.Attachment();
             // Every field starts from a known default, so a property that is absent, DBNull or
             // fails to parse leaves that default in place.
             InitializeAttachment(p_objAttach);
@@ -220,7 +220,7 @@ namespace PrinoVex.Recovery.Email
                 s = MAPI_PROPERTY_TYPE.PR_EMBEDDED_MESSAGE_STRING;
                 switch (p_objAttach.EmbeddedMessageType)
                 {
-                    case Attachment.EmbeddedMessageTypeEnum.EmailItem:
+                    case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.EmailItem:
                         Mail m = (Mail)p_attach[s];
                         if (p_attach.Table.Columns.Contains(s))
                         {
@@ -234,8 +234,8 @@ namespace PrinoVex.Recovery.Email
                         // has one.
                         p_objAttach.Extension = ".MSG";
                         break;
-                    case Attachment.EmbeddedMessageTypeEnum.Contact:
-                        ContactItem c = (ContactItem)p_attach[s];
+                    case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.Contact:
+                        TORTEZA.SysMessagingItems.ContactItem c = (TORTEZA.SysMessagingItems.ContactItem)p_attach[s];
                         if (p_attach.Table.Columns.Contains(s))
                         {
                             if (!string.IsNullOrEmpty(c.Subject))
@@ -244,8 +244,8 @@ namespace PrinoVex.Recovery.Email
                                 p_objAttach.FileName = "Unknown Mail";
                         }
                         break;
-                    case Attachment.EmbeddedMessageTypeEnum.Appointment:
-                        AppointmentItem a = (AppointmentItem)p_attach[s];
+                    case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.Appointment:
+                        TORTEZA.SysMessagingItems.AppointmentItem a = (TORTEZA.SysMessagingItems.AppointmentItem)p_attach[s];
                         if (p_attach.Table.Columns.Contains(s))
                         {
                             if (!string.IsNullOrEmpty(a.Subject))
@@ -255,10 +255,10 @@ namespace PrinoVex.Recovery.Email
                         }
                         break;
                     // Post items keep whatever file name the property columns gave them.
-                    case Attachment.EmbeddedMessageTypeEnum.PostItem:
+                    case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.PostItem:
                         break;
-                    case Attachment.EmbeddedMessageTypeEnum.Note:
-                        NoteItem n = (NoteItem)p_attach[s];
+                    case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.Note:
+                        TORTEZA.SysMessagingItems.NoteItem n = (TORTEZA.SysMessagingItems.NoteItem)p_attach[s];
                         if (p_attach.Table.Columns.Contains(s))
                         {
                             if (!string.IsNullOrEmpty(n.Subject))
@@ -267,7 +267,7 @@ namespace PrinoVex.Recovery.Email
                                 p_objAttach.FileName = "Unknown Mail";
                         }
                         break;
-                    case Attachment.EmbeddedMessageTypeEnum.Task:
+                    case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.Task:
                         TaskItem t = (TaskItem)p_attach[s];
                         if (p_attach.Table.Columns.Contains(s))
                         {
@@ -277,8 +277,8 @@ namespace PrinoVex.Recovery.Email
                                 p_objAttach.FileName = "Unknown Mail";
                         }
                         break;
-                    case Attachment.EmbeddedMessageTypeEnum.Journal:
-                        JournalItem j = (JournalItem)p_attach[s];
+                    case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.Journal:
+                        TORTEZA.SysMessagingItems.JournalItem j = (TORTEZA.SysMessagingItems.JournalItem)p_attach[s];
                         if (p_attach.Table.Columns.Contains(s))
                         {
                             if (!string.IsNullOrEmpty(j.Subject))
@@ -313,7 +313,7 @@ namespace PrinoVex.Recovery.Email
         /// Resets every field to a neutral value before mapping: zero for numbers, false for flags,
         /// null for text and arrays, and DateTime.MinValue for dates that were not found.
         /// </summary>
-        private void InitializeAttachment(Attachment o)
+        private void InitializeAttachment(TORTEZA.SysMessagingItems.Attachment o)
         {
             o.IsEmbeded = false;
             o.EmbeddedMessage = null;

@@ -1,14 +1,13 @@
 using System;
 using System.Text;
 using System.Collections;
-using Reader;
-using SysMessagingItems = ItemModel.SysMessagingItems;
+using TORTEZA.Reader;
+using SysMessagingItems = TORTEZA.SysMessagingItems;
 using ItemMapping;
 using System.Data;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.IO;
-using ToolsHelper;
 using log4net;
 
 namespace PrinoVex.Recovery.Email

@@ -1,11 +1,10 @@
 using System;
-using ItemModel.SysMessagingItems;
+using TORTEZA.SysMessagingItems;
 using System.Text;
 using System.Data;
-using SysReader2Helper;
+using TORTEZA.SysReader2Helper;
 using System.Diagnostics;
-using Reader.InterfaceDS;
-using MessagingHelper;
+using TORTEZA.MessagingHelper;
 using ItemMapping;
 
 namespace PrinoVex.Recovery.Email
@@ -18,7 +17,7 @@ namespace PrinoVex.Recovery.Email
             // The new item is stored on the record set so the caller can read it after
             // construction. Defaults come first so that unfilled columns keep them, then row
             // values are copied, and attachments are read last.
-            p_oSysParams.Journal = new JournalItem();
+            p_oSysParams.Journal = new TORTEZA.SysMessagingItems.JournalItem();
             InitGenericItemLite(p_oSysParams.Journal);
             writeContent(p_oSysParams.Journal, p_oSysParams.SourceRow);
             readAttachments(p_oSysParams.Journal, p_oSysParams.FirstTable);
@@ -28,7 +27,7 @@ namespace PrinoVex.Recovery.Email
         /// This sets every field the mapper knows to a fixed default, so an item built from a
         /// sparse row never keeps values from elsewhere.
         /// </summary>
-        private void InitGenericItemLite(JournalItem o)
+        private void InitGenericItemLite(TORTEZA.SysMessagingItems.JournalItem o)
         {
             o._Reserved4 = 0;
             o._Reserved5 = 0;
@@ -126,7 +125,7 @@ namespace PrinoVex.Recovery.Email
         /// names are ignored. It returns false only for a null row and true otherwise, even if some
         /// columns failed.
         /// </summary>
-        private bool writeContent(JournalItem o, DataRow s)
+        private bool writeContent(TORTEZA.SysMessagingItems.JournalItem o, DataRow s)
         {
             string wordVersion = string.Empty;
             string rtfPath = string.Empty;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data;
-using ItemModel.SysMessagingItems;
+using TORTEZA.SysMessagingItems;
 using System.IO;
 
 
@@ -175,7 +175,7 @@ namespace PrinoVex.Recovery.Email
             return iValue;
         }
         // Convert into Distribution List Entry  object
-        protected bool readRecipients(GenericMessageItem p_objGenericMsgItem, DataTable p_Recipients)
+        protected bool readRecipients(TORTEZA.SysMessagingItems.GenericMessageItem p_objGenericMsgItem, DataTable p_Recipients)
         {
             
             // Returns false for a null item, a null table or an empty table. Otherwise it replaces
@@ -227,7 +227,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         // Convert into Attachment object
-        protected bool readAttachments(GenericMessageItem p_objGenericMsgItem, DataTable p_Attachments)
+        protected bool readAttachments(TORTEZA.SysMessagingItems.GenericMessageItem p_objGenericMsgItem, DataTable p_Attachments)
         {
             // An attachment is added only if it has data or an embedded message. The method
             // returns true even if no row qualified.
@@ -235,7 +235,7 @@ namespace PrinoVex.Recovery.Email
                 return false;
             foreach (DataRow dr in p_Attachments.Rows)
             {
-                ItemModel.SysMessagingItems.Attachment objAttachment = null;
+                TORTEZA.SysMessagingItems.Attachment objAttachment = null;
 
                 SysMessagingAttachmentMapper objAttachMap = new SysMessagingAttachmentMapper(ref objAttachment, dr);
                 try
@@ -252,19 +252,19 @@ namespace PrinoVex.Recovery.Email
                             switch (objAttachment.EmbeddedMessage.GetType().ToString().ToLower())
                             {
                                 case "contactitem":
-                                    ContactItem item = (ContactItem)objAttachment.EmbeddedMessage;
+                                    TORTEZA.SysMessagingItems.ContactItem item = (TORTEZA.SysMessagingItems.ContactItem)objAttachment.EmbeddedMessage;
                                     objAttachment.FileSize = item.Size;
                                     break;
                                 case "appointmentitem":
-                                    AppointmentItem item1 = (AppointmentItem)objAttachment.EmbeddedMessage;
+                                    TORTEZA.SysMessagingItems.AppointmentItem item1 = (TORTEZA.SysMessagingItems.AppointmentItem)objAttachment.EmbeddedMessage;
                                     objAttachment.FileSize = item1.Size;
                                     break;
                                 case "noteitem":
-                                    NoteItem item2 = (NoteItem)objAttachment.EmbeddedMessage;
+                                    TORTEZA.SysMessagingItems.NoteItem item2 = (TORTEZA.SysMessagingItems.NoteItem)objAttachment.EmbeddedMessage;
                                     objAttachment.FileSize = item2.Size;
                                     break;
                                 case "journalitem":
-                                    JournalItem item3 = (JournalItem)objAttachment.EmbeddedMessage;
+                                    TORTEZA.SysMessagingItems.JournalItem item3 = (TORTEZA.SysMessagingItems.JournalItem)objAttachment.EmbeddedMessage;
                                     objAttachment.FileSize = item3.Size;
                                     break;
                                 case "taskitem":
@@ -339,7 +339,7 @@ namespace PrinoVex.Recovery.Email
         /// <param name="p_objGeneric">GenericObject</param>
         /// <param name="p_strToUpdate">Recipient names separated by ';'</param>
         /// <returns></returns>
-        protected string getEmailAddrFrmRecipientNames(GenericMessageItem p_objGeneric, string p_strToUpdate)
+        protected string getEmailAddrFrmRecipientNames(TORTEZA.SysMessagingItems.GenericMessageItem p_objGeneric, string p_strToUpdate)
         {
            
             // Each name is trimmed and compared exactly with the trimmed recipient Name. The first

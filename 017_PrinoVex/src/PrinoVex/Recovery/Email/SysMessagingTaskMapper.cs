@@ -12,16 +12,16 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         internal SysMessagingTaskMapper(ItemMapping.MailRecordSet p_oSysParams)
         {
-            ItemModel.SysReader2Helper.SysReader2CommanMethods sys = new ItemModel.SysReader2Helper.SysReader2CommanMethods();
+            TORTEZA.SysReader2Helper.SysReader2CommanMethods sys = new TORTEZA.SysReader2Helper.SysReader2CommanMethods();
 
-            p_oSysParams.Task = new ItemModel.SysMessagingItems.TaskItem();
+            p_oSysParams.Task = new TORTEZA.SysMessagingItems.TaskItem();
             // Defaults go first so that any property the row does not supply still has a defined
             // value. Dates use DateTime.MinValue to mark "not set".
             setDefaultProps_Task(p_oSysParams.Task);
             SetRemainingDetails_Task(p_oSysParams.Task, p_oSysParams.SourceRow);
             // Recurrence is applied after the row copy so it works from the values taken from the
             // record rather than from the defaults.
-            sys.setRecuurence((ItemModel.SysMessagingItems.GenericMessageItem)p_oSysParams.Task);
+            sys.setRecuurence((TORTEZA.SysMessagingItems.GenericMessageItem)p_oSysParams.Task);
 
             // Attachments are read last, once the task itself is fully populated.
             readAttachments(p_oSysParams.Task, p_oSysParams.FirstTable);
@@ -32,7 +32,7 @@ namespace PrinoVex.Recovery.Email
         /// Puts every task property into a known empty state, so a reused or new item carries
         /// nothing but what the row supplies.
         /// </summary>
-        private void setDefaultProps_Task(ItemModel.SysMessagingItems.TaskItem o)
+        private void setDefaultProps_Task(TORTEZA.SysMessagingItems.TaskItem o)
         {
             o._Reserved4 = 0;
             o._Reserved5 = 0;
@@ -72,11 +72,11 @@ namespace PrinoVex.Recovery.Email
             o.HTMLBody = null;
             // Importance starts as normal. The row can only replace it with one of the three
             // recognised levels.
-            o.Importance = (int)ItemModel.SysMessagingItems.Importance.olImportanceNormal;
+            o.Importance = (int)TORTEZA.SysMessagingItems.Importance.olImportanceNormal;
 
 
-            ((ItemModel.SysMessagingItems.GenericMessageItem)o).IPMClass = SysAppConstant.AppConstant.ArrayMessageClass.MessageClass[10912];
-            ((ItemModel.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = ItemModel.SysMessagingItems.IPMClassType.olTasks;
+            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IPMClass = SysAppConstant.AppConstant.ArrayMessageClass.MessageClass[10912];
+            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = TORTEZA.SysMessagingItems.IPMClassType.olTasks;
             o.InternetCodepage = 0;
             o.IsRecurring = false;
             o.LastModificationTime = DateTime.MinValue;
@@ -118,7 +118,7 @@ namespace PrinoVex.Recovery.Email
             o.SentOnBehalfOfName = null;
             o.Size = 0;
             o.StartDate = DateTime.MinValue;
-            o.Status = ItemModel.SysMessagingItems.Status.olTaskNotStarted;
+            o.Status = TORTEZA.SysMessagingItems.Status.olTaskNotStarted;
             o.StatusOnCompletionRecipients = null;
             o.StatusUpdateRecipients = null;
             o.Subject = null;
@@ -154,12 +154,12 @@ namespace PrinoVex.Recovery.Email
         /// the row is null, leaving the defaults in place; otherwise it returns true even if some
         /// columns failed.
         /// </summary>
-        private bool SetRemainingDetails_Task(ItemModel.SysMessagingItems.TaskItem o, System.Data.DataRow s)
+        private bool SetRemainingDetails_Task(TORTEZA.SysMessagingItems.TaskItem o, System.Data.DataRow s)
         {
             string subject = String.Empty, body = String.Empty;
             if (s == null)
                 return false;
-            ((ItemModel.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = ItemModel.SysMessagingItems.IPMClassType.olTasks;
+            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = TORTEZA.SysMessagingItems.IPMClassType.olTasks;
             // Each column gets its own try block, so one bad value (a failed cast or parse) is
             // logged and skipped. The remaining columns are still copied, and the skipped property
             // keeps its default.
@@ -178,7 +178,7 @@ namespace PrinoVex.Recovery.Email
                     {
                         case SysConstants.PropagPropertySet.IsOutlookDeleted:
                             //To Determine msg IsDeleted or not.
-                            ((ItemModel.SysMessagingItems.GenericMessageItem)o).IsDeleted = (bool)s[col];
+                            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IsDeleted = (bool)s[col];
                             break;
                         case SysConstants.PropagPropertySet.PR_ACTUAL_WORK:
                             o.ActualWork = ConvertToInt(s, col);
@@ -280,9 +280,9 @@ namespace PrinoVex.Recovery.Email
                             int importance = ConvertToInt(s, col);
                             switch (importance)
                             {
-                                case (int)ItemModel.SysMessagingItems.Importance.olImportanceHigh:
-                                case (int)ItemModel.SysMessagingItems.Importance.olImportanceNormal:
-                                case (int)ItemModel.SysMessagingItems.Importance.olImportanceLow:
+                                case (int)TORTEZA.SysMessagingItems.Importance.olImportanceHigh:
+                                case (int)TORTEZA.SysMessagingItems.Importance.olImportanceNormal:
+                                case (int)TORTEZA.SysMessagingItems.Importance.olImportanceLow:
                                     o.Importance = importance;
                                     break;
                             }
@@ -298,7 +298,7 @@ namespace PrinoVex.Recovery.Email
                                 o.LastModificationTime = DateTime.Parse(s[col].ToString());
                             break;
                         case SysConstants.PropagPropertySet.PR_MESSAGE_CLASS:
-                            ((ItemModel.SysMessagingItems.GenericMessageItem)o).IPMClass = s[col].ToString();
+                            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IPMClass = s[col].ToString();
                             break;
                         case SysConstants.PropagPropertySet.PR_ADDRESS_BOOK_MAILUSER_FAX_PRIMARY_TELEPHONE_NUMBER:
                             o.Mileage = s[col].ToString();
@@ -380,10 +380,10 @@ namespace PrinoVex.Recovery.Email
                             int sensitivity = ConvertToInt(s, col);
                             switch (sensitivity)
                             {
-                                case (int)ItemModel.SysMessagingItems.Sensitivity.olPersonal:
-                                case (int)ItemModel.SysMessagingItems.Sensitivity.olCompanyConfidential:
-                                case (int)ItemModel.SysMessagingItems.Sensitivity.olNormal:
-                                case (int)ItemModel.SysMessagingItems.Sensitivity.olPrivate:
+                                case (int)TORTEZA.SysMessagingItems.Sensitivity.olPersonal:
+                                case (int)TORTEZA.SysMessagingItems.Sensitivity.olCompanyConfidential:
+                                case (int)TORTEZA.SysMessagingItems.Sensitivity.olNormal:
+                                case (int)TORTEZA.SysMessagingItems.Sensitivity.olPrivate:
                                     o.Sensitivity = sensitivity;
                                     break;
                             }
@@ -416,11 +416,11 @@ namespace PrinoVex.Recovery.Email
                             // not started.
                             switch (ConvertToInt(s, col))
                             {
-                                case (int)ItemModel.SysMessagingItems.Status.olTaskNotStarted:
-                                case (int)ItemModel.SysMessagingItems.Status.olTaskInProgress:
-                                case (int)ItemModel.SysMessagingItems.Status.olTaskComplete:
-                                case (int)ItemModel.SysMessagingItems.Status.olTaskWaiting:
-                                case (int)ItemModel.SysMessagingItems.Status.olTaskDeferred:
+                                case (int)TORTEZA.SysMessagingItems.Status.olTaskNotStarted:
+                                case (int)TORTEZA.SysMessagingItems.Status.olTaskInProgress:
+                                case (int)TORTEZA.SysMessagingItems.Status.olTaskComplete:
+                                case (int)TORTEZA.SysMessagingItems.Status.olTaskWaiting:
+                                case (int)TORTEZA.SysMessagingItems.Status.olTaskDeferred:
                                     {
                                         int val;
                                         try
@@ -428,20 +428,20 @@ namespace PrinoVex.Recovery.Email
                                             val = ConvertToInt(s, col);
                                             switch (val)
                                             {
-                                                case (int)ItemModel.SysMessagingItems.Status.olTaskNotStarted:
-                                                    o.Status = ItemModel.SysMessagingItems.Status.olTaskNotStarted;
+                                                case (int)TORTEZA.SysMessagingItems.Status.olTaskNotStarted:
+                                                    o.Status = TORTEZA.SysMessagingItems.Status.olTaskNotStarted;
                                                     break;
-                                                case (int)ItemModel.SysMessagingItems.Status.olTaskInProgress:
-                                                    o.Status = ItemModel.SysMessagingItems.Status.olTaskInProgress;
+                                                case (int)TORTEZA.SysMessagingItems.Status.olTaskInProgress:
+                                                    o.Status = TORTEZA.SysMessagingItems.Status.olTaskInProgress;
                                                     break;
-                                                case (int)ItemModel.SysMessagingItems.Status.olTaskComplete:
-                                                    o.Status = ItemModel.SysMessagingItems.Status.olTaskComplete;
+                                                case (int)TORTEZA.SysMessagingItems.Status.olTaskComplete:
+                                                    o.Status = TORTEZA.SysMessagingItems.Status.olTaskComplete;
                                                     break;
-                                                case (int)ItemModel.SysMessagingItems.Status.olTaskWaiting:
-                                                    o.Status = ItemModel.SysMessagingItems.Status.olTaskWaiting;
+                                                case (int)TORTEZA.SysMessagingItems.Status.olTaskWaiting:
+                                                    o.Status = TORTEZA.SysMessagingItems.Status.olTaskWaiting;
                                                     break;
-                                                case (int)ItemModel.SysMessagingItems.Status.olTaskDeferred:
-                                                    o.Status = ItemModel.SysMessagingItems.Status.olTaskDeferred;
+                                                case (int)TORTEZA.SysMessagingItems.Status.olTaskDeferred:
+                                                    o.Status = TORTEZA.SysMessagingItems.Status.olTaskDeferred;
                                                     break;
                                             }
                                         }
@@ -507,17 +507,17 @@ namespace PrinoVex.Recovery.Email
                             // normal.
                             switch (ConvertToInt(s, col))
                             {
-                                case (int)ItemModel.SysMessagingItems.Priority.olPriorityNormal:
-                                    o.Priority = (int)ItemModel.SysMessagingItems.Priority.olPriorityNormal;
+                                case (int)TORTEZA.SysMessagingItems.Priority.olPriorityNormal:
+                                    o.Priority = (int)TORTEZA.SysMessagingItems.Priority.olPriorityNormal;
                                     break;
-                                case (int)ItemModel.SysMessagingItems.Priority.olPriorityLow:
-                                    o.Priority = (int)ItemModel.SysMessagingItems.Priority.olPriorityLow;
+                                case (int)TORTEZA.SysMessagingItems.Priority.olPriorityLow:
+                                    o.Priority = (int)TORTEZA.SysMessagingItems.Priority.olPriorityLow;
                                     break;
-                                case (int)ItemModel.SysMessagingItems.Priority.olPriorityUrgent:
-                                    o.Priority = (int)ItemModel.SysMessagingItems.Priority.olPriorityUrgent;
+                                case (int)TORTEZA.SysMessagingItems.Priority.olPriorityUrgent:
+                                    o.Priority = (int)TORTEZA.SysMessagingItems.Priority.olPriorityUrgent;
                                     break;
                                 default:
-                                    o.Priority = (int)ItemModel.SysMessagingItems.Priority.olPriorityNormal;
+                                    o.Priority = (int)TORTEZA.SysMessagingItems.Priority.olPriorityNormal;
                                     break;
                             }
                             break;
