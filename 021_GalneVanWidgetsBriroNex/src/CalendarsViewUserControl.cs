@@ -767,7 +767,7 @@ namespace GalneVan.Widgets.BriroNex
         {
             try
             {
-                return AddRowObject(sysDataGridViewCalendar.m_dtCacheSource, e);
+                return AddRowObject(sysDataGridViewCalendar.m_dtFilteredSource, e);
             }
             catch (Exception ex)
             {

@@ -833,7 +833,7 @@ namespace GalneVan.Widgets.BriroNex
         {
             try
             {
-                AddRowObject(this.sysDataGridViewContacts.m_dtCacheSource, e);
+                AddRowObject(this.sysDataGridViewContacts.m_dtFilteredSource, e);
             }
             catch (Exception ex)
             {

@@ -7,13 +7,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using TORTEZA.SysMessagingItems;
 using DevComponents.DotNetBar.SuperGrid;
-using GalneVan.Tools.SysDataGridView;
 using GalneVan.Tools.SysGridView2;
 using GalneVan.Tools.SysGridView2.Enumerators;
-using MessagingHelper;
 using System.IO;
 using GalneVan.Widgets.BriroNex.Properties;
-using GalneVan.Tools.GenFunc;
 using GalneVan.Widgets.BriroNex.TabControls;
 using GalneVan.Tools.AlvaVan;
 
@@ -332,7 +329,7 @@ namespace GalneVan.Widgets.BriroNex
 
             try
             {
-                return AddRowObject(sysDataGridViewMails.m_dtCacheSource, e);
+                return AddRowObject(sysDataGridViewMails.m_dtFilteredSource, e);
             }
             catch (Exception ex)
             {
@@ -850,7 +847,7 @@ namespace GalneVan.Widgets.BriroNex
         }
 
         #region Sampling code for Doublebufferinig
-        public void DoubleBuffered(GalneVan.Tools.SysDataGridView.SysDataGridView dgv, bool setting)
+        public void DoubleBuffered(DataGridView dgv, bool setting)
         {
             Type dgvType = dgv.GetType();
             // DoubleBuffered is a protected property of Control, so it can only be set through

@@ -4,11 +4,8 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using TORTEZA.MessagingHelper;
-using TORTEZA.MessagingHelper.Items.MessageTypes.Note;
-using TORTEZA.MessagingHelper.Items.MessageTypes.Task;
+using Enumerators = GalneVan.Tools.SysGridView2.Enumerators;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.UIGadgets;
 using DevComponents.DotNetBar.SuperGrid;
 using GalneVan.Tools.SysGridView2;
 using GalneVan.Tools.AlvaVan;
@@ -244,7 +241,7 @@ namespace GalneVan.Widgets.BriroNex
             bool _bool_res = false;
             try
             {
-                _bool_res = m_objCommonMethods.AddRowObject(ref sysDataGridViewNotes.m_dtCacheSource, e);
+                _bool_res = m_objCommonMethods.AddRowObject(ref sysDataGridViewNotes.m_dtFilteredSource, e);
             }
             catch (Exception _ex)
             {

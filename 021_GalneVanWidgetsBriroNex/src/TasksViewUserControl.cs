@@ -346,7 +346,7 @@ namespace GalneVan.Widgets.BriroNex
             {
                 // The grid asks for each virtual row on demand. The row is built from the cached
                 // table, and false is returned if building it throws.
-                return m_objCommonMethods.AddRowObject(ref sysDataGridViewTasks.m_dtCacheSource, e);
+                return m_objCommonMethods.AddRowObject(ref sysDataGridViewTasks.m_dtFilteredSource, e);
             }
             catch (Exception oEx)
             {

@@ -8,7 +8,7 @@ using System.Xml.Linq;
 using System.IO;
 using System.Data;
 
-namespace SysDataGridView2
+namespace GalneVan.Tools.SysGridView2
 {
     public partial class ColumnList : Form
     {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar.SuperGrid;
 using GalneVan.Tools.SysGridView2.Enumerators;
 using TORTEZA.SysMessagingItems;
-using SysMessagingHelper;
 using GalneVan.Tools.AlvaVan;
 using GalneVan.Tools.SysGridView2;
 
@@ -54,7 +53,7 @@ namespace GalneVan.Widgets.BriroNex.ViewUserControls
         #region Properties
 
         /// <summary>
-        /// The setter also pushes the value into m_objCommonMethods.HeaderCheckboxVal, so it throws
+        /// The setter also pushes the value into m_objCommonMethods.HeaderCheckDisable, so it throws
         /// if that helper was never created.
         /// </summary>
         public bool HeaderCheckDisable
@@ -66,7 +65,7 @@ namespace GalneVan.Widgets.BriroNex.ViewUserControls
             set
             {
                 m_proHeaderCheckDisable = value;
-                m_objCommonMethods.HeaderCheckboxVal = value;
+                m_objCommonMethods.HeaderCheckDisable = value;
             }
         }
         #endregion
@@ -88,7 +87,7 @@ namespace GalneVan.Widgets.BriroNex.ViewUserControls
             }
             catch (Exception exc)
             {
-                SysMessagingHelper.MainUserControl.LogError(CLASS_NAME, "  DisposeMembers", exc);
+                MainUserControl.LogError(CLASS_NAME, "  DisposeMembers", exc);
             }
         }
         #endregion
@@ -347,7 +346,7 @@ namespace GalneVan.Widgets.BriroNex.ViewUserControls
         {
             try
             {
-                return m_objCommonMethods.AddRowObject(ref sysDataGridViewJournals.m_dtCacheSource, e);
+                return m_objCommonMethods.AddRowObject(ref sysDataGridViewJournals.m_dtFilteredSource, e);
             }
             catch (Exception exc)
             {

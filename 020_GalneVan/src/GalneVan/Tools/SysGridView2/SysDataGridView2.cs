@@ -9,12 +9,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using DevComponents.Editors;
 using DevComponents.DotNetBar.SuperGrid;
 using Logger;
 using System.Xml.Linq;
 using GalneVan;
-using GalneVan.Sys;
 using GalneVan.Tools.SysGridView2.Model;
 using GalneVan.Tools.SysGridView2.Enumerators;
 
@@ -465,11 +463,11 @@ namespace GalneVan.Tools.SysGridView2
         private void object_contextmenu_event_coulmnvisibility(object sender, EventArgs e)
         {
 
-            global::SysDataGridView2.ColumnList object_columnlist = null;            
+            ColumnList object_columnlist = null;            
             try
             {
-                object_columnlist = new global::SysDataGridView2.ColumnList(_string_CustomizedColumnxmlpath);
-                object_columnlist.event_getdisplayname += new global::SysDataGridView2.ColumnList.delegate_getDisplayname(object_columnList_event_getdisplayname);
+                object_columnlist = new ColumnList(_string_CustomizedColumnxmlpath);
+                object_columnlist.event_getdisplayname += new ColumnList.delegate_getDisplayname(object_columnList_event_getdisplayname);
                 object_columnlist.method_initColumnList();
                 object_columnlist.ShowDialog();
                     if (!object_columnlist._bool_cancel) {
@@ -900,6 +898,12 @@ namespace GalneVan.Tools.SysGridView2
             try
                 {
                 GridPanel panelMX = e.GridPanel;
+                // In the in-memory modes an owner that fills the rows itself from m_dtCacheSource does so here.
+                if (m_dtCacheSource != null && event_LoadVirtulRow_Gridview != null)
+                    {
+                    event_LoadVirtulRow_Gridview(this, e);
+                    return;
+                    }
                 rowNeeded = GetRowNeeded(e.GridRow);
                 if (event_AddRowsToGridView != null)
                     {
@@ -925,8 +929,9 @@ namespace GalneVan.Tools.SysGridView2
             }
 
         /// <summary>
-        /// Gives null when no source is bound or the cache has no row at that index. The cache is
-        /// asked twice, once to test and once to return the row.
+        /// Gives the row of the bound source through the cache, or in the in-memory modes the row of the
+        /// filtered table; null when there is no row at that index. The cache is asked twice, once to test
+        /// and once to return the row.
         /// </summary>
         public DataRow GetRowNeeded(GridRow p_gdrow)
             {
@@ -939,6 +944,8 @@ namespace GalneVan.Tools.SysGridView2
                     {
                     rowNeeded = (memoryCache.RetrieveRow(MDrow.Index, m_bindingParams) == null) ? null : memoryCache.RetrieveRow(MDrow.Index, m_bindingParams);
                     }
+                else if (m_dtFilteredSource != null && MDrow.Index < m_dtFilteredSource.Rows.Count)
+                    rowNeeded = m_dtFilteredSource.Rows[MDrow.Index];
 
             }
             catch (Exception ex)
@@ -1148,8 +1155,8 @@ namespace GalneVan.Tools.SysGridView2
 
         /// <summary>
         /// Rebuilds the virtual rows. In DATABASE mode a new Cache is made on every call, so every
-        /// page is fetched again with the current binding params. In IN_MEMORY mode only the row
-        /// count is refreshed from m_dtCacheSource.
+        /// page is fetched again with the current binding params. In the in-memory modes the grid shows
+        /// m_dtFilteredSource, the rows of m_dtCacheSource that pass the column filters.
         /// </summary>
         private void UpdateSysGridControl()
             {
@@ -1212,8 +1219,10 @@ namespace GalneVan.Tools.SysGridView2
                     {
                     if (m_dtCacheSource != null && m_dtCacheSource.Rows != null)
                         {
+                        m_dtFilteredSource = FilterCacheSource();
                         PrimaryGrid.BeginDataUpdate();
-                        this.PrimaryGrid.VirtualRowCount = m_dtCacheSource.Rows.Count;
+                        PrimaryGrid.DataSource = m_dtFilteredSource;
+                        this.PrimaryGrid.VirtualRowCount = m_dtFilteredSource.Rows.Count;
                         this.PrimaryGrid.EndDataUpdate();
                         this.Focus();
                         if (PrimaryGrid.FirstSelectableRow != null)
@@ -1347,9 +1356,8 @@ namespace GalneVan.Tools.SysGridView2
             }
 
         /// <summary>
-        /// In-memory binding: the grid gets the table as its DataSource. ClearSysGridView has set
-        /// m_bindingParams to null, so DATABASE-only paths that use it afterwards throw inside
-        /// their catch blocks.
+        /// In-memory binding: the grid gets the table as its DataSource. The binding params that
+        /// ClearSysGridView dropped are made anew with no source, for the column filters.
         /// </summary>
         public void SetVirtualDataSource(DataTable p_objDataTable)
             {
@@ -1358,6 +1366,10 @@ namespace GalneVan.Tools.SysGridView2
                 ClearSysGridView();
 
                 m_dtCacheSource = p_objDataTable;
+                m_bindingParams = new SuperGridBindingParams();
+                // The virtual rows and the column filters work on m_dtCacheSource in every mode but IN_MEMORY.
+                if (GridMode != Mode.IN_MEMORY)
+                    RegisterEvents();
 
                 panelMX = this.PrimaryGrid;
 
@@ -1914,6 +1926,57 @@ namespace GalneVan.Tools.SysGridView2
                 {
                 }
             return m_obj_filters;
+            }
+
+        /// <summary>
+        /// The rows of m_dtCacheSource that pass every column filter, read from the values the filter dialogs
+        /// leave in FilterValue: "from,to" for dates, "operator,value" or "BETWEEN,low,high" for numbers,
+        /// Checked/Unchecked for check boxes, a part of the text for strings. With no filter set it is
+        /// m_dtCacheSource itself.
+        /// </summary>
+        private DataTable FilterCacheSource()
+            {
+            List<GridColumn> l_filtered = PrimaryGrid.Columns.Where(c => !string.IsNullOrEmpty(Convert.ToString(c.FilterValue))
+                && c.DataType != null && m_dtCacheSource.Columns.Contains(c.Name)).ToList();
+            if (l_filtered.Count == 0)
+                return m_dtCacheSource;
+
+            DataTable l_dtFiltered = m_dtCacheSource.Clone();
+            foreach (DataRow l_row in m_dtCacheSource.Rows)
+                {
+                if (l_filtered.All(c => MatchesFilter(l_row[c.Name], c.DataType, Convert.ToString(c.FilterValue))))
+                    l_dtFiltered.ImportRow(l_row);
+                }
+            return l_dtFiltered;
+            }
+
+        private static bool MatchesFilter(object p_value, Type p_type, string p_filter)
+            {
+            if (p_value == null || p_value == DBNull.Value)
+                return false;
+            string[] l_parts = p_filter.Split(',');
+            switch (p_type.Name.ToUpper())
+                {
+                case "DATETIME":
+                    DateTime l_date = Convert.ToDateTime(p_value);
+                    return l_date >= Convert.ToDateTime(l_parts[0]) && l_date <= Convert.ToDateTime(l_parts[1]);
+                case "DOUBLE":
+                    double l_number = Convert.ToDouble(p_value);
+                    double l_first = double.Parse(l_parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                    switch (l_parts[0].Trim())
+                        {
+                        case "BETWEEN": return l_number >= l_first && l_number <= double.Parse(l_parts[2], System.Globalization.CultureInfo.InvariantCulture);
+                        case "<": return l_number < l_first;
+                        case "<=": return l_number <= l_first;
+                        case ">": return l_number > l_first;
+                        case ">=": return l_number >= l_first;
+                        default: return l_number == l_first;
+                        }
+                case "BOOLEAN":
+                    return Convert.ToBoolean(p_value) == (p_filter.ToUpper() == "CHECKED");
+                default:
+                    return p_value.ToString().IndexOf(p_filter.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
+                }
             }
 
         private List<Filter> PrepareDateFilter(GalneVan.Tools.SysGridView2.Model.DateFilterParams p_FilterParams)
