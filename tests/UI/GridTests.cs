@@ -11,6 +11,8 @@ using static MailExaminer.Tests.UI.UiHelper;
 
 namespace MailExaminer.Tests.UI
 {
+    // The grid and view tests open modal dialogs: they run one at a time.
+    [Collection("UI dialogs")]
     public class GridTests
     {
         private static SysDataGridView2 Grid(out Form p_Form)

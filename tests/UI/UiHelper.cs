@@ -55,7 +55,7 @@ namespace MailExaminer.Tests.UI
             Timer l_Timer = new Timer { Interval = 50 };
             l_Timer.Tick += (s, e) =>
             {
-                T l_Form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T l_Form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !f.InvokeRequired);
                 if (l_Form == null) return;
                 l_Timer.Stop();
                 l_Timer.Dispose();

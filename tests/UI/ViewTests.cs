@@ -11,6 +11,8 @@ using static MailExaminer.Tests.UI.UiHelper;
 namespace MailExaminer.Tests.UI
 {
     /// <summary>Each view as the host runs it: built from the schema (Calendars names its id column "Calender Id"), given three rows, then clicked.</summary>
+    // The grid and view tests open modal dialogs: they run one at a time.
+    [Collection("UI dialogs")]
     public class ViewTests
     {
         private class Recorder
