@@ -296,7 +296,7 @@ uint key = (uint)record.BlockId;
 // The key folds the high half of the id into the low half and then goes up by one for each byte,
 // so every byte position uses a different key.
 key =  ( key ^ ( key >> 16 ) ) ;
-// Each byte passes through three lookups at table offsets 0, 256 and 4096, with the key's low and
+// Each byte passes through three lookups at table offsets 0, 256 and 512, with the key's low and
 // second bytes added or subtracted between them. The byte arithmetic wraps modulo 256, so each
 // index stays within its 256-entry section.
 while( ( remaining = remaining - 1 ) >= 0 )
@@ -307,7 +307,7 @@ value  = StrongTable[ value ] ;
 value += (byte)( key >> 8 );
 value  =  StrongTable[ value + 256 ] ;
 value -= (byte) ( key >> 8 );
-value  =  StrongTable[ value + 4 * 1024 ] ;
+value  =  StrongTable[ value + 512 ] ;
 value -= (byte) key;
 data[position++] = value;
 ++key;
