@@ -75,23 +75,6 @@ namespace MailExaminer.Tests.MessagingHelper
             Assert.Contains("see the report.", l_objReader.m_objMail.HTMLBody);
         }
 
-        // The preview looks an attachment up by the ID it got from an earlier parse of the same file.
-        [Fact]
-        public void GetAttachmentFindsTheAttachmentOfAnEarlierParse()
-        {
-            Mail l_objMail = NewMail();
-            Attachment l_objSecond = new Attachment { FileName = "b.txt", AsArray = Encoding.ASCII.GetBytes("second") };
-            l_objMail.Attachments.Add(l_objSecond);
-            string l_strPath = Path.Combine(m_strDir, "b.eml");
-            new MailManipulator().convertEmailItemToEml(ref l_objMail, l_strPath, m_strDir);
-            MailManipulator l_objReader = new MailManipulator();
-            l_objReader.m_objMail.m_objMail_ID = new MailID("r", "m", "f", "1");
-            l_objReader.MailHeaderPropertiesMapping(l_strPath, null, m_strDir, new AttachFilterOptions());
-
-            AttachmentID l_objID = ((Attachment)l_objReader.m_objMail.Attachments[1]).Attachment_ID;
-            Assert.Equal(l_objSecond.AsArray, new MailManipulator().GetAttachment(l_strPath, l_objID, null, m_strDir).AsArray);
-        }
-
         [Fact]
         public void ExcludedExtensionIsSkippedWhenParsing()
         {

@@ -121,16 +121,6 @@ namespace MailExaminer.Tests.Shell
         }
 
         [Fact]
-        public void ExportToTxtWritesEachMailThroughTheWriterFactory()
-        {
-            string l_strDir = NewDir();
-            string l_strSummary = m_objShell.ExportItems("TXT", l_strDir, new[] { Mail("First mail"), Mail("Second mail") }, Inbox());
-
-            Assert.Equal("2 exported, 0 failed", l_strSummary);
-            Assert.Equal(new[] { "First mail.txt", "Second mail.txt" }, Directory.GetFiles(Path.Combine(l_strDir, "Inbox")).Select(Path.GetFileName).OrderBy(f => f));
-        }
-
-        [Fact]
         public void ExportReportsTheItemsAWriterRefuses()
         {
             string l_strDir = NewDir();

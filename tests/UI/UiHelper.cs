@@ -49,17 +49,26 @@ namespace MailExaminer.Tests.UI
             typeof(DataGridView).GetMethod(l_Method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(l_View, new object[] { l_Args });
         }
 
-        /// <summary>Runs p_Answer on the dialog of type T as soon as it shows.</summary>
+        /// <summary>Runs p_Answer on the dialog of type T as soon as it shows (within 10 s); a dialog the answer leaves open is closed.</summary>
         internal static void Answer<T>(Action<T> p_Answer) where T : Form
         {
             Timer l_Timer = new Timer { Interval = 50 };
+            DateTime l_Deadline = DateTime.Now.AddSeconds(10);
             l_Timer.Tick += (s, e) =>
             {
                 T l_Form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !f.InvokeRequired);
-                if (l_Form == null) return;
+                if (l_Form == null && DateTime.Now < l_Deadline) return;
                 l_Timer.Stop();
                 l_Timer.Dispose();
-                p_Answer(l_Form);
+                if (l_Form == null) return;
+                try
+                {
+                    p_Answer(l_Form);
+                }
+                finally
+                {
+                    if (l_Form.Visible) l_Form.Close();
+                }
             };
             l_Timer.Start();
         }

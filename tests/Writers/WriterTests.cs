@@ -85,13 +85,12 @@ namespace MailExaminer.Tests.Writers
             Assert.Equal(2, l_intSaved);
         }
 
-        [Theory]
-        [InlineData(GOOGLE)]
-        [InlineData(YAHOO)]
-        public void CsvExportRefusesANonContact(string p_strFactory)
+        // The Google CSV writer's refusal is tested through the shell (ShellTests).
+        [Fact]
+        public void CsvExportRefusesANonContact()
         {
             string l_strDir = NewDir();
-            IWriter l_objWriter = Writer(p_strFactory, l_strDir);
+            IWriter l_objWriter = Writer(YAHOO, l_strDir);
             Assert.False(l_objWriter.AddItem(Inbox(), Params(Mail("Not a contact"), l_strDir, "a")));
             Assert.Empty(Directory.GetFiles(l_strDir));
         }

@@ -63,7 +63,7 @@ namespace MailExaminer.Tests.Writers2
             Assert.Equal(new[] { "Mail one@Inbox", "Meeting@Inbox", "Do it@Inbox" }, ReadBack(Path.Combine(l_strDir, "box.nsf")));
             Assert.Equal("Ann", XDocument.Load(Path.Combine(l_strDir, "box_Names.nsf")).Descendants("item").First(i => (string)i.Attribute("name") == "FirstName").Value);
             Assert.Equal(new[] { "Call log@Inbox" }, ReadBack(Path.Combine(l_strDir, "box_Journal.nsf")));
-            Assert.Subset(new HashSet<string> { "Mail one", "Ann Smith", "Do it", "Call log" }, new HashSet<string>(l_objDone.Select(i => i.Subject)));
+            Assert.Equal(new[] { "Ann Smith", "Call log", "Do it", "Mail one" }, l_objDone.Select(i => i.Subject).OrderBy(s => s));
         }
 
         [Fact]
