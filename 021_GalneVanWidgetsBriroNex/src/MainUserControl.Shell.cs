@@ -294,9 +294,7 @@ namespace GalneVan.Widgets.BriroNex
             IWriter l_objWriter;
             if (l_objArgs.exportItemType == exportType.OFFICE365)
             {
-                string l_strUrl = ConfigurationManager.AppSettings["Office365ServiceUrl"];
-                Uri l_objUrl;
-                if (!Uri.TryCreate(l_strUrl, UriKind.Absolute, out l_objUrl)) l_objUrl = new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, l_strUrl));
+                Uri l_objUrl = new Uri(ConfigurationManager.AppSettings["Office365ServiceUrl"]);
                 Office365EWSWriter.Office365EWSWriter l_objOffice365 = new Office365EWSWriter.Office365EWSWriter(l_objArgs.TempStoragePath);
                 l_objOffice365.m_objArrParams[0].f_objExchangeService = l_objOffice365.m_objArrParams[1].f_objExchangeService = new ExchangeService { Url = l_objUrl };
                 l_objWriter = l_objOffice365;

@@ -344,7 +344,7 @@ namespace GalneVan.Widgets.BriroNex
         {
             try
             {
-                // The grid asks for each virtual row on demand. The row is built from the cached
+                // The grid asks for each virtual row on demand. The row is built from the filtered
                 // table, and false is returned if building it throws.
                 return m_objCommonMethods.AddRowObject(ref sysDataGridViewTasks.m_dtFilteredSource, e);
             }

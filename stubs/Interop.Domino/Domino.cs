@@ -25,13 +25,10 @@ namespace Domino
 
         public void Initialize(string p_strPassword) { }
 
+        /// <summary>The stand-in has no notes.ini: every environment value is empty.</summary>
         public string GetEnvironmentString(string p_strName, bool p_blnSystem)
         {
-            string l_strIni = Path.Combine(DataFolder, "notes.ini");
-            string l_strKey = (p_blnSystem ? "" : "$") + p_strName + "=";
-            if (!File.Exists(l_strIni)) return "";
-            string l_strLine = File.ReadAllLines(l_strIni).FirstOrDefault(l => l.StartsWith(l_strKey, StringComparison.OrdinalIgnoreCase));
-            return l_strLine == null ? "" : l_strLine.Substring(l_strKey.Length);
+            return string.Empty;
         }
 
         public NotesDatabase GetDatabase(string p_strServer, string p_strPath, bool p_blnCreateOnFail)

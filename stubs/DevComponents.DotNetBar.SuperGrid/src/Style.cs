@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace DevComponents.DotNetBar.SuperGrid.Style
 {
-    public enum Alignment { NotSet, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
+    public enum Alignment { NotSet, MiddleLeft, MiddleCenter, MiddleRight }
 
     public enum Tbool { NotSet, True, False }
 

@@ -845,7 +845,7 @@ namespace PrinoVex.Recovery.Email
                 if (m_dTblFolders != null)
                 {
                     // Every Folder is created and loaded before any linking begins, because
-                    // LinkSubFolders and TryGetFullPath need the whole array.
+                    // LinkSubFolders and checkIfSubFolder need the whole array.
                     m_FolderObj = new Folder[m_dTblFolders.Rows.Count];
                     for (int ii = 0; ii < m_dTblFolders.Rows.Count; ii++)
                     {

@@ -649,7 +649,7 @@ namespace PrinoVex.Recovery.Email
 
                 SetDataInNewRow(ref p_objMapTable, ref p_dataRowObj);
                 // The filter is applied to the filled row, so it can test any column that
-                // SetDu0pefb wrote. A row that does not match produces false even though it was
+                // SetDataInNewRow wrote. A row that does not match produces false even though it was
                 // recovered.
                 if (objPara != null && objPara.ObjectFilter != null)
                 {
