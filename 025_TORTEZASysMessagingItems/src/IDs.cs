@@ -8,8 +8,6 @@ namespace TORTEZA.SysMessagingItems
         public string m_strReaderID { get; set; }
         public string m_strMailboxID { get; set; }
 
-        public MailboxID() { }
-
         public MailboxID(string p_strReaderID, string p_strMailboxID)
         {
             m_strReaderID = p_strReaderID;
@@ -61,7 +59,6 @@ namespace TORTEZA.SysMessagingItems
     public class MailID : GenericItemID
     {
         public string m_strMailID { get; set; }
-        public MailID() { }
         public MailID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strMailID)
             : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strMailID) { m_strMailID = p_strMailID; }
     }
@@ -70,7 +67,6 @@ namespace TORTEZA.SysMessagingItems
     public class ContactID : GenericItemID
     {
         public string strContactID { get; set; }
-        public ContactID() { }
         public ContactID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strContactID)
             : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strContactID) { strContactID = p_strContactID; }
     }
@@ -79,7 +75,6 @@ namespace TORTEZA.SysMessagingItems
     public class AppointmentID : GenericItemID
     {
         public string strCalendarID { get; set; }
-        public AppointmentID() { }
         public AppointmentID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strCalendarID)
             : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strCalendarID) { strCalendarID = p_strCalendarID; }
     }
@@ -88,7 +83,6 @@ namespace TORTEZA.SysMessagingItems
     public class TaskID : GenericItemID
     {
         public string strTaskID { get; set; }
-        public TaskID() { }
         public TaskID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strTaskID)
             : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strTaskID) { strTaskID = p_strTaskID; }
     }
@@ -97,7 +91,6 @@ namespace TORTEZA.SysMessagingItems
     public class NoteID : GenericItemID
     {
         public string strNoteID { get; set; }
-        public NoteID() { }
         public NoteID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strNoteID)
             : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strNoteID) { strNoteID = p_strNoteID; }
     }
@@ -106,7 +99,6 @@ namespace TORTEZA.SysMessagingItems
     public class JournalID : GenericItemID
     {
         public string strJournalID { get; set; }
-        public JournalID() { }
         public JournalID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strJournalID)
             : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strJournalID) { strJournalID = p_strJournalID; }
     }
@@ -115,7 +107,6 @@ namespace TORTEZA.SysMessagingItems
     public class DistributionListID : GenericItemID
     {
         public string strDistributionListID { get; set; }
-        public DistributionListID() { }
         public DistributionListID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strDistributionListID)
             : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strDistributionListID) { strDistributionListID = p_strDistributionListID; }
     }

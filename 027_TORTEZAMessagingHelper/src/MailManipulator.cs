@@ -267,18 +267,7 @@ namespace TORTEZA.MessagingHelper
                 p_objMessage.Headers.WriteTo(l_objStream);
                 l_objMail.TransportMessageHeader = Encoding.UTF8.GetString(l_objStream.ToArray());
             }
-            l_objMail.Body = p_objMessage.TextBody;
-            l_objMail.HTMLBody = p_objMessage.HtmlBody;
-            l_objMail.RTFBody = p_objMessage.BodyParts.OfType<TextPart>().FirstOrDefault(p => p.IsRichText && !p.IsAttachment)?.Text;
-            if (l_objMail.HTMLBody != null)
-            {
-                l_objMail.ByteArrHtmlBody = Encoding.UTF8.GetBytes(l_objMail.HTMLBody);
-                l_objMail.InternetCodepage = 65001;
-            }
-            l_objMail.BodyFormat = l_objMail.RTFBody != null ? 3 : l_objMail.HTMLBody != null ? 2 : 1;
-            l_objMail.MessageClass = l_objMail.IPMClass = "IPM.Note";
-
-            l_objMail.Attachments = new ArrayList();
+            SetBodies(l_objMail, p_objMessage.TextBody, p_objMessage.HtmlBody, p_objMessage.BodyParts.OfType<TextPart>().FirstOrDefault(p => p.IsRichText && !p.IsAttachment)?.Text);
             int l_iPosition = 0;
             foreach (MimeEntity l_objEntity in p_objMessage.BodyParts)
             {
@@ -304,9 +293,6 @@ namespace TORTEZA.MessagingHelper
                     }
                     l_objAttach.AsArray = l_objStream.ToArray();
                 }
-                l_objAttach.DisplayName = l_objAttach.FileNameLong = l_objAttach.FileName;
-                l_objAttach.Extension = Path.GetExtension(l_objAttach.FileName);
-                l_objAttach.FileSize = l_objAttach.AsArray.Length;
                 l_objAttach.MIMEEncoding = l_objEntity.ContentType.MimeType;
                 AddAttachment(l_objMail, l_objAttach, l_iPosition++, p_objFilter, p_objID);
             }
@@ -329,18 +315,7 @@ namespace TORTEZA.MessagingHelper
             l_objMail.InternetMessageID = p_objMsg.Id;
             l_objMail.Importance = p_objMsg.Importance.HasValue ? (int)p_objMsg.Importance.Value : 1;
             l_objMail.TransportMessageHeader = p_objMsg.TransportMessageHeaders;
-            l_objMail.Body = p_objMsg.BodyText;
-            l_objMail.HTMLBody = p_objMsg.BodyHtml;
-            l_objMail.RTFBody = p_objMsg.BodyRtf;
-            if (l_objMail.HTMLBody != null)
-            {
-                l_objMail.ByteArrHtmlBody = Encoding.UTF8.GetBytes(l_objMail.HTMLBody);
-                l_objMail.InternetCodepage = 65001;
-            }
-            l_objMail.BodyFormat = l_objMail.RTFBody != null ? 3 : l_objMail.HTMLBody != null ? 2 : 1;
-            l_objMail.MessageClass = l_objMail.IPMClass = "IPM.Note";
-
-            l_objMail.Attachments = new ArrayList();
+            SetBodies(l_objMail, p_objMsg.BodyText, p_objMsg.BodyHtml, p_objMsg.BodyRtf);
             int l_iPosition = 0;
             foreach (object l_objItem in p_objMsg.Attachments)
             {
@@ -374,17 +349,33 @@ namespace TORTEZA.MessagingHelper
                 }
                 else
                     continue;
-                l_objAttach.DisplayName = l_objAttach.FileNameLong = l_objAttach.FileName;
-                l_objAttach.Extension = Path.GetExtension(l_objAttach.FileName ?? string.Empty);
-                l_objAttach.FileSize = l_objAttach.AsArray.Length;
                 AddAttachment(l_objMail, l_objAttach, l_iPosition++, p_objFilter, p_objID);
             }
             return l_objMail;
         }
 
+        // The bodies as read, with the HTML also as UTF-8 bytes; the body format follows the richest body.
+        private static void SetBodies(Mail p_objMail, string p_strText, string p_strHtml, string p_strRtf)
+        {
+            p_objMail.Body = p_strText;
+            p_objMail.HTMLBody = p_strHtml;
+            p_objMail.RTFBody = p_strRtf;
+            if (p_strHtml != null)
+            {
+                p_objMail.ByteArrHtmlBody = Encoding.UTF8.GetBytes(p_strHtml);
+                p_objMail.InternetCodepage = 65001;
+            }
+            p_objMail.BodyFormat = p_strRtf != null ? 3 : p_strHtml != null ? 2 : 1;
+            p_objMail.MessageClass = p_objMail.IPMClass = "IPM.Note";
+            p_objMail.Attachments = new ArrayList();
+        }
+
         // Same rule as the readers' attachment filter: kept unless all are excluded, or its extension is on the exclusion list.
         private static void AddAttachment(Mail p_objMail, Attachment p_objAttach, int p_iPosition, AttachFilterOptions p_objFilter, MailID p_objID)
         {
+            p_objAttach.DisplayName = p_objAttach.FileNameLong = p_objAttach.FileName;
+            p_objAttach.Extension = Path.GetExtension(p_objAttach.FileName ?? string.Empty);
+            p_objAttach.FileSize = p_objAttach.AsArray.Length;
             bool l_bInclude = p_objFilter == null || (!p_objFilter.ExcludeAll && !p_objFilter.ExcludeSpecific)
                 || (p_objFilter.ExcludeSpecific && !string.IsNullOrEmpty(p_objFilter.ExtToExclude) && -1 == p_objFilter.ExtToExclude.IndexOf(p_objAttach.Extension ?? string.Empty, StringComparison.OrdinalIgnoreCase));
             if (!l_bInclude)

@@ -21,9 +21,8 @@ namespace GalneVan.Tools.SysLabel
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            Form l_Form = FindForm();
-            if (Movable && e.Button == MouseButtons.Left && l_Form != null)
-                l_Form.Location = new Point(l_Form.Left + e.X - m_DragStart.X, l_Form.Top + e.Y - m_DragStart.Y);
+            if (Movable)
+                SysPanel.SysPanel.DragForm(this, e, m_DragStart);
         }
     }
 }

@@ -48,9 +48,16 @@ namespace GalneVan.Tools.SysPanel
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            Form l_Form = FindForm();
-            if (Movable && e.Button == MouseButtons.Left && l_Form != null)
-                l_Form.Location = new Point(l_Form.Left + e.X - m_DragStart.X, l_Form.Top + e.Y - m_DragStart.Y);
+            if (Movable)
+                DragForm(this, e, m_DragStart);
+        }
+
+        /// <summary>Moves the form of a control that a left-button drag started at p_DragStart moves.</summary>
+        internal static void DragForm(Control p_Control, MouseEventArgs e, Point p_DragStart)
+        {
+            Form l_Form = p_Control.FindForm();
+            if (e.Button == MouseButtons.Left && l_Form != null)
+                l_Form.Location = new Point(l_Form.Left + e.X - p_DragStart.X, l_Form.Top + e.Y - p_DragStart.Y);
         }
     }
 }
