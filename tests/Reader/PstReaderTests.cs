@@ -108,11 +108,12 @@ namespace MailExaminer.Tests.Reader
         }
 
         [Fact]
-        public void FactoryPassesTheKeyOnAndGivesNoReaderForAWrongOne()
+        public void FactoryPassesTheKeyOnAndGivesNoReaderForATypedKey()
         {
             string temp = Path.Combine(Path.GetTempPath(), "reader-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(temp);
-            Assert.Null(new OSTReaderFactory().CreateInstance(TestFile("enron.pst"), "pst_6", temp, "not-the-key"));
+            // As the start calls it, with the licence key's placeholder as the hidden-string stand-in once spelled it.
+            Assert.Null(new OSTReaderFactory().CreateInstance(TestFile("enron.pst"), temp, "HS20148"));
         }
 
         [Fact]
