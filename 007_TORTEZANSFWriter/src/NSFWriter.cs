@@ -72,11 +72,8 @@ namespace TORTEZA.NSFWriter
     /// </summary>
     public class NSFWriterException : Exception
     {
-        public NSFErrorCode ErrorCode { get; private set; }
-
         public NSFWriterException(NSFErrorCode p_objErrorCode) : base(p_objErrorCode.ToString())
         {
-            ErrorCode = p_objErrorCode;
         }
     }
 }

@@ -14,8 +14,6 @@ namespace TORTEZA.SysMessagingItems
         public int FolderItemCount { get; set; }
         public FolderType m_FolderType { get; set; }
 
-        public Folder() { }
-
         public Folder(FolderID p_objFolderID, string p_strMailboxName, string p_strParentFolderID, string p_strName)
         {
             m_objFolderID = p_objFolderID;

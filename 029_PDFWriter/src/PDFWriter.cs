@@ -211,9 +211,7 @@ namespace PDFWriter
 
         public bool AddFolderItems(Folder p_objFolder, CreateParams[] p_objParams)
         {
-            bool l_blnAll = true;
-            foreach (CreateParams l_objParams in p_objParams) l_blnAll &= AddItem(p_objFolder, l_objParams);
-            return l_blnAll;
+            throw new NotImplementedException();
         }
 
         public bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)

@@ -144,14 +144,8 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public ItemId Id { get; private set; }
         public MimeContent MimeContent { get; set; }
-        public string Subject { get { return Get("Subject") as string; } set { m_objProperties["Subject"] = value; } }
-        public string Body { get { return Get("Body") as string; } set { m_objProperties["Body"] = value; } }
-
-        protected object Get(string p_strName)
-        {
-            object l_objValue;
-            return m_objProperties.TryGetValue(p_strName, out l_objValue) ? l_objValue : null;
-        }
+        public string Subject { set { m_objProperties["Subject"] = value; } }
+        public string Body { set { m_objProperties["Body"] = value; } }
 
         public void SetExtendedProperty(ExtendedPropertyDefinition p_objDefinition, object p_objValue)
         {
@@ -179,9 +173,9 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public Appointment(ExchangeService p_objService) : base(p_objService) { }
 
-        public DateTime Start { get { return (DateTime)(Get("Start") ?? DateTime.MinValue); } set { m_objProperties["Start"] = value; } }
-        public DateTime End { get { return (DateTime)(Get("End") ?? DateTime.MinValue); } set { m_objProperties["End"] = value; } }
-        public string Location { get { return Get("Location") as string; } set { m_objProperties["Location"] = value; } }
+        public DateTime Start { set { m_objProperties["Start"] = value; } }
+        public DateTime End { set { m_objProperties["End"] = value; } }
+        public string Location { set { m_objProperties["Location"] = value; } }
 
         public void Save(FolderId p_objParentId, SendInvitationsMode p_eMode)
         {

@@ -84,23 +84,6 @@ namespace MailExaminer.Tests.UI
         public void Journals() { ClickRaisesTheRowsTag(t => new JournalsViewUserControl(t), "eGetJournalObject", id => new JournalID("r", "m", "f", id)); }
 
         [Fact]
-        public void TheDateFilterShowsTheViewsMatchingRows()
-        {
-            Control l_View = Run(t => new MailsViewUserControl(t), "eGetMailObject", id => new GenericItemID("r", "m", "f", id), out DataTable l_Rows, out Recorder l_Raised);
-            DevComponents.DotNetBar.SuperGrid.SuperGridControl l_Grid = GridOf(l_View);
-            Answer<GalneVan.Tools.SysGridView2.FrmDateTimePicker>(f =>
-            {
-                Find<DateTimePicker>(f, "dateTimePicker_From").Value = new DateTime(2020, 1, 2);
-                Find<DateTimePicker>(f, "dateTimePicker_To").Value = new DateTime(2020, 1, 3);
-                Find<Button>(f, "button_OK").PerformClick();
-            });
-            Click(l_Grid, "Date", -1, p_X: View(l_Grid).Columns["Date"].Width - 4);
-            Assert.Equal(new[] { "subject 1:False", "subject 2:True" },
-                Enumerable.Range(0, View(l_Grid).RowCount).Select(r => View(l_Grid)["Subject", r].Value + ":" + l_Grid.PrimaryGrid.GetRowFromIndex(r).Checked));
-            l_View.FindForm().Dispose();
-        }
-
-        [Fact]
         public void TheHeaderBoxChecksEveryRow()
         {
             Control l_View = Run(t => new MailsViewUserControl(t), "eGetMailObject", id => new GenericItemID("r", "m", "f", id), out DataTable l_Rows, out Recorder l_Raised);

@@ -184,7 +184,6 @@ namespace DevComponents.DotNetBar.SuperGrid
     public class GridVirtualRowCollection
     {
         internal readonly Dictionary<int, GridRow> m_Loaded = new Dictionary<int, GridRow>();
-        public int Count { get { return m_Loaded.Count; } }
         public void Clear() { m_Loaded.Clear(); }
     }
 
@@ -216,7 +215,6 @@ namespace DevComponents.DotNetBar.SuperGrid
             Rows = new GridItemsCollection(this);
         }
 
-        public string Name { get; set; } = "";
         public GridColumnCollection Columns { get; }
         public GridItemsCollection Rows { get; }
         public GridVirtualRowCollection VirtualRows { get; } = new GridVirtualRowCollection();
@@ -318,7 +316,7 @@ namespace DevComponents.DotNetBar.SuperGrid
                     }
                 }
             }
-            m_Grid.RaiseLoadVirtualRow(new GridVirtualRowEventArgs(this, l_Row, p_Index));
+            m_Grid.RaiseLoadVirtualRow(new GridVirtualRowEventArgs(this, l_Row));
             return l_Row;
         }
 
@@ -392,9 +390,8 @@ namespace DevComponents.DotNetBar.SuperGrid
 
     public class GridVirtualRowEventArgs : GridEventArgs
     {
-        public GridVirtualRowEventArgs(GridPanel p_Panel, GridRow p_Row, int p_Index) : base(p_Panel) { GridRow = p_Row; Index = p_Index; }
+        public GridVirtualRowEventArgs(GridPanel p_Panel, GridRow p_Row) : base(p_Panel) { GridRow = p_Row; }
         public GridRow GridRow { get; }
-        public int Index { get; }
     }
 
     public class GridCellClickEventArgs : GridEventArgs

@@ -23,8 +23,5 @@ namespace Finisar.SQLite
         public void Dispose() { m_Command.Dispose(); }
     }
 
-    public class SQLiteDataAdapter
-    {
-        private readonly SqliteDataAdapter m_Adapter = new SqliteDataAdapter();
-    }
+    public class SQLiteDataAdapter { }
 }

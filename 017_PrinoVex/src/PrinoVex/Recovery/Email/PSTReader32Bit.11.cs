@@ -28,7 +28,7 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                // The offset selects an entry in DataRecordSet, not a byte position. Out-of-range
+                // The offset selects an entry in DataBlocks, not a byte position. Out-of-range
                 // values fail without an exception.
                 if (offset < 0 || offset >= b_Tree.DataBlocks.Count) return false;
                 _byte = (byte[])b_Tree.DataBlocks[offset];
@@ -160,7 +160,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 // A page reaches this point only after passing every layout check. Rejected pages
-                // are never added to RowParentSet.
+                // are never added to BlockMaps.
                 b_Tree.BlockMaps.Add(m_BTreeEntry32);
                 return true;
             }
@@ -188,7 +188,7 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                // The block is appended only when decoding succeeds, so DataRecordSet indexes
+                // The block is appended only when decoding succeeds, so DataBlocks indexes
                 // match successfully decoded blocks.
                 if (!DecodeBlock(p_Ref, rp021, ref blockData))
                     return false;

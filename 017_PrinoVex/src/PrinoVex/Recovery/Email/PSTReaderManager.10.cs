@@ -171,7 +171,8 @@ namespace PrinoVex.Recovery.Email
                     else
                     {
                         TaskItem taskObj = null;
-                        new SysMessagingTaskMapper(folderCtxDataExtract); taskObj = folderCtxDataExtract.Task;
+                        new SysMessagingTaskMapper(folderCtxDataExtract);
+                        taskObj = folderCtxDataExtract.Task;
                         objitem = taskObj;
                     }
                     break;
@@ -203,7 +204,8 @@ namespace PrinoVex.Recovery.Email
                     else
                     {
                         DistListItem distListObj = null;
-                        new SysMessagingDistListMapper(folderCtxDataExtract); distListObj = folderCtxDataExtract.DistList;
+                        new SysMessagingDistListMapper(folderCtxDataExtract);
+                        distListObj = folderCtxDataExtract.DistList;
                         objitem = distListObj;
                     }
                     break;

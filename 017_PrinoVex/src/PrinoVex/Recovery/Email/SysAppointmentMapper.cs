@@ -33,7 +33,7 @@ namespace PrinoVex.Recovery.Email
             this.readProperty(p_oSysParams.Appointment, p_oSysParams.SourceRow);
 
             // setRecuurence takes the base GenericMessageItem, but setTimeZone takes the
-            // appointment by ref, so it may replace the instance held in newAppointment.
+            // appointment by ref, so it may replace the instance held in Appointment.
             _readMthds.setRecuurence((TORTEZA.SysMessagingItems.GenericMessageItem)p_oSysParams.Appointment);
             _readMthds.setTimeZone(ref p_oSysParams.Appointment);
             // Attachments come from FirstTable, while recipients came from SecondTable.
