@@ -205,7 +205,6 @@ namespace TORTEZA.MessagingHelper
                 m_objMail = ReadMimeMessage(MimeMessage.Load(p_strEmlPath), p_objFilter, l_objID);
                 m_objMail.m_objMail_ID = l_objID;
                 m_objMail.FolderPath = p_strFolderPath;
-                m_objMail.m_strEMLFilePath = p_strEmlPath;
                 return true;
             }
             catch (Exception ex)

@@ -100,7 +100,11 @@ namespace MailExaminer.Tests.Preview
                 "--b1", "Content-Type: text/html; charset=utf-8", "", "<html><body><p>Hello <b>preview</b> &amp; co</p></body></html>",
                 "--b1", "Content-Type: text/plain; name=\"note.txt\"", "Content-Disposition: attachment; filename=\"note.txt\"", "", "attached words",
                 "--b1--", ""));
+            byte[] l_objBytes = File.ReadAllBytes(l_strEml);
             Control l_objEml = PreviewFile(l_strEml);
+            // The previewed file stays as it was, and nothing is written beside it.
+            Assert.Equal(l_objBytes, File.ReadAllBytes(l_strEml));
+            Assert.Equal(new[] { l_strEml }, Directory.GetFiles(m_strDir));
             Assert.Equal("With attachment", Find<Label>(l_objEml, "lblSUBJECT").Text);
             Assert.Equal("Hello preview & co", Find<RichTextBox>(l_objEml, "rtbBody").Text);
             Assert.Single(Find<ComboBox>(l_objEml, "cmbAttachments").Items.Cast<object>());

@@ -38,6 +38,7 @@ namespace PreviewHandlers.PreviewControls
                 base.ShowAttachmentPreview = PreviewAttachment.Seperate;
                 registerPreviewEvents();
                 _EmlPath = pPath;
+                _string_tempStoragePath = MailControl.m_strPreViewFolderPath;
 
                 if (mailHeaderMapping == null)
                 {
