@@ -78,7 +78,9 @@ namespace GalneVan.Widgets.BriroNex
                 if (l_objDialog.ShowDialog(this) != DialogResult.OK) return;
                 string l_strDest = Path.Combine(Path.GetTempPath(), "MailExaminer", Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(l_strDest);
-                IReader l_objReader = new PrinoVex.Recovery.Email.OSTReaderFactory().CreateInstance(l_objDialog.FileName, l_strDest, ConfigurationManager.AppSettings["ReaderKey"]);
+                // The factory finds the file's format (no file type given) and passes the key to the reader it picks.
+                IReader l_objReader = new PrinoVex.Recovery.Email.OSTReaderFactory().CreateInstance(new CreateParam { m_strSourcePath = l_objDialog.FileName, m_strDestinationPath = l_strDest },
+                    ConfigurationManager.AppSettings["ReaderKey"]);
                 if (l_objReader == null)
                     MessageBox.Show(this, "No reader was made for " + l_objDialog.FileName + ": the licence key in the settings (ReaderKey) was refused.", "MailExaminer", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 else

@@ -91,29 +91,18 @@ namespace MailExaminer.Tests.Reader
         }
 
         [Fact]
-        public void FormatIsDetectedButNoReaderIsMadeWithoutTheKey()
+        public void FactoryDetectsTheFormatButGivesNoReaderForATypedKey()
         {
             var log = new log4net.Appender.MemoryAppender();
-            string path = TestFile("enron.pst");
-            PSTReader64Bit probe = BehindLicence<PSTReader64Bit>(path);
-            probe.fileSize = new FileInfo(path).Length;
             log4net.Config.BasicConfigurator.Configure(log);
-            object[] args = { null, false, "id", null, new CreateParam() };
-
-            bool made = (bool)Call(probe, typeof(PSTReaderManager), "DetectReaderVersion", args);
-
-            Assert.Contains(log.GetEvents(), e => e.RenderedMessage.StartsWith("CorrectVersion is 21/23"));
-            Assert.False(made);
-            Assert.Null(args[0]);
-        }
-
-        [Fact]
-        public void FactoryPassesTheKeyOnAndGivesNoReaderForATypedKey()
-        {
             string temp = Path.Combine(Path.GetTempPath(), "reader-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(temp);
-            // As the start calls it, with the licence key's placeholder as the hidden-string stand-in once spelled it.
-            Assert.Null(new OSTReaderFactory().CreateInstance(TestFile("enron.pst"), temp, "HS20148"));
+            // As the start asks for a reader, with the licence key's placeholder as the hidden-string stand-in once
+            // spelled it: the format is found from the file, and the keyed constructor refuses the key.
+            var create = new CreateParam { m_strSourcePath = TestFile("enron.pst"), m_strDestinationPath = temp };
+
+            Assert.Null(new OSTReaderFactory().CreateInstance(create, "HS20148"));
+            Assert.Contains(log.GetEvents(), e => e.RenderedMessage.StartsWith("CorrectVersion is 21/23"));
         }
 
         [Fact]

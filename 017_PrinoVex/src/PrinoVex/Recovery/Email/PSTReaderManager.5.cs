@@ -481,6 +481,7 @@ namespace PrinoVex.Recovery.Email
             try
             {
                 pstReader.FilePath = p_strPSTFilePath;
+                pstReader.fileSize = new FileInfo(p_strPSTFilePath).Length;
                 IsDemoMode = CreateParam.m_IsDemoVersion;
                 //First check with 32 Bit reader
                 if (!(pstReader.CreateReader(ref p_objReaderMgr, p_bRecoverDeletedItems, p_strReaderID, p_strReaderName, CreateParam)))
