@@ -216,7 +216,7 @@ namespace PDFWriter
 
         public bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)
         {
-            throw new NotSupportedException();
+            throw new NotImplementedException();
         }
 
         public Guid GetWriterID()

@@ -8,6 +8,7 @@ using PreviewHandlers.Interfaces;
 using PreviewHandlers.PreviewControls;
 using SelriVel.UI.MailPreview;
 using Xunit;
+using static MailExaminer.Tests.UI.UiHelper;
 
 namespace MailExaminer.Tests.Preview
 {
@@ -43,11 +44,6 @@ namespace MailExaminer.Tests.Preview
         {
             Assert.True(m_objPreview.Preview_File(p_strPath));
             return m_objPreview.Controls.Find("pnlPreview", true)[0].Controls.Cast<Control>().Single();
-        }
-
-        private static T Find<T>(Control p_objParent, string p_strName) where T : Control
-        {
-            return (T)p_objParent.Controls.Find(p_strName, true).Single();
         }
 
         [Fact]

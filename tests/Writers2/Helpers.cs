@@ -9,13 +9,6 @@ namespace MailExaminer.Tests.Writers2
 {
     internal static class Helpers
     {
-        internal static string NewTempFolder()
-        {
-            string l_strDir = Path.Combine(Path.GetTempPath(), "writers2-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(l_strDir);
-            return l_strDir;
-        }
-
         /// <summary>A mail as the reader hands it on: its fields and its EML file.</summary>
         internal static Mail NewMail(string p_strSubject, string p_strBody, string p_strDir, params Attachment[] p_arrAttachments)
         {

@@ -8,6 +8,7 @@ using TORTEZA.NSFWriter;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
+using MailExaminer.Tests.Writers;
 using Xunit;
 
 namespace MailExaminer.Tests.Writers2
@@ -43,7 +44,7 @@ namespace MailExaminer.Tests.Writers2
         [Fact]
         public void ExportsEveryKindThroughTheFactory()
         {
-            string l_strDir = Helpers.NewTempFolder();
+            string l_strDir = WriterItems.NewDir();
             IWriter l_objWriter = CreateWriter(Path.Combine(l_strDir, "box.nsf"), 0);
             List<ItemInfo> l_objDone = new List<ItemInfo>();
             l_objWriter.OnExportSuccess += l_objDone.Add;
@@ -69,7 +70,7 @@ namespace MailExaminer.Tests.Writers2
         [Fact]
         public void FullFileRollsOverToNumberedFile()
         {
-            string l_strDir = Helpers.NewTempFolder();
+            string l_strDir = WriterItems.NewDir();
             IWriter l_objWriter = CreateWriter(Path.Combine(l_strDir, "big.nsf"), 4000);
             Folder l_objFolder = NewFolder(@"\Tasks");
 

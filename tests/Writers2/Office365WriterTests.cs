@@ -5,6 +5,7 @@ using System.Linq;
 using Microsoft.Exchange.WebServices.Data;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
+using MailExaminer.Tests.Writers;
 using Xunit;
 using Folder = TORTEZA.SysMessagingItems.Folder;
 
@@ -23,7 +24,7 @@ namespace MailExaminer.Tests.Writers2
         [Fact]
         public void UploadsMailsAndAppointmentIntoTheFolderOfTheReaderPath()
         {
-            string l_strDir = Helpers.NewTempFolder();
+            string l_strDir = WriterItems.NewDir();
             Office365EWSWriter.Office365EWSWriter l_objWriter = NewWriter(Path.Combine(l_strDir, "mailbox"));
             List<ItemInfo> l_objDone = new List<ItemInfo>();
             l_objWriter.OnExportSuccess += l_objDone.Add;
@@ -47,7 +48,7 @@ namespace MailExaminer.Tests.Writers2
         [Fact]
         public void SecondRunReusesTheFolderAlreadyInTheMailbox()
         {
-            string l_strDir = Helpers.NewTempFolder();
+            string l_strDir = WriterItems.NewDir();
             string l_strMailbox = Path.Combine(l_strDir, "mailbox");
             Folder l_objFolder = new Folder(new FolderID("reader", "box", "1"), "box", "", "Inbox") { m_folderPath = @"\box\Inbox\" };
             NewWriter(l_strMailbox).AddFolder(l_objFolder);

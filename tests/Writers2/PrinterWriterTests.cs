@@ -9,6 +9,7 @@ using PdfSharp.Pdf.IO;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
+using MailExaminer.Tests.Writers;
 using Xunit;
 
 namespace MailExaminer.Tests.Writers2
@@ -42,7 +43,7 @@ namespace MailExaminer.Tests.Writers2
         [Fact]
         public void PrintsMailWithAttachmentAndAppointmentThroughTheFactory()
         {
-            string l_strDir = Helpers.NewTempFolder();
+            string l_strDir = WriterItems.NewDir();
             string l_strSpool = Path.Combine(l_strDir, "spool");
             Helpers.SetAppSetting("PrinterSpoolFolder", l_strSpool);
             IWriterFactory l_objFactory = (IWriterFactory)Activator.CreateInstance(Type.GetType("PrinterWriter.PrinterWriterFactory, PrinterWriter"), true);
@@ -70,7 +71,7 @@ namespace MailExaminer.Tests.Writers2
         [Fact]
         public void PdfWriterWritesHeaderBodyAndAppendedAttachment()
         {
-            string l_strDir = Helpers.NewTempFolder();
+            string l_strDir = WriterItems.NewDir();
             IWriter l_objWriter = new PDFWriter.PDFWriterFactory().CreateInstance(new CreateWriterParams());
             Mail l_objMail = Helpers.NewMail("Quarterly report", "Numbers are up.", l_strDir, NewTextAttachment("figures.csv", "q1,q2"));
 
