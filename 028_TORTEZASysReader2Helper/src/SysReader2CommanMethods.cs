@@ -5,7 +5,7 @@ using TORTEZA.SysMessagingItems;
 
 namespace TORTEZA.SysReader2Helper
 {
-    /// <summary>The filter a reader applies: mail (Email, FilterParam), task, calendar or journal.</summary>
+    /// <summary>The kind of item a reader hands to the filter: mail (Email, FilterParam), task, calendar or journal.</summary>
     public enum MailItemType { Email, FilterParam, TaskParam, CalParam, JournalParam }
 
     /// <summary>The item kinds a scan reports.</summary>
@@ -29,9 +29,9 @@ namespace TORTEZA.SysReader2Helper
         private static readonly DateTime MAPI_EPOCH = new DateTime(1601, 1, 1);
 
         /// <summary>
-        /// Sets p_bPass to whether the item passes the search filter: its kind must be kept by
-        /// ObjChkItemType and its date (received date for mail, start for calendar and journal, start
-        /// or due date for tasks) must lie within ObjDateMailFrom..ObjDateMailTo, day by day.
+        /// Sets p_bPass to whether the item passes the search filter's dates: its date (received date
+        /// for mail, start for calendar and journal, start or due date for tasks) must lie within
+        /// ObjDateMailFrom..ObjDateMailTo, day by day. The reader checks the item's kind itself.
         /// </summary>
         public void applyFilter(ref bool p_bPass, GetParams p_objGetParams, object p_objItem, MailItemType p_enmType)
         {
@@ -39,31 +39,12 @@ namespace TORTEZA.SysReader2Helper
             FilterOption l_objFilter = p_objGetParams?.ObjectFilter;
             if (l_objFilter == null)
                 return;
-            if (!IsKindKept(l_objFilter.ObjChkItemType, p_objItem))
-            {
-                p_bPass = false;
-                return;
-            }
             if (l_objFilter.ObjDateMailFrom == DateTime.MinValue && l_objFilter.ObjDateMailTo == DateTime.MinValue)
                 return;
             DateTime l_dtItem = GetFilterDate(p_objItem);
             p_bPass = l_dtItem != DateTime.MinValue
                 && l_dtItem.Date >= l_objFilter.ObjDateMailFrom.Date
                 && (l_objFilter.ObjDateMailTo == DateTime.MinValue || l_dtItem.Date <= l_objFilter.ObjDateMailTo.Date);
-        }
-
-        private static bool IsKindKept(CheckItemType p_objCheck, object p_objItem)
-        {
-            if (p_objCheck == null || p_objCheck.bChkAll)
-                return true;
-            if (p_objItem is Mail) return p_objCheck.bCkhMail;
-            if (p_objItem is ContactItem) return p_objCheck.bCkhContact;
-            if (p_objItem is AppointmentItem) return p_objCheck.bCkhCalendar;
-            if (p_objItem is TaskItem) return p_objCheck.bCkhTask;
-            if (p_objItem is NoteItem) return p_objCheck.bCkhNote;
-            if (p_objItem is JournalItem) return p_objCheck.bCkhJournal;
-            if (p_objItem is DistListItem) return p_objCheck.bCkhDistList;
-            return true;
         }
 
         private static DateTime GetFilterDate(object p_objItem)

@@ -7,7 +7,7 @@ namespace TORTEZA.DDStreamReader
     /// Reads a file that lies in a raw (.dd/.001) disk image: positions are taken from the
     /// file's start offset inside the image.
     /// </summary>
-    public class DDStreamReader : IDisposable
+    public class DDStreamReader
     {
         private readonly FileStream m_objStream;
         private readonly long m_lBaseOffset;
@@ -19,7 +19,7 @@ namespace TORTEZA.DDStreamReader
         }
 
         /// <summary>Reads up to p_iCount bytes at p_lPosition (relative to the base offset); the buffer is cut to what was read.</summary>
-        public int Read(out byte[] p_byData, long p_lPosition, int p_iCount)
+        public void Read(out byte[] p_byData, long p_lPosition, int p_iCount)
         {
             p_byData = new byte[p_iCount];
             int l_iRead = 0;
@@ -32,12 +32,6 @@ namespace TORTEZA.DDStreamReader
             }
             if (l_iRead < p_iCount)
                 Array.Resize(ref p_byData, l_iRead);
-            return l_iRead;
-        }
-
-        public void Dispose()
-        {
-            m_objStream.Dispose();
         }
     }
 }

@@ -16,9 +16,9 @@ namespace PrinoVex.Recovery.Email
         #region Functions
 
         /// <summary>
-        /// Parses one heap page from Blocks[index]: header of page-map offset, signature and user
+        /// Parses one heap page from DataBlocks[index]: header of page-map offset, signature and user
         /// root, then the page map of allocation offsets. Returns true only when the map is
-        /// self-consistent; the page range is appended to Ranges only on success.
+        /// self-consistent; the page range is appended to BlockMaps only on success.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadHeapPage( int index, ref PstFileIndex fileIndex )
@@ -122,7 +122,7 @@ fileIndex.PrimaryFlags.IndexLevels = reader.ReadByte() ;
 fileIndex.PrimaryFlags.RootId =  reader.ReadInt32() ;
 }
 }
-// Checked even when the user root points outside Blocks or the map, so a header left unset from an
+// Checked even when the user root points outside DataBlocks or the map, so a header left unset from an
 // earlier page decides the result in that case.
 var badSignature = fileIndex.PrimaryFlags.Type != 0xB5 ;
 if( badSignature )return false ;
@@ -152,8 +152,8 @@ catch( Exception x )
 }
 
         /// <summary>
-        /// Adds the block's bytes to Blocks only when ReadBlockData succeeds, so indexes into
-        /// Blocks stay aligned with successfully read blocks.
+        /// Adds the block's bytes to DataBlocks only when ReadBlockData succeeds, so indexes into
+        /// DataBlocks stay aligned with successfully read blocks.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool AddBlockData( int blockType, ExtendedRecord record, ref PstFileIndex fileIndex )

@@ -484,7 +484,7 @@ namespace PrinoVex.Recovery.Email
 
                 m_bth.DataBlocks = new ArrayList();
                 {
-                    // ReadDataBlocks is called with mode 1 for a single data block. ReadBlockType2
+                    // AddBlockData is called with mode 1 for a single data block. ReadBlockType2
                     // uses mode 2 for several blocks.
                     if (!AddBlockData(1, pBBT, ref m_bth))
                         return false;

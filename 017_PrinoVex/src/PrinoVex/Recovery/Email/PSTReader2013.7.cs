@@ -170,7 +170,7 @@ namespace PrinoVex.Recovery.Email
                             {
                                 s.BlockEntries.Add(record2);
                                 // The block's data is read only after its pointer has been
-                                // recorded, so BlockPointers also lists blocks whose node list
+                                // recorded, so BlockEntries also lists blocks whose node list
                                 // fails to parse.
                                 this.ReadData(record.Offset2, record.Kind, out array);
                                 ExtendedRecord block = (ExtendedRecord)record;
@@ -304,7 +304,7 @@ namespace PrinoVex.Recovery.Email
                                 }
                             }
                             // Blocks are parsed only when every expected block has been decoded,
-                            // so the indices given to TryParseBlock match the order of Journals.
+                            // so the indices given to ReadHeapPage match the order of Journals.
                             if (aa.DataBlocks.Count == num2)
                             {
                                 aa.BlockMaps = new ArrayList();

@@ -663,7 +663,7 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                // BlockBuffers and IndexPages are replaced with new lists before loading, so data
+                // DataBlocks and BlockMaps are replaced with new lists before loading, so data
                 // from an earlier parse of this index is dropped and not merged.
                 objIndex.DataBlocks = new ArrayList();
                 if (!LoadBlockData(10, objLocation, ref objIndex))

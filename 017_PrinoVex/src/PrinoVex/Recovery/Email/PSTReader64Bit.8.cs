@@ -95,13 +95,13 @@ namespace PrinoVex.Recovery.Email
                                                     DecryptStrongBlk(block.BlockId, block.Kind, ref data);
                                                     break;
                                             }
-                                            // BlockData keeps the same order as Journals, so
+                                            // DataBlocks keeps the same order as Journals, so
                                             // ReadBlockTable can reach each block by its position.
                                             index.DataBlocks.Add(data);
                                             data = null;
                                         }
                                     }
-                                    // BlockData may already hold entries from an earlier call, in
+                                    // DataBlocks may already hold entries from an earlier call, in
                                     // which case the count no longer matches and no tables are
                                     // built.
                                     if (index.DataBlocks.Count == totalBlocks)
@@ -323,7 +323,7 @@ namespace PrinoVex.Recovery.Email
                 else
                     return false;
 
-                // Any type outside these six rejects the item before BlockData is touched.
+                // Any type outside these six rejects the item before DataBlocks is touched.
                 switch (blockType)
                 {
                     case 1:
@@ -340,7 +340,7 @@ namespace PrinoVex.Recovery.Email
                             {
                                 foreach (PstBlocks.ExtendedRecord block in blocks)
                                 {
-                                    // A decode failure stops the loop, leaving BlockData short so
+                                    // A decode failure stops the loop, leaving DataBlocks short so
                                     // the count check below fails.
                                     if (!LoadDecodedBlock(blockType, block, ref index))
                                         break;
@@ -594,7 +594,7 @@ namespace PrinoVex.Recovery.Email
                 else
                     return false;
 
-                // Any type outside these six rejects the item before BlockData is touched.
+                // Any type outside these six rejects the item before DataBlocks is touched.
                 switch (blockType)
                 {
                     case 1:
@@ -612,7 +612,7 @@ namespace PrinoVex.Recovery.Email
                                 foreach (PstBlocks.ExtendedRecord block in blocks)
                                 {
                                     // A decode failure rejects the item at once, though blocks
-                                    // already added stay in BlockData.
+                                    // already added stay in DataBlocks.
                                     if (!LoadDecodedBlock(blockType, block, ref index))
                                         return false;
                                 }

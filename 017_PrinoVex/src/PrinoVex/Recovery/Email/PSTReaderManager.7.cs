@@ -846,7 +846,7 @@ namespace PrinoVex.Recovery.Email
         internal bool ReadIndexEntries(Dictionary<long, PstBlocks.ExtendedRecord> mydictionary,
            Records.Chunk.ChunkHeader parentData, BinaryReader mBinaryReader, FileStream mstreamReader)
         {
-            // onurMAbqi6 above 20 or below zero is rejected, which keeps the read within one
+            // EntryCount above 20 or below zero is rejected, which keeps the read within one
             // 512-byte page (20 entries of 24 bytes is 480 bytes).
             if ((mydictionary == null || mBinaryReader == null || mstreamReader == null) ||
                 (parentData.EntryCount < 0) || (parentData.EntryCount > 20))
@@ -860,7 +860,7 @@ namespace PrinoVex.Recovery.Email
                 PstBlocks.ExtendedRecord nodeData;
 
                 // Reads one 24-byte entry per step (8-byte id, 8-byte offset, 2-byte kind, 6
-                // skipped bytes), as many as onurMAbqi6 says, never more than 20, starting
+                // skipped bytes), as many as EntryCount says, never more than 20, starting
                 // wherever the caller left the stream.
                 while ((iLevelCount < 20) && iLevelCount < parentData.EntryCount)
                 {
