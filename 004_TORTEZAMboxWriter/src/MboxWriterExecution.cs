@@ -48,7 +48,7 @@ namespace TORTEZA.MboxWriter
 		}
 
 		/// <summary>
-		/// Creates the folder's mbox file, empty, unless this writer already made it.
+		/// Makes sure the folder's mbox file exists (created empty when missing; an existing file is appended to).
 		/// </summary>
 		public bool AddFolder(Folder p_objFolder)
 		{

@@ -37,7 +37,7 @@ namespace TORTEZA.Writer
     }
 
     /// <summary>
-    /// Each writer assembly has one factory; the caller gets its writer only through it.
+    /// Each file writer assembly has one factory (the Office 365 mailbox writer has none and is built directly).
     /// </summary>
     public abstract class IWriterFactory
     {

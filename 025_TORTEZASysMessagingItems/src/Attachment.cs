@@ -20,7 +20,6 @@ namespace TORTEZA.SysMessagingItems
         public AttachmentID Attachment_ID { get; set; }
         public string Attachment_Path { get; set; }
         public bool IsEmbeded { get; set; }
-        public bool IsEmbedded { get { return IsEmbeded; } set { IsEmbeded = value; } }
         public byte[] AdditionalInfo { get; set; }
         public byte[] AsArray { get; set; }
         public bool AttachmentContactPhoto { get; set; }

@@ -58,57 +58,57 @@ namespace TORTEZA.SysMessagingItems
     [Serializable]
     public class MailID : GenericItemID
     {
-        public string m_strMailID { get; set; }
+        public string m_strMailID { get { return m_strGenericID; } set { m_strGenericID = value; } }
         public MailID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strMailID)
-            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strMailID) { m_strMailID = p_strMailID; }
+            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strMailID) { }
     }
 
     [Serializable]
     public class ContactID : GenericItemID
     {
-        public string strContactID { get; set; }
+        public string strContactID { get { return m_strGenericID; } set { m_strGenericID = value; } }
         public ContactID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strContactID)
-            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strContactID) { strContactID = p_strContactID; }
+            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strContactID) { }
     }
 
     [Serializable]
     public class AppointmentID : GenericItemID
     {
-        public string strCalendarID { get; set; }
+        public string strCalendarID { get { return m_strGenericID; } set { m_strGenericID = value; } }
         public AppointmentID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strCalendarID)
-            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strCalendarID) { strCalendarID = p_strCalendarID; }
+            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strCalendarID) { }
     }
 
     [Serializable]
     public class TaskID : GenericItemID
     {
-        public string strTaskID { get; set; }
+        public string strTaskID { get { return m_strGenericID; } set { m_strGenericID = value; } }
         public TaskID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strTaskID)
-            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strTaskID) { strTaskID = p_strTaskID; }
+            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strTaskID) { }
     }
 
     [Serializable]
     public class NoteID : GenericItemID
     {
-        public string strNoteID { get; set; }
+        public string strNoteID { get { return m_strGenericID; } set { m_strGenericID = value; } }
         public NoteID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strNoteID)
-            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strNoteID) { strNoteID = p_strNoteID; }
+            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strNoteID) { }
     }
 
     [Serializable]
     public class JournalID : GenericItemID
     {
-        public string strJournalID { get; set; }
+        public string strJournalID { get { return m_strGenericID; } set { m_strGenericID = value; } }
         public JournalID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strJournalID)
-            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strJournalID) { strJournalID = p_strJournalID; }
+            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strJournalID) { }
     }
 
     [Serializable]
     public class DistributionListID : GenericItemID
     {
-        public string strDistributionListID { get; set; }
+        public string strDistributionListID { get { return m_strGenericID; } set { m_strGenericID = value; } }
         public DistributionListID(string p_strReaderID, string p_strMailboxID, string p_strFolderID, string p_strDistributionListID)
-            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strDistributionListID) { strDistributionListID = p_strDistributionListID; }
+            : base(p_strReaderID, p_strMailboxID, p_strFolderID, p_strDistributionListID) { }
     }
 
     [Serializable]

@@ -25,17 +25,12 @@ namespace TORTEZA.MessagingHelper
         // RFC 822 line ends on every platform.
         private static readonly FormatOptions m_objFormat = new FormatOptions { NewLineFormat = NewLineFormat.Dos };
 
-        // The mail the mapping methods fill; callers write its ID before mapping.
+        // The mail MailHeaderPropertiesMapping fills; callers write its ID before mapping.
         public Mail m_objMail = new Mail();
 
         #region EML and MSG out
-        public bool convertEmailItemToEml(ref Mail p_objMail, string p_strEmlPath, string p_strTempFolder)
-        {
-            return convertEmailItemToEml(ref p_objMail, p_strEmlPath, p_strTempFolder, false);
-        }
-
         // p_bIsSMIME: the mail's single smime.p7m attachment becomes the message body, so that the EML can be decrypted.
-        public bool convertEmailItemToEml(ref Mail p_objMail, string p_strEmlPath, string p_strTempFolder, bool p_bIsSMIME)
+        public bool convertEmailItemToEml(ref Mail p_objMail, string p_strEmlPath, string p_strTempFolder, bool p_bIsSMIME = false)
         {
             try
             {
@@ -353,7 +348,8 @@ namespace TORTEZA.MessagingHelper
             return l_objMail;
         }
 
-        // The bodies as read, with the HTML also as UTF-8 bytes; the body format follows the richest body.
+        // The bodies as read, with the HTML also as UTF-8 bytes; the body format follows the richest body. The mail
+        // becomes an IPM.Note with an empty attachment list.
         private static void SetBodies(Mail p_objMail, string p_strText, string p_strHtml, string p_strRtf)
         {
             p_objMail.Body = p_strText;
@@ -379,13 +375,7 @@ namespace TORTEZA.MessagingHelper
                 || (p_objFilter.ExcludeSpecific && !string.IsNullOrEmpty(p_objFilter.ExtToExclude) && -1 == p_objFilter.ExtToExclude.IndexOf(p_objAttach.Extension ?? string.Empty, StringComparison.OrdinalIgnoreCase));
             if (!l_bInclude)
                 return;
-            if (p_objID != null && p_objID.m_objFolderID != null)
-                p_objAttach.Attachment_ID = new AttachmentID(p_objID.m_objFolderID.m_objMailboxId?.m_strReaderID, p_objID.m_objFolderID.m_objMailboxId?.m_strMailboxID, p_objID.m_objFolderID.m_strFolderID, p_objID.m_strMailID, p_iPosition.ToString());
-            else
-                p_objAttach.Attachment_ID = new AttachmentID();
-            p_objAttach.Attachment_ID.m_strAttachmentID = p_iPosition.ToString();
-            p_objAttach.Attachment_ID.m_objItemID = p_objID;
-            p_objAttach.Attachment_ID.m_objItemType = IPMClassType.Mail;
+            p_objAttach.Attachment_ID = new AttachmentID { m_strAttachmentID = p_iPosition.ToString(), m_objItemID = p_objID, m_objItemType = IPMClassType.Mail };
             p_objMail.Attachments.Add(p_objAttach);
         }
         #endregion
@@ -441,12 +431,6 @@ namespace TORTEZA.MessagingHelper
             l_strText = Regex.Replace(l_strText, @"<br\s*/?>|</(p|div|tr|li|h\d|table)\s*>", "\r\n", RegexOptions.IgnoreCase);
             l_strText = WebUtility.HtmlDecode(Regex.Replace(l_strText, @"<[^>]*>", string.Empty));
             return Regex.Replace(Regex.Replace(l_strText, @"[ \t]*\r\n[ \t]*", "\r\n"), @"(\r\n){3,}", "\r\n\r\n").Trim();
-        }
-
-        // The leftover of a mailto link that stripping leaves behind (the reader's own RemoveAlternativeLines removes the same).
-        public string RemoveAlternativeLines(string p_strText)
-        {
-            return p_strText?.Replace("(em deerallerim\" href=\"mailtomail.com\")", "");
         }
         #endregion
 

@@ -65,7 +65,6 @@ namespace Domino
 
         public string Title
         {
-            get { return (string)Load().Root.Attribute("title"); }
             set { XDocument l_objDoc = Load(); l_objDoc.Root.SetAttributeValue("title", value); Store(l_objDoc); }
         }
 

@@ -633,7 +633,7 @@ namespace PrinoVex.Recovery.Email
             try
             {
                 strOutPut = objMailManipulator.StripHTML(p_HtmlBody);
-                strOutPut = objMailManipulator.RemoveAlternativeLines(strOutPut);
+                strOutPut = RemoveAlternativeLines(strOutPut);
                 objMailManipulator = null;
             }
             catch (System.Exception exp)
