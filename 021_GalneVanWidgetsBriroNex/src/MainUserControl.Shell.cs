@@ -290,9 +290,8 @@ namespace GalneVan.Widgets.BriroNex
         /// </summary>
         public string ExportItems(string p_strExportType, string p_strDestination, IList p_objItems, Folder p_objFolder)
         {
-            ExportArguments l_objArgs = new ExportArguments { ExportType = p_strExportType, exportItemType = (exportType)Enum.Parse(typeof(exportType), p_strExportType),
-                Destination = p_strDestination, SourceFileName = (m_objReader as PrinoVex.Recovery.Email.PSTReaderManager)?.m_strSrcFilePath ?? "MailExaminer", ReaderID = m_objReader?.GetReaderGuid().ToString(),
-                TempStoragePath = Path.GetTempPath() };
+            ExportArguments l_objArgs = new ExportArguments { exportItemType = (exportType)Enum.Parse(typeof(exportType), p_strExportType),
+                SourceFileName = (m_objReader as PrinoVex.Recovery.Email.PSTReaderManager)?.m_strSrcFilePath ?? "MailExaminer", TempStoragePath = Path.GetTempPath() };
             IWriter l_objWriter;
             if (l_objArgs.exportItemType == exportType.OFFICE365)
             {

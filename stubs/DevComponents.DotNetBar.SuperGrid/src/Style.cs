@@ -9,8 +9,6 @@ namespace DevComponents.DotNetBar.SuperGrid.Style
 
     public class Background
     {
-        public Background() { }
-        public Background(Color p_Color) { Color1 = p_Color; }
         public Color Color1 { get; set; }
     }
 

@@ -410,7 +410,6 @@ namespace DevComponents.DotNetBar.SuperGrid
     public class GridBeforeCheckEventArgs : GridAfterCheckEventArgs
     {
         public GridBeforeCheckEventArgs(GridPanel p_Panel, object p_Item) : base(p_Panel, p_Item) { }
-        public bool Cancel { get; set; }
     }
 
     public class GridColumnHeaderClickEventArgs : GridEventArgs
@@ -422,8 +421,7 @@ namespace DevComponents.DotNetBar.SuperGrid
 
     public class GridFilterEventArgs : GridEventArgs
     {
-        public GridFilterEventArgs(GridPanel p_Panel, GridColumn p_Column) : base(p_Panel) { GridColumn = p_Column; FilterPanel = new FilterPanel(p_Column); }
-        public GridColumn GridColumn { get; }
+        public GridFilterEventArgs(GridPanel p_Panel, GridColumn p_Column) : base(p_Panel) { FilterPanel = new FilterPanel(p_Column); }
         public FilterPanel FilterPanel { get; }
     }
 

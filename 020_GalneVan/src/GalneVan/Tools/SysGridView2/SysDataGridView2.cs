@@ -885,7 +885,8 @@ namespace GalneVan.Tools.SysGridView2
             }
 
         /// <summary>
-        /// Called by the grid for each virtual row it needs to show. A subscriber to
+        /// Called by the grid for each virtual row it needs to show. In the in-memory modes an
+        /// event_LoadVirtulRow_Gridview owner fills the row itself. Otherwise a subscriber to
         /// event_AddRowsToGridView takes over filling the cells; without one, AddRowObject fills
         /// them.
         /// </summary>
@@ -898,7 +899,7 @@ namespace GalneVan.Tools.SysGridView2
             try
                 {
                 GridPanel panelMX = e.GridPanel;
-                // In the in-memory modes an owner that fills the rows itself from m_dtCacheSource does so here.
+                // In the in-memory modes an owner that fills the rows itself (from m_dtFilteredSource) does so here.
                 if (m_dtCacheSource != null && event_LoadVirtulRow_Gridview != null)
                     {
                     event_LoadVirtulRow_Gridview(this, e);
@@ -929,9 +930,8 @@ namespace GalneVan.Tools.SysGridView2
             }
 
         /// <summary>
-        /// Gives the row of the bound source through the cache, or in the in-memory modes the row of the
-        /// filtered table; null when there is no row at that index. The cache is asked twice, once to test
-        /// and once to return the row.
+        /// Gives null when no source is bound or the cache has no row at that index. The cache is
+        /// asked twice, once to test and once to return the row.
         /// </summary>
         public DataRow GetRowNeeded(GridRow p_gdrow)
             {
@@ -944,8 +944,6 @@ namespace GalneVan.Tools.SysGridView2
                     {
                     rowNeeded = (memoryCache.RetrieveRow(MDrow.Index, m_bindingParams) == null) ? null : memoryCache.RetrieveRow(MDrow.Index, m_bindingParams);
                     }
-                else if (m_dtFilteredSource != null && MDrow.Index < m_dtFilteredSource.Rows.Count)
-                    rowNeeded = m_dtFilteredSource.Rows[MDrow.Index];
 
             }
             catch (Exception ex)
