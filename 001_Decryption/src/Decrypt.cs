@@ -326,18 +326,21 @@ namespace Decryption
         {
             try
             {
-                if (File.Exists(f_strEmlFilePath))
-                    File.Delete(f_strEmlFilePath);
-
-                bool l_bool_confirm = p_email.SaveEml(f_strEmlFilePath);
+                string l_strTempPath = f_strEmlFilePath + ".tmp";
+                bool l_bool_confirm = p_email.SaveEml(l_strTempPath);
                 if (!l_bool_confirm)
                 {
                     throw new Exception("Error while Saving Decrypted Eml");
                 }
+
+                if (File.Exists(f_strEmlFilePath))
+                    File.Delete(f_strEmlFilePath);
+                File.Move(l_strTempPath, f_strEmlFilePath);
             }
             catch (Exception Ex)
             {
                 m_objLog.LogError("Decryption{}", "SaveDecryptedEml", Ex.Message);
+                throw;
             }
         }
 
