@@ -69,21 +69,23 @@ namespace Decryption
 
         internal bool bool_IsEml(ExceptionLogger p_objLog, string p_sFilePath,DecryptReturnParam object_Return)
         {
-            if (!(Path.GetExtension(p_sFilePath).Equals(".eml", StringComparison.InvariantCultureIgnoreCase) || bool_ISvalid_path(p_objLog, p_sFilePath, object_Return)))
+            if (!(Path.GetExtension(p_sFilePath).Equals(".eml", StringComparison.InvariantCultureIgnoreCase) && bool_ISvalid_path(p_objLog, p_sFilePath, object_Return)))
             {
                 ArgumentNullException nuex = new ArgumentNullException("Invalid Output File[" + p_sFilePath + "] path.");
                 p_objLog.LogError("Validation{}", "bool_validate_path", nuex);
                 object_Return.setError(false, nuex.Message);
+                return false;
             }
             return true;
         }
         internal bool bool_IsPfx(ExceptionLogger p_objLog, string p_sFilePath,DecryptReturnParam object_Return)
         {
-            if (!(Path.GetExtension(p_sFilePath).Equals(".Pfx", StringComparison.InvariantCultureIgnoreCase) || bool_ISvalid_path(p_objLog, p_sFilePath, object_Return)))
+            if (!(Path.GetExtension(p_sFilePath).Equals(".Pfx", StringComparison.InvariantCultureIgnoreCase) && bool_ISvalid_path(p_objLog, p_sFilePath, object_Return)))
             {
                 ArgumentNullException nuex = new ArgumentNullException("Invalid Output File[" + p_sFilePath + "] path.");
                 p_objLog.LogError("Validation{}", "bool_validate_path", nuex);
                 object_Return.setError(false, nuex.Message);
+                return false;
             }
             return true;
         }
@@ -94,6 +96,7 @@ namespace Decryption
                 ArgumentNullException nuex = new ArgumentNullException("Invalid Output File[" + p_sFilePath + "] path.");
                 p_objLog.LogError("Validation{}", "bool_validate_path", nuex);
                 object_Return.setError(false, nuex.Message);
+                return false;
             }
             return true;
         }
