@@ -738,6 +738,7 @@ namespace TORTEZA.NSFWriter
             }
             catch (System.Exception exp)
             {
+                f_IsValid = false;
                 m_objLogFile.LogError("LN8_5Writer", "Add()", exp);
                 // The disk-full signal is detected by message text only.
                 if(exp.Message.Contains("Insufficient disk space"))
@@ -1184,8 +1185,8 @@ namespace TORTEZA.NSFWriter
                         // environment.
                         strTemplate = m_LotusNotesSession.GetEnvironmentString(CommonMessageLiterals.MailTemplate, true);
 
-                        drafMail = m_LotusNotesSession.GetDatabase("", strTemplate.Trim(), false);
-                        objNotesDb = drafMail.CreateCopy("", m_DestionationPath, CommonMessageLiterals.Size);
+                        objNotesDb = m_LotusNotesSession.GetDatabase("", strTemplate.Trim(), false);
+                        objNotesDb = objNotesDb.CreateCopy("", m_DestionationPath, CommonMessageLiterals.Size);
                         objNotesDb.Title = CommonMessageLiterals.NSFTittle;
                         drafMail = objNotesDb;
 
@@ -1222,8 +1223,8 @@ namespace TORTEZA.NSFWriter
                             m_DestionationPath = strTempLocation;
 
                             strTemplate = m_LotusNotesSession.GetEnvironmentString(CommonMessageLiterals.MailTemplate, true);
-                            drafMail = m_LotusNotesSession.GetDatabase("", strTemplate.Trim(), false);
-                            objNotesDb = drafMail.CreateCopy("", m_DestionationPath, CommonMessageLiterals.Size);
+                            objNotesDb = m_LotusNotesSession.GetDatabase("", strTemplate.Trim(), false);
+                            objNotesDb = objNotesDb.CreateCopy("", m_DestionationPath, CommonMessageLiterals.Size);
                             objNotesDb.Title = CommonMessageLiterals.NSFTittle;
                             drafMail = objNotesDb;
 
@@ -1481,16 +1482,15 @@ namespace TORTEZA.NSFWriter
                     {
                         int iCount = 0;
 
-                        // On rollover the search starts from the mail path and the chosen journal
-                        // path is stored in m_DestionationPath.
-                        check = m_DestionationPath;
+                        // On rollover the search starts from the journal path; m_DestionationPath
+                        // keeps the mail path.
+                        check = strDirectory + "\\" + m_NSFFile + "_Journal.nsf";
                         strDirectory = System.IO.Path.GetDirectoryName(m_DestionationPath);
 
                         while (File.Exists(check))
                         {
                             check = strDirectory + "\\" + m_NSFFile + "_Journal(" + ++iCount + ").nsf";
                         }
-                        m_DestionationPath = check;
                     }
 
                     if (!File.Exists(check))
@@ -1507,7 +1507,7 @@ namespace TORTEZA.NSFWriter
                     }
                     else
                     {
-                        drafMail = m_LotusNotesSession.GetDatabase("", m_DestionationPath, false);
+                        drafMail = m_LotusNotesSession.GetDatabase("", check, false);
                     }
                 }
                 else
@@ -1539,7 +1539,7 @@ namespace TORTEZA.NSFWriter
             {
                 if (this.m_Size != 0)
                 {
-                    bIsLarger = checkSize();
+                    bIsLarger = m_NamesNotesDatabase != null && m_NamesNotesDatabase.Size >= m_Size;
                 }
                 // The names database is created on first use and again whenever the size limit is
                 // reached.
@@ -1603,7 +1603,7 @@ namespace TORTEZA.NSFWriter
             {
                 if (this.m_Size != 0)
                 {
-                    bIsLarger = checkSize();
+                    bIsLarger = m_NamesNotesDatabase != null && m_NamesNotesDatabase.Size >= m_Size;
                 }
 
                 if (m_NamesNotesDatabase == null || bIsLarger)
@@ -1797,7 +1797,7 @@ namespace TORTEZA.NSFWriter
             {
                 if (this.m_Size != 0)
                 {
-                    bIsLarger = checkSize();
+                    bIsLarger = m_JornalNotesDatabase != null && m_JornalNotesDatabase.Size >= m_Size;
                 }
 
                 // The journal database is created lazily, like the names database.
@@ -1910,6 +1910,7 @@ namespace TORTEZA.NSFWriter
             }
             catch (System.Exception _objException)
             {
+                bIsValid = false;
                 m_objLogFile.LogError("LN8_5Writer", "writeMailToNsf", _objException);
             }
             return bIsValid;
@@ -2120,14 +2121,13 @@ namespace TORTEZA.NSFWriter
 
                     TaskDoc = assigningPropertiesToMail(TaskDoc, CommonItemLiterals.Form, "Task");
 
-                    // Comparing with DateTime.Now is almost never equal, so the dates are written
-                    // in practice.
-                    if (obj_Task.StartDate != DateTime.Now)
+                    // Unset dates (DateTime.MinValue) are not written.
+                    if (obj_Task.StartDate != DateTime.MinValue)
                     {
                         TaskDoc.AppendItemValue(CommonItemLiterals.STARTDATE, obj_Task.StartDate);
                     }
 
-                    if (obj_Task.DueDate != DateTime.Now)
+                    if (obj_Task.DueDate != DateTime.MinValue)
                     {
                         TaskDoc.AppendItemValue(CommonTaskLiterals.DueDate, obj_Task.DueDate);
 
@@ -2787,12 +2787,7 @@ namespace TORTEZA.NSFWriter
                     object objvalue = (object)Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Lotus\Notes\", "Path", null);
 
                     string strNotespath = objvalue.ToString();
-                    // When the writer DLL is present, strNotespath becomes a file path.
-                    // RegisterLNCOM then combines DLL names onto that path.
-                    if (File.Exists(Path.Combine(strNotespath, "PrinoVexLNWriter.dll")))
-                    {
-                        strNotespath = Path.Combine(strNotespath, "PrinoVexLNWriter.dll");
-                    }
+                    // RegisterLNCOM combines DLL names onto this folder path.
 
                     if (!string.IsNullOrEmpty(strNotespath))
                     {
@@ -3058,13 +3053,12 @@ namespace TORTEZA.NSFWriter
             try
             {
                 Recurrence objRecurrence = p_objCal.RecurrenceObject;
-                // Every calendar item is marked as repeating, even when it has no recurrence
-                // object.
-                CalDoc.AppendItemValue(CommonCalLiterals.Repeats, "1");
-                CalDoc.AppendItemValue(CommonCalLiterals.OrgRepeats, "1");
 
                 if (objRecurrence != null)
                 {
+                    // Only items with a recurrence object are marked as repeating.
+                    CalDoc.AppendItemValue(CommonCalLiterals.Repeats, "1");
+                    CalDoc.AppendItemValue(CommonCalLiterals.OrgRepeats, "1");
                     switch (objRecurrence.RecurrencePattern)
                     {
                         case RecType.RecDaily:

@@ -63,6 +63,12 @@ namespace Domino
             return l_objCopy;
         }
 
+        /// <summary>The database file's size in bytes.</summary>
+        public double Size
+        {
+            get { return File.Exists(FilePath) ? new FileInfo(FilePath).Length : 0; }
+        }
+
         public string Title
         {
             set { XDocument l_objDoc = Load(); l_objDoc.Root.SetAttributeValue("title", value); Store(l_objDoc); }
