@@ -72,7 +72,7 @@ namespace FileItems
             // the source's instance. A null source throws NullReferenceException.
             m_objConvID = new ConversationID(p_objSMSID.m_objConvID);
             m_strSMSID = p_objSMSID.m_strSMSID;
-            m_MessengerType = ConversationType.SMS;
+            m_MessengerType = p_objSMSID.m_MessengerType;
         }
 
 
