@@ -175,10 +175,10 @@ namespace TORTEZA.GoogleCSV
                     // previous step.
                     rowCol = "";
                     if (!String.IsNullOrEmpty(objContact.YomiFirstName))
-                        rowCol = "\"" + objContact.YomiFirstName.ToString().Replace("\"", " ") + "\" ";
+                        rowCol = objContact.YomiFirstName.ToString().Replace("\"", " ") + " ";
                     if (!String.IsNullOrEmpty(objContact.YomiLastName))
-                        rowCol = rowCol + "\"" + objContact.YomiLastName.ToString().Replace("\"", " ") + "\"";
-                    strBuildString = strBuildString + rowCol + ",";
+                        rowCol = rowCol + objContact.YomiLastName.ToString().Replace("\"", " ");
+                    strBuildString = strBuildString + "\"" + rowCol + "\",";
 
                     if (!String.IsNullOrEmpty(objContact.YomiFirstName))
                         rowCol = "\"" + objContact.YomiFirstName.ToString().Replace("\"", " ") + "\",";
@@ -227,8 +227,8 @@ namespace TORTEZA.GoogleCSV
                     // Short Name has no source value and is always left empty.
                     strBuildString = strBuildString + ",";   //short name
                     // DateTime.MinValue marks an unset birthday. It is detected by comparing the
-                    // rendered text, which depends on the current culture's date format.
-                    if (!objContact.Birthday.ToString().Equals("1/1/0001 12:00:00 AM"))
+                    // value directly, independent of the current culture's date format.
+                    if (objContact.Birthday != DateTime.MinValue)
                     {
                         // ToShortDateString uses the current culture, unlike the Anniversary
                         // value, which is built as month/day/year.
@@ -506,9 +506,9 @@ namespace TORTEZA.GoogleCSV
                     else
                         rowCol = rowCol + ",";
 
-                    if (!String.IsNullOrEmpty(objContact.BusinessAddressCountry))
+                    if (!String.IsNullOrEmpty(objContact.BusinessAddressState))
                     {
-                        rowCol = rowCol + "\"" + objContact.BusinessAddressCountry.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.BusinessAddressState.ToString().Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
@@ -558,9 +558,9 @@ namespace TORTEZA.GoogleCSV
                     else
                         rowCol = rowCol + ",";
 
-                    if (!String.IsNullOrEmpty(objContact.HomeAddressCountry))
+                    if (!String.IsNullOrEmpty(objContact.HomeAddressState))
                     {
-                        rowCol = rowCol + "\"" + objContact.HomeAddressCountry.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.HomeAddressState.ToString().Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
@@ -608,9 +608,9 @@ namespace TORTEZA.GoogleCSV
                     else
                         rowCol = rowCol + ",";
 
-                    if (!String.IsNullOrEmpty(objContact.OtherAddressCountry))
+                    if (!String.IsNullOrEmpty(objContact.OtherAddressState))
                     {
-                        rowCol = rowCol + "\"" + objContact.OtherAddressCountry.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.OtherAddressState.ToString().Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
@@ -707,10 +707,10 @@ namespace TORTEZA.GoogleCSV
                     // Four empty columns follow before the Event pair.
                     strBuildString = strBuildString + rowCol + ",,,,";
 
-                    // The same culture-dependent MinValue test as for Birthday. The date itself is
+                    // The same MinValue test as for Birthday. The date itself is
                     // built explicitly as M/D/YYYY without zero padding; for example, 5 March 2010
                     // becomes 3/5/2010.
-                    if (!objContact.Anniversary.ToString().Equals("1/1/0001 12:00:00 AM"))
+                    if (objContact.Anniversary != DateTime.MinValue)
                     {
                         rowCol = "Anniversary,";
                         rowCol = rowCol + objContact.Anniversary.Month.ToString() + "/";
