@@ -37,6 +37,7 @@ namespace TxtWriter
                 // The path may be changed here to avoid an existing file or to stay within the
                 // length limit; the text is written to whatever path comes back.
                 ExceedsLongPath = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = ExceedsLongPath;
                 blnSuccess = writeFileToDisk(SavedFilePath, f_diskFullInfo, p_contacts);
                 // Attachments go into a folder named after the final text file, so this must run
                 // after the path is settled; its result does not affect the return value.
@@ -196,6 +197,8 @@ namespace TxtWriter
 
                                 foreach (Attachment oAttachment in p_GenericMessageItem.Attachments)
                                 {
+                                    try
+                                    {
                                     string fileName = attDirPath + Path.DirectorySeparatorChar + GetAttachmentFileName(oAttachment.DisplayName);
                                     if (!string.IsNullOrEmpty(oAttachment.Extension))
                                     {
@@ -250,6 +253,13 @@ namespace TxtWriter
                                             }
                                         }
                                     }
+                                    }
+                                    catch (Exception exAtt)
+                                    {
+                                        if (exAtt.Message.Contains("There is not enough space on the disk"))
+                                            throw;
+                                        Message.m_objLogger.Error(CLASS_NAME + "->" + METHOD_NAME + " :: ", exAtt);
+                                    }
                                 }
                             }
                             status = true;
@@ -262,6 +272,7 @@ namespace TxtWriter
                                 status = false;
                                 break;
                             }
+                            Message.m_objLogger.Error(CLASS_NAME + "->" + METHOD_NAME + " :: ", ex1);
                             status = false;
                             break;
                         }                        
