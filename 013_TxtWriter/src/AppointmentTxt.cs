@@ -49,6 +49,7 @@ namespace TxtWriter
                 // Shortening must happen before both writes. The text file and the attachment
                 // folder, which is named after the file, both use the adjusted path.
                 _WasFileNameLongForLongPath = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = _WasFileNameLongForLongPath;
                 _WriteSuccess = writeFileToDisk(SavedFilePath, f_diskFullInfo, _AppointmentTxt);
 
                 // Attachments are saved whether or not the text write succeeded. Only the text

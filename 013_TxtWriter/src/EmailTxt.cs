@@ -57,6 +57,8 @@ namespace TxtWriter
                 // Runs before writing, and the attachment folder is derived from the path after
                 // this call, so the folder always sits beside the file actually written.
                 Changed = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref FilePath);
+                SavedFilePath = FilePath;
+                FileNameChanged = Changed;
 
                 status = writeFileToDisk(FilePath, f_diskFullInfo, strMailString);
                 // Attachments are attempted even when the text write failed. Their result does not
