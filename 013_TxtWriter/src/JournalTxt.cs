@@ -60,6 +60,7 @@ namespace TxtWriter
                 strJournalContent = getJournalFormattedTxt(p_objParams);
 
                 ApplyLongPathSupport = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);                                
+                FileNameChanged = ApplyLongPathSupport;
 
                 result = writeFileToDisk(SavedFilePath, f_diskFullInfo, strJournalContent);
 
@@ -226,6 +227,8 @@ namespace TxtWriter
                                     continue;
                                 }
 
+                                if (File.Exists(strFilePath))
+                                    strFilePath = m_objHelper.CreateNewFileIfFileExistAlready(strFilePath);
                                 if (attach.IsEmbeded && attach.EmbeddedMessage != null && attach.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     var objMailManipulator = new MailManipulator();
@@ -257,6 +260,8 @@ namespace TxtWriter
                     }
                     catch (Exception exp)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->" + METHOD_NAME + " :: ", exp);
+                        Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
                         if (exp.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();
