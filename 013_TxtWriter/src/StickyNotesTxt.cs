@@ -61,6 +61,7 @@ namespace TxtWriter
                 // params and never the final path.
                 strNoteContent = getNotesFormattedTxt(p_objParams);
                 blFileNameLongPath = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = blFileNameLongPath;
                 // The attachments are saved even when the text write failed. The return value
                 // reflects only the text file.
                 blReturn=writeFileToDisk(SavedFilePath,f_diskFullInfo, strNoteContent);
@@ -109,6 +110,7 @@ namespace TxtWriter
                 foreach (var item in m_objHelper.m_ObjNotesList)
                 {
                     checkPropertyName = item.ToString();
+                    checkPropertyNameValue = null;
                     try
                     {
                         checkPropertyNameValue = objNoteItem.GetType().GetProperty(checkPropertyName).GetValue(objNoteItem);
@@ -308,6 +310,8 @@ namespace TxtWriter
                             blFlag = false;
                             break;
                         }
+                        Message.m_objLogger.Error(CLASS_NAME + "->" + methodName + " :: ", ex);
+                        Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
                         blFlag = false;
                     }
                     break;
