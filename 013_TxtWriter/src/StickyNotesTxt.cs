@@ -267,6 +267,8 @@ namespace TxtWriter
                                 if (!String.Equals(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(strSaveAtt)),
                                     System.IO.Path.GetFullPath(fnFolderPath).TrimEnd(strFolderSplit), StringComparison.OrdinalIgnoreCase))
                                     continue;
+                                if (File.Exists(strSaveAtt))
+                                    strSaveAtt = m_objHelper.CreateNewFileIfFileExistAlready(strSaveAtt);
                                 if (objAttch.IsEmbeded && objAttch.EmbeddedMessage != null && objAttch.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     MailManipulator objMailManipulator = new MailManipulator();

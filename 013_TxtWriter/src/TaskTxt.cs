@@ -274,7 +274,7 @@ namespace TxtWriter
                             {
                                 // GetFileName drops any folder part from DisplayName, which keeps
                                 // the attachment inside the folder. Two attachments with the same
-                                // display name overwrite each other because of FileMode.Create.
+                                // display name are given distinct file names.
                                 string attachmentPath = folder + Path.DirectorySeparatorChar + Path.GetFileName(attachment.DisplayName);
                                 
                                 if (!String.IsNullOrEmpty(attachment.Extension))
@@ -286,6 +286,8 @@ namespace TxtWriter
                                     if (!attachmentPath.EndsWith(attachment.Extension))
                                         attachmentPath += attachment.Extension;
                                 }
+                                if (File.Exists(attachmentPath))
+                                    attachmentPath = m_objHelper.CreateNewFileIfFileExistAlready(attachmentPath);
                                 if (attachment.IsEmbeded && attachment.EmbeddedMessage != null && attachment.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     MailManipulator objMailUtil = new MailManipulator();
@@ -324,6 +326,8 @@ namespace TxtWriter
                     {
                         // The first failing attachment stops the loop. Earlier attachments stay on
                         // disk, and later ones are not written.
+                        Message.m_objLogger.Error(CLASS_NAME + "->" + strMethodName + " :: ", ex);
+                        Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();
