@@ -131,8 +131,10 @@ namespace TxtWriter
                                 // output tree can differ from the source names.
                                 string FolderNameWithoutInvalidChars = m_objHelper.RemoveInvalidCharsFromFileName(folders[i]);
                                 // If a level fails, CreateFolder returns null and the later levels
-                                // are built from that null.
+                                // are skipped.
                                 p_FullFolderPath = CreateFolder(p_FullFolderPath, FolderNameWithoutInvalidChars, out blnFolderCreated);
+                                if (null == p_FullFolderPath)
+                                    break;
                             }
                             catch (Exception ex)
                             {
@@ -201,7 +203,7 @@ namespace TxtWriter
                 else
                 {
                     FolderCreationString = strNewDestinationPath;
-                    FolderCreated = true;
+                    FolderCreated = Directory.Exists(strNewDestinationPath);
                 }
             }
             catch (Exception ex)
