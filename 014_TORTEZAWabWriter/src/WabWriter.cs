@@ -264,11 +264,11 @@ namespace TORTEZA.WabWriter
                         try
                         {
                             // If CreateNew returns 0, the name gets a growing "(n)" suffix until
-                            // creation succeeds. This loop has no upper bound.
+                            // creation succeeds. At most one more suffix than existing entries is tried.
                             if (wabObj.CreateNew(Displayname, contactitem.Email1Address.ToString()) == 0)
                             {
                                 int counter = 0;
-                                while (wabObj.CreateNew(Displayname + "(" + ++counter + ")", contactitem.Email1Address.ToString()) == 0)
+                                while (counter <= oldcount && wabObj.CreateNew(Displayname + "(" + ++counter + ")", contactitem.Email1Address.ToString()) == 0)
                                 {
                                 }
                             }
@@ -347,8 +347,8 @@ namespace TORTEZA.WabWriter
                             // matches the one CreateNew used.
                             if (!string.IsNullOrEmpty(contactitem.Email1Address))
                                 wabObj.SetValue("Email1Address", contactitem.Email1Address.ToString());
-                            // Several source fields go to the same key ("EmailAddress",
-                            // "Email1Address" and, below, "Comment"). When more than one is set,
+                            // Several source fields go to the same key ("EmailAddress" and,
+                            // below, "Comment"). When more than one is set,
                             // the last write decides what is stored.
                             if (!string.IsNullOrEmpty(contactitem.Email2Address))
                                 wabObj.SetValue("EmailAddress", contactitem.Email2Address.ToString());
@@ -357,9 +357,9 @@ namespace TORTEZA.WabWriter
                             if (!string.IsNullOrEmpty(contactitem.Fax1EmailAddress))
                                 wabObj.SetValue("EmailAddress", contactitem.Fax1EmailAddress.ToString());
                             if (!string.IsNullOrEmpty(contactitem.Fax2EmailAddress))
-                                wabObj.SetValue("Email1Address", contactitem.Fax2EmailAddress.ToString());
+                                wabObj.SetValue("EmailAddress", contactitem.Fax2EmailAddress.ToString());
                             if (!string.IsNullOrEmpty(contactitem.Fax3EmailAddress))
-                                wabObj.SetValue("Email1Address", contactitem.Fax3EmailAddress.ToString());
+                                wabObj.SetValue("EmailAddress", contactitem.Fax3EmailAddress.ToString());
                             if (!string.IsNullOrEmpty(contactitem.WebPage))
                                 wabObj.SetValue("WebPage", contactitem.WebPage.ToString());
                             if (!string.IsNullOrEmpty(contactitem.PersonalHomePage))
