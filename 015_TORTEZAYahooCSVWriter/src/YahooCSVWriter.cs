@@ -452,10 +452,9 @@ namespace TORTEZA.YahooCSVWriter
                     //Birthday
                     if (objContact.Birthday != null)
                     {
-                        // The comparison uses the culture-formatted text of the default date, so
-                        // it only matches where dates format as month/day/year with a 12-hour
-                        // clock; elsewhere the default date is written as 1/1/1.
-                        if (!objContact.Birthday.ToString().Equals("1/1/0001 12:00:00 AM"))
+                        // The default date is detected by value, whatever the culture, and is
+                        // written as an empty field.
+                        if (objContact.Birthday != DateTime.MinValue)
                         {
                             // Written unquoted as month/day/year without zero padding, for example
                             // 7/4/1990.
@@ -476,8 +475,8 @@ namespace TORTEZA.YahooCSVWriter
                     //Anniversary
                     if (objContact.Anniversary != null)
                     {
-                        // Same culture-dependent default-date test as for Birthday.
-                        if (!objContact.Anniversary.ToString().Equals("1/1/0001 12:00:00 AM"))
+                        // Same default-date test as for Birthday.
+                        if (objContact.Anniversary != DateTime.MinValue)
                         {
                             strTemp = objContact.Anniversary.Month.ToString() + "/";
                             strTemp = strTemp + objContact.Anniversary.Day.ToString() + "/";
