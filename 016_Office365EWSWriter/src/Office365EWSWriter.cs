@@ -518,26 +518,30 @@ namespace Office365EWSWriter
                 ItemInfo l_objItemInfo = new ItemInfo();
                 l_objItemInfo.ReaderID = this.m_writerGUID.ToString();
                 GenericMessageItem l_objGenericMsgItem = l_objTheadParams.f_objCreateParams.objGenericMsgItem;
+                int l_intExportedCount = -1;
 
                 if (l_objFolderId != null)
                 {
                     l_blnFlag = this.m_objOffice365Engine.addItem(l_objFolderId, l_objGenericMsgItem, ref l_objItemInfo, l_objTheadParams.f_objExchangeService);
                     if (this.m_objOffice365Engine.m_isItemDeSerialised)
                     {
-                        this.m_noOfExpoertedSerItem++;
+                        l_intExportedCount = Interlocked.Increment(ref this.m_noOfExpoertedSerItem);
                     }
                 }
 
                 if (l_blnFlag)
                 {
                     RaiseOnExportSuccess(l_objItemInfo);
+                    if (this.m_objOffice365Engine.m_isItemDeSerialised && l_intExportedCount == this.m_noOfSerItem)
+                    {
+                        RaiseExportCompleted();
+                    }
                 }
                 else
                 {
-                    // Completion is raised only on the failure branch, once the exported count of
-                    // deserialised items equals the count captured in DeSerialize. A run whose
-                    // last item succeeds never raises it from here.
-                    if (this.m_objOffice365Engine.m_isItemDeSerialised && this.m_noOfExpoertedSerItem == this.m_noOfSerItem)
+                    // Completion is raised once the exported count of deserialised items equals
+                    // the count captured in DeSerialize, whether the last item succeeds or fails.
+                    if (this.m_objOffice365Engine.m_isItemDeSerialised && l_intExportedCount == this.m_noOfSerItem)
                     {
                         RaiseExportCompleted();
                     }
