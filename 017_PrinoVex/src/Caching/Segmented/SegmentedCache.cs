@@ -119,10 +119,10 @@ namespace Caching.Segmented
         {
             formatter.Serialize(stream, currentBucket);
 
-            for (int index = 0; index < MaxBuckets; index++)
+            for (int index = 0; index <= currentBucket && index < MaxBuckets; index++)
             {
                 if (buckets[index] == null) return;
-                if (buckets[index].Count > 0) formatter.Serialize(stream, buckets[index]);
+                formatter.Serialize(stream, buckets[index]);
             }
         }
 
@@ -130,11 +130,15 @@ namespace Caching.Segmented
         public void LoadBuckets(BinaryFormatter formatter, FileStream stream)
         {
             currentBucket = (int)(formatter.Deserialize(stream));
+            itemCount = 0;
 
             for (int index = 0; index <= currentBucket; index++)
             {
                 if (!PrinoVex.Recovery.Email.PSTReaderManager.IsCancelled)
+                {
                     buckets[index] = (Dictionary<TKey, TValue>)formatter.Deserialize(stream);
+                    itemCount = itemCount + buckets[index].Count;
+                }
             }
         }
 
@@ -243,6 +247,7 @@ namespace Caching.Segmented
                 else chunkCount = (itemCount / chunkSize) + 1;
                 formatter.Serialize(stream, chunkCount);
 
+                enumerator.Reset();
                 while (enumerator.MoveNext())
                 {
                     chunk.Add(enumerator.currentPair.Key, enumerator.currentPair.Value);
@@ -264,6 +269,7 @@ namespace Caching.Segmented
             {
                 log.Debug(ex.Message);
                 log.Debug(ex.StackTrace);
+                throw;
             }
         }
 
