@@ -57,9 +57,9 @@ namespace MultiDictionaryEnumerators
 				result = this.currentEnumerator.MoveNext();
 				if (!result)
 				{
-					// Advances at most one dictionary per call, and only if the next slot is not
-					// null.
-					if (this.dictionaries.Length - this.currentIndex > 1 && this.dictionaries[this.currentIndex + 1] != null)
+					// Advances past empty dictionaries until an entry is found, stopping at a null
+					// slot.
+					while (!result && this.dictionaries.Length - this.currentIndex > 1 && this.dictionaries[this.currentIndex + 1] != null)
 					{
 						this.currentEnumerator = this.dictionaries[++this.currentIndex].GetEnumerator();
 						result = this.currentEnumerator.MoveNext();
