@@ -17,8 +17,8 @@ namespace PrinoVex.Recovery.Email
         PABFile = 0x02,
         OSTFile = 0x03,
         WABFile = 0x04,
-        PSTFileType = 0x4241,
-        PABFileType = 0x4D53,
+        PSTFileType = 0x4D53,
+        PABFileType = 0x4241,
         OSTFileType = 0x4F53
     }// FileType
 }// PrinoVex.Recovery.Email
