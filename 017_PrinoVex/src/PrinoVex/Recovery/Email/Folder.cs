@@ -601,8 +601,7 @@ namespace PrinoVex.Recovery.Email
             try
             {
                 // Selection sort by FirstId in ascending order, done in place on o. The comparison
-                // is against element i, not the current minimum, so for example FirstIds 5, 3, 4
-                // end as 4, 3, 5.
+                // is against the current minimum found so far.
                 for (int i = 0; i < o.Count; ++i)
                 {
                     BlockHeader p_objTemp = (BlockHeader)o[i];
@@ -611,7 +610,10 @@ namespace PrinoVex.Recovery.Email
                     {
                         BlockHeader x = (BlockHeader)o[k];
                         if(p_objTemp.FirstId > x.FirstId)
+                        {
                             j = k;
+                            p_objTemp = x;
+                        }
                     }
                     if (i != j)
                     {
@@ -763,29 +765,29 @@ namespace PrinoVex.Recovery.Email
                         switch (sColumnName)
                         {
                             case "0X0E38":
-                                // Unlike the DataRow constructor, this method casts the ID columns
-                                // directly to long and parses column names as decimal numbers. A
-                                // cell of a different type throws, and only that column is
+                                // As in the DataRow constructor, this method parses the ID cells
+                                // from strings and column names as hex numbers. A cell that
+                                // fails to parse throws, and only that column is
                                 // skipped.
-                                lstArray[x].m_lFolderID = (long)rowContent["0X0E38"];
+                                lstArray[x].m_lFolderID = long.Parse((string)rowContent["0X0E38"]);
                                 break;
                             case "ParentID":
-                                lstArray[x].m_lParentFolderID = (long)rowContent["ParentID"];
+                                lstArray[x].m_lParentFolderID = long.Parse((string)rowContent["ParentID"]);
                                 break;
                             case "AbsolutePath":
                                 lstArray[x].m_sFolderAbsolutePath = (string)rowContent["AbsolutePath"];
                                 break;
                             case "Deleted":
-                                // Deleted is parsed here as "True" or "False", while the DataRow
-                                // constructor expects "1".
-                                lstArray[x].m_IsDeleted = bool.Parse((string)rowContent["Deleted"]);
+                                // As in the DataRow constructor, only the text "1" marks the
+                                // folder deleted.
+                                lstArray[x].m_IsDeleted = (int.Parse((string)rowContent["Deleted"]) == 1) ? true : false;
                                 break;
 
 
                             default:
                                 {
 
-                                    column = int.Parse(sColumnName);
+                                    column = int.Parse(sColumnName, System.Globalization.NumberStyles.HexNumber);
                                     if (reader.getItemNameFrmItemType(column, ref sItemType))
                                     {
                                         switch (sItemType)
@@ -851,6 +853,7 @@ namespace PrinoVex.Recovery.Email
             {
                 // Return first folder instance
                 p_FirstSubFolder = subFolderArray[0];
+                m_iCurrSubFolderPos = 0;
 
                 return true;
             }
@@ -868,8 +871,7 @@ namespace PrinoVex.Recovery.Email
         {
             p_NextSubFolder =null;
             // Walking starts at index 0 through GetFirstSubFolder. Each call moves the shared
-            // position forward, and nothing shown resets it apart from ResetFolder, so a second
-            // pass returns false.
+            // position forward, and GetFirstSubFolder resets it, so a walk can be repeated.
             if (subFolderArray != null && subFolderArray.Length != 0 && subFolderArray.Length > (m_iCurrSubFolderPos + 1))
             {
                 // Set the current folder position to next folder
