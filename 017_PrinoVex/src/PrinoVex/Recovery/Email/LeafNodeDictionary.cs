@@ -245,8 +245,9 @@ namespace PrinoVex.Recovery.Email
                 else
                     iTotalDictCount = (m_iTotalCount / m_iBufDictSize) + 1;
                 p_binForm.Serialize(p_fileStream, iTotalDictCount);
-                // This uses the shared enumerator without resetting it, so any earlier partial
-                // enumeration affects what gets written.
+                // This resets the shared enumerator first, so any earlier partial enumeration does
+                // not affect what gets written.
+                m_SysIEnum.Reset();
                 while (m_SysIEnum.MoveNext())
                 {
                     objDict.Add(m_SysIEnum.currentPair.Key, m_SysIEnum.currentPair.Value);
@@ -295,9 +296,11 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            // Unlike Add, this step does not create the next slot before adding to
-                            // it.
+                            // As in Add, this step creates the next slot if it is empty before
+                            // adding to it.
                             ++m_iCount;
+                            if (null == m_DictArrList[m_iCount])
+                                m_DictArrList[m_iCount] = new Dictionary<TKey, TValue>();
                             m_DictArrList[m_iCount].Add(objkey.Key, objkey.Value);
                         }
                         ++m_iTotalCount;
