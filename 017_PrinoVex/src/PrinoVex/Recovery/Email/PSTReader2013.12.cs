@@ -65,7 +65,7 @@ namespace PrinoVex.Recovery.Email
             {
                 Logger.Fatal(ex.Message);
                 Logger.Fatal(ex.StackTrace);
-                return p_objNode;
+                return null;
             }
             finally
             {
@@ -198,8 +198,12 @@ namespace PrinoVex.Recovery.Email
         {
             FileState objMarker = (FileState)param;
             if ((objMarker.Position < 0) || (objMarker.Position > fileSize) || (objMarker.Position > objMarker.Capacity) || (objMarker.Capacity > fileSize) || (objMarker.Attempts == 0))
+            {
+                if (objMarker.DoneSignal != null)
+                    objMarker.DoneSignal.Set();
                 return;            
 
+            }
             short prevPercentage = 0;
             int BUFFER_SIZE = objMarker.Attempts;
             try
@@ -219,22 +223,19 @@ namespace PrinoVex.Recovery.Email
                 int totalProc = 1;
                 while (lngOffset <= objMarker.Capacity)
                 {
-                    if (lngOffset != 0)
+                    if (lngOffset % 16 != 0)
                     {
-                        // Rounds the offset up to the next multiple of 16. An offset that is
-                        // already aligned still moves a full 16 bytes, for example 100 becomes 112
-                        // and 32 becomes 48. Offset 0 is left alone so the first buffer starts at
-                        // the file start.
+                        // Rounds the offset up to the next multiple of 16, for example 100 becomes
+                        // 112. An offset that is already aligned is left where it is.
                         long remainder = lngOffset % 16;
                         lngOffset = lngOffset + (16 - remainder);
                     }
                     if ((lngOffset + BUFFER_SIZE) > objMarker.Capacity)
                     {
-                        // Shrinks the last buffer so it ends exactly at Capacity. The alignment
-                        // step above can push lngOffset past Capacity, which makes the size
-                        // negative and ends the loop.
+                        // Shrinks the last buffer so it ends exactly at Capacity. With nothing
+                        // left to read the loop ends.
                         BUFFER_SIZE = (int)(objMarker.Capacity - lngOffset);
-                        if (BUFFER_SIZE < 0)
+                        if (BUFFER_SIZE <= 0)
                         {
                             //We have address/offset overflow break
                             break;
@@ -328,6 +329,8 @@ namespace PrinoVex.Recovery.Email
             {
                 Logger.Fatal(ex.Message);
                 Logger.Fatal(ex.StackTrace);
+                if (objMarker.DoneSignal != null)
+                    objMarker.DoneSignal.Set();
             }
             finally
             {

@@ -94,9 +94,7 @@ namespace PrinoVex.Recovery.Email
             {
                 Logger.Fatal(ex.Message);
                 Logger.Fatal(ex.StackTrace);
-                // On a read error, such as an array shorter than itemCnt * 12 bytes, the record
-                // built so far is returned instead of null.
-                return idxNode;
+                return null;
             }
             finally
             {

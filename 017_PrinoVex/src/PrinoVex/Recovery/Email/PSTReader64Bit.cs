@@ -102,7 +102,7 @@ namespace PrinoVex.Recovery.Email
             {
                 Logger.Fatal(ex.Message);
                 Logger.Fatal(ex.StackTrace);
-                return selectedNode;
+                return null;
             }
             finally
             {
