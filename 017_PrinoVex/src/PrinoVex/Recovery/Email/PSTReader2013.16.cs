@@ -311,6 +311,7 @@ namespace PrinoVex.Recovery.Email
                         }
                     }
                     byte[] decompressed = null;
+                    data = stream.ToArray();
                     // The header is read again from position 0, which ValidateBlockHeader leaves
                     // in place, to choose the parser. Signature 258 is a pointer block and
                     // signature 2 is a node list.
@@ -319,9 +320,9 @@ namespace PrinoVex.Recovery.Email
                     int reserved = reader.ReadInt32();
                     if ((258 == signature) && ((reserved == 0) && ((count > 0) && (count < 0x1ff))))
                     {
-                        // Parses the raw data buffer. If a child was selected, the buffer holds
-                        // that child's bytes. If the data was decompressed, that buffer is only
-                        // parsed through the fallback branch below.
+                        // Parses the bytes behind the current stream. If a child was selected, the
+                        // buffer holds that child's bytes. If the header validated only after
+                        // decompression, the buffer holds the decompressed bytes.
                         ReadBlockPointers(ref data, ref index);
                     }
                     else if ((2 == signature) && ((reserved == 0) && ((count > 0) && (count < 340))))

@@ -224,6 +224,7 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
+                data = mStream.ToArray();
                 signature = (bReader.ReadUInt16() & 0xffff);
                 count = (bReader.ReadUInt16() & 0xffff);
                 reserved = bReader.ReadInt32();
