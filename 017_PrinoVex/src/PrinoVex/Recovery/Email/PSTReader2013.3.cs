@@ -271,53 +271,51 @@ namespace PrinoVex.Recovery.Email
                     o.Columns.Add("At_11_cid");
                     o.Columns["At_11_cid"].SetOrdinal(30);
                 }
-                // Slots 12 to 17 are looked up under the prefix "Att_" rather than "At_". A table
-                // that holds one of these slots under the other prefix gets a second, separate
-                // column added here, and the existing one drifts past ordinal 45.
-                if (o.Columns.IndexOf("Att_12_cid") != -1)
-                    o.Columns["Att_12_cid"].SetOrdinal(31);
+                // Slots 12 to 17 are looked up under the same "At_" prefix as every other slot.
+                if (o.Columns.IndexOf("At_12_cid") != -1)
+                    o.Columns["At_12_cid"].SetOrdinal(31);
                 else
                 {
-                    o.Columns.Add("Att_12_cid");
-                    o.Columns["Att_12_cid"].SetOrdinal(31);
+                    o.Columns.Add("At_12_cid");
+                    o.Columns["At_12_cid"].SetOrdinal(31);
                 }
-                if (o.Columns.IndexOf("Att_13_cid") != -1)
-                    o.Columns["Att_13_cid"].SetOrdinal(32);
+                if (o.Columns.IndexOf("At_13_cid") != -1)
+                    o.Columns["At_13_cid"].SetOrdinal(32);
                 else
                 {
-                    o.Columns.Add("Att_13_cid");
-                    o.Columns["Att_13_cid"].SetOrdinal(32);
+                    o.Columns.Add("At_13_cid");
+                    o.Columns["At_13_cid"].SetOrdinal(32);
                 }
-                if (o.Columns.IndexOf("Att_14_cid") != -1)
-                    o.Columns["Att_14_cid"].SetOrdinal(33);
+                if (o.Columns.IndexOf("At_14_cid") != -1)
+                    o.Columns["At_14_cid"].SetOrdinal(33);
                 else
                 {
-                    o.Columns.Add("Att_14_cid");
-                    o.Columns["Att_14_cid"].SetOrdinal(33);
+                    o.Columns.Add("At_14_cid");
+                    o.Columns["At_14_cid"].SetOrdinal(33);
                 }
 
-                if (o.Columns.IndexOf("Att_15_cid") != -1)
-                    o.Columns["Att_15_cid"].SetOrdinal(34);
+                if (o.Columns.IndexOf("At_15_cid") != -1)
+                    o.Columns["At_15_cid"].SetOrdinal(34);
                 else
                 {
-                    o.Columns.Add("Att_15_cid");
-                    o.Columns["Att_15_cid"].SetOrdinal(34);
+                    o.Columns.Add("At_15_cid");
+                    o.Columns["At_15_cid"].SetOrdinal(34);
                 }
-                if (o.Columns.IndexOf("Att_16_cid") != -1)
-                    o.Columns["Att_16_cid"].SetOrdinal(35);
+                if (o.Columns.IndexOf("At_16_cid") != -1)
+                    o.Columns["At_16_cid"].SetOrdinal(35);
                 else
                 {
-                    o.Columns.Add("Att_16_cid");
-                    o.Columns["Att_16_cid"].SetOrdinal(35);
+                    o.Columns.Add("At_16_cid");
+                    o.Columns["At_16_cid"].SetOrdinal(35);
                 }
-                if (o.Columns.IndexOf("Att_17_cid") != -1)
-                    o.Columns["Att_17_cid"].SetOrdinal(36);
+                if (o.Columns.IndexOf("At_17_cid") != -1)
+                    o.Columns["At_17_cid"].SetOrdinal(36);
                 else
                 {
-                    o.Columns.Add("Att_17_cid");
-                    o.Columns["Att_17_cid"].SetOrdinal(36);
+                    o.Columns.Add("At_17_cid");
+                    o.Columns["At_17_cid"].SetOrdinal(36);
                 }
-                // From slot 18 on, the prefix is "At_" again. The ordinal still follows slot
+                // From slot 18 on, the prefix stays "At_". The ordinal still follows slot
                 // number plus 19, so 18 maps to 37.
                 if (o.Columns.IndexOf("At_18_cid") != -1)
                     o.Columns["At_18_cid"].SetOrdinal(37);
