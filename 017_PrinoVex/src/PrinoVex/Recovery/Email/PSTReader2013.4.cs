@@ -188,6 +188,7 @@ namespace PrinoVex.Recovery.Email
                         typeId = 0; column = null; itemName = string.Empty;
 
                         column = row.Table.Columns[i];
+                        if (column.ExtendedProperties.ContainsKey("SourceId")) continue;
                         ItemInfo info;
 
                         // check the data field type is given or not
@@ -213,7 +214,10 @@ namespace PrinoVex.Recovery.Email
                         // The rename is skipped when the target name already exists, because
                         // DataTable column names must be unique. That column keeps its hex name.
                         if (!row.Table.Columns.Contains(itemName))
+                        {
+                            column.ExtendedProperties["SourceId"] = column.ColumnName;
                             column.ColumnName = itemName;
+                        }
                     }
 
                     return true;
@@ -249,6 +253,8 @@ namespace PrinoVex.Recovery.Email
                         stringValue = string.Empty;
                         property = (PstFileIndex.RecordLayout)item;
                         columnName = property.Height.ToString(CryptoLoader.DecodeResourceString(12978));
+                        foreach (DataColumn knownColumn in row.Table.Columns)
+                            if (columnName.Equals(knownColumn.ExtendedProperties["SourceId"])) { columnName = knownColumn.ColumnName; break; }
 
                         try
                         {
@@ -585,10 +591,8 @@ namespace PrinoVex.Recovery.Email
             }
             catch (Exception ex)
             {
-                // On failure the method still reports success and returns the raw aligned buffer,
-                // which may be null if the error came before it was read. Callers such as
-                // DetectBlockFormat then index into that data.
-                result = true; data = buffer;
+                // On failure the method reports failure and returns no data.
+                result = false; data = null;
                 PSTReaderManager.Logger.Error(CryptoLoader.DecodeResourceString(13080) + record.Offset2.ToString() + CryptoLoader.DecodeResourceString(13102) + record.Kind.ToString());
                 PSTReaderManager.Logger.Error(ex.Message);
                 PSTReaderManager.Logger.Error(ex.StackTrace);

@@ -188,6 +188,7 @@ namespace PrinoVex.Recovery.Email
                         _IntAct_PropID = null;
                         _strPropName = string.Empty;
                         _IntAct_PropID = dt.Table.Columns[_intIterate];
+                        if (_IntAct_PropID.ExtendedProperties.ContainsKey("SourceId")) continue;
                         Records.ItemRecord.ItemInfo _objPropertyName;
 
                         try
@@ -223,7 +224,10 @@ namespace PrinoVex.Recovery.Email
                         // If the target name is already used by another column, this column keeps
                         // its hex name, since a duplicate name would throw.
                         if (!dt.Table.Columns.Contains(_strPropName))
+                        {
+                            _IntAct_PropID.ExtendedProperties["SourceId"] = _IntAct_PropID.ColumnName;
                             _IntAct_PropID.ColumnName = _strPropName;
+                        }
                     }
                     return true;
                 }
@@ -257,6 +261,8 @@ namespace PrinoVex.Recovery.Email
 
                         _BIA = (Pst.Index.PstFileIndex.RecordLayout)obj;
                         _strIntermediateVariable = _BIA.Height.ToString("X");
+                        foreach (DataColumn knownColumn in dtTempNBT.Table.Columns)
+                            if (_strIntermediateVariable.Equals(knownColumn.ExtendedProperties["SourceId"])) { _strIntermediateVariable = knownColumn.ColumnName; break; }
 
                         try
                         {
