@@ -531,11 +531,10 @@ namespace PrinoVex.Recovery.Email
                             string longNameColumn = Cryptography.Loader.StringLookup.DecodeResourceString(13178);
                             string fileNameColumn = Cryptography.Loader.StringLookup.DecodeResourceString(13220);
                             // The attachment name is tried in order from three columns, and the
-                            // first non-empty one wins. The first column is used as a whole value,
-                            // while the other two are reduced to their extension.
+                            // first non-empty one wins. Each is reduced to its extension.
                             if (dr.Table.Columns.Contains(attachNameColumn) && dr[attachNameColumn] != DBNull.Value &&
                                 dr.Table.Columns[attachNameColumn] != null && !String.IsNullOrEmpty(dr[dr.Table.Columns[attachNameColumn]].ToString()))
-                                szAttachment = dr[dr.Table.Columns[attachNameColumn]].ToString();
+                                szAttachment = GetFileExtension(dr[dr.Table.Columns[attachNameColumn]].ToString());
                             else if (dr.Table.Columns.Contains(longNameColumn) && dr[longNameColumn] != DBNull.Value &&
                                 dr.Table.Columns[longNameColumn] != null && !String.IsNullOrEmpty(dr.Table.Columns[longNameColumn].ToString()))
                                 szAttachment = GetFileExtension(dr[dr.Table.Columns[longNameColumn]].ToString());
@@ -548,7 +547,7 @@ namespace PrinoVex.Recovery.Email
                             // exclusion text. This is a case-insensitive substring search, so a
                             // short extension that occurs inside a longer listed one counts as
                             // excluded.
-                            if (!String.IsNullOrEmpty(childItems.FilterOptions.ExtToExclude) &&
+                            if (!String.IsNullOrEmpty(childItems.FilterOptions.ExtToExclude) && null != szAttachment &&
                                 -1 == childItems.FilterOptions.ExtToExclude.IndexOf(szAttachment, StringComparison.OrdinalIgnoreCase))
                                 returnresult = true;
                         }
