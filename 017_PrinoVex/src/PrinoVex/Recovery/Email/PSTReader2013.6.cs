@@ -279,7 +279,7 @@ namespace PrinoVex.Recovery.Email
 
         /// <summary>
         /// Gathers the node block (z.Step) and the sub-node block (z.Limit) into a new index. That
-        /// index is registered under z.End as owner of itself. An id of 0 or less, or one that
+        /// index is registered in s under z.End as its owner. An id of 0 or less, or one that
         /// cannot be found, is skipped; it does not count as a failure.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -316,7 +316,7 @@ namespace PrinoVex.Recovery.Email
 
             PstFileIndex.OwnedBlob qPRec = new PstFileIndex.OwnedBlob();
             qPRec.Owner = oLIB;
-            oLIB.OwnedBlobIndex.Add(z.End, qPRec);
+            s.OwnedBlobIndex.Add(z.End, qPRec);
             return true;
         }
 
