@@ -29,10 +29,9 @@ namespace PrinoVex.Recovery.Email
                 z = string.Empty;
                 byte[] arr = new byte[0];
                 ResolveValueLocation(ref o, ref s);
-                // The copy requires Length + Alignment to be strictly less than the block size, so
-                // a value that ends exactly on the last byte of a block is rejected. When Tag is
+                // The copy requires Length + Alignment to fit within the block size. When Tag is
                 // set, the bytes are taken from Tag instead of the block.
-                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && (s.Length + s.Alignment) < ((byte[])o.DataBlocks[(int)s.Format]).Length)
+                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && (s.Length + s.Alignment) <= ((byte[])o.DataBlocks[(int)s.Format]).Length)
                 {
                     arr = new byte[s.Alignment];
                     Array.Copy(((byte[])o.DataBlocks[(int)s.Format]), (int)s.Length, arr, 0, s.Alignment);
@@ -61,7 +60,7 @@ namespace PrinoVex.Recovery.Email
             {
                 z = string.Empty;
                 ResolveValueLocation(ref o, ref s);
-                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && (s.Length + s.Alignment) < ((byte[])o.DataBlocks[(int)s.Format]).Length)
+                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && (s.Length + s.Alignment) <= ((byte[])o.DataBlocks[(int)s.Format]).Length)
                     z = Encoding.Unicode.GetString((byte[])o.DataBlocks[(int)s.Format], (int)s.Length, s.Alignment);
                 else if (s.Tag != null)
                 {
@@ -111,11 +110,16 @@ namespace PrinoVex.Recovery.Email
                 byte[] arr = new byte[16];
                 z = string.Empty;
                 ResolveValueLocation(ref o, ref s);
-                // A GUID is only read from a block. When the value is held in Tag, the result
-                // stays empty.
-                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && (s.Length + 16) < ((byte[])o.DataBlocks[(int)s.Format]).Length)
+                // A GUID is read from a block, or from Tag when the value is held there.
+                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && (s.Length + 16) <= ((byte[])o.DataBlocks[(int)s.Format]).Length)
                 {
                     Array.Copy(((byte[])o.DataBlocks[(int)s.Format]), (int)s.Length, arr, 0, 16);
+                    guid = new Guid(arr);
+                    z = guid.ToString();
+                }
+                else if (s.Tag != null)
+                {
+                    Array.Copy((byte[])s.Tag, 0, arr, 0, 16);
                     guid = new Guid(arr);
                     z = guid.ToString();
                 }
@@ -138,7 +142,7 @@ namespace PrinoVex.Recovery.Email
                 // bytes rather than null.
                 z = new byte[0];
                 ResolveValueLocation(ref o, ref s);
-                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && (s.Length + s.Alignment) < ((byte[])o.DataBlocks[(int)s.Format]).Length)
+                if (s.Tag == null && s.Format >= 0 && s.Format < o.DataBlocks.Count && s.Length >= 0 && s.Alignment > 0 && (s.Length + s.Alignment) <= ((byte[])o.DataBlocks[(int)s.Format]).Length)
                 {
                     z = new byte[s.Alignment];
                     Array.Copy(((byte[])o.DataBlocks[(int)s.Format]), (int)s.Length, z, 0, s.Alignment);
