@@ -237,9 +237,10 @@ namespace PrinoVex.Recovery.Email
                             if (Offset1 > 0 && TryGetPageBlock(Offset1, out local_1) && local_1.Offset2 + local_1.Kind <= fileSize)
                             {
                                 emailItemObj = new PstBlocks.ExtendedRecord(local_1, Offset1);
-                                if (DecodeBlockByFormat(ref _iMailItemType, ref pst_UniqueKey, ref emailItemObj, ref _generalDetails))
+                                __generalDetails = new Pst.Index.PstFileIndex();
+                                if (DecodeBlockByFormat(ref _iMailItemType, ref pst_UniqueKey, ref emailItemObj, ref __generalDetails))
                                 {
-                                    FillRowFromItems(ref _generalDetails, ref drAttachmentDataRow);
+                                    FillRowFromItems(ref __generalDetails, ref drAttachmentDataRow);
                                 }
                             }
                         }
@@ -332,7 +333,8 @@ namespace PrinoVex.Recovery.Email
 
                         while (!check && innerDataCount > 0)
                         {
-                            emailItemObj = (PstBlocks.ExtendedRecord)local_1.Children[--innerDataCount];
+                            emailItemObj = new PstBlocks.ExtendedRecord(
+                                (PstIndex.RecordBase)local_1.Children[--innerDataCount], Offset1);
 
                             p_iMailItemType = -1;
                             pst_UniqueKey = -1;
@@ -565,6 +567,8 @@ namespace PrinoVex.Recovery.Email
                                     return false;
                             }
                         }
+                        else if (!check)
+                            return false;
                     }
                     else
                     {

@@ -314,9 +314,10 @@ namespace PrinoVex.Recovery.Email
                             {
                                 ExtendedRecord nodeMapObj = new ExtendedRecord(nodeDat, idDat);
 
-                                if (ParseBlockByType(ref type, ref dummy, ref nodeMapObj, ref map))
+                                MsgMap = new PstFileIndex();
+                                if (ParseBlockByType(ref type, ref dummy, ref nodeMapObj, ref MsgMap))
                                 {
-                                    SetDataInNewRow(ref map, ref dr);
+                                    SetDataInNewRow(ref MsgMap, ref dr);
                                 }
                             }
                         }

@@ -306,9 +306,10 @@ namespace PrinoVex.Recovery.Email
                                 ExtendedRecord attchMTemp = new ExtendedRecord(descIndexObj, l_DescId);
                                 attchMTemp.BlockId = l_DescId;
 
-                                if (ReadBlockByType(ref iMailItemType, ref matchcount, ref attchMTemp, ref tblInfo))
+                                tblInfoOfAttachments = new PstFileIndex();
+                                if (ReadBlockByType(ref iMailItemType, ref matchcount, ref attchMTemp, ref tblInfoOfAttachments))
                                 {
-                                    FillRowFromProperties(ref tblInfo, ref dataRowObj);
+                                    FillRowFromProperties(ref tblInfoOfAttachments, ref dataRowObj);
                                 }
                             }
                         }
