@@ -424,7 +424,7 @@ namespace PrinoVex.Recovery.Email
                             tmp_block_cnt = 2;
                             bIdentify = true;
                         }
-                        else if ((byteArray1[2] == 0xec) && (byteArray1[3] == 0xbc))
+                        else if ((byteArray1[2] == 0xec) && (byteArray1[3] == 0x7c))
                         {
                             tmp_block_cnt = 10;
                             bIdentify = true;

@@ -441,14 +441,12 @@ namespace PrinoVex.Recovery.Email
                     SourceStream.Seek(record.Offset2, System.IO.SeekOrigin.Begin);
                     if (ReadScrambledBlock(probe, out probeData, out probeStream, out probeReader))
                     {
-                        // Both branches test the same bytes, so the first wins and the second is
-                        // never taken.
                         if (probeData[2] == 0xEC && probeData[3] == 0xBC)
                         {
                             blockType = 2;
                             found = true;
                         }
-                        else if (probeData[2] == 0xEC && probeData[3] == 0xBC)
+                        else if (probeData[2] == 0xEC && probeData[3] == 0x7C)
                         {
                             blockType = 10;
                             found = true;
