@@ -591,7 +591,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         if (!exists && record.Children != null)
                         {
-                            foreach (ExtendedRecord bref in record.Children)
+                            foreach (RecordBase bref in record.Children)
                             {
                                 if (bref.Offset2 == bbtEntry.Offset2 && bref.Kind == bbtEntry.Kind)
                                 {
