@@ -417,8 +417,8 @@ namespace PrinoVex.Recovery.Email
                 while (!(ullCurrentOffset > state.Capacity))
                 {
                     // Every chunk after the first starts on a 16-byte boundary. An offset already
-                    // aligned still moves a full 16 bytes forward, e.g. 32 becomes 48.
-                    if (ullCurrentOffset != 0L)
+                    // aligned is left where it is, e.g. 32 stays 32.
+                    if (ullCurrentOffset != 0L && ullCurrentOffset % 16L != 0L)
                     {
                         long remainder = ullCurrentOffset % 16L;
                         ullCurrentOffset += 16L - remainder;
@@ -426,9 +426,8 @@ namespace PrinoVex.Recovery.Email
                     if (ullCurrentOffset + chunkSize > state.Capacity)
                     {
                         chunkSize = (int)(state.Capacity - ullCurrentOffset);
-                        // Alignment can push the offset past Capacity, which would give a negative
-                        // length.
-                        if (chunkSize < 0) { break; }
+                        // At or past Capacity nothing is left to read.
+                        if (chunkSize <= 0) { break; }
                     }
                     if (IsCancelled)
                     {
@@ -519,6 +518,10 @@ namespace PrinoVex.Recovery.Email
             {
                 Logger.Fatal(egex.Message);
                 Logger.Fatal(egex.StackTrace);
+                if (null != state.DoneSignal)
+                {
+                    state.DoneSignal.Set();
+                }
             }
             finally
             {
@@ -965,6 +968,10 @@ namespace PrinoVex.Recovery.Email
             catch (Exception ex)
             {
                 Logger.Fatal(CryptoLoader.DecodeResourceString(27670) + ex.Message);
+                if (null != state.DoneSignal)
+                {
+                    state.DoneSignal.Set();
+                }
             }
         }
 	}
