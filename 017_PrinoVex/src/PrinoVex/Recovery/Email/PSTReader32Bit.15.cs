@@ -54,9 +54,9 @@ namespace PrinoVex.Recovery.Email
 
                     destinationDataRow[CryptoLoader.DecodeResourceString(3360)] = offset.ToString();
 
-                    // The value is copied only when the destination has this column. A source
-                    // table without the column makes the indexer throw.
-                    if (dtbl.Columns.Contains(CryptoLoader.DecodeResourceString(24262)))
+                    // The value is copied only when the loaded table has this column. Otherwise
+                    // the cell is left as DBNull.
+                    if (recipientsDataTable.Columns.Contains(CryptoLoader.DecodeResourceString(24262)))
                         destinationDataRow[CryptoLoader.DecodeResourceString(24262)] = recipientsDataTable.Rows[recipientcounter][CryptoLoader.DecodeResourceString(24262)];
 
                     dtbl.Rows.Add(destinationDataRow);
