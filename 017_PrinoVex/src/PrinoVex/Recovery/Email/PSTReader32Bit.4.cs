@@ -166,10 +166,9 @@ namespace PrinoVex.Recovery.Email
                             }
                             else if (rgPropVal.Left == 0x001E) // PT_STRING8
                             {
-                                // Type 0x001E payloads are decoded as UTF-32 here, so each four
-                                // bytes make one character. Any remainder after the last full
-                                // group of four is not decoded as a character.
-                                cols = Encoding.UTF8.GetString(Encoding.Convert(Encoding.GetEncoding("UTF-32"), Encoding.UTF8, rgPropVal.Payload));
+                                // Type 0x001E payloads are single-byte text and are decoded with
+                                // the default code page, one byte per character.
+                                cols = Encoding.Default.GetString(rgPropVal.Payload);
                                 objDataCol[colVal] = cols;
                             }
                             else if (rgPropVal.Left == 0x001F) // PT_UNICODE
@@ -277,7 +276,10 @@ namespace PrinoVex.Recovery.Email
                         // When the display name is already taken, the column keeps its hex name
                         // instead, so two tags with the same display name never clash.
                         if (!objDbRow.Table.Columns.Contains(strDisplayName))
+                        {
+                            objDataCol.ExtendedProperties["PropTag"] = objDataCol.ColumnName;
                             objDataCol.ColumnName = strDisplayName;
+                        }
                     }
 
                     // True is returned only when a row was given; a null row falls through and
@@ -316,7 +318,7 @@ namespace PrinoVex.Recovery.Email
                     getStrData = string.Empty;
 
                     rntProprty = (PstFileIndex.RecordLayout)objRTD_MAPI_PROP;
-                    strPropTag = rntProprty.Height.ToString("X");
+                    strPropTag = FindColumnName(objRow.Table, rntProprty.Height.ToString("X"));
                     try
                     {
 
@@ -370,6 +372,19 @@ namespace PrinoVex.Recovery.Email
             // and are left alone, so only columns added for this item get new names.
             RenameColumns(ref objRow);
             return;
+        }
+
+        private static string FindColumnName(DataTable objTable, string strHexTag)
+        {
+            if (!objTable.Columns.Contains(strHexTag))
+            {
+                foreach (DataColumn objCol in objTable.Columns)
+                {
+                    if (strHexTag.Equals(objCol.ExtendedProperties["PropTag"]))
+                        return objCol.ColumnName;
+                }
+            }
+            return strHexTag;
         }
 
         /// <summary>
