@@ -887,7 +887,7 @@ namespace PrinoVex.Recovery.Email
                                     {
                                         // The chunk's file position is added so the offset is
                                         // relative to the whole file.
-                                        dataOffset = (lFIleSize + strm.Position) - (2 + 17904);
+                                        dataOffset = (lFIleSize + cPos) - (2 + 17904);
                                         de = true;
                                         break;
                                     }
