@@ -322,21 +322,20 @@ namespace PrinoVex.Recovery.Email
                 while (lngBytePos <= oFileState.Capacity)
                 {
                     // Every read after the first starts on a 16-byte boundary. For example, 10000
-                    // becomes 10000 + (16 - 0) = 10016, and 10001 becomes 10016. Because the
-                    // remainder is subtracted from 16, a position that is already aligned still
-                    // moves forward by a full 16 bytes.
-                    if (lngBytePos != 0)
+                    // stays 10000, and 10001 becomes 10016. A position that is already aligned
+                    // is left where it is.
+                    if (lngBytePos % 16 != 0)
                     {
                         long position = lngBytePos % 16;
                         lngBytePos += 16 - position;
                     }
 
-                    // This shortens the final chunk so the read never passes Capacity. A negative
-                    // remainder means the alignment step went past the end, so the loop stops.
+                    // This shortens the final chunk so the read never passes Capacity. Nothing
+                    // left to read means the end is reached, so the loop stops.
                     if (lngBytePos + ibytesRead > oFileState.Capacity)
                     {
                         ibytesRead = (int)(oFileState.Capacity - lngBytePos);
-                        if (ibytesRead < 0)
+                        if (ibytesRead <= 0)
                             break;
                     }
 
