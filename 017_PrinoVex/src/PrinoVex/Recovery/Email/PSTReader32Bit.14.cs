@@ -611,8 +611,8 @@ namespace PrinoVex.Recovery.Email
                         // The last row in this order is never revisited in the repair pass.
                         for (int i = 0; i < dr.Length - 1; i++)
                         {
-                            // A row without IndexParentID throws here; the catch around the whole
-                            // method then returns false.
+                            // A row without IndexParentID has no parent to repair against.
+                            if (dr[i]["IndexParentID"] == DBNull.Value) continue;
                             lngIndex = long.Parse((string)dr[i]["IndexParentID"]);
                             for (int j = 0; j < dr.Length; j++)
                             {

@@ -488,6 +488,7 @@ namespace PrinoVex.Recovery.Email
 				{
 					try
 					{
+						val = string.Empty;
 						if (!(System.DBNull.Value == tmpdtFolders[iCount][CryptoLoader.DecodeResourceString(0)]))
 							val = (String)tmpdtFolders[iCount][CryptoLoader.DecodeResourceString(0)];
 						sbName = new StringBuilder(val, val.Length + 10);
@@ -546,6 +547,7 @@ namespace PrinoVex.Recovery.Email
 					flag = false;
 					for (int iCount = 0; iCount < tmpdtFolders.Length - 1; iCount++)
 					{
+						if (tmpdtFolders[iCount][CryptoLoader.DecodeResourceString(3382)] == System.DBNull.Value) continue;
 						tmpLong = long.Parse((string)tmpdtFolders[iCount][CryptoLoader.DecodeResourceString(3382)]);
 						for (int nIndex = 0; nIndex < tmpdtFolders.Length; nIndex++)
 						{
@@ -637,7 +639,7 @@ namespace PrinoVex.Recovery.Email
 						// Each child row is tagged with the parent node id as text, matching how
 						// the checksum column is stored elsewhere.
 						newRow[CryptoLoader.DecodeResourceString(3360)] = dblNBTDNIDValue.ToString();
-						if (dTblSubFolders.Columns.Contains(CryptoLoader.DecodeResourceString(24262))) newRow[CryptoLoader.DecodeResourceString(24262)] = mail.Rows[iCount][CryptoLoader.DecodeResourceString(24262)];
+						if (mail.Columns.Contains(CryptoLoader.DecodeResourceString(24262))) newRow[CryptoLoader.DecodeResourceString(24262)] = mail.Rows[iCount][CryptoLoader.DecodeResourceString(24262)];
 						dTblSubFolders.Rows.Add(newRow);
 					}
 
