@@ -512,7 +512,7 @@ namespace PrinoVex.Recovery.Email
                         string propURL3 = Cryptography.Loader.StringLookup.DecodeResourceString(13220);
                         if (dataRow.Table.Columns.Contains(propURL) && dataRow[propURL] != DBNull.Value && !string.IsNullOrEmpty(dataRow[dataRow.Table.Columns[propURL]].ToString()))
                         {
-                            text = dataRow[dataRow.Table.Columns[propURL]].ToString();
+                            text = GetFileExtension(dataRow[dataRow.Table.Columns[propURL]].ToString());
                         }
                         else if (dataRow.Table.Columns.Contains(propURL2) && dataRow[propURL2] != DBNull.Value && !string.IsNullOrEmpty(dataRow.Table.Columns[propURL2].ToString()))
                         {

@@ -61,11 +61,11 @@ namespace PrinoVex.Recovery.Email
                             string unicodeNameColumn = "ATTACH_LONG_FILENAME_STRING_UNICODE";
                             string ansiNameColumn = "ATTACH_LONG_FILENAME_STRING_8BIT";
                             string shortNameColumn = "ATTACH_FILENAME_STRING_8BIT";
-                            // The long Unicode name is kept whole, while the ANSI long name and
-                            // the short name are reduced to their extension before they are
-                            // matched against the exclusion list.
+                            // The long Unicode name, the ANSI long name and the short name are
+                            // each reduced to their extension before they are matched against
+                            // the exclusion list.
                             if (row.Table.Columns.Contains(unicodeNameColumn) && row[unicodeNameColumn] != DBNull.Value && row.Table.Columns[unicodeNameColumn] != null && !string.IsNullOrEmpty(row[row.Table.Columns[unicodeNameColumn]].ToString()))
-                                fileName = row[row.Table.Columns[unicodeNameColumn]].ToString();
+                                fileName = GetFileExtension(row[row.Table.Columns[unicodeNameColumn]].ToString());
                             else if (row.Table.Columns.Contains(ansiNameColumn) && row[ansiNameColumn] != DBNull.Value && row.Table.Columns[ansiNameColumn] != null && !string.IsNullOrEmpty(row.Table.Columns[ansiNameColumn].ToString()))
                                 fileName = GetFileExtension(row[row.Table.Columns[ansiNameColumn]].ToString());
                             else if (row.Table.Columns.Contains(shortNameColumn) && row[shortNameColumn] != DBNull.Value && row.Table.Columns[shortNameColumn] != null && !string.IsNullOrEmpty(row[row.Table.Columns[shortNameColumn]].ToString()))
@@ -73,7 +73,7 @@ namespace PrinoVex.Recovery.Email
                             // The attachment is kept when its name is not found in the exclusion
                             // text. The match is a substring search, ignoring case, over the whole
                             // ExtToExclude string.
-                            if (!string.IsNullOrEmpty(item.FilterOptions.ExtToExclude) && -1 == item.FilterOptions.ExtToExclude.IndexOf(fileName, StringComparison.OrdinalIgnoreCase))
+                            if (!string.IsNullOrEmpty(item.FilterOptions.ExtToExclude) && (fileName == null || -1 == item.FilterOptions.ExtToExclude.IndexOf(fileName, StringComparison.OrdinalIgnoreCase)))
                                 include = true;
                         }
                         // A value in the richattach column that is not a string makes the cast
