@@ -264,13 +264,26 @@ namespace PrinoVex.Recovery.Email
                 totalSize = 0;
                 foreach (PstBlocks.ExtendedRecord page in pages)
                 {
-                    // Pages are always read from SourceStream here, even when the list header
-                    // above came through the buffer branch.
-                    SourceStream.Seek(page.Offset2, SeekOrigin.Begin);
+                    // Pages are read from SourceStream when it is open, otherwise from a decoded
+                    // copy of each page's data, as the list header above.
+                    Stream pageStream = SourceStream;
+                    BinaryReader pageReader = sourceReader;
+                    long pageStart = page.Offset2;
+                    long pageEnd = fileSize;
+                    if (SourceStream == null)
+                    {
+                        ReadData(page.Offset2, page.Kind, out data);
+                        pageStream = new MemoryStream(data);
+                        pageReader = new BinaryReader(pageStream);
+                        pageStart = 0;
+                        // The buffer may be read up to its last byte.
+                        pageEnd = pageStream.Length + 1;
+                    }
+                    pageStream.Seek(pageStart, SeekOrigin.Begin);
 
-                    signature = sourceReader.ReadInt16() & 0xFFFF;
-                    entryCount = sourceReader.ReadInt16() & 0xFFFF;
-                    size = sourceReader.ReadUInt32();
+                    signature = pageReader.ReadInt16() & 0xFFFF;
+                    entryCount = pageReader.ReadInt16() & 0xFFFF;
+                    size = pageReader.ReadUInt32();
 
                     totalBlocks += entryCount;
                     totalSize += size;
@@ -283,18 +296,18 @@ namespace PrinoVex.Recovery.Email
                     // Only pages of type 3 hold block ids; other types are counted but not read.
                     if (blockType == 3)
                     {
-                        SourceStream.Seek(page.Offset2 + 0x8, SeekOrigin.Begin);
+                        pageStream.Seek(pageStart + 0x8, SeekOrigin.Begin);
                         for (i = 0; i < entryCount; i++)
                         {
-                            // This bound uses fileSize, not the stream length used for the outer
-                            // list, so both must agree for the two levels to stop at the same
-                            // place.
-                            if (!(SourceStream.Position + 8 < fileSize))
+                            // For the file this bound uses fileSize, not the stream length used
+                            // for the outer list, so both must agree for the two levels to stop
+                            // at the same place.
+                            if (!(pageStream.Position + 8 < pageEnd))
                                 break;
 
                             blockId = 0;
                             entry = new PstBlocks.ExtendedRecord();
-                            blockId = sourceReader.ReadInt64();
+                            blockId = pageReader.ReadInt64();
 
                             blockId = blockId & 0x7FFFFFFFFFFFFFFE;
 
