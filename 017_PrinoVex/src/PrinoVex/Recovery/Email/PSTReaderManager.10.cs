@@ -282,7 +282,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     var oAttachment = GetAttachment(p_objAttachmentIds[iLoop]);
 
-                    if (IsInitialized)
+                    if (oAttachment != null && IsInitialized)
                         if (attachmentFound != null)
                         {
                             attachmentFound(oAttachment);
