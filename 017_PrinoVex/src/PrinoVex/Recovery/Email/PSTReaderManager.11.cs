@@ -188,6 +188,8 @@ namespace PrinoVex.Recovery.Email
             {
                 foreach (AppointmentID objCalendarID in p_objCalendarIDs)
                 {
+                    if (IsCancelled)
+                        break;
                     objCalendar = GetCalendar(p_objGetParams, objCalendarID);
                     if (null != objCalendar && IsInitialized)
                     {
@@ -219,6 +221,8 @@ namespace PrinoVex.Recovery.Email
             {
                 foreach (NoteID objNoteID in p_objNotesIDs)
                 {
+                    if (IsCancelled)
+                        break;
                     objNote = null;
                     objNote = GetNote(p_objGetParams, objNoteID);
                     if ((null != objNote) && IsInitialized)
@@ -251,6 +255,8 @@ namespace PrinoVex.Recovery.Email
             {
                 foreach (TaskID objTaskID in p_objTaskIDs)
                 {
+                    if (IsCancelled)
+                        break;
                     objTask = null;
                     objTask = GetTask(p_objGetParams, objTaskID);
                     if (null != objTask && IsInitialized)
@@ -283,6 +289,8 @@ namespace PrinoVex.Recovery.Email
             {
                 foreach (JournalID objJournalID in p_objJournalIDs)
                 {
+                    if (IsCancelled)
+                        break;
                     objJournal = null;
                     objJournal = GetJournal(p_objGetParams, objJournalID);
                     if (null != objJournal && IsInitialized)
