@@ -377,7 +377,12 @@ namespace PrinoVex.Recovery.Email
                 return;
 
             if (IsCancelled)
+            {
+                FolderExportJob cancelledJob = p_arg as FolderExportJob;
+                if (cancelledJob != null && cancelledJob.CompletionSignal != null)
+                    cancelledJob.CompletionSignal.Set();
                 return;
+            }
 
             FolderExportJob multiThreaded = (FolderExportJob)p_arg;
             Folder pframes = multiThreaded.Folder;
