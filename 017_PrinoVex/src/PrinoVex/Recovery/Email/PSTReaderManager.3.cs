@@ -451,10 +451,9 @@ namespace PrinoVex.Recovery.Email
                                     {
                                         attachment.Attachment_Path = BuildAttachmentPath(m_strTempFolderPath, strAttachmentName);
                                         // The display name keeps only the text before the last
-                                        // ".SYS". A name without ".SYS" makes LastIndexOf return
-                                        // -1, Substring throws, and the outer catch ends the whole
-                                        // decryption pass.
-                                        attachment.DisplayName = strAttachmentName.Substring(0, strAttachmentName.LastIndexOf(".SYS"));
+                                        // ".SYS". A name without ".SYS" is kept whole.
+                                        int sysIndex = strAttachmentName.LastIndexOf(".SYS");
+                                        attachment.DisplayName = sysIndex >= 0 ? strAttachmentName.Substring(0, sysIndex) : strAttachmentName;
                                         attachment.Extension = System.IO.Path.GetExtension(attachment.DisplayName);
                                         attachment.FileName = attachment.DisplayName;
                                         attachment.FileNameLong = attachment.DisplayName;
@@ -484,7 +483,7 @@ namespace PrinoVex.Recovery.Email
                 Logger.Error("Exception while Decrypting smime-1 : " + ex.Message);
                 return false;
             }
-            return false;
+            return isEncryptedsmime_1;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string CreateTempFolder(string basePath)
