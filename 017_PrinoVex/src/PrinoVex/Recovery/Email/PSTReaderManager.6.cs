@@ -139,11 +139,13 @@ namespace PrinoVex.Recovery.Email
 
                                     if (((iLength - v_iReadCount) >= FileSizes[count]))
                                     {
+                                        byMasterPageBuffer = new byte[(int)FileSizes[count]];
                                         v_oEWFImageStream.Seek(v_lPrevSegSize, SeekOrigin.Begin);
                                         v_iRead = v_oEWFImageStream.Read(byMasterPageBuffer, 0, (int)FileSizes[count]);
                                     }
                                     else
                                     {
+                                        byMasterPageBuffer = new byte[iLength - v_iReadCount];
                                         v_oEWFImageStream.Seek(v_lPrevSegSize, SeekOrigin.Begin);
                                         v_iRead = v_oEWFImageStream.Read(byMasterPageBuffer, 0, (iLength - v_iReadCount));
                                     }
@@ -270,11 +272,13 @@ namespace PrinoVex.Recovery.Email
 
                                     if (((iLength - v_iReadCount) >= FileSizes[count]))
                                     {
+                                        byMasterPageBuffer = new byte[(int)FileSizes[count]];
                                         v_oEWFImageStream.Seek(v_lPrevSegSize, SeekOrigin.Begin);
                                         v_iRead = v_oEWFImageStream.Read(byMasterPageBuffer, 0, (int)FileSizes[count]);
                                     }
                                     else
                                     {
+                                        byMasterPageBuffer = new byte[iLength - v_iReadCount];
                                         v_oEWFImageStream.Seek(v_lPrevSegSize, SeekOrigin.Begin);
                                         v_iRead = v_oEWFImageStream.Read(byMasterPageBuffer, 0, (iLength - v_iReadCount));
                                     }
