@@ -349,10 +349,10 @@ namespace PrinoVex.Recovery.Email
             {
                 if (!string.IsNullOrEmpty(FilePath))
                 {
-                    // Raw and forensic images are read from their own start, so the format word is
+                    // Raw images are read from their own start, so the format word is
                     // taken from the first bytes of the file.
                     if (FilePath.EndsWith(".001", StringComparison.OrdinalIgnoreCase) ||
-                        FilePath.EndsWith(".E01", StringComparison.OrdinalIgnoreCase) || FilePath.EndsWith(".dd" , StringComparison.OrdinalIgnoreCase))
+                        FilePath.EndsWith(".dd" , StringComparison.OrdinalIgnoreCase))
                     {
                         mstreamReader = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                         fileSize = mstreamReader.Length;
