@@ -495,7 +495,7 @@ namespace PrinoVex.Recovery.Email
                     {
                         return;
                     }
-                    if (this.folderFound != null)
+                    if (this.folderFound != null && folderItem != null)
                     {
                         this.folderFound(folderItem);
                         if (updatePercentage)
