@@ -619,10 +619,10 @@ namespace PrinoVex.Recovery.Email
                         oMessage.HTMLBody = Encoding.UTF8.GetString(Encoding.Convert(Encoding.GetEncoding(oMessage.InternetCodepage), Encoding.UTF8, bHTMLBody));
                         // Zero characters at positions 1 and 3 are taken as a sign that the bytes
                         // were two-byte text. In that case the bytes are decoded again.
-                        if (oMessage.HTMLBody[1] == 0 && oMessage.HTMLBody[3] == 0)
+                        if (oMessage.HTMLBody.Length > 3 && oMessage.HTMLBody[1] == 0 && oMessage.HTMLBody[3] == 0)
                         {
-                            oMessage.HTMLBody = Encoding.Unicode.GetString(Encoding.Convert(Encoding.GetEncoding(oMessage.InternetCodepage), Encoding.UTF8, bHTMLBody));
-                            if (oMessage.HTMLBody[1] == 0 && oMessage.HTMLBody[3] == 0)
+                            oMessage.HTMLBody = Encoding.Unicode.GetString(bHTMLBody);
+                            if (oMessage.HTMLBody.Length > 3 && oMessage.HTMLBody[1] == 0 && oMessage.HTMLBody[3] == 0)
                             {
                                 oMessage.HTMLBody = Encoding.UTF8.GetString(Encoding.Convert(Encoding.GetEncoding(oMessage.InternetCodepage), Encoding.UTF8, bHTMLBody));
                             }
