@@ -218,6 +218,14 @@ namespace PrinoVex.Recovery.Email
                 // from the row before the column check, so a missing column ends this block
                 // through the catch below.
                 s = MAPI_PROPERTY_TYPE.PR_EMBEDDED_MESSAGE_STRING;
+                foreach (DataColumn col in p_attach.Table.Columns)
+                {
+                    if (col.ColumnName.StartsWith(MAPI_PROPERTY_TYPE.PR_EMBEDDED_MESSAGE_STRING + ",") && p_attach[col] != DBNull.Value)
+                    {
+                        s = col.ColumnName;
+                        break;
+                    }
+                }
                 switch (p_objAttach.EmbeddedMessageType)
                 {
                     case TORTEZA.SysMessagingItems.Attachment.EmbeddedMessageTypeEnum.EmailItem:
