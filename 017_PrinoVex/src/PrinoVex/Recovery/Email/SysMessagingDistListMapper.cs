@@ -233,7 +233,7 @@ namespace PrinoVex.Recovery.Email
                             if (s[dc] != System.DBNull.Value && s[dc].ToString() != "")
                                 o.CreationTime = System.DateTime.Parse(s[dc].ToString());
                             break;
-                        case "0ff60102":
+                        case "0FF60102":
                             o.DLName = s[dc].ToString();
                             break;
 
@@ -512,7 +512,7 @@ namespace PrinoVex.Recovery.Email
             // Both member columns (0FFE0102 and 0FFD0102) call this method. The list is created
             // only once and then kept, so a later call appends to it and the duplicate check
             // covers earlier entries.
-            o.MemberCount = 0;
+            o.MemberCount = (o.Members == null) ? 0 : o.Members.Count;
             if (o.Members == null)
                 o.Members = new ArrayList();
 
