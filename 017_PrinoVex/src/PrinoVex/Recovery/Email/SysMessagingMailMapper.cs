@@ -387,15 +387,15 @@ namespace PrinoVex.Recovery.Email
                         mail.HTMLBody = Encoding.UTF8.GetString(Encoding.Convert(Encoding.GetEncoding(mail.InternetCodepage), Encoding.UTF8, mail.ByteArrHtmlBody));
 
                         //Null characters at positions 1 and 3 mean the content is UTF-16; decode it as Unicode instead
-                        if (mail.HTMLBody[1] == '\0' && mail.HTMLBody[3] == '\0')
+                        if (mail.HTMLBody.Length > 3 && mail.HTMLBody[1] == '\0' && mail.HTMLBody[3] == '\0')
                         {
                             // For example, UTF-16 bytes 3C 00 68 00 ("<h") read through a
                             // single-byte codepage give '<', '\0', 'h', '\0', which trips the
                             // check above. This line decodes again as Unicode. If the nulls are
                             // still present, it goes back to the UTF-8 result.
-                            mail.HTMLBody = Encoding.Unicode.GetString(Encoding.Convert(Encoding.GetEncoding(mail.InternetCodepage), Encoding.UTF8, mail.ByteArrHtmlBody));
+                            mail.HTMLBody = Encoding.Unicode.GetString(mail.ByteArrHtmlBody);
 
-                            if (mail.HTMLBody[1] == '\0' && mail.HTMLBody[3] == '\0')
+                            if (mail.HTMLBody.Length > 3 && mail.HTMLBody[1] == '\0' && mail.HTMLBody[3] == '\0')
                             {
                                 mail.HTMLBody = Encoding.UTF8.GetString(Encoding.Convert(Encoding.GetEncoding(mail.InternetCodepage), Encoding.UTF8, mail.ByteArrHtmlBody));
                             }
@@ -470,7 +470,7 @@ namespace PrinoVex.Recovery.Email
             }
 
             // This is a fallback for when both the sender address and the sender name are empty.
-            // It takes the first "From: " header line up to the carriage return.
+            // It takes the first "From: " header line up to the line ending.
             if (
                 (string.IsNullOrEmpty(mail.SenderEmailAddress))
                 && (string.IsNullOrEmpty(mail.SenderName))
@@ -479,7 +479,8 @@ namespace PrinoVex.Recovery.Email
                )
             {
                 string from = mail.TransportMessageHeader.Substring(mail.TransportMessageHeader.IndexOf("From: "));
-                from = from.Substring(0, from.IndexOf("\r"));
+                int lineEnd = from.IndexOfAny(new[] { '\r', '\n' });
+                from = from.Substring(0, lineEnd >= 0 ? lineEnd : from.Length);
                 from = from.Substring(6);
                 if (!string.IsNullOrEmpty(from) && from.Contains("@"))
                     mail.SenderEmailAddress = from;
