@@ -208,7 +208,7 @@ namespace PreviewHandlers.PreviewControls
                     {
                         // CSV files are looked up under the Excel.CSV class key instead of the
                         // extension key.
-                        _key = Registry.ClassesRoot.CreateSubKey("Excel.CSV");
+                        _key = Registry.ClassesRoot.OpenSubKey("Excel.CSV") ?? _key;
                         _key2 = _key.OpenSubKey("shellex\\{8895b1c6-b41f-4c1c-a562-0d564250836f}");
                     }
                     else if (_key.Name.ToString() == "HKEY_CLASSES_ROOT\\.wma")
@@ -351,7 +351,7 @@ namespace PreviewHandlers.PreviewControls
                             {
                                 // The stream stays open in the field while the handler reads it,
                                 // and is closed on the next unload.
-                                mCurrentPreviewHandlerStream = File.Open(filename, FileMode.Open);
+                                mCurrentPreviewHandlerStream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                                 var _streamWrapper = new StreamWrapper(mCurrentPreviewHandlerStream);
                                 ((IInitializeWithStream)mCurrentPreviewHandler).Initialize(_streamWrapper, (uint)AccessModes.Read);
                             }
@@ -472,9 +472,7 @@ namespace PreviewHandlers.PreviewControls
         {
             try
             {
-                // Unload and the stream close run only when AreComObjectsAvailableForCleanup
-                // reports true.
-                if(Marshal.AreComObjectsAvailableForCleanup())
+                // Unload the handler and close the stream.
                 {
                     if (mCurrentPreviewHandler is IPreviewHandler)
                     {
