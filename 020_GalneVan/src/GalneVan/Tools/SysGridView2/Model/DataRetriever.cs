@@ -360,12 +360,14 @@ namespace GalneVan.Tools.SysGridView2.Model
 
                 filterParams = new Filter();
                 filterParams.FieldName = RowNumber;
-                filterParams.Operator = Operator.GREATERTHANEQUALTO;
+                filterParams.Operator = Operator.GREATERTHAN;
                 filterParams.Value = lowerPageBoundary;
                 filterParams.Conjunction = Conjunction.AND;
 
                 filter.Add(filterParams);
 
+                filterParams = new Filter();
+                filterParams.Conjunction = Conjunction.AND;
                 filterParams.FieldName = RowNumber;
                 filterParams.Operator = Operator.LESSTHANEQUALTO;
                 filterParams.Value = lowerPageBoundary + rowsPerPage;
