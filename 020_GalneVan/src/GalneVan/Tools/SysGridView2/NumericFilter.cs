@@ -78,7 +78,11 @@ namespace GalneVan.Tools.SysGridView2
                 {
                     // This comparison is case-sensitive. The visibility handler upper-cases the
                     // item before comparing.
-                    if (comboBox1_Operator.SelectedItem.ToString() == "BETWEEN")
+                    if (comboBox1_Operator.SelectedItem == null)
+                    {
+                        SysUtil.ShowAlert("Example Product", "Please input valid data");
+                    }
+                    else if (comboBox1_Operator.SelectedItem.ToString() == "BETWEEN")
                     {
                         // Both bounds are required. Their order is not checked, so "10" and "2"
                         // are stored as typed.
