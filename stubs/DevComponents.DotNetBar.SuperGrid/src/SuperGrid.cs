@@ -280,15 +280,12 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         public GridRow FirstSelectableRow { get { return m_VirtualRowCount > 0 ? GetRowFromIndex(0) : null; } }
 
-        public GridRow[] SelectedRows
+        public GridRow[] GetSelectedRows()
         {
-            get
-            {
-                List<GridRow> l_Rows = new List<GridRow>();
-                foreach (DataGridViewRow l_Row in m_Grid.m_View.SelectedRows)
-                    l_Rows.Add(GetRowFromIndex(l_Row.Index));
-                return l_Rows.ToArray();
-            }
+            List<GridRow> l_Rows = new List<GridRow>();
+            foreach (DataGridViewRow l_Row in m_Grid.m_View.SelectedRows)
+                l_Rows.Add(GetRowFromIndex(l_Row.Index));
+            return l_Rows.ToArray();
         }
 
         /// <summary>

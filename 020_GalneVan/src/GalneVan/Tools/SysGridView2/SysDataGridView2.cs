@@ -158,7 +158,7 @@ namespace GalneVan.Tools.SysGridView2
 
         public GridRow[] SelectedRows
             {
-            get { return (object)PrimaryGrid.SelectedRows as GridRow[]; }
+            get { return PrimaryGrid.GetSelectedRows().OfType<GridRow>().ToArray(); }
             }
 
         public int Cache_Size
@@ -234,9 +234,9 @@ namespace GalneVan.Tools.SysGridView2
 
         /// <summary>
         /// Adds one grid column for each data column of a type it knows, and records the position
-        /// of each column by name. The position counts every data column, including ones of an
-        /// unlisted type that were not added, so indexes can drift from the grid columns after such
-        /// a column. A repeated column name makes Add throw and stops the loop.
+        /// of each added column by name. Data columns of an unlisted type are skipped and get no
+        /// position, so indexes match the grid columns. A repeated column name makes Add throw and
+        /// stops the loop.
         /// </summary>
         protected virtual void SetColumnsOfGrid(DataColumnCollection Columns)
             {
@@ -271,6 +271,8 @@ namespace GalneVan.Tools.SysGridView2
                         case "INT64":
                             addColumnsToGridView(column.ColumnName, column.ColumnName, ColumnType.Int, null, true);
                             break;
+                        default:
+                            continue;
                         }
 
                     m_ColumnNameAndColIndex.Add(column.ColumnName, colIndex);
@@ -346,11 +348,10 @@ namespace GalneVan.Tools.SysGridView2
                     }
                 else if (e.FilterPanel.GridColumn.DataType.Name.ToLower() == "boolean")
                     {
-                    // This adds to the default FilterList of FilterParams, which is assumed to be
-                    // created; only this boolean filter is sent, and filters on other columns are
-                    // dropped.
+                    // Filters are taken again from every column, so this boolean filter is sent
+                    // along with the filters already set on the other columns.
                     if (e.FilterPanel != null)
-                        objFilterParams.FilterList.Add(prepareFilter(e.FilterPanel.GridColumn));
+                        objFilterParams.FilterList = prepareFilter(Conjunction.AND);
 
                     objFilterParams.IsFilterApplied = true;
                     }
@@ -746,7 +747,7 @@ namespace GalneVan.Tools.SysGridView2
                 else if (grid.ActiveFilterPanel.GridColumn.DataType.Name.ToLower() == "boolean")
                     {
                     if (grid.ActiveFilterPanel != null)
-                        objFilterParams.FilterList.Add(prepareFilter(grid.ActiveFilterPanel.GridColumn));
+                        objFilterParams.FilterList = prepareFilter(Conjunction.AND);
 
                     objFilterParams.IsFilterApplied = true;
                     m_bindingParams.m_objFilterParams = objFilterParams;
@@ -1821,12 +1822,12 @@ namespace GalneVan.Tools.SysGridView2
                                 m_obj_filters.Add(col_filter);
 
 
-                                // The same Filter object is changed and added a second time, so
-                                // both list entries point at one object and hold the values set
-                                // here: LESSTHANEQUALTO against the second part, with ListValue
-                                // null.
+                                // The second condition is a new Filter: LESSTHANEQUALTO against
+                                // the second part, with ListValue null.
+                                col_filter = new Filter();
                                 col_filter.FieldName = column.Name;
                                 col_filter.Operator = Operator.LESSTHANEQUALTO;
+                                col_filter.Filter_Type = Enumerators.FilterType.DATETIME;
                                 col_filter.Value = "strftime('%Y-%m-%d %H:%M:%S','" + _sFilterValue[1] + "')";
                                 col_filter.Conjunction = p_defConjunction;
                                 col_filter.ListValue = null;
