@@ -196,9 +196,9 @@ namespace GalneVan.Tools.SysGridView2
             List<string> list_columnselected = null;
             try
             {
-                // Casts DataSource to DataView; the constructors fill rows directly, so with no
-                // bound view this throws, is logged, and null is returned.
-                list_columnselected = (from d in ((DataView)DGV_COLUMN_LIST.DataSource).Table.AsEnumerable() where Convert.ToBoolean(d[0]) == true select Convert.ToString(d[1])).ToList<string>();
+                // Reads the grid rows themselves; the constructors fill rows directly, with no
+                // bound view.
+                list_columnselected = (from DataGridViewRow d in DGV_COLUMN_LIST.Rows where !d.IsNewRow && Convert.ToBoolean(d.Cells[0].Value) == true select Convert.ToString(d.Cells[1].Value)).ToList<string>();
             }
             catch (Exception ex)
             {
@@ -211,7 +211,7 @@ namespace GalneVan.Tools.SysGridView2
             List<string> list_columnselected = null; ;
             try
             {
-                list_columnselected = (from d in ((DataView)DGV_COLUMN_LIST.DataSource).Table.AsEnumerable() where Convert.ToBoolean(d[0]) == false select Convert.ToString(d[1])).ToList<string>();
+                list_columnselected = (from DataGridViewRow d in DGV_COLUMN_LIST.Rows where !d.IsNewRow && Convert.ToBoolean(d.Cells[0].Value) == false select Convert.ToString(d.Cells[1].Value)).ToList<string>();
                 
             }
             catch (Exception ex)
