@@ -549,11 +549,11 @@ namespace GalneVan.Widgets.BriroNex
                                 {
                                     // The filter string matches rows on "Calender Id" by quoting
                                     // the row's id value; an id holding a single quote breaks the
-                                    // expression. Index 0 of the result is assumed present, so a
-                                    // virtual row with no matching cached row throws and is logged
-                                    // by the catch around the loop, stopping the remaining rows.
+                                    // expression. A virtual row with no matching cached row has
+                                    // no cached value to update, and the loop carries on with the
+                                    // remaining rows.
                                     DataRow[] arrRowsCalendar = sysDataGridViewCalendar.m_dtCacheSource.Select("[Calender Id] = '" + grow["Calender Id"].Value + "'");
-                                    if (arrRowsCalendar != null) arrRowsCalendar[0]["Select All"] = CheckBoxVal;
+                                    if (arrRowsCalendar != null && arrRowsCalendar.Length > 0) arrRowsCalendar[0]["Select All"] = CheckBoxVal;
                                     sysDataGridViewCalendar.PrimaryGrid.GetRowFromIndex(i).Checked = CheckBoxVal;
                                 }
                             }
@@ -965,8 +965,8 @@ namespace GalneVan.Widgets.BriroNex
                     {
                         if (m_CkBox.CheckState == CheckState.Unchecked || m_CkBox.CheckState == CheckState.Indeterminate)
                         {
-                            // ProcessChkedChange is cleared before each programmatic CheckState
-                            // change so m_CkBox_CheckedChanged skips its pass once and does not
+                            // ProcessChkedChange is cleared before each programmatic change of
+                            // Checked so m_CkBox_CheckedChanged skips its pass once and does not
                             // rewrite every cached row.
                             ProcessChkedChange = false;
                             m_CkBox.CheckState = CheckState.Checked;
@@ -980,8 +980,8 @@ namespace GalneVan.Widgets.BriroNex
                             if (m_CkBox.CheckState == CheckState.Unchecked)
                             {
                                 if (null != evt_TopCkBoxChecked) evt_TopCkBoxChecked(true);
+                                ProcessChkedChange = false;
                             }
-                            ProcessChkedChange = false;
                             m_CkBox.CheckState = CheckState.Indeterminate;
                         }
                     }
@@ -995,7 +995,7 @@ namespace GalneVan.Widgets.BriroNex
                             evt_TopCkBoxChecked(false);
                         }
                     }
-                    else
+                    else if (sysDataGridViewCalendar.PrimaryGrid.Rows.Count != sysDataGridViewCalendar.m_dtCacheSource.Select("[Select All] = true").Length)
                     {
                         if (m_CkBox.CheckState == CheckState.Checked || m_CkBox.CheckState == CheckState.Unchecked)
                         {
@@ -1006,8 +1006,8 @@ namespace GalneVan.Widgets.BriroNex
                 }
 
                 // The calendar object is raised only when the clicked row's id differs from the
-                // first stored item; f_CalenderObj is set only on the first click, so later clicks
-                // are compared with that first item.
+                // stored item; f_CalenderObj is updated whenever an item is raised, so later clicks
+                // are compared with the last item raised.
                 if (f_CalenderObj != null)
                 {
                     GenericItemID objTag = (GenericItemID)f_CalenderObj; //Old obj;
@@ -1020,6 +1020,7 @@ namespace GalneVan.Widgets.BriroNex
                             p_SectionTag = cTag.m_strGenericID;
                         }
                         eGetCalendarObject(cTag);
+                        f_CalenderObj = f_drTemp["Tag"].Value;
                     }
                 }
                 else

@@ -1009,7 +1009,7 @@ namespace GalneVan.Widgets.BriroNex
                             {
                                 DataRow[] drResults;
                                 drResults = sysDataGridViewContacts.m_dtCacheSource.Select("[Mail Id] = '" + Convert.ToString(dr["Mail Id"].Value).Replace("'", "''") + "'");
-                                if (drResults != null)
+                                if (drResults != null && drResults.Length > 0)
                                     drResults[0]["Select All"] = CheckBoxVal;
                                 this.sysDataGridViewContacts.PrimaryGrid.GetRowFromIndex(i).Checked = CheckBoxVal;
                             }

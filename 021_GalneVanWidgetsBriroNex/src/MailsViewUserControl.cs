@@ -1546,10 +1546,9 @@ namespace GalneVan.Widgets.BriroNex
                             if (l_Rows != null)
                             {
                                 DataRow[] dr = sysDataGridViewMails.m_dtCacheSource.Select("[Mail Id] = '" + EscapeFilterValue(l_Rows["Mail Id"].Value) + "'");
-                                // Select never returns null, so this test does not guard against
-                                // an empty result. A row missing from the cache throws at dr[0],
-                                // and the exception aborts the rest of the loop.
-                                if (dr != null)
+                                // A row missing from the cache has no cached value to update,
+                                // and the loop carries on with the remaining rows.
+                                if (dr != null && dr.Length > 0)
                                     dr[0]["Select All"] = CheckBoxVal;
                                 sysDataGridViewMails.PrimaryGrid.GetRowFromIndex(j).Checked = CheckBoxVal;
                             }

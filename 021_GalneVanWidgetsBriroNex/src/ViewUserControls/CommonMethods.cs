@@ -91,10 +91,8 @@ namespace GalneVan.Widgets.BriroNex.ViewUserControls
                             // check state survives a re-sort of the grid. Quotes in the id are
                             // doubled so the filter expression stays well formed.
                             DataRow[] m_objCheckRows = sysDataGridView2.m_dtCacheSource.Select("[Mail Id] = '" + EscapeFilterValue(row["Mail Id"].Value) + "'");
-                            // Select returns an empty array rather than null when no row matches,
-                            // so the first-element access assumes every visible row has a cached
-                            // match.
-                            if (m_objCheckRows != null) m_objCheckRows[0]["Select All"] = CheckBoxVal;
+                            // Select returns an empty array rather than null when no row matches.
+                            if (m_objCheckRows != null && m_objCheckRows.Length > 0) m_objCheckRows[0]["Select All"] = CheckBoxVal;
                             sysDataGridView2.PrimaryGrid.GetRowFromIndex(j).Checked = CheckBoxVal;
                         }
                     }
