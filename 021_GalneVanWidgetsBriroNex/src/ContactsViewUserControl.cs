@@ -658,7 +658,7 @@ namespace GalneVan.Widgets.BriroNex
                     }
                     else
                     {
-                        if (m_CkBox.CheckState == CheckState.Checked || m_CkBox.CheckState == CheckState.Unchecked)
+                        if (m_CkBox.CheckState == CheckState.Unchecked)
                         {
                             this.ProcessChkedChange = false;
                             m_CkBox.CheckState = CheckState.Indeterminate;
