@@ -1097,6 +1097,7 @@ namespace GalneVan.Widgets.BriroNex
                 {
                     row = (GridRow)(sysDataGridViewCalendar.PrimaryGrid.ActiveRow);
                     GenericItemID objTag = (GenericItemID)row["Tag"].Value;
+                    f_CalenderObj = objTag;
                     eGetCalendarObject(objTag);
                     this.sysDataGridViewCalendar.Focus();
                 }

@@ -802,6 +802,7 @@ namespace GalneVan.Widgets.BriroNex
                 {
                     dr = (GridRow)this.sysDataGridViewContacts.PrimaryGrid.ActiveRow;
                     GenericItemID ContactObj = (GenericItemID)dr["Tag"].Value;
+                    f_ContactObj = ContactObj;
                     eGetContactObject.Invoke(ContactObj);
                     sysDataGridViewContacts.Focus();
                 }

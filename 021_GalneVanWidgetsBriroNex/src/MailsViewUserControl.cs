@@ -1280,6 +1280,7 @@ namespace GalneVan.Widgets.BriroNex
                 {
                     l_Rowq = (GridRow)(sysDataGridViewMails.PrimaryGrid.ActiveRow);
                     GenericItemID l_Mail2 = (GenericItemID)(l_Rowq["Tag"].Value);
+                    f_MailObj = l_Mail2;
                     eGetMailObject(l_Mail2);
                     sysDataGridViewMails.Focus();
                 }

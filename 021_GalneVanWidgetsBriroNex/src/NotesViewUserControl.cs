@@ -287,6 +287,7 @@ namespace GalneVan.Widgets.BriroNex
                 {
                     m_drNotesTemp = (GridRow)sysDataGridViewNotes.PrimaryGrid.ActiveRow;
                     GenericItemID _genericItemId = (GenericItemID)m_drNotesTemp["Tag"].Value;
+                    f_MailObj = _genericItemId;
                     eGetNoteObject(_genericItemId);
                     // Focus goes back to the grid so the arrow keys keep moving through the rows
                     // after the preview handler runs.

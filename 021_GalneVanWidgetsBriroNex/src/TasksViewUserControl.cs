@@ -393,6 +393,7 @@ namespace GalneVan.Widgets.BriroNex
                     
                     GenericItemID gmm = (GenericItemID)row["Tag"].Value;
 
+                    f_MailObj = gmm;
                     eGetTaskObject(gmm);
                     sysDataGridViewTasks.Focus();
                 }

@@ -385,8 +385,8 @@ namespace GalneVan.Widgets.BriroNex.ViewUserControls
 
         /// <summary>
         /// KeyUp runs after the active row has moved, so the preview gets the newly reached row.
-        /// Unlike clicks, this does not compare against f_MailObj or update it, so every arrow
-        /// press sends the item again.
+        /// Unlike clicks, this does not compare against f_MailObj, so every arrow press sends the
+        /// item again; it does update it, so a later click on another row is sent.
         /// </summary>
         private void sysDataGridViewJournals_KeyUp(object sender, KeyEventArgs e)
         {
@@ -397,6 +397,7 @@ namespace GalneVan.Widgets.BriroNex.ViewUserControls
                 {
                     row = (GridRow)sysDataGridViewJournals.PrimaryGrid.ActiveRow;
                     GenericItemID tmp = (GenericItemID)row["Tag"].Value;
+                    f_MailObj = tmp;
                     eGetJournalObject(tmp);
                     sysDataGridViewJournals.Focus();
                 }
