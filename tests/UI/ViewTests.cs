@@ -58,6 +58,13 @@ namespace MailExaminer.Tests.UI
         {
             Control l_View = Run(p_Make, p_Event, p_Id, out DataTable l_Rows, out Recorder l_Raised, p_IdColumn);
             Assert.Same(l_Rows.Rows[1]["Tag"], l_Raised.Tag);
+            // An arrow key shows the next row; a click on the first row then shows it again.
+            DataGridView l_Grid = View(GridOf(l_View));
+            l_Grid.CurrentCell = l_Grid["Subject", 2];
+            typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(l_Grid, new object[] { new KeyEventArgs(Keys.Down) });
+            Assert.Same(l_Rows.Rows[2]["Tag"], l_Raised.Tag);
+            Click(GridOf(l_View), "Subject", 1);
+            Assert.Same(l_Rows.Rows[1]["Tag"], l_Raised.Tag);
             // The view fills each row as the grid loads it: "Select All" becomes the row's check box.
             Assert.Equal("subject 2", Convert.ToString(View(GridOf(l_View))["Subject", 2].Value));
             Assert.True(GridOf(l_View).PrimaryGrid.GetRowFromIndex(2).Checked);

@@ -63,6 +63,32 @@ namespace MailExaminer.Tests.Writers
             Assert.NotNull(l_objChanged);
         }
 
+        [Fact]
+        public void TxtTaskKeepsBothAttachmentsOfOneName()
+        {
+            string l_strDir = NewDir();
+            IWriter l_objWriter = Writer(new TxtWriter.TxtWriterFactory(), l_strDir);
+            TaskItem l_objTask = new TaskItem { Task_ID = new TaskID("R", "M", "F", "T"), Subject = "Task", Attachments = new System.Collections.ArrayList {
+                new Attachment { DisplayName = "a.txt", FileName = "a.txt", Extension = ".txt", AsArray = Encoding.ASCII.GetBytes("one") },
+                new Attachment { DisplayName = "a.txt", FileName = "a.txt", Extension = ".txt", AsArray = Encoding.ASCII.GetBytes("two") } } };
+            Assert.True(l_objWriter.AddFolder(Inbox()));
+            Assert.True(l_objWriter.AddItem(Inbox(), Params(l_objTask, l_strDir, "Task")));
+            Assert.Equal(new[] { "one", "two" }, Directory.GetFiles(Path.Combine(l_strDir, "Task")).Select(File.ReadAllText).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void GoogleCsvWritesTheStateAsRegion()
+        {
+            string l_strDir = NewDir();
+            IWriter l_objWriter = Writer(GOOGLE, l_strDir);
+            ContactItem l_objContact = Contact("Ann", "Lee", "ann@example.com");
+            l_objContact.BusinessAddressState = "WA";
+            l_objContact.BusinessAddressCountry = "USA";
+            Assert.True(l_objWriter.AddFolder(Inbox()));
+            Assert.True(l_objWriter.AddItem(Inbox(), Params(l_objContact, l_strDir, "a")));
+            Assert.Contains("\"WA\",,\"USA\"", File.ReadAllLines(Path.Combine(l_strDir, "GoogleContacts.csv"))[1]);
+        }
+
         [Theory]
         [InlineData(GOOGLE, "GoogleContacts.csv")]
         [InlineData(YAHOO, "YahooContacts.csv")]

@@ -68,6 +68,21 @@ namespace MailExaminer.Tests.Writers2
         }
 
         [Fact]
+        public void ALaterExportAddsItsJournalEntriesToTheJournalFile()
+        {
+            string l_strDir = WriterItems.NewDir();
+            Folder l_objFolder = NewFolder(@"\Journal");
+            foreach (string l_strSubject in new[] { "first", "second" })
+            {
+                IWriter l_objWriter = CreateWriter(Path.Combine(l_strDir, "box.nsf"), 0);
+                l_objWriter.AddFolder(l_objFolder);
+                l_objWriter.AddItem(l_objFolder, new CreateParams { objGenericMsgItem = new JournalItem { m_objIPMClassType = IPMClassType.Journal, Subject = l_strSubject, Body = "called" } });
+            }
+
+            Assert.Equal(new[] { "first@Journal", "second@Journal" }, ReadBack(Path.Combine(l_strDir, "box_Journal.nsf")));
+        }
+
+        [Fact]
         public void FullFileRollsOverToNumberedFile()
         {
             string l_strDir = WriterItems.NewDir();
