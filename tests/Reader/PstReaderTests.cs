@@ -91,6 +91,17 @@ namespace MailExaminer.Tests.Reader
         }
 
         [Fact]
+        public void OptimizedScanOfEnronPstEnds()
+        {
+            PSTReader64Bit reader = BehindLicence<PSTReader64Bit>(TestFile("enron.pst"));
+            // The marker search reads the file in chunks up to its end; the file's size is a multiple of 16.
+            var scan = System.Threading.Tasks.Task.Run(() => reader.Scan(new ScanParams { m_objScanType = TORTEZA.MailExaminerCommon.ScanType.Optimized, m_objGetParams = new GetParams() }));
+            Assert.True(scan.Wait(120000), "the scan did not end");
+            Assert.True(scan.Result);
+            reader.Close();
+        }
+
+        [Fact]
         public void FactoryDetectsTheFormatButGivesNoReaderForATypedKey()
         {
             var log = new log4net.Appender.MemoryAppender();
