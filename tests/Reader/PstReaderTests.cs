@@ -91,13 +91,13 @@ namespace MailExaminer.Tests.Reader
         }
 
         [Fact]
-        public void OptimizedScanOfEnronPstEnds()
+        public async System.Threading.Tasks.Task OptimizedScanOfEnronPstEnds()
         {
             PSTReader64Bit reader = BehindLicence<PSTReader64Bit>(TestFile("enron.pst"));
             // The marker search reads the file in chunks up to its end; the file's size is a multiple of 16.
             var scan = System.Threading.Tasks.Task.Run(() => reader.Scan(new ScanParams { m_objScanType = TORTEZA.MailExaminerCommon.ScanType.Optimized, m_objGetParams = new GetParams() }));
-            Assert.True(scan.Wait(120000), "the scan did not end");
-            Assert.True(scan.Result);
+            Assert.Same(scan, await System.Threading.Tasks.Task.WhenAny(scan, System.Threading.Tasks.Task.Delay(120000)));
+            Assert.True(await scan);
             reader.Close();
         }
 
