@@ -42,10 +42,10 @@ namespace PrinoVex.Recovery.Email
                 {
                     byte[] cBuffer;
 
-                    e0LX597e9tcSildWZG.ChunkWorkItem tObj = null;
+                    ChunkWorkItem tObj = null;
                     List<ManualResetEvent> tList = new List<ManualResetEvent>();
-                    e0LX597e9tcSildWZG.ChunkWorkItem tObj2;
-                    List<e0LX597e9tcSildWZG.ChunkWorkItem> tObjList = new List<e0LX597e9tcSildWZG.ChunkWorkItem>();
+                    ChunkWorkItem tObj2;
+                    List<ChunkWorkItem> tObjList = new List<ChunkWorkItem>();
                     ManualResetEvent tRE = null;
 
                     // No more than two chunks are in flight at once. The third read waits until a
@@ -99,7 +99,7 @@ namespace PrinoVex.Recovery.Email
                             }
 
                             tRE = new ManualResetEvent(false);
-                            tObj = new e0LX597e9tcSildWZG.ChunkWorkItem(cBuffer, isEncrypt, decryptSize, k, tRE);
+                            tObj = new ChunkWorkItem(cBuffer, isEncrypt, decryptSize, k, tRE);
                             tList.Add(tRE);
                             tObjList.Add(tObj);
                             ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessScanBufferExtended), tObj);

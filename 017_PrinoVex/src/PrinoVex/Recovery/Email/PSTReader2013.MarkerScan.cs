@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using log4net;
 using Cryptography.Loader;
-using e0LX597e9tcSildWZG;
 using PstIndex;
 using Records.Chunk;
 using Records.FileHandle;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using Cryptography.Loader;
-using e0LX597e9tcSildWZG;
 using PstIndex;
 using Records.FileHandle;
 

@@ -8,7 +8,6 @@ using System.Linq;
 using Records.FileHandle;
 using PstIndex;
 using Cryptography.Loader;
-using e0LX597e9tcSildWZG;
 
 namespace PrinoVex.Recovery.Email
 {

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Runtime.CompilerServices;
 
-namespace e0LX597e9tcSildWZG
+namespace PrinoVex.Recovery.Email
 {
     class ChunkWorkItem
     {
