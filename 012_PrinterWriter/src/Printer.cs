@@ -630,8 +630,8 @@ namespace PrinterWriter
 
             string l_EmbMailPath = null;
             string l_NewGuid = null;
-            GenericMessageItem InnerMell = null;
-            Mail InnerMell1 = null;
+            GenericMessageItem embeddedItem = null;
+            Mail embeddedMail = null;
 
             try
             {
@@ -648,15 +648,15 @@ namespace PrinterWriter
                     return;
                 }
 
-                InnerMell = (GenericMessageItem)attachment.EmbeddedMessage;
+                embeddedItem = (GenericMessageItem)attachment.EmbeddedMessage;
 
                 MailManipulator objMailManipulator = new MailManipulator();
                 // The cast assumes every embedded message is a Mail; an embedded appointment
                 // throws here and is only logged.
-                InnerMell1 = (Mail)InnerMell;
-                objMailManipulator.convertEmailItemToEml(ref InnerMell1, l_EmbMailPath, TempStoragePath);
+                embeddedMail = (Mail)embeddedItem;
+                objMailManipulator.convertEmailItemToEml(ref embeddedMail, l_EmbMailPath, TempStoragePath);
 
-                ProcessItem(InnerMell1, true, p_objParams); //Print the attachments of the embedded mail.
+                ProcessItem(embeddedMail, true, p_objParams); //Print the attachments of the embedded mail.
 
             }
             catch (Exception ex)

@@ -334,28 +334,28 @@ namespace PrinoVex.Recovery.Email
             MemoryStream memStr = null;
             BinaryReader bin = null;
 
-            BlockHeader l_rtT0;
-            l_rtT0 = new BlockHeader();
+            BlockHeader l_blockHeader;
+            l_blockHeader = new BlockHeader();
             int nidType = 0;
             try
             {
-                l_rtT0 = new BlockHeader();
-                ReadData(p_root.ThirdValue, 4096, out l_rtT0.Data);
-                memStr = new MemoryStream(l_rtT0.Data);
+                l_blockHeader = new BlockHeader();
+                ReadData(p_root.ThirdValue, 4096, out l_blockHeader.Data);
+                memStr = new MemoryStream(l_blockHeader.Data);
                 bin = new BinaryReader(memStr);
                 bin.BaseStream.Seek(pos, SeekOrigin.Begin);     // first 4056(0xFD8)
-                l_rtT0.Length = bin.ReadInt16();           // 2 byte                         
+                l_blockHeader.Length = bin.ReadInt16();           // 2 byte                         
                 m_cbent = bin.ReadInt16();                      // limit of the entries
                 m_cLevel = bin.ReadByte();                      // byte
-                l_rtT0.Flags = bin.ReadByte();
+                l_blockHeader.Flags = bin.ReadByte();
                 // The progress denominator is set only for the message tree root. It is limit
                 // raised to the power of the flags byte; for example a limit of 20 and flags of 2
                 // give 400.
                 if (p_root.SecondValue == messageTree.SecondValue && p_root.ThirdValue == messageTree.ThirdValue)
-                    m_iTotalPossibleObjects = (int)Math.Pow((double)m_cbent, (double)l_rtT0.Flags);
+                    m_iTotalPossibleObjects = (int)Math.Pow((double)m_cbent, (double)l_blockHeader.Flags);
                 bin.BaseStream.Position += 10;
                 nidType = bin.ReadUInt16(); // Btree or NBT or BBT
-                if (l_rtT0.Flags == 0)
+                if (l_blockHeader.Flags == 0)
                 {
                     short sTotalObjRead = 0;
                     if (0x8181 == nidType)
@@ -363,15 +363,15 @@ namespace PrinoVex.Recovery.Email
                         // Points just past the 16 trailer bytes starting at 4056, that is page
                         // offset + 4072.
                         long start = p_root.ThirdValue + pos + 16;
-                        blnRetVal = ReadDescLeafPage(bin, start, l_rtT0.Length, m_cLevel, l_rtT0.Flags);
+                        blnRetVal = ReadDescLeafPage(bin, start, l_blockHeader.Length, m_cLevel, l_blockHeader.Flags);
                     }
                     else
                     {
                         blnRetVal = false;
                         Logger.Fatal("Invalid Page Number record");
                     }
-                    if (m_iObjectsRead == 0) m_iObjectsRead = l_rtT0.Length;
-                    else m_iObjectsRead += l_rtT0.Length;
+                    if (m_iObjectsRead == 0) m_iObjectsRead = l_blockHeader.Length;
+                    else m_iObjectsRead += l_blockHeader.Length;
                     // Leaves are scaled to 80 percent. For example, 100 objects read out of 400
                     // gives 20.
                     sTotalObjRead = (short)(m_iObjectsRead * 80 / m_iTotalPossibleObjects);
@@ -387,11 +387,11 @@ namespace PrinoVex.Recovery.Email
                     if (null != itemFoundHandler && sTotalObjRead > 0)
                         itemFoundHandler(sTotalObjRead, 0);
                 }
-                else if (l_rtT0.Flags > 0)
+                else if (l_blockHeader.Flags > 0)
                 {
                     bin.BaseStream.Position = 0;
                     int i = 0;
-                    for (i = 0; i < l_rtT0.Length; i++)
+                    for (i = 0; i < l_blockHeader.Length; i++)
                     {
                         if (IsCancelled) break;
                         LongTriple n_stBtreeIntermediateNode_2013;

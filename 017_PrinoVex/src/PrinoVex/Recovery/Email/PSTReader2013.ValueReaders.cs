@@ -174,8 +174,8 @@ namespace PrinoVex.Recovery.Email
                 if ((s.Depth != 4126) && (s.Depth != 4127) && (s.Depth != 4354) && (s.Depth != 4099))
                     return;
                 byte[] x = null;
-                MemoryStream BCF388_ms = null;
-                BinaryReader BCF388_br = null;
+                MemoryStream blockStream = null;
+                BinaryReader blockReader = null;
                 ArrayList arrli = null;
                 int NUMBLOCKS = 0;
                 int offset = 0;
@@ -195,9 +195,9 @@ namespace PrinoVex.Recovery.Email
                     z = x != null ? BitConverter.ToString(x).Replace(Cryptography.Loader.CryptoLoader.DecodeResourceString(3314), "") : "";
                     return;
                 }
-                BCF388_ms = new MemoryStream(x);
-                BCF388_br = new BinaryReader(BCF388_ms);
-                NUMBLOCKS = BCF388_br.ReadInt32();
+                blockStream = new MemoryStream(x);
+                blockReader = new BinaryReader(blockStream);
+                NUMBLOCKS = blockReader.ReadInt32();
                 // The header is a 32-bit count followed by one 32-bit offset per entry, so a count
                 // of N needs 4 + 4N bytes before any string data. For example, 3 entries need 16
                 // bytes of header, so a buffer of 16 bytes or fewer is rejected. A negative count
@@ -209,7 +209,7 @@ namespace PrinoVex.Recovery.Email
                 arrli = new ArrayList();
                 for (int i = 0; i < NUMBLOCKS; i++)
                 {
-                    offset = BCF388_br.ReadInt32();
+                    offset = blockReader.ReadInt32();
                     // Each offset must fall inside the buffer and be strictly greater than the
                     // previous one. This keeps every computed length positive and stops
                     // overlapping or out-of-order slices.

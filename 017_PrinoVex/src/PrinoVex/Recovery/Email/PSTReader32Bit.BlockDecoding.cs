@@ -178,11 +178,11 @@ namespace PrinoVex.Recovery.Email
         /// Read a block and add it to the data record set
         /// </summary>
         /// <param name="p_Ref"> Block type.</param>
-        /// <param name="rp021"> Block location.</param>
+        /// <param name="blockLocation"> Block location.</param>
         /// <param name="b_Tree"> Index entries.</param>
         /// 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool LoadBlockData(int p_Ref, ExtendedRecord rp021, ref PstFileIndex b_Tree)
+        private bool LoadBlockData(int p_Ref, ExtendedRecord blockLocation, ref PstFileIndex b_Tree)
         {
             byte[] blockData = null;
 
@@ -190,14 +190,14 @@ namespace PrinoVex.Recovery.Email
             {
                 // The block is appended only when decoding succeeds, so DataBlocks indexes
                 // match successfully decoded blocks.
-                if (!DecodeBlock(p_Ref, rp021, ref blockData))
+                if (!DecodeBlock(p_Ref, blockLocation, ref blockData))
                     return false;
                 b_Tree.DataBlocks.Add(blockData);
                 return true;
             }
             catch (Exception ex)
             {
-                Logger.Fatal("\nError - Failed to read the Blocks. Reference = " + rp021.Offset2.ToString() + "." + ex.Message);
+                Logger.Fatal("\nError - Failed to read the Blocks. Reference = " + blockLocation.Offset2.ToString() + "." + ex.Message);
                 return false;
             }
         }
@@ -206,10 +206,10 @@ namespace PrinoVex.Recovery.Email
         /// To get the blocks 
         /// </summary>
         /// <param name="p_Ref">Block type</param>
-        /// <param name="p021">Block location</param>
+        /// <param name="blockLocation">Block location</param>
         /// <param name="p_Byte">byte</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool DecodeBlock(int p_Ref, ExtendedRecord p021, ref byte[] p_Byte)
+        private bool DecodeBlock(int p_Ref, ExtendedRecord blockLocation, ref byte[] p_Byte)
         {
             p_Byte = null;
 
@@ -230,33 +230,33 @@ namespace PrinoVex.Recovery.Email
                         return false;
                 }
 
-                ReadData(p021.Offset2, p021.Kind, out p_Byte);
+                ReadData(blockLocation.Offset2, blockLocation.Kind, out p_Byte);
                 // Types 0 and 8 are used as stored.
                 if (p_Ref == 0 || p_Ref == 8)
                 {
                     // A length mismatch still returns true, but with an empty array. Callers must
                     // treat a zero-length result as unusable data, not as a failure.
-                    if (p_Byte == null || !(p_Byte.Length == p021.Kind))
+                    if (p_Byte == null || !(p_Byte.Length == blockLocation.Kind))
                     {
                         p_Byte = new byte[0];
                     }
                 }
                 else if ((p_Ref == 1) || (p_Ref == 9))
                 {
-                    if (!DecryptCompressibleBlk(ref p_Byte, p021.Kind))
+                    if (!DecryptCompressibleBlk(ref p_Byte, blockLocation.Kind))
                         return false;
 
-                    if (p_Byte == null || !(p_Byte.Length ==  p021.Kind))
+                    if (p_Byte == null || !(p_Byte.Length ==  blockLocation.Kind))
                     {
                         p_Byte = new byte[0];
                     }
                 }
                 else if ((p_Ref == 2) || (p_Ref == 10))
                 {
-                    if (!DecryptStrongBlk(p021.BlockId, p021.Kind, ref p_Byte))
+                    if (!DecryptStrongBlk(blockLocation.BlockId, blockLocation.Kind, ref p_Byte))
                         return false;
 
-                    if (p_Byte == null || !(p_Byte.Length == p021.Kind))
+                    if (p_Byte == null || !(p_Byte.Length == blockLocation.Kind))
                     {
                         p_Byte = new byte[0];
                     }

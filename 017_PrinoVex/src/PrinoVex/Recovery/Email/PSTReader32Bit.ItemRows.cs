@@ -65,7 +65,7 @@ namespace PrinoVex.Recovery.Email
         internal void PopulateTable(ref PstFileIndex objIH, ref System.Data.DataTable objDataTable)
         {
             string cols;
-            int snix = 0;
+            int intValue = 0;
 
             try
             {
@@ -111,13 +111,13 @@ namespace PrinoVex.Recovery.Email
                                 // Only the first two bytes are read and sign-extended, so a
                                 // payload of FF FF gives -1 and not 65535. Payloads shorter than
                                 // two bytes throw and go to the inner catch.
-                                snix = (int)BitConverter.ToInt16(rgPropVal.Payload, 0);
-                                objDataCol[colVal] = snix.ToString();
+                                intValue = (int)BitConverter.ToInt16(rgPropVal.Payload, 0);
+                                objDataCol[colVal] = intValue.ToString();
                             }
                             else if (rgPropVal.Left == 0x0003)  //PT_LONG
                             {
-                                snix = (int)BitConverter.ToInt32(rgPropVal.Payload, 0);
-                                objDataCol[colVal] = snix.ToString();
+                                intValue = (int)BitConverter.ToInt32(rgPropVal.Payload, 0);
+                                objDataCol[colVal] = intValue.ToString();
                             }
                             else if (rgPropVal.Left == 0x0004)  //PT_FLOAT	
                             {
@@ -143,8 +143,8 @@ namespace PrinoVex.Recovery.Email
                             }
                             else if (rgPropVal.Left == 0x000A)
                             {
-                                snix = (int)BitConverter.ToInt32(rgPropVal.Payload, 0);
-                                objDataCol[colVal] = snix.ToString();
+                                intValue = (int)BitConverter.ToInt32(rgPropVal.Payload, 0);
+                                objDataCol[colVal] = intValue.ToString();
                             }
                             else if (rgPropVal.Left == 0x000B)
                             {
@@ -220,7 +220,7 @@ namespace PrinoVex.Recovery.Email
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool RenameColumns(ref DataRow objDbRow)
         {
-            int iSnix = 0, iPropTag = 0;
+            int iUnnamedCount = 0, iPropTag = 0;
             DataColumn objDataCol = null;
             string strDisplayName = string.Empty;
             try
@@ -264,12 +264,12 @@ namespace PrinoVex.Recovery.Email
 
                         if (strDisplayName == string.Empty)
                         {
-                            // iSnix counts only the fallbacks within one call, so tag 0x8005 as
+                            // iUnnamedCount counts only the fallbacks within one call, so tag 0x8005 as
                             // the third unnamed column becomes "UTP-3-8005".
                             if (!getItemNameFrmItemType(iPropTag, ref strDisplayName))
                             {
-                                iSnix++;
-                                strDisplayName = "UTP-" + iSnix.ToString() + "-" + iPropTag.ToString("X");
+                                iUnnamedCount++;
+                                strDisplayName = "UTP-" + iUnnamedCount.ToString() + "-" + iPropTag.ToString("X");
                             }
                         }
 

@@ -655,21 +655,21 @@ namespace PrinoVex.Recovery.Email
                                     oNode = null;
                                 }
                             }
-                            catch (Exception oMEx0)
+                            catch (Exception scanEx)
                             {
                                 Logger.Error(CryptoLoader.DecodeResourceString(24200) + lLongCurrentPointer);
                                 Logger.Error(CryptoLoader.DecodeResourceString(19860));
-                                Logger.Error(oMEx0.Message);
-                                Logger.Error(oMEx0.StackTrace);
+                                Logger.Error(scanEx.Message);
+                                Logger.Error(scanEx.StackTrace);
                             }
 
                         }
                     }
-                    catch (Exception oMEx0)
+                    catch (Exception scanEx)
                     {
                         Logger.Error(CryptoLoader.DecodeResourceString(19936) + iCounter);
-                        Logger.Error(oMEx0.Message);
-                        Logger.Error(oMEx0.StackTrace);
+                        Logger.Error(scanEx.Message);
+                        Logger.Error(scanEx.StackTrace);
                     }
                 }
 
@@ -911,19 +911,19 @@ namespace PrinoVex.Recovery.Email
                                 oNode = null;
                             }
                         }
-                        catch (Exception oMEx0)
+                        catch (Exception scanEx)
                         {
                             Logger.Error(CryptoLoader.DecodeResourceString(24200) + lLongCurrentPointer);
                             Logger.Error(CryptoLoader.DecodeResourceString(19860));
-                            Logger.Error(oMEx0.Message);
-                            Logger.Error(oMEx0.StackTrace);
+                            Logger.Error(scanEx.Message);
+                            Logger.Error(scanEx.StackTrace);
                         }
                     }
-                    catch (Exception oMEx0)
+                    catch (Exception scanEx)
                     {
                         Logger.Error(CryptoLoader.DecodeResourceString(19936) + iCounter);
-                        Logger.Error(oMEx0.Message);
-                        Logger.Error(oMEx0.StackTrace);
+                        Logger.Error(scanEx.Message);
+                        Logger.Error(scanEx.StackTrace);
                     }
                 }
 

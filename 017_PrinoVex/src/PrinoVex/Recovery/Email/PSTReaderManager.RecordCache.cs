@@ -527,8 +527,8 @@ namespace PrinoVex.Recovery.Email
         /// Adds the record to the record table or merges it with the record of the same id.
         /// </summary>
         /// <param name="p_lngId">Record id.</param>
-        /// <param name="p_ppt10sSubNode">Record reference.</param>
-        private void InsertRecord(long p_lngId, ExtendedBlockHeader p_ppt10sSubNode)
+        /// <param name="p_record">Record reference.</param>
+        private void InsertRecord(long p_lngId, ExtendedBlockHeader p_record)
         {
             ExtendedBlockHeader subNode = new ExtendedBlockHeader();
             try
@@ -537,15 +537,15 @@ namespace PrinoVex.Recovery.Email
 
                 // Records are keyed by Checksum, not by p_lngId. The p_lngId argument takes no
                 // part in the lookup or the insert.
-                if (leafByRecordId.TryGetValue(p_ppt10sSubNode.Checksum, out existingNodePointer))
+                if (leafByRecordId.TryGetValue(p_record.Checksum, out existingNodePointer))
                 {
                     bool bIsDuplicate = false;
                     bool bIsSwap = false;
                     // An exact match on FirstId, LastId and Version is treated as the same record
                     // seen again, so it is neither collected nor appended.
-                    if (existingNodePointer.FirstId == p_ppt10sSubNode.FirstId &&
-                        existingNodePointer.LastId == p_ppt10sSubNode.LastId &&
-                        existingNodePointer.Version == p_ppt10sSubNode.Version)
+                    if (existingNodePointer.FirstId == p_record.FirstId &&
+                        existingNodePointer.LastId == p_record.LastId &&
+                        existingNodePointer.Version == p_record.Version)
                     {
                         bIsDuplicate = true;
                     }
@@ -558,20 +558,20 @@ namespace PrinoVex.Recovery.Email
                             // Records whose checksum matches a stored record but whose ids or
                             // version differ are also collected per checksum, with no repeats, so
                             // that FlushDuplicates can link every version under its parent.
-                            if (childLeafMap.ContainsKey(p_ppt10sSubNode.Checksum))
+                            if (childLeafMap.ContainsKey(p_record.Checksum))
                             {
-                                List<ExtendedBlockHeader> lstSubNode = (childLeafMap[(long)p_ppt10sSubNode.Checksum]);
-                                if (!ContainsRecord(lstSubNode, p_ppt10sSubNode))
+                                List<ExtendedBlockHeader> lstSubNode = (childLeafMap[(long)p_record.Checksum]);
+                                if (!ContainsRecord(lstSubNode, p_record))
                                 {
-                                    lstSubNode.Add(p_ppt10sSubNode);
-                                    childLeafMap[(long)p_ppt10sSubNode.Checksum] = lstSubNode;
+                                    lstSubNode.Add(p_record);
+                                    childLeafMap[(long)p_record.Checksum] = lstSubNode;
                                 }
                             }
                             else
                             {
                                 List<ExtendedBlockHeader> lstSubNode = new List<ExtendedBlockHeader>();
-                                lstSubNode.Add(p_ppt10sSubNode);
-                                childLeafMap[(long)p_ppt10sSubNode.Checksum] = lstSubNode;
+                                lstSubNode.Add(p_record);
+                                childLeafMap[(long)p_record.Checksum] = lstSubNode;
                             }
                         }
                         catch
@@ -582,21 +582,21 @@ namespace PrinoVex.Recovery.Email
                     // When the incoming record has a higher FirstId than the stored one, its
                     // FirstId, LastId and Version are kept aside here, so that the swap further
                     // down can make the stored entry carry the higher FirstId.
-                    if (existingNodePointer.FirstId < p_ppt10sSubNode.FirstId)
+                    if (existingNodePointer.FirstId < p_record.FirstId)
                     {
                         subNode = new ExtendedBlockHeader();
-                        subNode.FirstId = p_ppt10sSubNode.FirstId;
-                        subNode.LastId = p_ppt10sSubNode.LastId;
-                        subNode.Version = p_ppt10sSubNode.Version;
+                        subNode.FirstId = p_record.FirstId;
+                        subNode.LastId = p_record.LastId;
+                        subNode.Version = p_record.Version;
                         bIsSwap = true;
                     }
                     if (!bIsDuplicate && existingNodePointer.Items != null)
                     {
                         foreach (ExtendedBlockHeader item in existingNodePointer.Items)
                         {
-                            if (item.FirstId == p_ppt10sSubNode.FirstId &&
-                                item.LastId == p_ppt10sSubNode.LastId &&
-                                item.Version == p_ppt10sSubNode.Version)
+                            if (item.FirstId == p_record.FirstId &&
+                                item.LastId == p_record.LastId &&
+                                item.Version == p_record.Version)
                             {
                                 bIsDuplicate = true;
                                 break;
@@ -614,9 +614,9 @@ namespace PrinoVex.Recovery.Email
                         // both objects are left as they were.
                         if (bIsSwap && subNode != null)
                         {
-                            p_ppt10sSubNode.FirstId = existingNodePointer.FirstId;
-                            p_ppt10sSubNode.LastId = existingNodePointer.LastId;
-                            p_ppt10sSubNode.Version = existingNodePointer.Version;
+                            p_record.FirstId = existingNodePointer.FirstId;
+                            p_record.LastId = existingNodePointer.LastId;
+                            p_record.Version = existingNodePointer.Version;
 
                             existingNodePointer.FirstId = subNode.FirstId;
                             existingNodePointer.LastId = subNode.LastId;
@@ -627,7 +627,7 @@ namespace PrinoVex.Recovery.Email
 
                         if (existingNodePointer.Items == null)
                             existingNodePointer.Items = new ArrayList();
-                        existingNodePointer.Items.Add(p_ppt10sSubNode);
+                        existingNodePointer.Items.Add(p_record);
                     }
                 }
                 else
@@ -636,20 +636,20 @@ namespace PrinoVex.Recovery.Email
                     // always in the range 0 to 31. Type 2 records whose Version lies in [290,
                     // 2097188) are kept as descriptor offsets. Type 4 records are queued in
                     // extraIds, which FlushDuplicates later links to their parents.
-                    int iType = (int)(p_ppt10sSubNode.Checksum & 31);
-                    if (iType == 2 && p_ppt10sSubNode.Version >= 290 &&
-                        p_ppt10sSubNode.Version < 2097188 && !descriptorOffsets.Contains(p_ppt10sSubNode.Checksum))
+                    int iType = (int)(p_record.Checksum & 31);
+                    if (iType == 2 && p_record.Version >= 290 &&
+                        p_record.Version < 2097188 && !descriptorOffsets.Contains(p_record.Checksum))
                     {
-                        descriptorOffsets.Add(p_ppt10sSubNode.Checksum);
+                        descriptorOffsets.Add(p_record.Checksum);
                     }
-                    else if (iType == 4 && !extraIds.Contains(p_ppt10sSubNode.Checksum))
+                    else if (iType == 4 && !extraIds.Contains(p_record.Checksum))
                     {
-                        extraIds.Add(p_ppt10sSubNode.Checksum);
+                        extraIds.Add(p_record.Checksum);
                     }
                     // Dictionary.Add would throw on a duplicate key, but this branch only runs
                     // when the checksum was not found above. Any exception is caught and logged by
                     // the outer handler.
-                    leafByRecordId.Add(p_ppt10sSubNode.Checksum, p_ppt10sSubNode);
+                    leafByRecordId.Add(p_record.Checksum, p_record);
                 }
             }
             catch (Exception ex)
