@@ -62,7 +62,7 @@ namespace GalneVan.Widgets.BriroNex
             this.sysPnlDataGrid.Margin = new System.Windows.Forms.Padding(0);
             this.sysPnlDataGrid.Movable = false;
             this.sysPnlDataGrid.Name = "sysPnlDataGrid";
-            this.sysPnlDataGrid.PanelBorderColor = GalneVan.Tools.SysPanel.SysPanel.MyEnum.Default;
+            this.sysPnlDataGrid.PanelBorderColor = GalneVan.Tools.SysPanel.SysPanel.BorderColors.Default;
             this.sysPnlDataGrid.Size = new System.Drawing.Size(448, 351);
             this.sysPnlDataGrid.TabIndex = 1;
             // 

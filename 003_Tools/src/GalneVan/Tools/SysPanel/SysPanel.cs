@@ -9,9 +9,9 @@ namespace GalneVan.Tools.SysPanel
     /// </summary>
     public class SysPanel : Panel
     {
-        public enum MyEnum { Default, None, Tyrion }
+        public enum BorderColors { Default, None, Tyrion }
 
-        private MyEnum m_BorderColor = MyEnum.Default;
+        private BorderColors m_BorderColor = BorderColors.Default;
         private Point m_DragStart;
 
         public bool IsCurledEdge { get; set; }
@@ -23,7 +23,7 @@ namespace GalneVan.Tools.SysPanel
             set { DoubleBuffered = value; }
         }
 
-        public MyEnum PanelBorderColor
+        public BorderColors PanelBorderColor
         {
             get { return m_BorderColor; }
             set { m_BorderColor = value; Invalidate(); }
@@ -32,9 +32,9 @@ namespace GalneVan.Tools.SysPanel
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (m_BorderColor == MyEnum.None)
+            if (m_BorderColor == BorderColors.None)
                 return;
-            Color l_Color = m_BorderColor == MyEnum.Tyrion ? Color.FromArgb(101, 147, 207) : Color.FromArgb(190, 218, 255);
+            Color l_Color = m_BorderColor == BorderColors.Tyrion ? Color.FromArgb(101, 147, 207) : Color.FromArgb(190, 218, 255);
             using (Pen l_Pen = new Pen(l_Color))
                 e.Graphics.DrawRectangle(l_Pen, 0, 0, Width - 1, Height - 1);
         }

@@ -422,45 +422,45 @@ namespace PrinoVex.Recovery.Email
                     // The value the parser left in dummy is kept on the map table as its checksum.
                     p_objMapTable.Checksum = dummy;
                 }
-                // Despite its name, a true value means skip: it is set when the user turned off
-                // this item type or the type is not handled. Types not listed in the switch,
-                // including 0 when no data block was found, are never skipped here.
-                bool isTypeEnabled = false;
+                // Set when the user turned off this item type or the type is not handled. Types
+                // not listed in the switch, including 0 when no data block was found, are never
+                // skipped here.
+                bool isTypeSkipped = false;
                 if (ScanState != null)
                 {
                     switch (p_iMailItemType)
                     {
                         case 4:
                             if (!ScanState.m_bMail || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 2:
                             if (!ScanState.m_bCalendar || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 1:
                             if (!ScanState.m_bContact || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 13:
                             if (!ScanState.m_bJournal || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 5:
                             if (!ScanState.m_bNote || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 6:
                             if (!ScanState.m_bTask || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 3:
                             if (!ScanState.m_bDistList || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                     }
                 }
-                if (isTypeEnabled)
+                if (isTypeSkipped)
                     return false;
 
                 if (idBlock > 0 && TryGetPageBlock(idBlock, out idxNodeBlk) && !(idxNodeBlk.Offset2 + idxNodeBlk.Kind > fileSize))
@@ -581,42 +581,42 @@ namespace PrinoVex.Recovery.Email
                     }
                     p_objMapTable.Checksum = dummy;
                 }
-                bool isTypeEnabled = false;
+                bool isTypeSkipped = false;
                 if (ScanState != null)
                 {
                     switch (p_iMailItemType)
                     {
                         case 4:
                             if (!ScanState.m_bMail || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 2:
                             if (!ScanState.m_bCalendar || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 1:
                             if (!ScanState.m_bContact || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 13:
                             if (!ScanState.m_bJournal || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 5:
                             if (!ScanState.m_bNote || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 6:
                             if (!ScanState.m_bTask || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                         case 3:
                             if (!ScanState.m_bDistList || !IsItemTypeHandled(p_iMailItemType))
-                                isTypeEnabled = true;
+                                isTypeSkipped = true;
                             break;
                     }
                 }
-                if (isTypeEnabled)
+                if (isTypeSkipped)
                     return false;
 
                 if (idBlock > 0 && TryGetPageBlock(idBlock, out idxNodeBlk) && !(idxNodeBlk.Offset2 + idxNodeBlk.Kind > fileSize))

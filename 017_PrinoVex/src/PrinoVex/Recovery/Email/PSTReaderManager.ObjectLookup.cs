@@ -646,9 +646,9 @@ namespace PrinoVex.Recovery.Email
             RBData = null;
             try
             {
-                if (FilePath.EndsWith(CommonData.LST_FILE_EXT, StringComparison.OrdinalIgnoreCase) ||
-                    FilePath.EndsWith(CommonData.PAB_FILE_EXT_1, StringComparison.OrdinalIgnoreCase) ||
-                    FilePath.EndsWith(CommonData.PAB_FILE_EXT_2, StringComparison.OrdinalIgnoreCase))
+                if (FilePath.EndsWith(CommonData.PST_FILE_EXT, StringComparison.OrdinalIgnoreCase) ||
+                    FilePath.EndsWith(CommonData.OST_FILE_EXT, StringComparison.OrdinalIgnoreCase) ||
+                    FilePath.EndsWith(CommonData.PAB_FILE_EXT, StringComparison.OrdinalIgnoreCase))
                 {
                     RBData = new byte[p_iRecordSize];
                     lock (SourceStream)
@@ -660,11 +660,11 @@ namespace PrinoVex.Recovery.Email
                         }
                     }
                 }
-                else if (FilePath.EndsWith(CommonData.OST_FILE_EXT, StringComparison.OrdinalIgnoreCase))
+                else if (FilePath.EndsWith(CommonData.DD_FILE_EXT, StringComparison.OrdinalIgnoreCase))
                 {
                     ReadFromStream(p_lRecordPos, ref p_iRecordSize, ref RBData, ref bBlockSuccess);
                 }
-                else if (FilePath.EndsWith(CommonData.NST_FILE_EXT, StringComparison.OrdinalIgnoreCase))
+                else if (FilePath.EndsWith(CommonData.E01_FILE_EXT, StringComparison.OrdinalIgnoreCase))
                 {
                     bBlockSuccess = ReadFromSegments(p_lRecordPos, p_iRecordSize, out RBData);
                 }
@@ -691,9 +691,9 @@ namespace PrinoVex.Recovery.Email
             bool bBlockSuccess = false;
             try
             {
-                if (FilePath.EndsWith(CommonData.LST_FILE_EXT, StringComparison.OrdinalIgnoreCase) ||
-                    FilePath.EndsWith(CommonData.PAB_FILE_EXT_1, StringComparison.OrdinalIgnoreCase) ||
-                    FilePath.EndsWith(CommonData.PAB_FILE_EXT_2, StringComparison.OrdinalIgnoreCase))
+                if (FilePath.EndsWith(CommonData.PST_FILE_EXT, StringComparison.OrdinalIgnoreCase) ||
+                    FilePath.EndsWith(CommonData.OST_FILE_EXT, StringComparison.OrdinalIgnoreCase) ||
+                    FilePath.EndsWith(CommonData.PAB_FILE_EXT, StringComparison.OrdinalIgnoreCase))
                 {
                     if ((null == RBData) || (RBData.Length != p_iRecordSize))
                         RBData = new byte[p_iRecordSize];
@@ -707,11 +707,11 @@ namespace PrinoVex.Recovery.Email
                         }
                     }
                 }
-                else if (FilePath.EndsWith(CommonData.OST_FILE_EXT, StringComparison.OrdinalIgnoreCase))
+                else if (FilePath.EndsWith(CommonData.DD_FILE_EXT, StringComparison.OrdinalIgnoreCase))
                 {
                     ReadFromStream(p_lRecordPos, ref p_iRecordSize, ref RBData, ref bBlockSuccess);
                 }
-                else if (FilePath.EndsWith(CommonData.NST_FILE_EXT, StringComparison.OrdinalIgnoreCase))
+                else if (FilePath.EndsWith(CommonData.E01_FILE_EXT, StringComparison.OrdinalIgnoreCase))
                 {
                     bBlockSuccess = ReadFromSegments(p_lRecordPos, p_iRecordSize, out RBData);
                 }

@@ -6,11 +6,11 @@ namespace PrinoVex.Recovery.Email
     // that property (PSTReader64Bit.getItemNameFrmItemType); one the reader has no name for keeps its own name.
     internal static class CommonData
     {
-        public const string LST_FILE_EXT = ".pst";
-        public const string PAB_FILE_EXT_1 = ".ost";
-        public const string PAB_FILE_EXT_2 = ".pab";
-        public const string OST_FILE_EXT = ".dd";
-        public const string NST_FILE_EXT = ".E01";
+        public const string PST_FILE_EXT = ".pst";
+        public const string OST_FILE_EXT = ".ost";
+        public const string PAB_FILE_EXT = ".pab";
+        public const string DD_FILE_EXT = ".dd";
+        public const string E01_FILE_EXT = ".E01";
         public const string UNICODE_FILE_FORMAT = "UNICODE";
         public const string CONTACT_ID_TYPE = "TORTEZA.SysMessagingItems.ContactID";
         public const string DIST_LIST_ID_TYPE = "TORTEZA.SysMessagingItems.DistributionListID";

@@ -92,7 +92,7 @@ namespace GalneVan.Tools.SysGridView2
             this.panel_Title.IsCurledEdge = false;
             this.panel_Title.Movable = true;
             this.panel_Title.Name = "panel_Title";
-            this.panel_Title.PanelBorderColor = GalneVan.Tools.SysPanel.SysPanel.MyEnum.Tyrion;
+            this.panel_Title.PanelBorderColor = GalneVan.Tools.SysPanel.SysPanel.BorderColors.Tyrion;
             // 
             // label_Header
             // 

@@ -10,10 +10,10 @@ namespace GalneVan.Widgets.BriroNex.Contacts
     /// <summary>
     /// Keeps system menu and toolbar look.
     /// </summary>
-    public class MySR : ToolStripSystemRenderer
+    public class BorderlessRenderer : ToolStripSystemRenderer
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public MySR()
+        public BorderlessRenderer()
         {
         }
 
