@@ -129,7 +129,7 @@ namespace PrinoVex.Recovery.Email
                             {
                                 // The payload is converted to UTF-8 bytes and then decoded into a
                                 // string.
-                                _strTemp = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding("contains-ascii"),
+                                _strTemp = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding("us-ascii"),
                                     System.Text.Encoding.UTF8, my_BIV.Payload));
                                 _dr[_strItemName] = _strTemp;
                             }
