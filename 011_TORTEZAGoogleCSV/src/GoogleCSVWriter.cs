@@ -139,34 +139,34 @@ namespace TORTEZA.GoogleCSV
                     // by a space, so a non-empty value keeps a trailing space. Example: "Dr",
                     // "Ann", "Lee" gives "Dr Ann Lee ".
                     if (!String.IsNullOrEmpty(objContact.Title))
-                        rowCol = objContact.Title.ToString() + " ";
+                        rowCol = objContact.Title + " ";
                     if (!String.IsNullOrEmpty(objContact.FirstName))
-                        rowCol = rowCol + objContact.FirstName.ToString() + " ";
+                        rowCol = rowCol + objContact.FirstName + " ";
                     if (!String.IsNullOrEmpty(objContact.MiddleName))
-                        rowCol = rowCol + objContact.MiddleName.ToString() + " ";
+                        rowCol = rowCol + objContact.MiddleName + " ";
                     if (!String.IsNullOrEmpty(objContact.LastName))
-                        rowCol = rowCol + objContact.LastName.ToString() + " ";
+                        rowCol = rowCol + objContact.LastName + " ";
                     if (!String.IsNullOrEmpty(objContact.Suffix))
-                        rowCol = rowCol + objContact.Suffix.ToString() + " ";
+                        rowCol = rowCol + objContact.Suffix + " ";
                     // Values are wrapped in double quotes and any embedded quote is replaced with
                     // a space rather than doubled, so a quote inside a value never ends the field
                     // early.
                     strBuildString = "\"" + rowCol.Replace("\"", " ") + "\",";
 
                     if (!String.IsNullOrEmpty(objContact.FirstName))
-                        rowCol = "\"" + objContact.FirstName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.FirstName.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
                     
                     if (!String.IsNullOrEmpty(objContact.MiddleName))
-                        rowCol = "\"" + objContact.MiddleName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.MiddleName.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.LastName))
-                        rowCol = "\"" + objContact.LastName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.LastName.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
@@ -175,13 +175,13 @@ namespace TORTEZA.GoogleCSV
                     // previous step.
                     rowCol = "";
                     if (!String.IsNullOrEmpty(objContact.YomiFirstName))
-                        rowCol = objContact.YomiFirstName.ToString().Replace("\"", " ") + " ";
+                        rowCol = objContact.YomiFirstName.Replace("\"", " ") + " ";
                     if (!String.IsNullOrEmpty(objContact.YomiLastName))
-                        rowCol = rowCol + objContact.YomiLastName.ToString().Replace("\"", " ");
+                        rowCol = rowCol + objContact.YomiLastName.Replace("\"", " ");
                     strBuildString = strBuildString + "\"" + rowCol + "\",";
 
                     if (!String.IsNullOrEmpty(objContact.YomiFirstName))
-                        rowCol = "\"" + objContact.YomiFirstName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.YomiFirstName.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
@@ -190,37 +190,37 @@ namespace TORTEZA.GoogleCSV
                     // columns.
                     strBuildString = strBuildString + ",";
                     if (!String.IsNullOrEmpty(objContact.YomiLastName))
-                        rowCol = "\"" + objContact.YomiLastName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.YomiLastName.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.Title))
-                        rowCol = "\"" + objContact.Title.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Title.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
                     
                     if (!String.IsNullOrEmpty(objContact.Suffix))
-                        rowCol = "\"" + objContact.Suffix.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Suffix.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.Initials))
-                        rowCol = "\"" + objContact.Initials.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Initials.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.NickName))
-                        rowCol = "\"" + objContact.NickName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.NickName.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.ReferredBy))
-                        rowCol = "\"" + objContact.ReferredBy.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.ReferredBy.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
@@ -254,13 +254,13 @@ namespace TORTEZA.GoogleCSV
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.Location))
-                        rowCol = "\"" + objContact.Location.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Location.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.BillingInformation))
-                        rowCol = "\"" + objContact.BillingInformation.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.BillingInformation.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
@@ -268,19 +268,19 @@ namespace TORTEZA.GoogleCSV
                     // Directory Server has no source value and is left empty.
                     strBuildString = strBuildString + ",";      //Directory
                     if (!String.IsNullOrEmpty(objContact.Mileage))
-                        rowCol = "\"" + objContact.Mileage.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Mileage.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.JobTitle))
-                        rowCol = "\"" + objContact.JobTitle.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.JobTitle.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.Hobby))
-                        rowCol = "\"" + objContact.Hobby.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Hobby.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
@@ -295,13 +295,13 @@ namespace TORTEZA.GoogleCSV
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.Subject))
-                        rowCol = "\"" + objContact.Subject.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Subject.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
 
                     if (!String.IsNullOrEmpty(objContact.Body))
-                        rowCol = "\"" + objContact.Body.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "\"" + objContact.Body.Replace("\"", " ") + "\",";
                     else
                         rowCol = ",";
                     strBuildString = strBuildString + rowCol;
@@ -313,13 +313,13 @@ namespace TORTEZA.GoogleCSV
                     // address still emits two empty columns to keep the alignment.
                     if (!String.IsNullOrEmpty(objContact.Email1Address))
                     {
-                        rowCol = "Other,\"" + objContact.Email1Address.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Other,\"" + objContact.Email1Address.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
                     if (!String.IsNullOrEmpty(objContact.Email2Address))
                     {
-                        rowCol = rowCol + "Other,\"" + objContact.Email2Address.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "Other,\"" + objContact.Email2Address.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",,";
@@ -328,7 +328,7 @@ namespace TORTEZA.GoogleCSV
                     // left empty.
                     if (!String.IsNullOrEmpty(objContact.IMAddress))
                     {
-                        rowCol = "MSN,,\"" + objContact.IMAddress.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "MSN,,\"" + objContact.IMAddress.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,,";
@@ -338,7 +338,7 @@ namespace TORTEZA.GoogleCSV
                     // eighteen Phone columns in the header.
                     if (!String.IsNullOrEmpty(objContact.PagerNumber))
                     {
-                        rowCol = "Pager,\"" + objContact.PagerNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Pager,\"" + objContact.PagerNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -346,7 +346,7 @@ namespace TORTEZA.GoogleCSV
                     
                     if (!String.IsNullOrEmpty(objContact.HomeTelephoneNumber))
                     {
-                        rowCol = "Home,\"" + objContact.HomeTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Home,\"" + objContact.HomeTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -354,7 +354,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.Home2TelephoneNumber))
                     {
-                        rowCol = "Home,\"" + objContact.Home2TelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Home,\"" + objContact.Home2TelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -362,7 +362,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.HomeFaxNumber))
                     {
-                        rowCol = "Home Fax,\"" + objContact.HomeFaxNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Home Fax,\"" + objContact.HomeFaxNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -370,7 +370,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.OtherTelephoneNumber))
                     {
-                        rowCol = "Other,\"" + objContact.OtherTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Other,\"" + objContact.OtherTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -378,7 +378,7 @@ namespace TORTEZA.GoogleCSV
                     
                     if (!String.IsNullOrEmpty(objContact.AssistantTelephoneNumber))
                     {
-                        rowCol = "Assistant,\"" + objContact.AssistantTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Assistant,\"" + objContact.AssistantTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -386,7 +386,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.BusinessTelephoneNumber))
                     {
-                        rowCol = "Work,\"" + objContact.BusinessTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Work,\"" + objContact.BusinessTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -394,7 +394,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.Business2TelephoneNumber))
                     {
-                        rowCol = "Work,\"" + objContact.Business2TelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Work,\"" + objContact.Business2TelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -402,7 +402,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.TTYTDDTelephoneNumber))
                     {
-                        rowCol = "TTY/TDD,\"" + objContact.TTYTDDTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "TTY/TDD,\"" + objContact.TTYTDDTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -410,7 +410,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.CarTelephoneNumber))
                     {
-                        rowCol = "Car,\"" + objContact.CarTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Car,\"" + objContact.CarTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -418,7 +418,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.PrimaryTelephoneNumber))
                     {
-                        rowCol = "Main,\"" + objContact.PrimaryTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Main,\"" + objContact.PrimaryTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -426,7 +426,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.CompanyMainTelephoneNumber))
                     {
-                        rowCol = "Company Main,\"" + objContact.CompanyMainTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Company Main,\"" + objContact.CompanyMainTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -434,7 +434,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.CallbackTelephoneNumber))
                     {
-                        rowCol = "Callback,\"" + objContact.CallbackTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Callback,\"" + objContact.CallbackTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -442,7 +442,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.MobileTelephoneNumber))
                     {
-                        rowCol = "Mobile,\"" + objContact.MobileTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Mobile,\"" + objContact.MobileTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -450,7 +450,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.TelexNumber))
                     {
-                        rowCol = "Telex,\"" + objContact.TelexNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Telex,\"" + objContact.TelexNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -459,7 +459,7 @@ namespace TORTEZA.GoogleCSV
                     if (!String.IsNullOrEmpty(objContact.OtherFaxNumber))
                     {
                         // Trailing NUL characters are trimmed from this value before it is quoted.
-                        rowCol = "Other Fax,\"" + objContact.OtherFaxNumber.ToString().TrimEnd(new Char[] {'\0'}).Replace("\"", " ") + "\",";
+                        rowCol = "Other Fax,\"" + objContact.OtherFaxNumber.TrimEnd(new Char[] {'\0'}).Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -467,7 +467,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.RadioTelephoneNumber))
                     {
-                        rowCol = "Radio,\"" + objContact.RadioTelephoneNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Radio,\"" + objContact.RadioTelephoneNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -475,7 +475,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.ISDNNumber))
                     {
-                        rowCol = "ISDN,\"" + objContact.ISDNNumber.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "ISDN,\"" + objContact.ISDNNumber.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = ",,";
@@ -487,49 +487,49 @@ namespace TORTEZA.GoogleCSV
                     // the address is empty.
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressStreet))
                     {
-                        rowCol = "Work,\"" + objContact.BusinessAddressStreet.ToString().Replace("\"", " ") + "\",\"" +objContact.BusinessAddressStreet.ToString().Replace("\"", " ") +"\",";
+                        rowCol = "Work,\"" + objContact.BusinessAddressStreet.Replace("\"", " ") + "\",\"" +objContact.BusinessAddressStreet.Replace("\"", " ") +"\",";
                     }
                     else
                         rowCol = "Work,,,";
 
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressCity))
                     {
-                        rowCol = rowCol + "\"" + objContact.BusinessAddressCity.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.BusinessAddressCity.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressPostOfficeBox))
                     {
-                        rowCol = rowCol + "\"" + objContact.BusinessAddressPostOfficeBox.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.BusinessAddressPostOfficeBox.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressState))
                     {
-                        rowCol = rowCol + "\"" + objContact.BusinessAddressState.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.BusinessAddressState.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressPostalCode))
                     {
-                        rowCol = rowCol + "\"" + objContact.BusinessAddressPostalCode.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.BusinessAddressPostalCode.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressCountry))
                     {
-                        rowCol = rowCol + "\"" + objContact.BusinessAddressCountry.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.BusinessAddressCountry.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.BusinessAddress))
                     {
-                        rowCol = rowCol + "\"" + objContact.BusinessAddress.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.BusinessAddress.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
@@ -539,49 +539,49 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.HomeAddressStreet))
                     {
-                        rowCol = "Home,\"" + objContact.HomeAddressStreet.ToString().Replace("\"", " ") + "\",\"" + objContact.HomeAddressStreet.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Home,\"" + objContact.HomeAddressStreet.Replace("\"", " ") + "\",\"" + objContact.HomeAddressStreet.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = "Home,,,";
 
                     if (!String.IsNullOrEmpty(objContact.HomeAddressCity))
                     {
-                        rowCol = rowCol + "\"" + objContact.HomeAddressCity.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.HomeAddressCity.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.HomeAddressPostOfficeBox))
                     {
-                        rowCol = rowCol + "\"" + objContact.HomeAddressPostOfficeBox.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.HomeAddressPostOfficeBox.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.HomeAddressState))
                     {
-                        rowCol = rowCol + "\"" + objContact.HomeAddressState.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.HomeAddressState.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.HomeAddressPostalCode))
                     {
-                        rowCol = rowCol + "\"" + objContact.HomeAddressPostalCode.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.HomeAddressPostalCode.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.HomeAddressCountry))
                     {
-                        rowCol = rowCol + "\"" + objContact.HomeAddressCountry.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.HomeAddressCountry.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.HomeAddress))
                     {
-                        rowCol = rowCol + "\"" + objContact.HomeAddress.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.HomeAddress.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
@@ -589,49 +589,49 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.OtherAddressStreet))
                     {
-                        rowCol = "Other,\"" + objContact.OtherAddressStreet.ToString().Replace("\"", " ") + "\",\"" + objContact.OtherAddressStreet.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Other,\"" + objContact.OtherAddressStreet.Replace("\"", " ") + "\",\"" + objContact.OtherAddressStreet.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = "Other,,,";
 
                     if (!String.IsNullOrEmpty(objContact.OtherAddressCity))
                     {
-                        rowCol = rowCol + "\"" + objContact.OtherAddressCity.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.OtherAddressCity.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.OtherAddressPostOfficeBox))
                     {
-                        rowCol = rowCol + "\"" + objContact.OtherAddressPostOfficeBox.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.OtherAddressPostOfficeBox.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.OtherAddressState))
                     {
-                        rowCol = rowCol + "\"" + objContact.OtherAddressState.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.OtherAddressState.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.OtherAddressPostalCode))
                     {
-                        rowCol = rowCol + "\"" + objContact.OtherAddressPostalCode.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.OtherAddressPostalCode.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.OtherAddressCountry))
                     {
-                        rowCol = rowCol + "\"" + objContact.OtherAddressCountry.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.OtherAddressCountry.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.OtherAddress))
                     {
-                        rowCol = rowCol + "\"" + objContact.OtherAddress.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.OtherAddress.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + ",";
@@ -643,25 +643,25 @@ namespace TORTEZA.GoogleCSV
                     // empty around Name, followed by Title and Department.
                     if (!String.IsNullOrEmpty(objContact.CompanyName))
                     {
-                        rowCol = ",\"" + objContact.CompanyName.ToString().Replace("\"", " ") + "\",,";
+                        rowCol = ",\"" + objContact.CompanyName.Replace("\"", " ") + "\",,";
                     }
                     else
                         rowCol = ",,,";
 
                     if (!String.IsNullOrEmpty(objContact.JobTitle))
-                        rowCol = rowCol + "\"" + objContact.JobTitle.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.JobTitle.Replace("\"", " ") + "\",";
                     else
                         rowCol = rowCol + ",";
 
                     if (!String.IsNullOrEmpty(objContact.Department))
-                        rowCol = rowCol + "\"" + objContact.Department.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "\"" + objContact.Department.Replace("\"", " ") + "\",";
                     else
                         rowCol = rowCol + ",";
 
                     // Symbol is left empty before Location, and Job Description is left empty
                     // after it.
                     if (!String.IsNullOrEmpty(objContact.Location))
-                        rowCol = rowCol + ",\"" + objContact.Location.ToString().Replace("\"", " ") + "\",,";
+                        rowCol = rowCol + ",\"" + objContact.Location.Replace("\"", " ") + "\",,";
                     else
                         rowCol = rowCol + ",,,";
                     strBuildString = strBuildString + rowCol;
@@ -670,20 +670,20 @@ namespace TORTEZA.GoogleCSV
                     // may be empty.
                     if (!String.IsNullOrEmpty(objContact.ManagerName))
                     {
-                        rowCol = "Manager,\"" + objContact.ManagerName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Manager,\"" + objContact.ManagerName.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = "Manager,,";
 
                     if (!String.IsNullOrEmpty(objContact.AssistantName))
                     {
-                        rowCol = rowCol + "Assistant,\"" + objContact.AssistantName.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "Assistant,\"" + objContact.AssistantName.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + "Assistant,,";
                     if (!String.IsNullOrEmpty(objContact.Spouse))
                     {
-                        rowCol = rowCol + "Spouse,\"" + objContact.Spouse.ToString().Replace("\"", " ") + "\",";
+                        rowCol = rowCol + "Spouse,\"" + objContact.Spouse.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = rowCol + "Spouse,,";
@@ -691,7 +691,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.WebPage))
                     {
-                        rowCol = "Work,\"" + objContact.WebPage.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Work,\"" + objContact.WebPage.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = "Work,,";
@@ -699,7 +699,7 @@ namespace TORTEZA.GoogleCSV
 
                     if (!String.IsNullOrEmpty(objContact.InternetFreeBusyAddress))
                     {
-                        rowCol = "Free Busy,\"" + objContact.InternetFreeBusyAddress.ToString().Replace("\"", " ") + "\",";
+                        rowCol = "Free Busy,\"" + objContact.InternetFreeBusyAddress.Replace("\"", " ") + "\",";
                     }
                     else
                         rowCol = "Free Busy,,";

@@ -166,7 +166,7 @@ namespace TORTEZA.YahooCSVWriter
                         // Double quotes inside a value become spaces rather than being doubled, so
                         // a quoted field never ends early; embedded commas and line breaks stay
                         // inside the quotes. Example: a "b" becomes "a  b ".
-                        strTemp = "\"" + objContact.FirstName.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.FirstName.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -179,7 +179,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Middle
                     if (!String.IsNullOrEmpty(objContact.MiddleName))
                     {
-                        strTemp = "\"" + objContact.MiddleName.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.MiddleName.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -190,7 +190,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Last
                     if (!String.IsNullOrEmpty(objContact.LastName))
                     {
-                        strTemp = "\"" + objContact.LastName.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.LastName.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -200,7 +200,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Nickname
                     if (!String.IsNullOrEmpty(objContact.NickName))
                     {
-                        strTemp = "\"" + objContact.NickName.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.NickName.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -210,7 +210,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Email
                     if (!String.IsNullOrEmpty(objContact.Email1Address))
                     {
-                        strTemp = "\"" + objContact.Email1Address.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.Email1Address.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -222,7 +222,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Home
                     if (!String.IsNullOrEmpty(objContact.HomeTelephoneNumber))
                     {
-                        strTemp = "\"" + objContact.HomeTelephoneNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.HomeTelephoneNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -231,7 +231,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Work
                     if (!String.IsNullOrEmpty(objContact.BusinessTelephoneNumber))
                     {
-                        strTemp = "\"" + objContact.BusinessTelephoneNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.BusinessTelephoneNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -240,7 +240,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Pager
                     if (!String.IsNullOrEmpty(objContact.PagerNumber))
                     {
-                        strTemp = "\"" + objContact.PagerNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.PagerNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -251,15 +251,15 @@ namespace TORTEZA.YahooCSVWriter
                     {
                         // Only one Fax column exists, so the first non-empty of business, home and
                         // other fax is used, in that order.
-                        strTemp = "\"" + objContact.BusinessFaxNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.BusinessFaxNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else if (!String.IsNullOrEmpty(objContact.HomeFaxNumber))
                     {
-                        strTemp = "\"" + objContact.HomeFaxNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.HomeFaxNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else if (!String.IsNullOrEmpty(objContact.OtherFaxNumber))
                     {
-                        strTemp = "\"" + objContact.OtherFaxNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.OtherFaxNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -268,7 +268,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Mobile
                     if (!String.IsNullOrEmpty(objContact.MobileTelephoneNumber))
                     {
-                        strTemp = "\"" + objContact.MobileTelephoneNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.MobileTelephoneNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -277,7 +277,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Other
                     if (!String.IsNullOrEmpty(objContact.OtherTelephoneNumber))
                     {
-                        strTemp = "\"" + objContact.OtherTelephoneNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.OtherTelephoneNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -290,7 +290,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Primary
                     if (!String.IsNullOrEmpty(objContact.PrimaryTelephoneNumber))
                     {
-                        strTemp = "\"" + objContact.PrimaryTelephoneNumber.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.PrimaryTelephoneNumber.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -300,7 +300,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Alternate Email 1
                     if (!String.IsNullOrEmpty(objContact.Email2Address))
                     {
-                        strTemp = "\"" + objContact.Email2Address.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.Email2Address.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -309,7 +309,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Alternate Email 2
                     if (!String.IsNullOrEmpty(objContact.Email3Address))
                     {
-                        strTemp = "\"" + objContact.Email3Address.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.Email3Address.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -319,7 +319,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Personal Website
                     if (!String.IsNullOrEmpty(objContact.WebPage))
                     {
-                        strTemp = "\"" + objContact.WebPage.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.WebPage.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -331,7 +331,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Title
                     if (!String.IsNullOrEmpty(objContact.JobTitle))
                     {
-                        strTemp = "\"" + objContact.JobTitle.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.JobTitle.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -341,7 +341,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Company
                     if (!String.IsNullOrEmpty(objContact.CompanyName))
                     {
-                        strTemp = "\"" + objContact.CompanyName.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.CompanyName.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -354,7 +354,7 @@ namespace TORTEZA.YahooCSVWriter
                         // The work address and its four parts are gathered in strTemp and appended
                         // together, which is why the later parts add to strTemp instead of
                         // replacing it.
-                        strTemp = "\"" + objContact.BusinessAddress.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.BusinessAddress.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -363,7 +363,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Work City
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressCity))
                     {
-                        strTemp = strTemp + "\"" + objContact.BusinessAddressCity.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.BusinessAddressCity.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -372,7 +372,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Work State
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressState))
                     {
-                        strTemp = strTemp + "\"" + objContact.BusinessAddressState.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.BusinessAddressState.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -381,7 +381,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Work Zip
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressPostalCode))
                     {
-                        strTemp = strTemp + "\"" + objContact.BusinessAddressPostalCode.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.BusinessAddressPostalCode.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -390,7 +390,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Work Country
                     if (!String.IsNullOrEmpty(objContact.BusinessAddressCountry))
                     {
-                        strTemp = strTemp + "\"" + objContact.BusinessAddressCountry.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.BusinessAddressCountry.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -404,7 +404,7 @@ namespace TORTEZA.YahooCSVWriter
                     {
                         // Assigning here rather than appending starts a fresh group, so no
                         // work-address text carries over.
-                        strTemp = "\"" + objContact.HomeAddress.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.HomeAddress.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -413,7 +413,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Home City
                     if (!String.IsNullOrEmpty(objContact.HomeAddressCity))
                     {
-                        strTemp = strTemp + "\"" + objContact.HomeAddressCity.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.HomeAddressCity.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -422,7 +422,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Home State
                     if (!String.IsNullOrEmpty(objContact.HomeAddressState))
                     {
-                        strTemp = strTemp + "\"" + objContact.HomeAddressState.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.HomeAddressState.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -431,7 +431,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Home Zip
                     if (!String.IsNullOrEmpty(objContact.HomeAddressPostalCode))
                     {
-                        strTemp = strTemp + "\"" + objContact.HomeAddressPostalCode.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.HomeAddressPostalCode.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -440,7 +440,7 @@ namespace TORTEZA.YahooCSVWriter
                     //Home Country
                     if (!String.IsNullOrEmpty(objContact.HomeAddressCountry))
                     {
-                        strTemp = strTemp + "\"" + objContact.HomeAddressCountry.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = strTemp + "\"" + objContact.HomeAddressCountry.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = strTemp + "" + "" + "" + ","; }
@@ -496,7 +496,7 @@ namespace TORTEZA.YahooCSVWriter
                     if (!String.IsNullOrEmpty(objContact.User1))
                     {
                         // User1 to User4 fill the Custom 1 to Custom 4 columns.
-                        strTemp = "\"" + objContact.User1.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.User1.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -505,7 +505,7 @@ namespace TORTEZA.YahooCSVWriter
                     //User2
                     if (!String.IsNullOrEmpty(objContact.User2))
                     {
-                        strTemp = "\"" + objContact.User2.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.User2.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -514,7 +514,7 @@ namespace TORTEZA.YahooCSVWriter
                     //User3
                     if (!String.IsNullOrEmpty(objContact.User3))
                     {
-                        strTemp = "\"" + objContact.User3.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.User3.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -523,7 +523,7 @@ namespace TORTEZA.YahooCSVWriter
                     //User4
                     if (!String.IsNullOrEmpty(objContact.User4))
                     {
-                        strTemp = "\"" + objContact.User4.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.User4.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
@@ -534,7 +534,7 @@ namespace TORTEZA.YahooCSVWriter
                     {
                         // Comments take the contact body; quotes become spaces but line breaks
                         // stay inside the quoted field.
-                        strTemp = "\"" + objContact.Body.ToString().Replace("\"", " ") + "\"" + ",";
+                        strTemp = "\"" + objContact.Body.Replace("\"", " ") + "\"" + ",";
                     }
                     else
                     { strTemp = "" + "" + "" + ","; }
