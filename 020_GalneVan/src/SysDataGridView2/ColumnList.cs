@@ -198,7 +198,7 @@ namespace GalneVan.Tools.SysGridView2
             {
                 // Reads the grid rows themselves; the constructors fill rows directly, with no
                 // bound view.
-                list_columnselected = (from DataGridViewRow d in DGV_COLUMN_LIST.Rows where !d.IsNewRow && Convert.ToBoolean(d.Cells[0].Value) == true select Convert.ToString(d.Cells[1].Value)).ToList<string>();
+                list_columnselected = (from DataGridViewRow d in DGV_COLUMN_LIST.Rows where !d.IsNewRow && Convert.ToBoolean(d.Cells[0].Value) select Convert.ToString(d.Cells[1].Value)).ToList<string>();
             }
             catch (Exception ex)
             {
@@ -211,7 +211,7 @@ namespace GalneVan.Tools.SysGridView2
             List<string> list_columnselected = null; ;
             try
             {
-                list_columnselected = (from DataGridViewRow d in DGV_COLUMN_LIST.Rows where !d.IsNewRow && Convert.ToBoolean(d.Cells[0].Value) == false select Convert.ToString(d.Cells[1].Value)).ToList<string>();
+                list_columnselected = (from DataGridViewRow d in DGV_COLUMN_LIST.Rows where !d.IsNewRow && !Convert.ToBoolean(d.Cells[0].Value) select Convert.ToString(d.Cells[1].Value)).ToList<string>();
                 
             }
             catch (Exception ex)

@@ -407,7 +407,7 @@ namespace PrinoVex.Recovery.Email
                         case "Deleted":
                             {
                                 // Only the text "1" marks the folder deleted.
-                                m_IsDeleted = (int.Parse((string)data["Deleted"]) == 1) ? true : false;
+                                m_IsDeleted = int.Parse((string)data["Deleted"]) == 1;
                                 break;
                             }
 
@@ -780,7 +780,7 @@ namespace PrinoVex.Recovery.Email
                             case "Deleted":
                                 // As in the DataRow constructor, only the text "1" marks the
                                 // folder deleted.
-                                lstArray[x].m_IsDeleted = (int.Parse((string)rowContent["Deleted"]) == 1) ? true : false;
+                                lstArray[x].m_IsDeleted = int.Parse((string)rowContent["Deleted"]) == 1;
                                 break;
 
 
@@ -977,9 +977,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            EmailItem objRetItem = null;
-                            objRetItem = new EmailItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new EmailItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
                         }
                         break;
                     case MESSAGE_TYPE_CONTACT:
@@ -991,9 +989,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            ContactItem objRetItem = null;
-                            objRetItem = new ContactItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new ContactItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
                         }
                         break;
                     case MESSAGE_TYPE_APPOINTMENT:
@@ -1005,9 +1001,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            AppointmentItem objRetItem = null;
-                            objRetItem = new AppointmentItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new AppointmentItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
                         }
                         break;
                     case MESSAGE_TYPE_NOTE:
@@ -1019,9 +1013,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            NoteItem objRetItem = null;
-                            objRetItem = new NoteItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new NoteItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
                         }
                         break;
                     case MESSAGE_TYPE_TASK:
@@ -1033,9 +1025,9 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            TaskItem objRetItem = null;
-                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingTaskMapper(objConvertor); objRetItem = objConvertor.Task;
-                            p_GenericObj = objRetItem;
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs);
+                            new SysMessagingTaskMapper(objConvertor);
+                            p_GenericObj = objConvertor.Task;
                         }
                         break;
                     case MESSAGE_TYPE_JOURNAL:
@@ -1047,9 +1039,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            JournalItem objRetItem = null;
-                            objRetItem = new JournalItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new JournalItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
                         }
                         break;
                     case MESSAGE_TYPE_DISTLIST:
@@ -1061,9 +1051,9 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            DistListItem objRetItem = null;
-                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingDistListMapper(objConvertor); objRetItem = objConvertor.DistList;
-                            p_GenericObj = objRetItem;
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs);
+                            new SysMessagingDistListMapper(objConvertor);
+                            p_GenericObj = objConvertor.DistList;
                         }
                         break;
 
@@ -1136,7 +1126,7 @@ namespace PrinoVex.Recovery.Email
                    )
                 {
                     // Check for attachment for blank Mail
-                    if (((TORTEZA.SysMessagingItems.GenericMessageItem)objRetItem).Attachments == null || ((TORTEZA.SysMessagingItems.GenericMessageItem)objRetItem).Attachments.Count == 0)
+                    if (objRetItem.Attachments == null || objRetItem.Attachments.Count == 0)
                     {
 
                         // Check for body for blank Mail
@@ -1269,7 +1259,7 @@ namespace PrinoVex.Recovery.Email
                                     )
                                 {
                                     // Check for attachment for blank Mail
-                                    if (((TORTEZA.SysMessagingItems.GenericMessageItem)objConvertor.MailItem).Attachments == null || ((TORTEZA.SysMessagingItems.GenericMessageItem)objConvertor.MailItem).Attachments.Count == 0)
+                                    if (objConvertor.MailItem.Attachments == null || objConvertor.MailItem.Attachments.Count == 0)
                                     {
 
                                         // Check for body for blank Mail
@@ -1305,9 +1295,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            EmailItem objRetItem = null;
-                            objRetItem = new EmailItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new EmailItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
                         }
                         break;
                     case MESSAGE_TYPE_CONTACT:
@@ -1319,9 +1307,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            ContactItem objRetItem = null;
-                            objRetItem = new ContactItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new ContactItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
                         }
                         
                         break;
@@ -1334,9 +1320,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            AppointmentItem objRetItem = null;
-                            objRetItem = new AppointmentItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new AppointmentItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps, dtMatchingStrs);
                         }
                         break;
                     case MESSAGE_TYPE_NOTE:
@@ -1348,9 +1332,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            NoteItem objRetItem = null;
-                            objRetItem = new NoteItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new NoteItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
                         }
                         
                         break;
@@ -1363,9 +1345,9 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            TaskItem objRetItem = null;
-                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingTaskMapper(objConvertor); objRetItem = objConvertor.Task;
-                            p_GenericObj = objRetItem;
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs);
+                            new SysMessagingTaskMapper(objConvertor);
+                            p_GenericObj = objConvertor.Task;
                         }
                        
                         break;
@@ -1378,9 +1360,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            JournalItem objRetItem = null;
-                            objRetItem = new JournalItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
-                            p_GenericObj = objRetItem;
+                            p_GenericObj = new JournalItem(objMsgInternalToSend.Checksum, drMsgItem, dtProps);
                         }
                         
                         break;
@@ -1393,9 +1373,9 @@ namespace PrinoVex.Recovery.Email
                         }
                         else
                         {
-                            DistListItem objRetItem = null;
-                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs); new SysMessagingDistListMapper(objConvertor); objRetItem = objConvertor.DistList;
-                            p_GenericObj = objRetItem;
+                            ItemMapping.MailRecordSet objConvertor = new ItemMapping.MailRecordSet(drMsgItem, dtProps, dtMatchingStrs);
+                            new SysMessagingDistListMapper(objConvertor);
+                            p_GenericObj = objConvertor.DistList;
                         }
                         break;
 

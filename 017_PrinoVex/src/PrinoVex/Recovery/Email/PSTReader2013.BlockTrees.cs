@@ -396,8 +396,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 if (arrayList2 != null && arrayList2.Count != num2)
                 {
-                    bool result = false;
-                    return result;
+                    return false;
                 }
                 z.Journals = new ArrayList();
                 arrayList = z.Journals;
@@ -449,8 +448,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 if (arrayList != null && arrayList.Count != num3)
                 {
-                    bool result = false;
-                    return result;
+                    return false;
                 }
                 if (arrayList != null && arrayList.Count >= 1)
                 {
@@ -461,13 +459,11 @@ namespace PrinoVex.Recovery.Email
                 }
                 else
                 {
-                    bool result = false;
-                    return result;
+                    return false;
                 }
                 if (num8 != 1 && num8 != 2 && num8 != 0 && num8 != 9 && num8 != 10 && num8 != 8)
                 {
-                    bool result = false;
-                    return result;
+                    return false;
                 }
                 if (z.DataBlocks == null)
                     z.DataBlocks = new ArrayList();
@@ -490,14 +486,12 @@ namespace PrinoVex.Recovery.Email
                     {
                         if (!this.ReadHeapPage(i, ref z))
                         {
-                            bool result = false;
-                            return result;
+                            return false;
                         }
                     }
                     if (!this.ReadRecordList(ref o, ref z))
                     {
-                        bool result = false;
-                        return result;
+                        return false;
                     }
                     return true;
                 }
@@ -506,8 +500,7 @@ namespace PrinoVex.Recovery.Email
             {
                 PSTReaderManager.Logger.Fatal(ex.Message);
                 PSTReaderManager.Logger.Fatal(ex.StackTrace);
-                bool result = false;
-                return result;
+                return false;
             }
 
             return false;
@@ -665,8 +658,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 if (arrayList != null && arrayList.Count != num2)
                 {
-                    bool result = false;
-                    return result;
+                    return false;
                 }
                 if (arrayList != null && arrayList.Count >= 1)
                 {
@@ -678,13 +670,11 @@ namespace PrinoVex.Recovery.Email
                 }
                 else
                 {
-                    bool result = false;
-                    return result;
+                    return false;
                 }
                 if (num6 != 1 && num6 != 2 && num6 != 0 && num6 != 9 && num6 != 10 && num6 != 8)
                 {
-                    bool result = false;
-                    return result;
+                    return false;
                 }
                 if (z.DataBlocks == null)
                     z.DataBlocks = new ArrayList();
@@ -696,8 +686,7 @@ namespace PrinoVex.Recovery.Email
                         // instead of leaving the decoded list short.
                         if (!AddBlockData(num6, current, ref z))
                         {
-                            bool result = false;
-                            return result;
+                            return false;
                         }
                     }
                 }
@@ -709,14 +698,12 @@ namespace PrinoVex.Recovery.Email
                     {
                         if (!this.ReadHeapPage(i, ref z))
                         {
-                            bool result = false;
-                            return result;
+                            return false;
                         }
                     }
                     if (!this.ReadRecordList(ref o, ref z))
                     {
-                        bool result = false;
-                        return result;
+                        return false;
                     }
                     return true;
                 }
@@ -725,8 +712,7 @@ namespace PrinoVex.Recovery.Email
             {
                 PSTReaderManager.Logger.Fatal(ex.Message);
                 PSTReaderManager.Logger.Fatal(ex.StackTrace);
-                bool result = false;
-                return result;
+                return false;
             }
             return false;
 

@@ -797,7 +797,7 @@ namespace PrinoVex.Recovery.Email
                         iBlockId = mBinaryReader.ReadInt32();
 
                         Records.Chunk.ChunkHeader parentdata = new Records.Chunk.ChunkHeader();
-                        mstreamReader.Position = IndexNodeOffsets[iCnt] - (long)496;
+                        mstreamReader.Position = IndexNodeOffsets[iCnt] - 496;
                         parentdata.Timestamp = mstreamReader.Position;
                         parentdata.Flags = iExtra;
                         parentdata.EntryCount = iLevelIndex;
@@ -807,7 +807,7 @@ namespace PrinoVex.Recovery.Email
                         parentdata.Buffer = mBinaryReader.ReadBytes(512);
 
                         // Retry the same position
-                        mstreamReader.Position = IndexNodeOffsets[iCnt] - (long)496;
+                        mstreamReader.Position = IndexNodeOffsets[iCnt] - 496;
 
                         ReadIndexEntries(Index64BitNodes, parentdata, mBinaryReader, mstreamReader);
                         #endregion

@@ -34,7 +34,7 @@ namespace PrinoVex.Recovery.Email
 
             // setRecuurence takes the base GenericMessageItem, but setTimeZone takes the
             // appointment by ref, so it may replace the instance held in Appointment.
-            _readMthds.setRecuurence((TORTEZA.SysMessagingItems.GenericMessageItem)p_oSysParams.Appointment);
+            _readMthds.setRecuurence(p_oSysParams.Appointment);
             _readMthds.setTimeZone(ref p_oSysParams.Appointment);
             // Attachments come from FirstTable, while recipients came from SecondTable.
             readAttachments(p_oSysParams.Appointment, p_oSysParams.FirstTable);
@@ -48,16 +48,16 @@ namespace PrinoVex.Recovery.Email
            // Sets every field to a known default so that a column that is missing, null or fails
            // to parse leaves a defined value. The non-zero defaults are Flags = 1, Importance = 1
            // and Sent = true. Dates use DateTime.MinValue and strings use null.
-           p_oMessage._Reserved4 = (int)0;
-            p_oMessage._Reserved5 = (int)0;
+           p_oMessage._Reserved4 = 0;
+            p_oMessage._Reserved5 = 0;
             p_oMessage.AllDayEvent = false;
             p_oMessage.AlternateRecipientAllowed = false;
             p_oMessage.AutoForwarded = false;
             p_oMessage.BCC = null;
             p_oMessage.BillingInformation = null;
             p_oMessage.Body = null;
-            p_oMessage.BodyFormat = (int)0;
-            p_oMessage.BusyStatus = (int)0;
+            p_oMessage.BodyFormat = 0;
+            p_oMessage.BusyStatus = 0;
             p_oMessage.Categories = null;
             p_oMessage.CC = null;
             p_oMessage.Companies = null;
@@ -69,30 +69,30 @@ namespace PrinoVex.Recovery.Email
             p_oMessage.DeferredDeliveryTime = DateTime.MinValue;
             p_oMessage.DeleteAfterSubmit = false;
             p_oMessage.DownloadPictures = false;
-            p_oMessage.Duration = (int)0;
+            p_oMessage.Duration = 0;
             p_oMessage.End = DateTime.MinValue;
             p_oMessage.EndInEndTimeZone = DateTime.MinValue;
             p_oMessage.EndUTC = DateTime.MinValue;
             p_oMessage.EntryID = null;
             p_oMessage.ExpiryTime = DateTime.MinValue;
-            p_oMessage.Flags = (int)1;
+            p_oMessage.Flags = 1;
             p_oMessage.FlagDueBy = DateTime.MinValue;
-            p_oMessage.FlagIcon = (int)0;
+            p_oMessage.FlagIcon = 0;
             p_oMessage.FlagRequest = null;
-            p_oMessage.FlagStatus = (int)0;
+            p_oMessage.FlagStatus = 0;
             p_oMessage.ForceUpdateToAllAttendees = false;
             p_oMessage.GlobalAppointmentID = null;
             p_oMessage.HidePaperClip = false;
             p_oMessage.HTMLBody = null;
-            p_oMessage.Importance = (int)1;
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)p_oMessage).IPMClass = StringConstants.AppointmentIPMClass;
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)p_oMessage).m_objIPMClassType = IPMClassType.APPOINTMENT;
-            p_oMessage.InternetCodepage = (int)0;
+            p_oMessage.Importance = 1;
+            p_oMessage.IPMClass = StringConstants.AppointmentIPMClass;
+            p_oMessage.m_objIPMClassType = IPMClassType.APPOINTMENT;
+            p_oMessage.InternetCodepage = 0;
             p_oMessage.IsOnlineMeeting = false;
             p_oMessage.IsRecurring = false;
             p_oMessage.LastModificationTime = DateTime.MinValue;
             p_oMessage.Location = null;
-            p_oMessage.MeetingStatus = (int)0;
+            p_oMessage.MeetingStatus = 0;
             p_oMessage.MeetingWorkspaceURL = null;
             p_oMessage.Mileage = null;
             p_oMessage.Modified = false;
@@ -100,13 +100,13 @@ namespace PrinoVex.Recovery.Email
             p_oMessage.NetMeetingDocPathName = null;
             p_oMessage.NetMeetingOrganizerAlias = null;
             p_oMessage.NetMeetingServer = null;
-            p_oMessage.NetMeetingType = (int)0;
+            p_oMessage.NetMeetingType = 0;
             p_oMessage.NetShowURL = null;
             p_oMessage.NoAging = false;
             p_oMessage.OptionalAttendees = null;
             p_oMessage.Organizer = null;
             p_oMessage.OriginatorDeliveryReportRequested = false;
-            p_oMessage.OutlookInternalVersion = (int)0;
+            p_oMessage.OutlookInternalVersion = 0;
             p_oMessage.OutlookVersion = null;
             p_oMessage.ReadReceiptRequested = false;
             p_oMessage.ReceivedByEntryID = null;
@@ -115,7 +115,7 @@ namespace PrinoVex.Recovery.Email
             p_oMessage.ReceivedOnBehalfOfName = null;
             p_oMessage.ReceivedTime = DateTime.MinValue;
             p_oMessage.RecipientReassignmentProhibited = false;
-            p_oMessage.ReminderMinutesBeforeStart = (int)0;
+            p_oMessage.ReminderMinutesBeforeStart = 0;
             p_oMessage.ReminderOverrideDefault = false;
             p_oMessage.ReminderPlaySound = false;
             p_oMessage.ReminderSet = false;
@@ -126,21 +126,21 @@ namespace PrinoVex.Recovery.Email
             p_oMessage.RequiredAttendees = null;
             p_oMessage.Resources = null;
             p_oMessage.ResponseRequested = false;
-            p_oMessage.ResponseStatus = (int)0;
+            p_oMessage.ResponseStatus = 0;
             p_oMessage.RTFBody = null;
             p_oMessage.SendAsICal = false;
             p_oMessage.SenderEmailAddress = null;
             p_oMessage.SenderEmailType = null;
             p_oMessage.SenderEntryID = null;
             p_oMessage.SenderName = null;
-            p_oMessage.Sensitivity = (int)0;
+            p_oMessage.Sensitivity = 0;
             p_oMessage.Sent = true;
             p_oMessage.SentOn = DateTime.MinValue;
             p_oMessage.SentOnBehalfOfEmailAddress = null;
             p_oMessage.SentOnBehalfOfEmailType = null;
             p_oMessage.SentOnBehalfOfEntryID = null;
             p_oMessage.SentOnBehalfOfName = null;
-            p_oMessage.Size = (int)0;
+            p_oMessage.Size = 0;
             p_oMessage.Start = DateTime.MinValue;
             p_oMessage.StartInStartTimeZone = DateTime.MinValue;
             p_oMessage.StartUTC = DateTime.MinValue;
@@ -151,22 +151,22 @@ namespace PrinoVex.Recovery.Email
             p_oMessage.VotingOptions = null;
             p_oMessage.VotingResponse = null;
             p_oMessage.MeetingRequestWasSent = false;
-            p_oMessage.ApptColor = (int)0;
-            p_oMessage.IntendedBusyStatus = (int)0;
-            p_oMessage.ApptCounterProposalDuration = (int)0;
-            p_oMessage.ApptAuxFlags = (int)0;
+            p_oMessage.ApptColor = 0;
+            p_oMessage.IntendedBusyStatus = 0;
+            p_oMessage.ApptCounterProposalDuration = 0;
+            p_oMessage.ApptAuxFlags = 0;
             p_oMessage.ApptCounterProposal = false;
-            p_oMessage.ApptProposalNum = (int)0;
+            p_oMessage.ApptProposalNum = 0;
             p_oMessage.AllowNewTimeProposal = false;
-            p_oMessage.RecurrenceType = (int)0;
+            p_oMessage.RecurrenceType = 0;
             p_oMessage.RecurrenceState = null;
             p_oMessage.TimeZone = null;
-            p_oMessage.ApptUnsendableRecips = (int)0;
-            p_oMessage.AutoStartWhen = (int)0;
-            p_oMessage.AppointmentSequenceNumber = (int)0;
+            p_oMessage.ApptUnsendableRecips = 0;
+            p_oMessage.AutoStartWhen = 0;
+            p_oMessage.AppointmentSequenceNumber = 0;
             p_oMessage.CommonStart = DateTime.MinValue;
             p_oMessage.CommonEnd = DateTime.MinValue;
-            p_oMessage.TaskMode = (int)0;
+            p_oMessage.TaskMode = 0;
             p_oMessage.ReplyRequested = false;
         }
         /// <summary>
@@ -184,7 +184,7 @@ namespace PrinoVex.Recovery.Email
 
             if (propRow != null)
             {
-                ((TORTEZA.SysMessagingItems.GenericMessageItem)oMessage).m_objIPMClassType = IPMClassType.APPOINTMENT;
+                oMessage.m_objIPMClassType = IPMClassType.APPOINTMENT;
                 foreach (DataColumn dc in propRow.Table.Columns)
                 {
                     // Each column has its own try block. A bad value, such as an unparsable date
@@ -213,7 +213,7 @@ namespace PrinoVex.Recovery.Email
                                 oMessage.IsPrivate = (propRow[dc].ToString() == "2") ? true : false;
                                 break;
                             case StringConstants.PR_DELETED_OPTION:
-                                ((TORTEZA.SysMessagingItems.GenericMessageItem)oMessage).IsDeleted = (bool)propRow[dc];
+                                oMessage.IsDeleted = (bool)propRow[dc];
                                 break;
                             case StringConstants.PR_AUTO_RESPONSE_SUPPRESS:
                                 oMessage.AllDayEvent = (propRow[dc].ToString() == "2") ? true : false;
@@ -341,7 +341,7 @@ namespace PrinoVex.Recovery.Email
                                 oMessage.MeetingStatus = ConvertToInt(propRow, dc);
                                 break;
                             case StringConstants.PR_Message_Class:
-                                ((TORTEZA.SysMessagingItems.GenericMessageItem)oMessage).IPMClass = propRow[dc].ToString();
+                                oMessage.IPMClass = propRow[dc].ToString();
                                 break;
                             case StringConstants.PR_MILEAGE:
                                 oMessage.Mileage = propRow[dc].ToString();

@@ -63,8 +63,8 @@ namespace PrinoVex.Recovery.Email
             o.HidePaperClip = false;
             o.HTMLBody = null;
             o.IMAddress = null;
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IPMClass = "IPM.DistList";
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = IPMClassType.DistList;
+            o.IPMClass = "IPM.DistList";
+            o.m_objIPMClassType = IPMClassType.DistList;
             o.Importance = 1;
             o.InternetCodepage = 0;
             o.Journal = false;
@@ -165,7 +165,7 @@ namespace PrinoVex.Recovery.Email
             // by the constructor.
             if (s == null)
                 return false;
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = IPMClassType.DistList;
+            o.m_objIPMClassType = IPMClassType.DistList;
             foreach (DataColumn dc in s.Table.Columns)
             {
                 // Each column has its own try, so one column that fails to convert is logged and
@@ -287,7 +287,7 @@ namespace PrinoVex.Recovery.Email
                                 o.LastModificationTime = System.DateTime.Parse(s[dc].ToString());
                             break;
                         case "001A001F":
-                            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IPMClass = s[dc].ToString();
+                            o.IPMClass = s[dc].ToString();
                             break;
                         case "0FFE0102":
                             // The member column arrives as hex text, not raw bytes.

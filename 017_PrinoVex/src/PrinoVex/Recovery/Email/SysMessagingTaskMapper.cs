@@ -21,7 +21,7 @@ namespace PrinoVex.Recovery.Email
             SetRemainingDetails_Task(p_oSysParams.Task, p_oSysParams.SourceRow);
             // Recurrence is applied after the row copy so it works from the values taken from the
             // record rather than from the defaults.
-            sys.setRecuurence((TORTEZA.SysMessagingItems.GenericMessageItem)p_oSysParams.Task);
+            sys.setRecuurence(p_oSysParams.Task);
 
             // Attachments are read last, once the task itself is fully populated.
             readAttachments(p_oSysParams.Task, p_oSysParams.FirstTable);
@@ -75,8 +75,8 @@ namespace PrinoVex.Recovery.Email
             o.Importance = (int)TORTEZA.SysMessagingItems.Importance.olImportanceNormal;
 
 
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IPMClass = SysAppConstant.AppConstant.ArrayMessageClass.MessageClass[10912];
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = TORTEZA.SysMessagingItems.IPMClassType.olTasks;
+            o.IPMClass = SysAppConstant.AppConstant.ArrayMessageClass.MessageClass[10912];
+            o.m_objIPMClassType = TORTEZA.SysMessagingItems.IPMClassType.olTasks;
             o.InternetCodepage = 0;
             o.IsRecurring = false;
             o.LastModificationTime = DateTime.MinValue;
@@ -159,7 +159,7 @@ namespace PrinoVex.Recovery.Email
             string subject = String.Empty, body = String.Empty;
             if (s == null)
                 return false;
-            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).m_objIPMClassType = TORTEZA.SysMessagingItems.IPMClassType.olTasks;
+            o.m_objIPMClassType = TORTEZA.SysMessagingItems.IPMClassType.olTasks;
             // Each column gets its own try block, so one bad value (a failed cast or parse) is
             // logged and skipped. The remaining columns are still copied, and the skipped property
             // keeps its default.
@@ -178,7 +178,7 @@ namespace PrinoVex.Recovery.Email
                     {
                         case SysConstants.PropagPropertySet.IsOutlookDeleted:
                             //To Determine msg IsDeleted or not.
-                            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IsDeleted = (bool)s[col];
+                            o.IsDeleted = (bool)s[col];
                             break;
                         case SysConstants.PropagPropertySet.PR_ACTUAL_WORK:
                             o.ActualWork = ConvertToInt(s, col);
@@ -298,7 +298,7 @@ namespace PrinoVex.Recovery.Email
                                 o.LastModificationTime = DateTime.Parse(s[col].ToString());
                             break;
                         case SysConstants.PropagPropertySet.PR_MESSAGE_CLASS:
-                            ((TORTEZA.SysMessagingItems.GenericMessageItem)o).IPMClass = s[col].ToString();
+                            o.IPMClass = s[col].ToString();
                             break;
                         case SysConstants.PropagPropertySet.PR_ADDRESS_BOOK_MAILUSER_FAX_PRIMARY_TELEPHONE_NUMBER:
                             o.Mileage = s[col].ToString();
