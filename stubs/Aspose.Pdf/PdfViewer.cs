@@ -1,5 +1,5 @@
 // Stand-in for Aspose.Pdf.Facades.PdfViewer (a paid library) and the printer it prints to (a device): only
-// the members 012 calls. Printing hands the bound document to a spool folder named by the appSettings key
+// the members PrinterWriter calls. Printing hands the bound document to a spool folder named by the appSettings key
 // "PrinterSpoolFolder", one numbered file per printed copy, so that a run can see what was printed.
 using System;
 using System.Configuration;

@@ -1,5 +1,5 @@
 // Stand-in for the Chilkat e-mail library (commercial, served by no registry): only the members that
-// 001, 007 and 017 call, handing the work on to MimeKit. An S/MIME enveloped message is decrypted on load
+// Decryption, TORTEZA.NSFWriter and PrinoVex call, handing the work on to MimeKit. An S/MIME enveloped message is decrypted on load
 // with the certificates added by AddPfxSourceFile.
 using System;
 using System.IO;

@@ -1,5 +1,5 @@
 // Stand-in for the Lotus Notes / Domino COM interop (Interop.Domino.dll): Notes is a host program that
-// does not run here. Only the members that 007 calls. A database is a plain XML file at its own path
+// does not run here. Only the members that TORTEZA.NSFWriter calls. A database is a plain XML file at its own path
 // (<nsf title><folder name/><doc id><item name><v/></item><file name>base64</file><in>folder</in></doc></nsf>),
 // so that a run can see what was written. There is no notes.ini: every environment string is empty;
 // relative database paths are taken from this assembly's folder (the Notes data folder of a real client).

@@ -1,5 +1,5 @@
 // Stand-in for the EWS client library (Microsoft.Exchange.WebServices), which no registry here serves, and
-// for the Exchange / Office 365 server it talks to (a host). Only the members 016 calls. The "mailbox" is a
+// for the Exchange / Office 365 server it talks to (a host). Only the members Office365EWSWriter calls. The "mailbox" is a
 // local folder named by the service's Url, which must be a file: URL: every EWS folder is a directory
 // (its class in ".folderclass"), every saved item a file in it: the MIME content as <id>.eml (<id>.ics for
 // an appointment) and the other properties set as "Name: value" lines in <id>.txt.

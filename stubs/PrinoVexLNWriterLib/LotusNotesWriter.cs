@@ -1,6 +1,6 @@
 // Stand-in for the program's COM helper PrinoVexLNWriter.dll (PrinoVexLNWriterLib.LotusNotesWriter), which
 // files an EML into a Notes database through the Notes client, a host that does not run here. It parses the
-// EML with MimeKit and stores it as a Memo document through the Domino stand-in. Only the members 007 calls.
+// EML with MimeKit and stores it as a Memo document through the Domino stand-in. Only the members TORTEZA.NSFWriter calls.
 using System;
 using System.IO;
 using System.Linq;
