@@ -472,17 +472,14 @@ namespace PreviewHandlers.PreviewControls
         {
             try
             {
-                // Unload the handler and close the stream.
+                if (mCurrentPreviewHandler is IPreviewHandler)
                 {
-                    if (mCurrentPreviewHandler is IPreviewHandler)
-                    {
-                        ((IPreviewHandler)mCurrentPreviewHandler).Unload();
-                    }
-                    if (mCurrentPreviewHandlerStream != null)
-                    {
-                        mCurrentPreviewHandlerStream.Close();
-                        mCurrentPreviewHandlerStream = null;
-                    }
+                    ((IPreviewHandler)mCurrentPreviewHandler).Unload();
+                }
+                if (mCurrentPreviewHandlerStream != null)
+                {
+                    mCurrentPreviewHandlerStream.Close();
+                    mCurrentPreviewHandlerStream = null;
                 }
             }
             catch (Exception exp)
