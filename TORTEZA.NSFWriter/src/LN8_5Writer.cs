@@ -1484,9 +1484,6 @@ namespace TORTEZA.NSFWriter
 
                         // On rollover the search starts from the journal path; m_DestionationPath
                         // keeps the mail path.
-                        check = strDirectory + "\\" + m_NSFFile + "_Journal.nsf";
-                        strDirectory = System.IO.Path.GetDirectoryName(m_DestionationPath);
-
                         while (File.Exists(check))
                         {
                             check = strDirectory + "\\" + m_NSFFile + "_Journal(" + ++iCount + ").nsf";
