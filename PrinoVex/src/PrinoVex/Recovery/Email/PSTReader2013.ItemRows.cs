@@ -188,7 +188,7 @@ namespace PrinoVex.Recovery.Email
                         typeId = 0; column = null; itemName = string.Empty;
 
                         column = row.Table.Columns[i];
-                        if (column.ExtendedProperties.ContainsKey("SourceId")) continue;
+                        if (column.ExtendedProperties.ContainsKey("PropTag")) continue;
                         ItemInfo info;
 
                         // check the data field type is given or not
@@ -215,7 +215,7 @@ namespace PrinoVex.Recovery.Email
                         // DataTable column names must be unique. That column keeps its hex name.
                         if (!row.Table.Columns.Contains(itemName))
                         {
-                            column.ExtendedProperties["SourceId"] = column.ColumnName;
+                            column.ExtendedProperties["PropTag"] = column.ColumnName;
                             column.ColumnName = itemName;
                         }
                     }
@@ -252,9 +252,7 @@ namespace PrinoVex.Recovery.Email
                         text = string.Empty;
                         stringValue = string.Empty;
                         property = (PstFileIndex.RecordLayout)item;
-                        columnName = property.Height.ToString(CryptoLoader.DecodeResourceString(12978));
-                        foreach (DataColumn knownColumn in row.Table.Columns)
-                            if (columnName.Equals(knownColumn.ExtendedProperties["SourceId"])) { columnName = knownColumn.ColumnName; break; }
+                        columnName = FindColumnName(row.Table, property.Height.ToString(CryptoLoader.DecodeResourceString(12978)));
 
                         try
                         {

@@ -374,19 +374,6 @@ namespace PrinoVex.Recovery.Email
             return;
         }
 
-        private static string FindColumnName(DataTable objTable, string strHexTag)
-        {
-            if (!objTable.Columns.Contains(strHexTag))
-            {
-                foreach (DataColumn objCol in objTable.Columns)
-                {
-                    if (strHexTag.Equals(objCol.ExtendedProperties["PropTag"]))
-                        return objCol.ColumnName;
-                }
-            }
-            return strHexTag;
-        }
-
         /// <summary>
         /// Load the map of named properties from the given block pair
         /// </summary>

@@ -188,7 +188,6 @@ namespace PrinoVex.Recovery.Email
                         _IntAct_PropID = null;
                         _strPropName = string.Empty;
                         _IntAct_PropID = dt.Table.Columns[_intIterate];
-                        if (_IntAct_PropID.ExtendedProperties.ContainsKey("SourceId")) continue;
                         Records.ItemRecord.ItemInfo _objPropertyName;
 
                         try
@@ -225,7 +224,7 @@ namespace PrinoVex.Recovery.Email
                         // its hex name, since a duplicate name would throw.
                         if (!dt.Table.Columns.Contains(_strPropName))
                         {
-                            _IntAct_PropID.ExtendedProperties["SourceId"] = _IntAct_PropID.ColumnName;
+                            _IntAct_PropID.ExtendedProperties["PropTag"] = _IntAct_PropID.ColumnName;
                             _IntAct_PropID.ColumnName = _strPropName;
                         }
                     }
@@ -260,9 +259,7 @@ namespace PrinoVex.Recovery.Email
                         _strItemValue = string.Empty;
 
                         _BIA = (Pst.Index.PstFileIndex.RecordLayout)obj;
-                        _strIntermediateVariable = _BIA.Height.ToString("X");
-                        foreach (DataColumn knownColumn in dtTempNBT.Table.Columns)
-                            if (_strIntermediateVariable.Equals(knownColumn.ExtendedProperties["SourceId"])) { _strIntermediateVariable = knownColumn.ColumnName; break; }
+                        _strIntermediateVariable = FindColumnName(dtTempNBT.Table, _BIA.Height.ToString("X"));
 
                         try
                         {

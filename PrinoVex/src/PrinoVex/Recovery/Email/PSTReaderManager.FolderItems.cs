@@ -488,6 +488,23 @@ namespace PrinoVex.Recovery.Email
             }
         }
 
+        /// <summary>
+        /// The column that holds a property: the one named by its hex tag, or the one renamed from
+        /// it (the renaming keeps the tag in the column's "PropTag" property).
+        /// </summary>
+        internal static string FindColumnName(DataTable objTable, string strHexTag)
+        {
+            if (!objTable.Columns.Contains(strHexTag))
+            {
+                foreach (DataColumn objCol in objTable.Columns)
+                {
+                    if (strHexTag.Equals(objCol.ExtendedProperties["PropTag"]))
+                        return objCol.ColumnName;
+                }
+            }
+            return strHexTag;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal string GetFileExtension(string p_strFileName)
         {
