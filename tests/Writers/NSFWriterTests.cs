@@ -51,7 +51,7 @@ namespace MailExaminer.Tests.Writers
 
             Assert.True(l_objWriter.AddFolder(l_objFolder));
             foreach (GenericMessageItem l_objItem in new GenericMessageItem[] {
-                Helpers.NewMail("Mail one", "Hello body", l_strDir),
+                WriterItems.NewMail("Mail one", "Hello body", l_strDir),
                 new AppointmentItem { m_objIPMClassType = IPMClassType.Calendar, Subject = "Meeting", Start = DateTime.Today, End = DateTime.Today.AddHours(1) },
                 new ContactItem { m_objIPMClassType = IPMClassType.Contact, Subject = "Ann Smith", FirstName = "Ann", LastName = "Smith" },
                 new TaskItem { m_objIPMClassType = IPMClassType.Task, Subject = "Do it", Body = "task body" },

@@ -32,7 +32,7 @@ namespace MailExaminer.Tests.Writers
 
             Assert.True(l_objWriter.AddFolder(l_objFolder));
             foreach (GenericMessageItem l_objItem in new GenericMessageItem[] {
-                Helpers.NewMail("First", "one", l_strDir), Helpers.NewMail("Second", "two", l_strDir),
+                WriterItems.NewMail("First", "one", l_strDir), WriterItems.NewMail("Second", "two", l_strDir),
                 new AppointmentItem { m_objIPMClassType = IPMClassType.Calendar, Subject = "Standup", Start = DateTime.Today, End = DateTime.Today.AddMinutes(15) } })
             {
                 Assert.True(l_objWriter.AddItem(l_objFolder, new CreateParams { objGenericMsgItem = l_objItem }));
@@ -54,7 +54,7 @@ namespace MailExaminer.Tests.Writers
 
             Office365EWSWriter.Office365EWSWriter l_objWriter = NewWriter(l_strMailbox);
             Assert.True(l_objWriter.AddFolder(l_objFolder));
-            Assert.True(l_objWriter.AddItem(l_objFolder, new CreateParams { objGenericMsgItem = Helpers.NewMail("Again", "three", l_strDir) }));
+            Assert.True(l_objWriter.AddItem(l_objFolder, new CreateParams { objGenericMsgItem = WriterItems.NewMail("Again", "three", l_strDir) }));
             Assert.Single(Directory.GetDirectories(Path.Combine(l_strMailbox, "MsgFolderRoot")));
             Assert.Single(Directory.GetFiles(Path.Combine(l_strMailbox, "MsgFolderRoot", "box", "Inbox"), "*.eml"));
         }

@@ -44,14 +44,14 @@ namespace MailExaminer.Tests.Writers
         {
             string l_strDir = WriterItems.NewDir();
             string l_strSpool = Path.Combine(l_strDir, "spool");
-            Helpers.SetAppSetting("PrinterSpoolFolder", l_strSpool);
+            WriterItems.SetAppSetting("PrinterSpoolFolder", l_strSpool);
             IWriterFactory l_objFactory = (IWriterFactory)Activator.CreateInstance(Type.GetType("PrinterWriter.PrinterWriterFactory, PrinterWriter"), true);
             IWriter l_objPrinter = l_objFactory.CreateInstance(new CreateWriterParams());
             int l_intSucceeded = 0;
             l_objPrinter.OnExportSuccess += i => l_intSucceeded++;
 
             foreach (GenericMessageItem l_objItem in new GenericMessageItem[] {
-                Helpers.NewMail("Printed mail", "Mail text", l_strDir, NewTextAttachment("notes.txt", "attached words")),
+                WriterItems.NewMail("Printed mail", "Mail text", l_strDir, NewTextAttachment("notes.txt", "attached words")),
                 new AppointmentItem { m_objIPMClassType = IPMClassType.ipmAppointment, Subject = "Printed meeting", Location = "Room 1", Start = DateTime.Today, End = DateTime.Today.AddHours(1),
                     Appointment_ID = new AppointmentID("reader", "box", "1", "3") } })
             {
@@ -72,7 +72,7 @@ namespace MailExaminer.Tests.Writers
         {
             string l_strDir = WriterItems.NewDir();
             IWriter l_objWriter = new PDFWriter.PDFWriterFactory().CreateInstance(new CreateWriterParams());
-            Mail l_objMail = Helpers.NewMail("Quarterly report", "Numbers are up.", l_strDir, NewTextAttachment("figures.csv", "q1,q2"));
+            Mail l_objMail = WriterItems.NewMail("Quarterly report", "Numbers are up.", l_strDir, NewTextAttachment("figures.csv", "q1,q2"));
 
             Assert.True(l_objWriter.AddItem(null, new CreateParams { objGenericMsgItem = l_objMail, DestinationFolderPath = Path.Combine(l_strDir, "out"),
                 DestinationFileNameWithoutExtension = "report", pdfPageDetails = new PDFSettings { SaveAttachAsAppend = true } }));
