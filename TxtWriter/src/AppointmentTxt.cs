@@ -289,10 +289,15 @@ namespace TxtWriter
                     catch (Exception Ex)
                     {
                         // A full disk is reported to listeners here and not logged. Other errors
-                        // at this level are swallowed without logging.
+                        // at this level are logged.
                         if (Ex.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();
+                        }
+                        else
+                        {
+                            Message.m_objLogger.Error(CLASS_NAME + "->" + FUNCTION + " :: ", Ex);
+                            Message.m_objLogger.Error("StackTrace :: " + Ex.StackTrace);
                         }
                         _operationSuccesful = false;
                     }

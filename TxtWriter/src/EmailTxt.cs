@@ -241,7 +241,7 @@ namespace TxtWriter
                     catch(Exception e)
                     {
                         // The disk-full test matches message text, as in writeFileToDisk. Any
-                        // other failure is swallowed and only sets the status to false.
+                        // other failure is logged and sets the status to false.
                         if (e.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();
@@ -249,6 +249,8 @@ namespace TxtWriter
                             break;
                         }
 
+                        Message.m_objLogger.Error("EmailTxt->" + FunctionName + " :: ", e);
+                        Message.m_objLogger.Error("StackTrace :: " + e.StackTrace);
                         blstatus = false;
                     }
 
