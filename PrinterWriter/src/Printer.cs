@@ -771,12 +771,12 @@ namespace PrinterWriter
         {
 
             m_objLogFile.LogInformation("Printer----In PrintFile");
+            bool isSuccess = true;
 
             try
             {
 
-                // A missing file is the only case that returns false; every other path returns
-                // true.
+                // A missing file, or a bind or print that throws, returns false.
                 if (File.Exists(FileToPrint) == false)
                 {
                     return false;
@@ -815,9 +815,12 @@ namespace PrinterWriter
                     
                     Doc = new PrintDocument();
                     
-                    // The system default printer is always used here; the printer name from param
-                    // is not applied to Aspose printing.
+                    // The printer named in param is used, else the system default printer.
                     oPrinterSettings.PrinterName = Doc.PrinterSettings.PrinterName;
+                    if (param != null && param.PrinterName != null && param.PrinterName != "")
+                    {
+                        oPrinterSettings.PrinterName = param.PrinterName;
+                    }
                     // PaperSize takes hundredths of an inch: 827 x 1169 is about 8.27 x 11.69
                     // inches, the A4 size, printed with no margins.
                     oPageSettings.PaperSize = new PaperSize("A4", 827, 1169);
@@ -826,9 +829,10 @@ namespace PrinterWriter
                     v.Close();
                     
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    
+                    m_objLogFile.LogError("Printer", "--PrintFile--", ex);
+                    isSuccess = false;
                 }
                 finally
                 {
@@ -851,7 +855,6 @@ namespace PrinterWriter
                 m_objLogFile.LogError("Printer", "--File Exist--", ex);
             }
 
-            bool isSuccess = true;
             m_objLogFile.LogInformation("Printer----Out PrintFile");
             return isSuccess;
         }

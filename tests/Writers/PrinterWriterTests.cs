@@ -68,6 +68,21 @@ namespace MailExaminer.Tests.Writers
         }
 
         [Fact]
+        public void PrintWithNoPrinterIsReportedFailed()
+        {
+            string l_strDir = WriterItems.NewDir();
+            WriterItems.SetAppSetting("PrinterSpoolFolder", "");
+            IWriterFactory l_objFactory = (IWriterFactory)Activator.CreateInstance(Type.GetType("PrinterWriter.PrinterWriterFactory, PrinterWriter"), true);
+            IWriter l_objPrinter = l_objFactory.CreateInstance(new CreateWriterParams());
+            int l_intSucceeded = 0;
+            l_objPrinter.OnExportSuccess += i => l_intSucceeded++;
+
+            Assert.False(l_objPrinter.AddItem(null, new CreateParamsForPrinter { objGenericMsgItem = WriterItems.NewMail("Unprinted", "Text", l_strDir),
+                TempStorageFolderPath = l_strDir, pdfPageDetails = new PDFSettings(), NumberOfCopies = 1 }));
+            Assert.Equal(0, l_intSucceeded);
+        }
+
+        [Fact]
         public void PdfWriterWritesHeaderBodyAndAppendedAttachment()
         {
             string l_strDir = WriterItems.NewDir();
