@@ -305,8 +305,8 @@ namespace GalneVan.Tools.SysGridView2
 
         /// <summary>
         /// Opens the date or numeric dialog when a filter edit starts on a column of that type.
-        /// Boolean columns are filtered straight away, and other types fall through with an empty
-        /// FilterParams that replaces the current filters.
+        /// Boolean columns are filtered straight away. Other types change nothing here: their typed
+        /// filter is applied when editing ends.
         /// </summary>
         private void SysDataGridView2_FilterBeginEdit(object sender, GridFilterBeginEditEventArgs e)
             {
@@ -377,6 +377,10 @@ namespace GalneVan.Tools.SysGridView2
                     objFilterParams.FilterList = prepareFilter(Conjunction.AND);
                     this.Refresh();
                     objFilterParams.IsFilterApplied = true;
+                    }
+                else
+                    {
+                    return;
                     }
 
                 m_bindingParams.m_objFilterParams = objFilterParams;
