@@ -312,7 +312,7 @@ namespace PrinoVex.Recovery.Email
                                 {
                                     if (!this.ReadHeapPage(i, ref aa))
                                     {
-                                        result = false;
+                                        return false;
                                     }
                                 }
                                 if (!this.ReadRecordList(ref s, ref aa))
@@ -578,7 +578,7 @@ namespace PrinoVex.Recovery.Email
                                 {
                                     if (!this.ReadHeapPage(i, ref aa))
                                     {
-                                        result = false;
+                                        return false;
                                     }
                                 }
                                 if (!this.ReadRecordList(ref s, ref aa))

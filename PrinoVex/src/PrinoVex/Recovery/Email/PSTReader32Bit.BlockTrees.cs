@@ -265,7 +265,7 @@ namespace PrinoVex.Recovery.Email
                         for (int page = 0; page < index.DataBlocks.Count; page++)
                         {
                             if (!ParseIndexPage(page, ref index))
-                                result = false;
+                                return false;
                         }
                         if (!LoadItemEntries(ref size, ref index))
                             result = false;
@@ -508,7 +508,7 @@ namespace PrinoVex.Recovery.Email
                         for (int page = 0; page < index.DataBlocks.Count; page++)
                         {
                             if (!ParseIndexPage(page, ref index))
-                                result = false;
+                                return false;
                         }
                         if (!LoadItemEntries(ref size, ref index))
                             result = false;

@@ -109,11 +109,10 @@ namespace PrinoVex.Recovery.Email
                                         index.BlockMaps = new ArrayList();
                                         for (int blockIndex = 0; blockIndex < index.DataBlocks.Count; blockIndex++)
                                         {
-                                            // A failed table does not stop the loop; the result
-                                            // only reflects whether the property records could be
-                                            // read.
+                                            // A failed table fails the whole index, as the maps
+                                            // must stay in step with DataBlocks.
                                             if (!ReadBlockTable(blockIndex, ref index))
-                                                result = false;
+                                                return false;
                                         }
                                         if (!ReadPropertyRecords(ref itemCount, ref index))
                                             result = false;
@@ -463,10 +462,10 @@ namespace PrinoVex.Recovery.Email
                                             index.BlockMaps = new ArrayList();
                                         for (int blockIndex = 0; blockIndex < index.DataBlocks.Count; blockIndex++)
                                         {
-                                            // A failed table is skipped; only ReadPropertyRecords
-                                            // decides the result.
+                                            // A failed table fails the whole index, as the maps
+                                            // must stay in step with DataBlocks.
                                             if (!ReadBlockTable(blockIndex, ref index))
-                                                result = false;
+                                                return false;
                                         }
                                         if (!ReadPropertyRecords(ref itemCount, ref index))
                                             result = false;
