@@ -317,7 +317,7 @@ namespace PrinoVex.Recovery.Email
                                 memStream = new MemoryStream(dataBuffer);
                                 binReader = new BinaryReader(memStream);
 
-                                if (IsValidHeader(binReader))
+                                if (ReadHeaderValues(binReader, ref wMagic32, ref wMagicClient32))
                                 {
                                     break;
                                 }
@@ -327,9 +327,9 @@ namespace PrinoVex.Recovery.Email
                         }
                     }
 
-                    // If a child was probed, the parent section is read again, so parsing always
+                    // If no child has a valid header, the parent section is read again, so parsing
                     // works on the section's own data and not on the last child that was loaded.
-                    if (iIndex > 0)
+                    if (iIndex > 0 && iIndex == sectionLocation.Children.Count)
                     {
                         ReadData(sectionLocation.Offset2, sectionLocation.Kind, out dataBuffer);
 
@@ -340,8 +340,8 @@ namespace PrinoVex.Recovery.Email
 
                     // These narrower bounds (below 511 and below 340) are stricter than the header
                     // checks, so a block that passes the header check can still end here with
-                    // false. The magic values come only from the first ReadHeaderValues call, not
-                    // from any child block that was probed.
+                    // false. The magic values come from the block whose data is parsed, the
+                    // section's own or the child's that has a valid header.
                     if (wMagic32 == 0x0102 && (wMagicClient32 > 0 && wMagicClient32 < 511))
                         ReadEntriesFromReader(binReader, ref sectionLocation, ref tSectorPages);
                     else if (wMagic32 == 0x0002 && (wMagicClient32 > 0 && wMagicClient32 < 340))

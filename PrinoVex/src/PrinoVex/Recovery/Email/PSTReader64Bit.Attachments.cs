@@ -66,7 +66,7 @@ namespace PrinoVex.Recovery.Email
                         int iCounter = 0;
                         // When the root block header does not parse, the children are tried in
                         // order until one carries a valid header; the three header values kept for
-                        // the format test come only from this first call.
+                        // the format test come from the block that is parsed.
                         if (!ReadBlockHeader(objRdr, ref first, ref bTypeScalarData, ref bTypeList)
                             && objNodeInfo.Children != null && objNodeInfo.Children.Count > 0)
                         {
@@ -86,18 +86,17 @@ namespace PrinoVex.Recovery.Email
                                 ReadData(inner.Offset2, inner.Kind, out aBufContent);
                                 objMem = new MemoryStream(aBufContent);
                                 objRdr = new BinaryReader(objMem);
-                                if (IsValidBlockHeader(ref objRdr))
+                                if (ReadBlockHeader(objRdr, ref first, ref bTypeScalarData, ref bTypeList))
                                 {
                                     break;
                                 }
                                 iCounter++;
                             }
                         }
-                        // A child was tried, so the reader is rebuilt over the root segment and
-                        // the parse starts again from offset zero. A valid header on the first
-                        // child leaves iCounter at zero and skips this step, so the reader stays
-                        // on that child's buffer.
-                        if(iCounter>0)
+                        // No child has a valid header, so the reader is rebuilt over the root
+                        // segment and the parse starts again from offset zero. Otherwise the reader
+                        // stays on the buffer of the child whose header is valid.
+                        if(iCounter>0 && iCounter == objNodeInfo.Children.Count)
                         {
                             // Get Appropriate content of root node
                             if (objRdr != null)
@@ -411,7 +410,7 @@ namespace PrinoVex.Recovery.Email
                         ReadData(inner.Offset2, inner.Kind, out aBufObj);
                         objMem = new MemoryStream(aBufObj);
                         objRdr = new BinaryReader(objMem);
-                        if (IsValidBlockHeader(ref objRdr))
+                        if (ReadBlockHeader(objRdr, ref iFirst, ref uiRecordCount, ref iBinfo))
                         {
                             break;
                         }
