@@ -157,6 +157,14 @@ namespace MailExaminer.Tests.Reader
         }
 
         [Fact]
+        public void Reader64BitWritesBinaryCellsWithTwoHexDigitsPerByte()
+        {
+            object[] args = { new byte[] { 0x0A, 0xBC, 0x01 }, 0, 3, null };
+            Call(new PSTReader64Bit(), typeof(PSTReader64Bit), "AppendBytesToText", args);
+            Assert.Equal("0ABC01", args[3].ToString());
+        }
+
+        [Fact]
         public void BlockEncodingsDecodeWhatTheyEncode()
         {
             var reader = new PSTReader32Bit();

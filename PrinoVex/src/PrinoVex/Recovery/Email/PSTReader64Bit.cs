@@ -32,7 +32,7 @@ namespace PrinoVex.Recovery.Email
             {
                 for (int i = indx; i < count && i < bytRes.Length; i++)
                 {
-                    strblr.Append(bytRes[i].ToString("X"));
+                    strblr.Append(bytRes[i].ToString("X2"));
                 }
             }
             catch (Exception ex)
