@@ -165,6 +165,15 @@ namespace MailExaminer.Tests.Reader
         }
 
         [Fact]
+        public void DuplicateContactKeyReadsTheHomeFax()
+        {
+            var filter = new FilterOption { DupContactFields = new System.Collections.ArrayList { "HomeFax" } };
+            Func<string, object> key = fax => Call(new PSTReader64Bit(), typeof(PSTReaderManager), "BuildDuplicateKey",
+                new TORTEZA.SysMessagingItems.ContactItem { BusinessFaxNumber = "555-0100", HomeFaxNumber = fax }, filter);
+            Assert.NotEqual(key("555-0101"), key("555-0102"));
+        }
+
+        [Fact]
         public void BlockEncodingsDecodeWhatTheyEncode()
         {
             var reader = new PSTReader32Bit();

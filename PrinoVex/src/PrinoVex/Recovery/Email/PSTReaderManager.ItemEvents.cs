@@ -192,7 +192,7 @@ namespace PrinoVex.Recovery.Email
                                 content += contact.BusinessFaxNumber;
                                 break;
                             case "HomeFax":
-                                content += contact.BusinessFaxNumber;
+                                content += contact.HomeFaxNumber;
                                 break;
                             case "WorkPhone":
                                 content += contact.BusinessTelephoneNumber;
