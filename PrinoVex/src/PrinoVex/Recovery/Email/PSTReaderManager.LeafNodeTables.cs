@@ -705,6 +705,7 @@ namespace PrinoVex.Recovery.Email
             {
                 stream = new FileStream(p_strDeSerilizeFilePath, FileMode.Open, FileAccess.Read);
                 formatter = new BinaryFormatter();
+                formatter.Binder = new StateFileBinder();
 
                 m_objInstanceGuid = (Guid)formatter.Deserialize(stream);
                 m_strReaderID = Convert.ToString(m_objInstanceGuid);
@@ -748,5 +749,39 @@ namespace PrinoVex.Recovery.Email
             return result;
         }
 
+        /// <summary>
+        /// Lets a saved state file name only the types SerilizeData writes into it (arrays of
+        /// them included); any other type stops the read.
+        /// </summary>
+        private sealed class StateFileBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private static readonly HashSet<Type> allowedTypes = new HashSet<Type>
+            {
+                typeof(Guid), typeof(short), typeof(int), typeof(bool), typeof(Version),
+                typeof(ArrayList), typeof(DataTable),
+                typeof(TORTEZA.MailExaminerCommon.ScanParams), typeof(TORTEZA.MailExaminerCommon.GetParams),
+                typeof(TORTEZA.MailExaminerCommon.FilterOption), typeof(TORTEZA.MailExaminerCommon.CheckItemType),
+                typeof(TORTEZA.MailExaminerCommon.AttachFilterOptions), typeof(TORTEZA.MailExaminerCommon.Mode),
+                typeof(TORTEZA.MailExaminerCommon.ScanType),
+                typeof(ItemInfo), typeof(ExtendedBlockHeader), typeof(Blocks.Headers.BlockHeader),
+                typeof(RecordBase), typeof(LongTriple), typeof(Folder), typeof(PSTReaderManager),
+                typeof(Dictionary<int, ItemInfo>), typeof(Dictionary<long, ExtendedBlockHeader>),
+                typeof(Dictionary<long, RecordBase>), typeof(KeyValuePair<int, ItemInfo>),
+                typeof(KeyValuePair<long, ExtendedBlockHeader>), typeof(KeyValuePair<long, RecordBase>),
+                EqualityComparer<int>.Default.GetType(), EqualityComparer<long>.Default.GetType(),
+                typeof(List<Blocks.Headers.BlockHeader>), typeof(List<long>), typeof(List<Folder>)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                Type checkedType = (type != null && type.IsArray) ? type.GetElementType() : type;
+
+                if (checkedType == null || !allowedTypes.Contains(checkedType))
+                    throw new System.Runtime.Serialization.SerializationException(typeName);
+
+                return type;
+            }
+        }
     }
 }
