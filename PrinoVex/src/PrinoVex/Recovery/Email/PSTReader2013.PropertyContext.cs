@@ -235,9 +235,9 @@ namespace PrinoVex.Recovery.Email
                                 if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children.Count)
                                 {
                                     start = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex];
-                                    // This reads Children[entryIndex + 1] without checking that it
-                                    // exists, so the last entry of a block throws and the whole
-                                    // table load fails through the catch.
+                                    // Children holds the end offset after the last entry, so
+                                    // Children[entryIndex + 1] exists for every entry of the block;
+                                    // only an id past the last entry throws, through the catch.
                                     end = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex + 1];
                                     length = end - start;
                                     valueStream.Seek(start, System.IO.SeekOrigin.Begin);
@@ -321,8 +321,8 @@ namespace PrinoVex.Recovery.Email
                         if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
                             end = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level + 1];
 
-                        // Each record is 2+2+4 bytes, so a 40-byte entry gives 5 records; when
-                        // this is the last entry, end stays 0 and the count is negative, so no
+                        // Each record is 2+2+4 bytes, so a 40-byte entry gives 5 records; for
+                        // an id past the last entry, end stays 0 and the count is negative, so no
                         // records are read.
                         recordCount = (end - start) / 8;
                         index.Tasks = new ArrayList();
@@ -501,8 +501,8 @@ namespace PrinoVex.Recovery.Email
                         if (entryIndex >= 0 && entryIndex < ((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children.Count)
                         {
                             start = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex];
-                            // The last entry of a block has no following offset, so its length
-                            // comes out as 0.
+                            // An id past the last entry of a block has no following offset, so
+                            // its length comes out as 0.
                             end = start;
                             if (entryIndex + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children.Count)
                                 end = (int)((PstFileIndex.NodeRange)index.BlockMaps[blockIndex]).Children[entryIndex + 1];

@@ -226,9 +226,9 @@ namespace PrinoVex.Recovery.Email
 									if (refSlot >= 0 && refSlot < ((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children.Count)
 									{
 										start = (int)((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children[refSlot];
-										// Reads the next offset with no bounds check, so the last
-										// slot in a block throws; the whole table load then fails
-										// through the catch below.
+										// Children holds the end offset after the last slot, so the
+										// next offset exists for every slot of the block; only an id
+										// past the last slot throws, through the catch below.
 										end = (int)((PstFileIndex.NodeRange)index.BlockMaps[refBlock]).Children[refSlot + 1];
 										size = end - start;
 										refStream.Seek((long)start, SeekOrigin.Begin);

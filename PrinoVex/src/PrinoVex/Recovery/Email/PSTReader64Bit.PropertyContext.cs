@@ -129,8 +129,8 @@ namespace PrinoVex.Recovery.Email
                                 {
                                     length = 0; startOffset = 0; endOffset = 0;
                                     startOffset = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level];
-                                    // For the last item there is no following start offset, so
-                                    // endOffset stays 0. The length then goes negative and the
+                                    // For an id past the last item there is no following offset,
+                                    // so endOffset stays 0. The length then goes negative and the
                                     // method returns false.
                                     if (index.Level + 1 < ((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children.Count)
                                         endOffset = (int)((PstFileIndex.NodeRange)index.BlockMaps[index.Depth]).Children[index.Level + 1];

@@ -118,8 +118,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 p_bytArrNode = null;
             }
-            // Reached when no entry passes the checks. After an exception the last record built is
-            // returned instead, so callers may get a partly filled record.
+            // Reached when no entry passes the checks.
             return null;
         }
 
