@@ -464,8 +464,11 @@ namespace PrinterWriter
                             totalCopies = param.NumberOfCopies;
                         }
 
+                        // PrintFile deletes the printed PDF, so each further copy is converted
+                        // again.
                         for (int i = 0; i < totalCopies; i++)
                         {
+                            if (i > 0) ConvertItemToPdf(p_Calendar, Path.GetFileName(l_new_Guid), p_objParams);
                             if (PrintFile(l_new_Guid + ".pdf") == true) //First print the main mail
                             {
                                 kill_AcroRd32();
