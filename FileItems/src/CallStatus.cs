@@ -33,20 +33,4 @@ namespace FileItems
         /// </summary>
         Rejected_At_Destination = 4,
     }
-
-    /// <summary>
-    /// Represents the type of call 
-    /// </summary>
-    public enum CallType
-    {
-        /// <summary>
-        /// Specifies an incoming call
-        /// </summary>
-        Incomming = 0,
-
-        /// <summary>
-        /// Specifies an outgoing call
-        /// </summary>
-        Outgoing = 1,
-    }
 }
