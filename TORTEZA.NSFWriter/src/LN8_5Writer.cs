@@ -3104,12 +3104,12 @@ namespace TORTEZA.NSFWriter
                         case RecType.RecMonthly:
                             if (objRecurrence.MonthlyRecurrence.RecSubType == RecSubType.RepeatDayOfMonthPattern)
                             {
-                                CalDoc.AppendItemValue(CommonCalLiterals.RepeatUnit, "MP");
+                                CalDoc.AppendItemValue(CommonCalLiterals.RepeatUnit, "MD");
                                 CalDoc.AppendItemValue(CommonCalLiterals.RepeatAdjust, objRecurrence.MonthlyRecurrence.DayOfMonth);
                             }
                             else
                             {
-                                CalDoc.AppendItemValue(CommonCalLiterals.RepeatUnit, "MD");
+                                CalDoc.AppendItemValue(CommonCalLiterals.RepeatUnit, "MP");
                                 CalDoc.AppendItemValue(CommonCalLiterals.RepeatAdjust, objRecurrence.MonthlyRecurrence.Week_Day);
                             }
 

@@ -52,7 +52,8 @@ namespace MailExaminer.Tests.Writers
             Assert.True(l_objWriter.AddFolder(l_objFolder));
             foreach (GenericMessageItem l_objItem in new GenericMessageItem[] {
                 WriterItems.NewMail("Mail one", "Hello body", l_strDir),
-                new AppointmentItem { m_objIPMClassType = IPMClassType.Calendar, Subject = "Meeting", Start = DateTime.Today, End = DateTime.Today.AddHours(1) },
+                new AppointmentItem { m_objIPMClassType = IPMClassType.Calendar, Subject = "Meeting", Start = DateTime.Today, End = DateTime.Today.AddHours(1),
+                    RecurrenceObject = new Recurrence { RecurrencePattern = RecType.RecMonthly, MonthlyRecurrence = new Recurrence.Pattern { RecSubType = RecSubType.RepeatDayOfMonthPattern, DayOfMonth = 15, Interval = 1 } } },
                 new ContactItem { m_objIPMClassType = IPMClassType.Contact, Subject = "Ann Smith", FirstName = "Ann", LastName = "Smith" },
                 new TaskItem { m_objIPMClassType = IPMClassType.Task, Subject = "Do it", Body = "task body" },
                 new JournalItem { m_objIPMClassType = IPMClassType.Journal, Subject = "Call log", Body = "called" } })
@@ -61,6 +62,8 @@ namespace MailExaminer.Tests.Writers
             }
 
             Assert.Equal(new[] { "Mail one@Inbox", "Meeting@Inbox", "Do it@Inbox" }, ReadBack(Path.Combine(l_strDir, "box.nsf")));
+            // A meeting on the same day of each month repeats by date (MD), not by weekday position (MP).
+            Assert.Equal("MD", XDocument.Load(Path.Combine(l_strDir, "box.nsf")).Descendants("item").First(i => (string)i.Attribute("name") == "RepeatUnit").Value);
             Assert.Equal("Ann", XDocument.Load(Path.Combine(l_strDir, "box_Names.nsf")).Descendants("item").First(i => (string)i.Attribute("name") == "FirstName").Value);
             Assert.Equal(new[] { "Call log@Inbox" }, ReadBack(Path.Combine(l_strDir, "box_Journal.nsf")));
             Assert.Equal(new[] { "Ann Smith", "Call log", "Do it", "Mail one" }, l_objDone.Select(i => i.Subject).OrderBy(s => s));
