@@ -400,15 +400,14 @@ namespace PrinoVex.Recovery.Email
         {
             List<BlockHeader> jUpdateOrdSubNode = null;
 
-            // For an existing parent key, the link is added only when the record has no versions
-            // and bUpdate is false. In that case the record is also removed from the table. A new
-            // parent key always gets its first link.
+            // The link is always added, under an existing parent key or a new one. A record with
+            // no versions is also removed from the table when bUpdate is false.
             if (attachmentListByOffset.TryGetValue((long)pSubNode.Version, out jUpdateOrdSubNode))
             {
                 BlockHeader pSN = new BlockHeader(pSubNode);
+                jUpdateOrdSubNode.Add(pSN);
                 if (pSubNode.Items == null && !bUpdate)
                 {
-                    jUpdateOrdSubNode.Add(pSN);
                     RemoveRecord(lVal);
                 }
             }
