@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using GalneVan.Tools.SysGridView2;
 using GalneVan.Tools.SysGridView2.Enumerators;
+using GalneVan.Tools.SysGridView2.Model;
 using Xunit;
 using static MailExaminer.Tests.UI.UiHelper;
 
@@ -74,6 +76,17 @@ namespace MailExaminer.Tests.UI
             Click(l_Grid, "Date", -1, p_X: View(l_Grid).Columns["Date"].Width - 4);
             Assert.Equal(new[] { "item2", "item3" }, Shown(l_Grid));
             l_Host.Dispose();
+        }
+
+        [Fact]
+        public void TheDatabaseQueryListsTheValuesOfAnInFilter()
+        {
+            DataRetriever l_Retriever = (DataRetriever)Activator.CreateInstance(typeof(DataRetriever), true);
+            List<Filter> l_Filters = new List<Filter> {
+                new Filter { FieldName = "Name", Operator = Operator.LIKE, Value = "item" },
+                new Filter { FieldName = "Folder", Operator = Operator.IN, ListValue = new List<string> { "Inbox", "Bob's" } } };
+            Assert.Equal("Name  LIKE '%item%' AND Folder  IN  ('Inbox','Bob''s') AND ROWID > 0 AND ROWID <= 50",
+                l_Retriever.prepareFilter(0, 50, l_Filters, null));
         }
 
         [Fact]

@@ -427,13 +427,15 @@ namespace GalneVan.Tools.SysGridView2.Model
 
         private void addFilterToQuery(Filter filter, ref string query)
         {
-            List<string> m_IN_strings = null;
+            List<string> m_IN_strings = filter.ListValue;
+            string conjunction = string.Empty;
             try
             {
-                // A conjunction goes before every term except the first.
+                // A conjunction goes before every term except the first. It is added with the
+                // term, so a term that fails to build leaves no conjunction behind.
                 if (!string.IsNullOrEmpty(query))
                 {
-                    query = query + " " + filter.Conjunction.ToString() + " ";
+                    conjunction = " " + filter.Conjunction.ToString() + " ";
                 }
                 try
                 {
@@ -457,7 +459,7 @@ namespace GalneVan.Tools.SysGridView2.Model
                         {
 
                             if (first != true) value1 += ",";
-                            value1 = value1 + "'" + i + "'";
+                            value1 = value1 + "'" + i.Replace("'", "''") + "'";
                             first = false;
                         }
                         value1 += ")";
@@ -534,11 +536,11 @@ namespace GalneVan.Tools.SysGridView2.Model
                     // produces "<>null".
                     if (fieldName.EndsWith(" = ") && value1 == "null")
                     {
-                        query = query + fieldName.Replace(" = ", " Is ") + value1;
+                        query = query + conjunction + fieldName.Replace(" = ", " Is ") + value1;
                     }
                     else
                     {
-                        query = query + fieldName + value1;
+                        query = query + conjunction + fieldName + value1;
                     }
                 }
                 catch (Exception)
